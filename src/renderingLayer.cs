@@ -1,0 +1,18 @@
+using UnityEngine;
+
+[RequireComponent (typeof (SpriteRenderer))]
+[RequireComponent (typeof (ParticleSystem))]
+
+public class renderingLayer : MonoBehaviour {
+	public string layerName;
+	
+	void Start () {
+		SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer> ();
+		// The particle renderer takes the sprite's sorting layer and order before the sorting
+		// layer name is set.
+		GetComponent<ParticleSystem> ().GetComponent<Renderer> ().sortingLayerID = spriteRenderer.sortingLayerID; 
+		GetComponent<ParticleSystem> ().GetComponent<Renderer> ().sortingOrder = spriteRenderer.sortingOrder; 
+		gameObject.GetComponent<Renderer> ().sortingLayerName = this.layerName;
+
+	}
+}
