@@ -1,8 +1,6 @@
 using UnityEngine;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using UnityEngine.UI;
-using DynamicText;
 
 /// <summary>
 /// Builds the waypoints characters walk on: one inner and one upper point per grid sector plus

@@ -1,9 +1,7 @@
 using Holoville.HOTween.Core;
 using Holoville.HOTween;
-using UnityEngine.UI;
 using UnityEngine;
 using SimpleJSON;
-using DynamicText;
 
 /// <summary>
 /// Buttons on a building's edit panel; the panel is a child of the building, reached through

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DynamicText;
 using System.Collections;
 using Holoville.HOTween;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Facebook.Unity;
-using DynamicText;
 using Holoville.HOTween;
 
 /// <summary>

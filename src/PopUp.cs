@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Holoville.HOTween;
 using SmoothMoves;
-using PlanetDataDefined;
-using UnityEngine.SocialPlatforms;
 using System;
 using System.Collections.Generic;
 using Facebook.MiniJSON;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DynamicText;
 using Facebook.MiniJSON;
 using Holoville.HOTween;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using Kakao;
 using SimpleJSON;
 using System.Collections.Generic;
 using Facebook.Unity;

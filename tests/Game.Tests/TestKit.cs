@@ -1,0 +1,51 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	/// <summary>Each test starts from an empty engine: no objects, clock at 0, no scenes or prefabs registered.</summary>
+	public abstract class EngineTest : IDisposable
+	{
+		protected EngineTest() { Host.Reset(); }
+		public virtual void Dispose() { Host.Reset(); }
+
+		/// <summary>The scene's part: a GameObject with the component, its unset serialized fields filled with
+		/// child objects named after the fields (and their components), then activated (Awake, OnEnable).</summary>
+		protected static T Make<T>(string name = null, Action<T> setup = null) where T : Component
+		{
+			var go = new GameObject(name ?? typeof(T).Name);
+			go.SetActive(false);
+			T c = go.AddComponent<T>();
+			Fill(c);
+			setup?.Invoke(c);
+			go.SetActive(true);
+			return c;
+		}
+
+		protected static void Fill(Component c)
+		{
+			for (Type t = c.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || (f.Attributes & FieldAttributes.NotSerialized) != 0 || f.GetValue(c) != null) continue;
+					if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(c, f.Name));
+					else if (f.FieldType == typeof(Transform)) f.SetValue(c, Child(c, f.Name).transform);
+					else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.FieldType.Assembly != c.GetType().Assembly)
+						f.SetValue(c, Child(c, f.Name).AddComponent(f.FieldType));
+				}
+		}
+
+		protected static GameObject Child(Component parent, string name)
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
+		protected static void AssertNoScriptErrors()
+		{
+			Xunit.Assert.True(Host.Errors.Count == 0, Host.Errors.Count == 0 ? "" : Host.Errors[0].ToString());
+		}
+	}
+}
