@@ -49,6 +49,12 @@ namespace UnityEngine
 			Host.RefreshActive(this);
 		}
 
+		public void SetActiveRecursively(bool state)
+		{
+			foreach (Transform child in transform.children.ToArray()) child.gameObject.SetActiveRecursively(state);
+			SetActive(state);
+		}
+
 		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

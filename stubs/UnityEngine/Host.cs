@@ -33,7 +33,7 @@ namespace UnityEngine
 		/// <summary>Exceptions thrown by scripts' messages and coroutines; the engine logs them and goes on.</summary>
 		public static readonly List<Exception> Errors = new List<Exception>();
 		internal static int frame;
-		internal static float time, realtime, deltaTime;
+		internal static float time, realtime, deltaTime, unscaledDeltaTime;
 		static bool inFrame;
 
 		public static void RegisterScene(string sceneName, Action builder) { sceneBuilders[sceneName] = builder; }
@@ -68,6 +68,7 @@ namespace UnityEngine
 			try
 			{
 				frame++;
+				unscaledDeltaTime = dt;
 				deltaTime = dt * Time.timeScale;
 				time += deltaTime;
 				realtime += dt;

@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		public static float time { get { return Host.time; } }
 		public static float deltaTime { get { return Host.deltaTime; } }
-		public static float unscaledDeltaTime { get { return Host.deltaTime / (timeScale == 0f ? 1f : timeScale); } }
+		public static float unscaledDeltaTime { get { return Host.unscaledDeltaTime; } }
 		public static float realtimeSinceStartup { get { return Host.realtime; } }
 		public static float timeSinceLevelLoad { get { return Host.time; } }
 		public static float fixedDeltaTime = 0.02f;

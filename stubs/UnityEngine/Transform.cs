@@ -67,6 +67,7 @@ namespace UnityEngine
 		public Transform FindChild(string path) { return Find(path); }
 
 		Matrix4x4 LocalToParent { get { return Matrix4x4.TRS(localPos, localRot, localScl); } }
+		public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; hasChanged = true; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; hasChanged = true; } }

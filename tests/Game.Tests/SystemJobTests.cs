@@ -19,5 +19,20 @@ namespace Game.Tests
 			Assert.True(blink.cellSprite.activeSelf);
 			AssertNoScriptErrors();
 		}
+
+		[Fact]
+		public void S19_FadeOutDestroyDriftsFadesAndDestroysOnTheClock()
+		{
+			var fade = Make<tk2dFadeOutDestroy>();
+			Host.Tick(0f);
+			float startY = fade.transform.localPosition.y;
+			fade.spriteMoveFadeOut(1f);
+			Host.Run(0.6f);
+			Assert.InRange(fade.transform.localPosition.y - startY, 0.4f, 0.8f);
+			Assert.InRange(fade.assignSprite.color.a, 0.3f, 0.8f);
+			Host.Run(0.8f);
+			Assert.True(fade == null);
+			AssertNoScriptErrors();
+		}
 	}
 }
