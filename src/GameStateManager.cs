@@ -6,6 +6,8 @@ public class GameStateManager : MonoBehaviour {
 
 	static GameStateManager _instance;
 
+	public enum MEMBER_INFO { MEMBER_SECTOR = 1 }
+
 	// System States
 	//
 	static bool Kakao_Init = false;
@@ -554,6 +556,9 @@ public class GameStateManager : MonoBehaviour {
 	public string getTourBaksaCoupon(){
 		string value = PlayerPrefs.GetString ("TB_COUPON", string.Empty);
 		return value;
+	}
+	public string getCalreLioCoupon(){
+		return getTourBaksaCoupon();
 	}
 	public void setEventPackageAttr(int index, string type){
 		eventPackageAttr[index] = type;

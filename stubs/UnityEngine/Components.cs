@@ -17,9 +17,14 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Color[], byte[]> pixelSources = new System.Runtime.CompilerServices.ConditionalWeakTable<Color[], byte[]>();
 		byte[] data = new byte[0];
+		public TextureFormat format = TextureFormat.RGBA32;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
+		/// <summary>Pixels are not decoded: the array carries the image's bytes to SetPixels, so a copy keeps them.</summary>
+		public Color[] GetPixels() { var pixels = new Color[width * height]; pixelSources.Add(pixels, data); return pixels; }
+		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors) { byte[] source; if (pixelSources.TryGetValue(colors, out source)) data = source; }
 		/// <summary>Keeps the bytes; reads the size from a PNG header.</summary>
 		public bool LoadImage(byte[] bytes)
 		{

@@ -14,7 +14,7 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 		public void AddBinaryData(string fieldName, byte[] contents) { files[fieldName] = contents; }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { files[fieldName] = contents; }
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType = null) { files[fieldName] = contents; }
 		public Dictionary<string, string> headers { get { return new Dictionary<string, string>(); } }
 		public byte[] data { get { return System.Text.Encoding.UTF8.GetBytes(string.Join("&", fields.ConvertAll(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); } }
 	}

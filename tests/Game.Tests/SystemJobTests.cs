@@ -1,4 +1,7 @@
+using System.Reflection;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -32,6 +35,26 @@ namespace Game.Tests
 			Assert.InRange(fade.assignSprite.color.a, 0.3f, 0.8f);
 			Host.Run(0.8f);
 			Assert.True(fade == null);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S02_PersistentServicesStaySingleAcrossSceneLoads()
+		{
+			var first = Make<GameStateManager>("GameStateManager");
+			var second = Make<GameStateManager>("GameStateManager");
+			Host.Tick(0f);
+			Assert.True(second == null);
+			SceneManager.LoadScene("mainMapSelect");
+			Host.Tick(0f);
+			Assert.Equal("mainMapSelect", Host.CurrentScene);
+			Assert.False(first == null);
+			Assert.Same(first, Object.FindObjectOfType<GameStateManager>());
+
+			first.setHeartDayTicket(7);
+			var stored = (ObscuredInt)typeof(GameStateManager).GetField("heartDayTicket", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			Assert.NotEqual(7, (int)stored);
+			Assert.Equal(7, first.getHeartDayTicket());
 			AssertNoScriptErrors();
 		}
 	}
