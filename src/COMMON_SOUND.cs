@@ -1,0 +1,1 @@
+public enum COMMON_SOUND { GENERAL = 0 }

@@ -1,0 +1,1 @@
+public enum LanguageCode { EN, KO, ZS, ZT, JA }

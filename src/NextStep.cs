@@ -1,0 +1,4 @@
+public static class NextStep
+{
+	public const int TO_FRIEND = 1;
+}
