@@ -36,6 +36,8 @@ namespace UnityEngine
 		internal static float time, realtime, deltaTime, unscaledDeltaTime;
 		static bool inFrame;
 
+		/// <summary>The scene names in build order, for loads by index.</summary>
+		public static readonly List<string> BuildScenes = new List<string>();
 		public static void RegisterScene(string sceneName, Action builder) { sceneBuilders[sceneName] = builder; }
 		public static void RegisterPrefab(string path, Object asset) { prefabs[path] = asset; }
 		/// <summary>A GameObject that is an asset (a prefab): outside the scene, sent no messages; clone it with Instantiate.</summary>
@@ -46,7 +48,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in scene.ToArray()) MarkDestroyed(go);
 			scene.Clear(); startQueue.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
-			sceneBuilders.Clear(); prefabs.Clear(); Errors.Clear();
+			sceneBuilders.Clear(); BuildScenes.Clear(); prefabs.Clear(); Errors.Clear();
 			pendingScene = null; pendingOperation = null; CurrentScene = "";
 			frame = 0; time = realtime = deltaTime = 0f; Time.timeScale = 1f;
 			SceneLoaded = null;

@@ -56,6 +56,7 @@ namespace UnityEngine
 		public static void OpenURL(string url) { OpenedURLs.Add(url); Console.WriteLine("OpenURL " + url); }
 		public static void Quit() { QuitCalled = true; Console.WriteLine("Application.Quit"); }
 		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index < Host.BuildScenes.Count ? Host.BuildScenes[index] : index.ToString()); }
 		public static AsyncOperation LoadLevelAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name); }
 		public static void LoadLevelAdditive(string name) { SceneManagement.SceneManager.LoadScene(name); }
 	}
@@ -146,6 +147,9 @@ namespace UnityEngine
 		public bool MoveNext() { return keepWaiting; }
 		public void Reset() { }
 	}
+
+	public class UnityException : Exception { public UnityException() { } public UnityException(string message) : base(message) { } }
+	public class MissingReferenceException : Exception { public MissingReferenceException() { } public MissingReferenceException(string message) : base(message) { } }
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
