@@ -9,7 +9,7 @@ using System.Text;
 using System.Threading;
 using SimpleJSON;
 
-public static class GameServer
+public static partial class GameServer
 {
 	// The version gate, the notices and the attendance coupon, set by the player or a test.
 	public static string Version = "1.0.0";		// latest version: an older app is offered the update
@@ -245,6 +245,10 @@ public static class GameServer
 				reply["free_chip"] = m["free_chip"];
 				return reply;
 		}
+
+		JSONNode answer = AnswerPuzzle(request, f, m, reply) ?? AnswerMap(request, f, m, reply) ?? AnswerPlanet(request, f, m, reply)
+			?? AnswerPlanetLife(request, f, m, reply) ?? AnswerShop(request, f, m, reply) ?? AnswerFriends(request, f, m, reply);
+		if (answer != null) return answer;
 
 		// Any other request: its values are stored under the request name.
 		JSONObject values = new JSONObject();

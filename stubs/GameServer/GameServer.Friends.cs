@@ -1,0 +1,15 @@
+// Plain stand-in for the game's server: the requests of friends, messages and quests.
+using System.Collections.Generic;
+using SimpleJSON;
+
+public static partial class GameServer
+{
+	// Answers this area's requests; null for a request of another area.
+	static JSONNode AnswerFriends(string request, Dictionary<string, string> f, JSONObject m, JSONObject reply)
+	{
+		switch (request)
+		{
+		}
+		return null;
+	}
+}
