@@ -91,6 +91,8 @@ public class FacebookManager : MonoBehaviour
 		GameStateManager.instance.setFBProfileImageUrl(pictureURL);
 		GameStateManager.instance.setFBConnected();
 		callBack(step, "onFBLoggedin");
+		// A friend screen that asked for the login waits for its list.
+		if(step == NextStep.TO_FRIEND) CallFBFriendList(FriendListType.FLT_REGISTED);
 	}
 
 	private void callBack(int step, string method)
@@ -121,9 +123,40 @@ public class FacebookManager : MonoBehaviour
 		// completed by the Puzzle board issue (overtake boast)
 	}
 
+	/// <summary>
+	/// The player's Facebook friends who play (id → {name, picture}), for the friend screens that are
+	/// open; the rows take the game records (level, member number, cooldowns) that GameStateManager holds
+	/// from the server. Without a list the screens are told to log in.
+	/// </summary>
 	public void CallFBFriendList(FriendListType listType)
 	{
-		// completed by the Friends, messages and quests issue
+		FB.API("/me/friends?fields=id,name,picture&limit=5000", HttpMethod.GET, result => {
+			GameObject friend = GameObject.Find("Container_Friend");
+			GameObject ticket = GameObject.Find("PopUp_TicketFriends");
+			if(!string.IsNullOrEmpty(result.Error) || result.ResultList == null){
+				if(friend != null) friend.SendMessage("onFBNeedLogin");
+				if(ticket != null) ticket.SendMessage("onFBNeedLogin");
+				return;
+			}
+			Dictionary<string, string[]> friends = new Dictionary<string, string[]>();
+			foreach(object o in result.ResultList){
+				IDictionary<string, object> f = o as IDictionary<string, object>;
+				if(f == null) continue;
+				string pictureURL = string.Empty;
+				object picture, data, url;
+				if(f.TryGetValue("picture", out picture) && picture is IDictionary<string, object>
+				   && ((IDictionary<string, object>)picture).TryGetValue("data", out data) && data is IDictionary<string, object>
+				   && ((IDictionary<string, object>)data).TryGetValue("url", out url)){
+					pictureURL = url.ToString();
+				}
+				friends[f["id"].ToString()] = new string[]{ f["name"].ToString(), pictureURL };
+			}
+			if(friend != null){
+				friend.GetComponent<PopUpFriendController>().createFBFriendObject(friends);
+				friend.GetComponent<PopUpFriendController>().onFBFriendGetComplete();
+			}
+			if(ticket != null) ticket.GetComponent<PopUpFriendTicketController>().createFBFriendObject(friends);
+		});
 	}
 
 	public void CallFBInviteFriendList()
@@ -161,8 +194,31 @@ public class FacebookManager : MonoBehaviour
 		// completed by the Friends, messages and quests issue
 	}
 
+	/// <summary>
+	/// The request dialog asking the chosen friends for a ticket; once sent the server records it for the
+	/// map locked at the popup's lockLevel, the rows start their cooldown and the result popup opens.
+	/// </summary>
 	public void CallTicketRequestFBUI(List<string> fbIDs)
 	{
-		// completed by the Friends, messages and quests issue
+		isFBUIOpened = true;
+		FB.AppRequest(Language.Get("T_TICKETTOFRIEND"), OGActionType.ASKFOR, "ticket", fbIDs, "ticket", Language.Get("T_TICKETREQ"), result => {
+			isFBUIOpened = false;
+			GameObject popup = GameObject.Find("PopUp_TicketFriends");
+			if(popup == null) return;
+			PopUpFriendTicketController fc = popup.GetComponent<PopUpFriendTicketController>();
+			if(!string.IsNullOrEmpty(result.Error) || result.Cancelled){
+				fc.showTicketCompletePopUp(-14);
+				return;
+			}
+			List<string> memIDs = new List<string>();
+			Dictionary<string, string[]> friendStatus = GameStateManager.instance.getFriendStatus();
+			foreach(string fbID in result.To){
+				if(friendStatus.ContainsKey(fbID)) memIDs.Add(friendStatus[fbID][3]);
+			}
+			fc.friendKakaoID = string.Join(",", memIDs.ToArray());
+			popup.SendMessage("onSendTicketComplete");
+			fc.doneTicketRequestFBUI();
+			fc.showTicketCompletePopUp(14);
+		});
 	}
 }

@@ -79,6 +79,7 @@ public class PopUpFriendTicketController : MonoBehaviour {
 	{
 #if !UNITY_WEBGL
 		BTN_FBLogin.SetActive (false);
+		FriendRequestTable.gameObject.SetActive (true);
 #endif
 	}
 	

@@ -347,6 +347,8 @@ public class ServerDataManager : MonoBehaviour
 			int count = g.getTicketCount();
 			if(count < 3) g.setTicketGetInfo(count, "T_AD");
 			g.setTicketCount(count + 1);
+			// The third ticket turns the map's ticket bubble to "use".
+			if(count + 1 >= 3 && MapGUIControl.instance != null) MapGUIControl.instance.changePlanetTicketStatus();
 			if(PopUpTicketManager.instance != null){
 				PopUpTicketManager.instance.showTicketBoard();
 				PopUpTicketManager.instance.hideModal();
@@ -457,32 +459,61 @@ public class ServerDataManager : MonoBehaviour
 
 	public IEnumerator insertOvertakeReward(string puzzleLevel)
 	{
-		// reply handled by the World map issue
 		yield return post("insertOvertakeReward", null, "puzzle_level", puzzleLevel);
 	}
 
+	/// <summary>
+	/// Whether an ad may give a ticket now: the ticket popup's ad button is enabled, or shows the time left.
+	/// </summary>
 	public IEnumerator getADTicketReward()
 	{
-		// reply handled by the World map issue
-		yield return post("getADTicketReward", null);
+		JSONNode reply = null;
+		yield return post("getADTicketReward", r => reply = r);
+		if(reply == null || PopUpTicketManager.instance == null) yield break;
+
+		if(reply["remain_time"].AsInt <= 0){
+			PopUpTicketManager.instance.enableWatchAD();
+		}else{
+			PopUpTicketManager.instance.timeRemainWatchAD(reply["remain_time"].AsInt);
+		}
 	}
 
 	public IEnumerator useGetTicket()
 	{
-		// reply handled by the World map issue
-		yield return post("useGetTicket", null);
+		JSONNode reply = null;
+		yield return post("useGetTicket", r => reply = r);
+		openNextMap(reply);
 	}
 
 	public IEnumerator buyPuzzleUnlockTicketByCash(int puzzleLevel)
 	{
-		// reply handled by the World map issue
-		yield return post("buyPuzzleUnlockTicketByCash", null, "puzzle_level", puzzleLevel);
+		JSONNode reply = null;
+		yield return post("buyPuzzleUnlockTicketByCash", r => reply = r, "puzzle_level", puzzleLevel);
+		openNextMap(reply);
 	}
 
 	public IEnumerator useFreePassUnlock(int puzzleLevel)
 	{
-		// reply handled by the World map issue
-		yield return post("useFreePassUnlock", null, "puzzle_level", puzzleLevel);
+		JSONNode reply = null;
+		yield return post("useFreePassUnlock", r => reply = r, "puzzle_level", puzzleLevel);
+		openNextMap(reply);
+	}
+
+	// An unlock answered: the lock and the tickets are cleared (and the cash charged), then the ticket
+	// popup plays the unlock; a refused unlock only releases the popup.
+	private void openNextMap(JSONNode reply)
+	{
+		PopUpTicketManager popup = PopUpTicketManager.instance;
+		if(reply == null){
+			if(popup != null) popup.hideModal();
+			return;
+		}
+		GameStateManager g = GameStateManager.instance;
+		applyBalance(reply);
+		g.setMyPuzzleStatus(reply["puzzle_status"].AsInt);
+		g.setTicketCount(reply["ticket_count"].AsInt);
+		g.resetTicketGetInfo();
+		if(popup != null) popup.StartCoroutine(popup.closeTicketOwned());
 	}
 	#endregion
 
@@ -760,10 +791,19 @@ public class ServerDataManager : MonoBehaviour
 		yield return post("getFBNewFriendMakeStatus", null);
 	}
 
+	/// <summary>
+	/// Asks friends (member numbers, comma separated) for a ticket to open the map locked at lockLevel;
+	/// each friend's 24 h request cooldown starts.
+	/// </summary>
 	public IEnumerator requestFriendTicket(string friendMemID, int lockLevel)
 	{
-		// reply handled by the Friends, messages and quests issue
-		yield return post("requestFriendTicket", null, "friend_id", friendMemID, "lock_level", lockLevel);
+		JSONNode reply = null;
+		yield return post("requestFriendTicket", r => reply = r, "friend_id", friendMemID, "lock_level", lockLevel);
+		if(reply == null) yield break;
+
+		foreach(string id in friendMemID.Split(',')){
+			if(id != string.Empty) GameStateManager.instance.setFriendTicketStatus(id, 1);
+		}
 	}
 	#endregion
 }

@@ -61,6 +61,7 @@ namespace UnityEngine
 		public int renderQueue = 2000;
 		public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
 		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+		Material() { }
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; renderQueue = source.renderQueue; }
 		public void SetColor(string n, Color c) { if (n == "_Color") color = c; properties[n] = c; }

@@ -25,7 +25,7 @@ public class iTween : MonoBehaviour
 	bool local, started, dead, backward;
 	object from, to;
 	Quaternion startRot;
-	Vector3 amount;
+	Vector3 amount, moved;
 	System.Random shake;
 
 	public static Hashtable Hash(params object[] args)
@@ -112,7 +112,7 @@ public class iTween : MonoBehaviour
 				if (Easing.IsNumber(from) && Easing.IsNumber(to)) { from = Convert.ToSingle(from); to = Convert.ToSingle(to); }
 				break;
 			case "moveto": from = local ? tr.localPosition : tr.position; to = Vector("position", (Vector3)from); break;
-			case "moveby": local = false; from = tr.position; to = tr.position + tr.rotation * Vector("amount", Vector3.zero); break;
+			case "moveby": amount = Vector("amount", Vector3.zero); moved = Vector3.zero; break;
 			case "scaleto": from = tr.localScale; to = Vector("scale", tr.localScale); break;
 			case "scaleby": from = tr.localScale; to = Vector3.Scale(tr.localScale, Vector("amount", Vector3.one)); break;
 			case "punchscale": from = tr.localScale; amount = Vector("amount", Vector3.zero); break;
@@ -134,9 +134,13 @@ public class iTween : MonoBehaviour
 		{
 			case "valueto": Send("onupdate", Easing.Lerp(from, to, e)); break;
 			case "moveto":
-			case "moveby":
 				Vector3 v = Vector3.LerpUnclamped((Vector3)from, (Vector3)to, e);
 				if (local) tr.localPosition = v; else tr.position = v;
+				break;
+			case "moveby":
+				// Moved step by step along its own axes, as Translate does, so a moving parent carries it.
+				tr.localPosition += tr.localRotation * (amount * e - moved);
+				moved = amount * e;
 				break;
 			case "scaleto":
 			case "scaleby": tr.localScale = Vector3.LerpUnclamped((Vector3)from, (Vector3)to, e); break;
