@@ -188,6 +188,11 @@ public class ServerDataManager : MonoBehaviour
 			g.setFriendStatus(f["fb_id"].Value, new string[]{ level, f["send_diff"].AsInt.ToString(), f["req_diff"].AsInt.ToString(), memID });
 			g.setFriendTicketStatus(memID, f["ticket_diff"].AsInt);
 		}
+		// Friends already invited, by name as the invite list looks them up.
+		g.resetFriendInviteInfo();
+		for(int i = 0; i < r["invited"].Count; i++){
+			g.setFriendInviteInfo(r["invited"][i].Value, true);
+		}
 	}
 
 	#region Start and system
@@ -230,6 +235,8 @@ public class ServerDataManager : MonoBehaviour
 
 	public IEnumerator loginService(string memberNo, string gcmRegID)
 	{
+		// The stored id is decrypted with zero padding, which leaves the padding's zeros behind.
+		memberNo = memberNo.TrimEnd('\0');
 		GameStateManager.instance.setKakaoUserID(memberNo);
 		JSONNode reply = null;
 		yield return post("loginService", r => reply = r, "gcm_regid", gcmRegID, "app_version", AppConfig.AppVersion);

@@ -1,13 +1,623 @@
+using System;
+using System.IO;
 using System.Reflection;
 using CodeStage.AntiCheat.ObscuredTypes;
+using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
 	public class SystemJobTests : EngineTest
 	{
+		static GameStateManager G { get { return GameStateManager.instance; } }
+		static readonly string cachePath = Application.temporaryCachePath;
+
+		// The server stand-in and the scenes the start reaches, with the default answers and settings.
+		static void Serve()
+		{
+			Restore();
+			AppConfig.ServerURL = GameServer.Start();
+			Scenes.Register();
+		}
+
+		// The shared settings these tests change, back to their defaults for the next test.
+		static void Restore()
+		{
+			GameServer.Version = GameServer.MinVersion = "1.0.0";
+			GameServer.Maintenance = false;
+			GameServer.Notices.Clear();
+			GameServer.DailyCoupon = "";
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			Application.systemLanguage = SystemLanguage.English;
+			Application.temporaryCachePath = cachePath;
+			Language.SwitchLanguage(LanguageCode.EN);
+			FB.LogOut();
+			FB.DialogsCancelled = false;
+			FB.LocalUser.pictureUrl = "";
+			FGLEnhance.RewardedAdOutcome = FGLEnhance.RewardOutcome.Granted;
+		}
+
+		public override void Dispose()
+		{
+			Restore();
+			base.Dispose();
+		}
+
+		static void StartGame() { Serve(); Scenes.BuildManagers(); }
+
+		static LoadingManager Loading()
+		{
+			Scenes.BuildPostLoading();
+			Host.Run(0.2f);
+			return LoadingManager.instance;
+		}
+
+		// A new member registers and logs in, as the start button does; returns the member number.
+		static string LogIn()
+		{
+			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.registerJoyMember());
+			Host.Run(0.5f);
+			return G.getKakaoUserID();
+		}
+
+		// The map controller with what the popups of these jobs touch; its own Start belongs to the map.
+		static MapGUIControl Map(Transform root)
+		{
+			G.setCurrentScene("MAP");
+			return Scenes.Make<MapGUIControl>("MapGUIControl", root, m => {
+				m.enabled = false;
+				m.UniFlowGalleryObj.SetActive(false);
+				m.UniFlowGalleryObj.AddComponent<UniflowGallery>().mapModal = Scenes.Child(m, "mapModal");
+			});
+		}
+
+		static PopUpSettingController Settings(Transform root)
+		{
+			return Scenes.Make<PopUpSettingController>("Container_Setting", root, s => {
+				s.UI_CheckMusic = Scenes.Children(s, "UI_CheckMusic", 2);
+				s.UI_CheckSound = Scenes.Children(s, "UI_CheckSound", 2);
+				s.UI_CheckAlarm = Scenes.Children(s, "UI_CheckAlarm", 2);
+				s.UI_CheckKakaoAlarm = Scenes.Children(s, "UI_CheckKakaoAlarm", 2);
+			}, s => {
+				s.Popup_SettingConfirm = Scenes.Prefab<PopUpAlarmSetting>("Popup_SettingConfirm").gameObject;
+				s.LangWindowPrefab = Scenes.Prefab<PopUpLangaugeSelect>("PopUp_LangSelect", l => l.CHECK_LANGS = Scenes.Children(l, "CHECK_LANG", 5)).gameObject;
+			});
+		}
+
+		// A picture file the size of a PNG header (64x32), at an address long enough for the loaders.
+		static string Picture(string name)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "system-job-tests-pictures", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			Application.temporaryCachePath = Path.Combine(dir, "cache");
+			Directory.CreateDirectory(Application.temporaryCachePath);
+			byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 64, 0, 0, 0, 32 };
+			File.WriteAllBytes(Path.Combine(dir, name), png);
+			return new Uri(Path.Combine(dir, name)).AbsoluteUri;
+		}
+
+		[Fact]
+		public void S01_LogoFadesShowsTheCubeAndLoadsTheLoadingScene()
+		{
+			Serve();
+			Scenes.BuildFirstScene();
+			var logo = Object.FindObjectOfType<LogoManager>();
+			var store = GameStateManager.instance;
+			Host.Run(1.5f);
+			Assert.InRange(logo.BG_Logo.alpha, 0.1f, 0.79f);
+			Assert.False(logo.LogoCubeBG.activeSelf);
+			Host.Run(0.4f);
+			Assert.True(logo.LogoCubeBG.activeSelf);
+			Host.Run(1.3f);
+			Assert.Equal("postLoading", Host.CurrentScene);
+			Assert.True(logo == null);
+			Assert.False(LoadingManager.instance == null);
+			Assert.Same(store, GameStateManager.instance);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S02_PersistentServicesStaySingleAcrossSceneLoads()
+		{
+			StartGame();
+			Host.Tick(0f);
+			Component[] first = { G, SceneCallManager.instance, ServerDataManager.instance, FacebookManager.instance,
+				SoundManager.instance, LevelMusicManager.instance, FGLManager.instance };
+			Scenes.BuildManagers();
+			Host.Tick(0f);
+			SceneManager.LoadScene("mainMapSelect");
+			Host.Tick(0f);
+			Assert.Equal("mainMapSelect", Host.CurrentScene);
+			foreach (Component c in first)
+			{
+				Assert.False(c == null);
+				Assert.Same(c, Assert.Single(Object.FindObjectsOfType(c.GetType())));
+			}
+			Assert.StartsWith("local-gcm-", SceneCallManager.instance.GCM_REGID);
+			Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+			Assert.False(Screen.autorotateToPortrait);
+
+			G.setHeartDayTicket(7);
+			var stored = (ObscuredInt)typeof(GameStateManager).GetField("heartDayTicket", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			Assert.NotEqual(7, (int)stored);
+			Assert.Equal(7, G.getHeartDayTicket());
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S03_LanguageFromTheDeviceThenChangedInSettings()
+		{
+			StartGame();
+			Application.systemLanguage = SystemLanguage.Japanese;
+			var loading = Loading();
+			Assert.Equal(4, G.getLang());
+			Assert.Equal("ゲームスタート", loading.LB_Restart.text);
+			Assert.True(loading.GameLogo[1].activeSelf && !loading.GameLogo[0].activeSelf);
+
+			LogIn();
+			var settings = Settings(Scenes.UIRoot());
+			Host.Tick(0f);
+			settings.openLangSelect();
+			Host.Tick(0f);
+			var select = Object.FindObjectOfType<PopUpLangaugeSelect>();
+			Assert.True(select.CHECK_LANGS[4].activeSelf);
+			select.changeLangauge(1);
+			Assert.Equal("한국어", settings.LB_LangSelected.text);
+			Host.Run(0.2f);
+			Assert.Equal("postLoading", Host.CurrentScene);
+			Assert.Equal(1, G.getLang());
+			Assert.Equal("게임 시작", LoadingManager.instance.LB_Restart.text);
+			Assert.True(LoadingManager.instance.GameLogo[0].activeSelf);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S04_MaintenanceAndUpdateGateTheLoadingScreen()
+		{
+			StartGame();
+			GameServer.Maintenance = true;
+			GameServer.WorkTime = "10:00|12:00";
+			Loading();
+			Host.Run(0.5f);
+			var maintenance = Object.FindObjectOfType<PopUpMaintenance>();
+			Assert.Equal("10:00 ~ 12:00", maintenance.LB_Time.text);
+			Assert.Contains("12:00", maintenance.LB_Content.text);
+			Application.QuitCalled = false;
+			maintenance.closeAlarmDialog();
+			Host.Run(0.5f);
+			Assert.True(Application.QuitCalled);
+
+			GameServer.Maintenance = false;
+			GameServer.Version = "1.1.0";
+			GameServer.Notices.Add(new[] { "http://example.com/notice.png", "" });
+			SceneManager.LoadScene("postLoading");
+			Host.Run(0.7f);
+			var update = Object.FindObjectOfType<PopUpGameUpdate>();
+			Assert.Equal(GameServer.StoreURL, update.openStoreURL);
+			Assert.Equal(Language.Get("T_UPDATEDESC"), update.LB_Desc.text);
+			Assert.Empty(G.getNoticeRecords());
+			update.cancelUpdate();
+			Host.Run(1.1f);
+			Assert.Single(G.getNoticeRecords());
+			Assert.True(update == null);
+
+			GameServer.MinVersion = "1.1.0";
+			SceneManager.LoadScene("postLoading");
+			Host.Run(0.7f);
+			update = Object.FindObjectOfType<PopUpGameUpdate>();
+			Assert.Null(update.LB_Cancel);
+			update.closeAlarmDialog();
+			Host.Run(0.3f);
+			Assert.Equal(GameServer.StoreURL, Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S05_TermsAndPrivacyBoxesLinksAndAgreement()
+		{
+			StartGame();
+			var loading = Loading();
+			loading.checkTerms();
+			loading.checkPrivacy();
+			Assert.True(loading.UI_CheckTerms.activeSelf && loading.UI_CheckPrivacy.activeSelf);
+			loading.checkTerms();
+			Assert.False(loading.UI_CheckTerms.activeSelf);
+			loading.openTermsURL();
+			Assert.EndsWith("termsofuse.html", Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
+			loading.openPrivacyURL();
+			Assert.EndsWith("privacypolicy.html", Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
+			loading.openGameAgree();
+			Host.Run(0.4f);
+			Transform agree = GameObject.Find("UI Root").transform.Find("PopUp_GameAgree(Clone)");
+			Assert.Equal(Vector3.one, agree.localScale);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S06_FacebookLoginAndLogoutOnTheLoadingScreen()
+		{
+			StartGame();
+			var loading = Loading();
+			FB.DialogsCancelled = true;
+			loading.callFBLogin();
+			Host.Run(0.2f);
+			Assert.Equal("Login", loading.LB_Login.text);
+			Assert.False(FB.IsLoggedIn);
+
+			FB.DialogsCancelled = false;
+			loading.callFBLogin();
+			Host.Run(0.2f);
+			Assert.Equal("Logout", loading.LB_Login.text);
+			Assert.True(loading.FBLoginCollider.enabled);
+			Assert.False(loading.UIProcessing.activeSelf);
+			Assert.Equal(FB.LocalUser.id, G.getFBUserID());
+			Assert.Equal(FB.LocalUser.name, G.getFBName());
+			Assert.Equal(100, G.getFBConnected());
+
+			loading.callFBLogin();
+			Host.Run(0.2f);
+			Assert.Equal("Login", loading.LB_Login.text);
+			Assert.Equal("-", G.getFBUserID());
+			Assert.Equal(-1, G.getFBConnected());
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S07_NewAndReturningMemberLogInAndReachTheMap()
+		{
+			StartGame();
+			Loading().checkStartGame();
+			Host.Run(0.5f);
+			Assert.Equal("mainMapSelect", Host.CurrentScene);
+			string no = G.getKakaoUserID();
+			Assert.Equal(17, no.Length);
+			Assert.Equal(no, SecurityUtility.DecryptData(G.getJoyMemberID()).TrimEnd('\0'));
+			Assert.Equal(SceneCallManager.instance.GCM_REGID, GameServer.Member(no)["gcm_regid"].Value);
+			Assert.Equal(5, G.getHeartNowCount());
+			Assert.Equal(10, G.getMyPlanetSector());
+
+			GameServer.Member(no)["coin"] = "500";
+			GameServer.Member(no)["puzzle_level"] = "7";
+			GameServer.Member(no)["daily_count"] = "3";
+			SceneManager.LoadScene("postLoading");
+			Host.Run(0.2f);
+			LoadingManager.instance.checkStartGame();
+			Host.Run(0.5f);
+			Assert.Equal("mainMapSelect", Host.CurrentScene);
+			Assert.Equal(no, G.getKakaoUserID());
+			Assert.Equal(500, G.getCoin());
+			Assert.Equal(7, G.getMyPuzzleLevel());
+			Assert.Equal(3, G.getDailyCheckCount());
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S07_LoginTheServerRefusesOpensNoConnectionAndRestartsTheLoadingScene()
+		{
+			StartGame();
+			G.setJoyMemberID(SecurityUtility.EncryptData("99999999999999999"));
+			var loading = Loading();
+			loading.checkStartGame();
+			Host.Run(0.7f);
+			var noConnect = GameObject.Find("UI Root/UI_NoConnect").GetComponent<PopUpCommon>();
+			Assert.Equal(Language.Get("POPUP_100"), noConnect.LB_Desc.text);
+			Assert.False(loading.gameStart.activeSelf);
+			noConnect.closePopUp();
+			Host.Run(0.3f);
+			Assert.Equal("postLoading", Host.CurrentScene);
+			Assert.True(loading == null);
+			Assert.True(LoadingManager.instance.gameStart.activeSelf);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S08_NoticesShowOneAfterAnotherThenTheMapOpens()
+		{
+			StartGame();
+			string first = Picture("notice1.png"), second = Picture("notice2.png");
+			GameServer.Notices.Add(new[] { first, "http://example.com/event" });
+			GameServer.Notices.Add(new[] { second, "" });
+			Loading();
+			Assert.Equal(2, G.getNoticeRecords().Count);
+			var map = Map(Scenes.UIRoot());
+			map.Popup_Notice = Scenes.Prefab<PopupNoticeManager>("PopUp_Notice", n =>
+				n.NoticeImg = Scenes.Child(n, "NoticeImg").AddComponent<UITexture>().gameObject.AddComponent<WWWUINotice>()).gameObject;
+
+			map.showPopupNotice(0);
+			Host.Run(0.5f);
+			var notice = Object.FindObjectOfType<PopupNoticeManager>();
+			Assert.Equal(64, notice.NoticeImg.GetComponent<UITexture>().mainTexture.width);
+			Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "notice1.png")));
+			notice.openNoticeURL();
+			Assert.Equal("http://example.com/event", Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
+			notice.checkNoShow();
+			notice.closeWindow();
+			Host.Run(1.6f);
+			Assert.True(notice == null);
+			notice = Object.FindObjectOfType<PopupNoticeManager>();
+			Assert.Equal(second, notice.NoticeImg.url);
+			notice.closeWindow();
+			Host.Run(0.2f);
+			Assert.Empty(G.getNoticeRecords());
+			Assert.True(map.Container_Guage.activeSelf);
+			Assert.False(map.Container_Modal.activeSelf);
+
+			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.getGameNoticeData());
+			Host.Run(0.2f);
+			Assert.Empty(G.getNoticeRecords());
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S09_DailyCheckStampsTodaysRewardAndShowsTheCoupon()
+		{
+			StartGame();
+			string no = LogIn();
+			GameServer.DailyCoupon = "CPN-7";
+			var map = Map(Scenes.UIRoot());
+			map.DailyCheckWindowPrefab = Scenes.Prefab<PopUpDailyCheckController>("Container_DailyCheck", d => {
+				d.Reward_Stamp = Scenes.Children(d, "Reward_Stamp", 10);
+				d.Stamp_BG = Scenes.Children(d, "Stamp_BG", 10);
+				foreach (GameObject o in d.Reward_Stamp) o.SetActive(false);
+				d.BG_CouponNo.SetActive(false);
+				d.BTN_Close.AddComponent<BoxCollider>();
+				d.PopUpRewardComplete = Scenes.Prefab<PopUpCheckComplete>("Popup_DailyReward", c => {
+					c.UI_Reward = Scenes.Children(c, "UI_Reward", 10);
+					foreach (GameObject o in c.UI_Reward) o.SetActive(false);
+				}).gameObject;
+			}).gameObject;
+
+			map.StartCoroutine(map.showPopupDailyCheck());
+			Host.Run(2f);
+			var daily = GameObject.Find("Container_DailyCheck").GetComponent<PopUpDailyCheckController>();
+			Assert.Equal("Y", G.getDailyCheckToday());
+			Assert.Equal(1, G.getDailyCheckCount());
+			Assert.Equal(1, G.getMyPuzzleItem(1));
+			Assert.Equal(1, GameServer.Member(no)["daily_count"].AsInt);
+			Assert.True(daily.Reward_Stamp[0].activeSelf);
+			Assert.Equal("CPN-7", daily.LB_CouponNo.text);
+			var reward = GameObject.Find("Popup_DailyReward").GetComponent<PopUpCheckComplete>();
+			Assert.True(reward.UI_Reward[0].activeSelf);
+			Assert.False(daily.BTN_Close.GetComponent<BoxCollider>().enabled);
+
+			reward.closePopUp();
+			Assert.True(daily.BTN_Close.GetComponent<BoxCollider>().enabled);
+			daily.closeWindow();
+			Host.Run(1f);
+			Assert.True(daily == null);
+			Assert.True(map.Container_Guage.activeSelf);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S11_SettingsTogglesLogoutAndWithdrawal()
+		{
+			StartGame();
+			string no = LogIn();
+			FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
+			var settings = Settings(Scenes.UIRoot());
+			Host.Tick(0f);
+			Assert.Equal("Logout", settings.LB_Logout.text);
+			Assert.Equal("User No. : " + no, settings.LB_KakaoUserNo.text.TrimEnd('\0'));
+			Assert.True(settings.UI_CheckMusic[0].activeSelf);
+
+			settings.setMusicOption(0);
+			Assert.Equal(0, G.getSettingMusic());
+			Assert.Equal(0f, LevelMusicManager.instance.GetComponent<AudioSource>().volume);
+			settings.setKakaoAlarmOption(0);
+			Assert.True(settings.UI_CheckKakaoAlarm[1].activeSelf);
+			settings.setPushAlarmOption(0);
+			Host.Run(0.1f);
+			Assert.Equal(0, GameServer.Member(no)["push_yn"].AsInt);
+
+			settings.ShowConfirmPopUp(1);
+			Host.Run(0.3f);
+			var confirm = GameObject.Find("Popup_SettingConfrim").GetComponent<PopUpAlarmSetting>();
+			Assert.Equal(Language.Get("SETTING_LOGOUT"), confirm.LB_Desc.text);
+			confirm.LogoutWithdrawalGame();
+			Host.Run(0.7f);
+			Assert.False(FB.IsLoggedIn);
+			Assert.Equal("Login", settings.LB_Logout.text);
+			Assert.Equal("-", G.getFBUserID());
+
+			settings.ShowConfirmPopUp(-100);
+			Host.Run(0.3f);
+			GameObject.Find("Popup_SettingConfrim").GetComponent<PopUpAlarmSetting>().LogoutWithdrawalGame();
+			Host.Run(0.5f);
+			Assert.Null(GameServer.Member(no));
+			Assert.Equal("-", G.getJoyMemberID());
+			Assert.Equal("postLoading", Host.CurrentScene);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S12_HowToPlayPagesWrapAndCloseBackToTheMap()
+		{
+			StartGame();
+			var map = Map(Scenes.UIRoot());
+			map.Popup_HowToPlay = Scenes.Prefab<PopUpHowToPlay>("PopUpHowToPlay", h => {
+				h.LB_TitleSection = Scenes.Children<UILabel>(h, "LB_TitleSection", 17);
+				h.LB_TitlePage = Scenes.Children<UILabel>(h, "LB_TitlePage", 17);
+				h.LB_PageDesc = Scenes.Children<UILabel>(h, "LB_PageDesc", 25);
+				h.PageObjects = Scenes.Children(h, "Page", 17);
+			}).gameObject;
+			map.openPopUpHowToPlay();
+			Host.Tick(0f);
+			var help = GameObject.Find("PopUPHowToPlay").GetComponent<PopUpHowToPlay>();
+			Assert.Equal("1/17", help.LB_PageNo.text);
+			Assert.Equal(Language.Get("T_HOWTOTITLE_0"), help.LB_TitlePage[0].text);
+			Assert.True(help.PageObjects[0].activeSelf && !help.PageObjects[1].activeSelf);
+			Assert.True(map.Container_Modal.activeSelf);
+			help.toNext();
+			Assert.Equal("2/17", help.LB_PageNo.text);
+			help.toPrev();
+			help.toPrev();
+			Assert.Equal("17/17", help.LB_PageNo.text);
+			Assert.True(help.PageObjects[16].activeSelf && !help.PageObjects[0].activeSelf);
+			help.closePopUp();
+			Host.Run(1.6f);
+			Assert.True(help == null);
+			Assert.False(map.Container_Modal.activeSelf);
+			Assert.True(map.Container_Guage.activeSelf);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S13_ResumeChecksTheConnectionAndALostOneOffersARestart()
+		{
+			StartGame();
+			var root = Scenes.UIRoot();
+			new GameObject("prefab_UniflowGallery");
+			G.setCurrentScene("MAP");
+			Host.Broadcast("OnApplicationPause", false);
+			Host.Tick(0f);
+			Assert.NotNull(GameObject.Find("UI_NetworkCheck"));
+			Host.Run(0.7f);
+			Assert.Null(GameObject.Find("UI_NetworkCheck"));
+
+			Application.internetReachability = NetworkReachability.NotReachable;
+			Host.Broadcast("OnApplicationPause", false);
+			Host.Run(1.6f);
+			GameObject noConnect = GameObject.Find("UI_NoConnect");
+			Assert.Equal("UI_NetworkCheck", noConnect.transform.parent.name);
+
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			noConnect.GetComponent<PopUpCommon>().closePopUp();
+			Host.Run(0.3f);
+			Assert.Equal("postLoading", Host.CurrentScene);
+			Assert.False(root.gameObject.activeSelf);
+			Assert.False(LoadingManager.instance == null);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S14_SceneChangesBehindTheLoadingOverlay()
+		{
+			StartGame();
+			var scenes = SceneCallManager.instance;
+			var root = Scenes.UIRoot();
+			var gallery = new GameObject("prefab_UniflowGallery");
+			G.setCurrentScene("MAP");
+			scenes.StartCoroutine(scenes.showLoadingGUI());
+			Host.Tick(0f);
+			Assert.NotNull(GameObject.Find("loadingGUI"));
+			Assert.Equal(0.1f, root.GetComponent<UIPanel>().alpha, 3);
+			scenes.StartCoroutine(scenes.LoadALevel("myPlanet"));
+			Assert.False(gallery.activeSelf || root.gameObject.activeSelf);
+			Host.Tick(0f);
+			Assert.Equal("myPlanet", Host.CurrentScene);
+			Assert.Null(GameObject.Find("loadingGUI"));
+
+			G.setCurrentScene("PLANET");
+			scenes.StartCoroutine(scenes.LoadALevelAdditive("postLoading"));
+			Host.Tick(0f);
+			Assert.Equal("myPlanet", Host.CurrentScene);
+			Assert.NotNull(GameObject.Find("loadingGUI(Clone)"));
+			Host.Run(0.2f);
+			Assert.Equal("postLoading", Host.CurrentScene);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S15_RewardedAdsGrantHeartTicketChipOrOpenTheFailedPopup()
+		{
+			StartGame();
+			string no = LogIn();
+			var map = Map(Scenes.UIRoot());
+			map.Popup_ADReward = Scenes.Prefab<PopUpCommon>("PopupADReward").gameObject;
+			GameServer.Member(no)["heart_count"] = "3";
+			G.setHeartNowCount(3);
+			var ads = FGLManager.instance;
+			foreach (int adType in new[] { 1, 2, 4 }) ads.StartCoroutine(ads.ShowRewardedAd(adType));
+			Host.Run(0.3f);
+			Assert.Equal(4, G.getHeartNowCount());
+			Assert.Equal(1, G.getAdHeartCount());
+			Assert.Equal(1, G.getTicketCount());
+			Assert.Equal("T_AD", G.getTicketGetInfo()[0]);
+			Assert.Equal(1, G.getCasinoFreeChip());
+			Assert.Equal(1, G.getCasinoChipCount());
+			var record = GameServer.Member(no);
+			Assert.Equal(new[] { 4, 1, 1 }, new[] { record["heart_count"].AsInt, record["ticket_count"].AsInt, record["free_chip"].AsInt });
+
+			FGLEnhance.RewardedAdOutcome = FGLEnhance.RewardOutcome.Declined;
+			ads.StartCoroutine(ads.ShowRewardedAd(1));
+			Host.Run(0.1f);
+			var failed = GameObject.Find("PopupADReward").GetComponent<PopUpCommon>();
+			Assert.Equal(Language.Get("POPUP_810"), failed.LB_Desc.text);
+			Assert.True(map.Container_Modal.activeSelf);
+			Assert.Equal(4, G.getHeartNowCount());
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S16_RemotePictureIsShownThenLoadedFromTheCache()
+		{
+			StartGame();
+			string url = Picture("profile.png");
+			FB.LocalUser.pictureUrl = url;
+			FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
+			var first = new GameObject("MyPicture", typeof(UITexture), typeof(WWWUITexture));
+			Host.Run(0.1f);
+			Assert.Equal(64, first.GetComponent<UITexture>().mainTexture.width);
+			Assert.Equal(100, first.GetComponent<UITexture>().width);
+			string cached = Path.Combine(Application.temporaryCachePath, "profile.png");
+			Assert.True(File.Exists(cached));
+
+			File.Delete(new Uri(url).LocalPath);
+			var second = new GameObject("MyPicture2", typeof(UITexture), typeof(WWWUITexture));
+			Host.Tick(0f);
+			Assert.Equal(64, second.GetComponent<UITexture>().mainTexture.width);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S17_GuestFinishReturnsToTheLoadingScene()
+		{
+			StartGame();
+			var root = Scenes.UIRoot();
+			new GameObject("Main Camera");
+			G.setCurrentScene("PUZZLE");
+			var puzzle = Scenes.Make<PuzzleGUIControl>("PuzzleGUIControl", root, p => {
+				p.enabled = false;
+				p.PopUp_GuestFinish = Scenes.Prefab<PopUpGuestFinish>("PopUp_GuestFinish", f => f.UI_Finish = Scenes.Children(f, "UI_Finish", 2)).gameObject;
+			});
+			puzzle.showGuestFinishPopup(0);
+			Host.Tick(0f);
+			var finish = Object.FindObjectOfType<PopUpGuestFinish>();
+			Assert.Equal(Language.Get("MSG_GUESTFAIL"), finish.LB_Desc.text);
+			Assert.True(finish.UI_Finish[1].activeSelf && !finish.UI_Finish[0].activeSelf);
+			finish.cancelToLoadingScence();
+			Host.Run(0.2f);
+			Assert.Equal("postLoading", Host.CurrentScene);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S18_MessageConfirmShowsTheFriendAndReleasesTheFriendWindow()
+		{
+			StartGame();
+			var friends = Scenes.Make<PopUpFriendController>("Container_Friend", Scenes.UIRoot(), f => {
+				f.enabled = false;
+				f.BTN_Close.AddComponent<BoxCollider>();
+				f.PopUpKakaoConfirm = Scenes.Prefab<PopUpKakaoConfirm>("Popup_FriendConfirm").gameObject;
+			});
+			friends.showKakaoConfirmPopUp(2, "Amy");
+			Host.Tick(0f);
+			var confirm = GameObject.Find("Popup_FriendCofirm").GetComponent<PopUpKakaoConfirm>();
+			Assert.Equal(Language.Get("MSG_HEARTSEND_KAKAO").Replace("{x}", "Amy"), confirm.LB_Main.text);
+			Assert.Equal(Language.Get("T_SEND"), confirm.LB_Confirm.text);
+			Assert.False(friends.BTN_Close.GetComponent<BoxCollider>().enabled);
+			confirm.closePopUp();
+			Host.Run(0.3f);
+			Assert.True(confirm == null);
+			Assert.True(friends.BTN_Close.GetComponent<BoxCollider>().enabled);
+			Assert.False(friends.Popup_Modal.activeSelf);
+			AssertNoScriptErrors();
+		}
+
 		[Fact]
 		public void S19_AnimateBlinkingShowsAndHidesOnItsDurations()
 		{
@@ -35,26 +645,6 @@ namespace Game.Tests
 			Assert.InRange(fade.assignSprite.color.a, 0.3f, 0.8f);
 			Host.Run(0.8f);
 			Assert.True(fade == null);
-			AssertNoScriptErrors();
-		}
-
-		[Fact]
-		public void S02_PersistentServicesStaySingleAcrossSceneLoads()
-		{
-			var first = Make<GameStateManager>("GameStateManager");
-			var second = Make<GameStateManager>("GameStateManager");
-			Host.Tick(0f);
-			Assert.True(second == null);
-			SceneManager.LoadScene("mainMapSelect");
-			Host.Tick(0f);
-			Assert.Equal("mainMapSelect", Host.CurrentScene);
-			Assert.False(first == null);
-			Assert.Same(first, Object.FindObjectOfType<GameStateManager>());
-
-			first.setHeartDayTicket(7);
-			var stored = (ObscuredInt)typeof(GameStateManager).GetField("heartDayTicket", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-			Assert.NotEqual(7, (int)stored);
-			Assert.Equal(7, first.getHeartDayTicket());
 			AssertNoScriptErrors();
 		}
 	}

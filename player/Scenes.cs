@@ -1,0 +1,117 @@
+// The scenes' part that Unity's scene and prefab files hold: the objects of the first scene, the
+// "postLoading" scene and the prefabs they open, each with its serialized fields set.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static class Scenes
+{
+	// The scenes the start reaches. The map scene belongs to another part: its load is only printed.
+	public static void Register()
+	{
+		Host.RegisterScene("postLoading", BuildPostLoading);
+		Host.RegisterScene("mainMapSelect", () => { });
+	}
+
+	// The first scene: the persistent managers, then the logo.
+	public static void BuildFirstScene()
+	{
+		BuildManagers();
+		Make<LogoManager>("LogoManager", UIRoot(), l => l.LogoCubeBG.SetActive(false));
+	}
+
+	public static void BuildManagers()
+	{
+		Make<GameStateManager>("GameStateManager");
+		Make<SceneCallManager>("SceneCallManager", null, null, s => {
+			s.loadingGUI = Prefab<SceneResumeManager>("loadingGUI", r => r.UI_NetworkCheck.SetActive(false)).gameObject;
+			s.popupNoConnect = Prefab<PopUpCommon>("PopUp_NoConnect").gameObject;
+		});
+		Make<ServerDataManager>("ServerDataManager");
+		Make<FacebookManager>("FacebookManager");
+		Make<SoundManager>("SoundManager");
+		Make<LevelMusicManager>("LevelMusicManager");
+		Make<FGLManager>("FGLManager");
+		Make<GPaymnetManager>("GPaymnetManager");
+	}
+
+	// The loading screen: LoadingManager with its labels, buttons, logos and popups.
+	public static void BuildPostLoading()
+	{
+		Make<LoadingManager>("LoadingManager", UIRoot(), l => {
+			l.GameLogo = Children(l, "GameLogo", 2);
+			l.UI_CheckTerms.SetActive(false);
+			l.UI_CheckPrivacy.SetActive(false);
+			l.UIProcessing.SetActive(false);
+		}, l => {
+			l.popupGameUpdate = Prefab<PopUpGameUpdate>("PopUp_GameUpdate", p => p.LB_Cancel = null).gameObject;
+			l.popupGameUpdateYN = Prefab<PopUpGameUpdate>("PopUp_GameUpdateYN").gameObject;
+			l.popupSystemMaintenance = Prefab<PopUpMaintenance>("PopUp_Maintenance").gameObject;
+			l.popupGameAgree = Host.NewPrefab("PopUp_GameAgree");
+		});
+	}
+
+	public static Transform UIRoot()
+	{
+		return new GameObject("UI Root", typeof(UIPanel)).transform;
+	}
+
+	// A scene object: the component on a new object, its prefab fields set, its other unset fields filled
+	// with child objects named after them, then setup, then the object is activated (Awake, OnEnable).
+	public static T Make<T>(string name, Transform parent = null, Action<T> setup = null, Action<T> prefabs = null) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		if (parent != null) go.transform.SetParent(parent, false);
+		T c = go.AddComponent<T>();
+		if (prefabs != null) prefabs(c);
+		Fill(c);
+		if (setup != null) setup(c);
+		go.SetActive(true);
+		return c;
+	}
+
+	// A prefab: the same, kept outside the scene until it is instantiated.
+	public static T Prefab<T>(string name, Action<T> setup = null) where T : Component
+	{
+		T c = Host.NewPrefab(name).AddComponent<T>();
+		Fill(c);
+		if (setup != null) setup(c);
+		return c;
+	}
+
+	public static GameObject[] Children(Component parent, string name, int count)
+	{
+		GameObject[] list = new GameObject[count];
+		for (int i = 0; i < count; i++) list[i] = Child(parent, name + i);
+		return list;
+	}
+
+	public static T[] Children<T>(Component parent, string name, int count) where T : Component
+	{
+		T[] list = new T[count];
+		for (int i = 0; i < count; i++) list[i] = Child(parent, name + i).AddComponent<T>();
+		return list;
+	}
+
+	public static GameObject Child(Component parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	// Unset GameObject, Transform and engine or package component fields get a child of that name.
+	static void Fill(Component c)
+	{
+		for (Type t = c.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.GetValue(c) != null) continue;
+				if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(c, f.Name));
+				else if (f.FieldType == typeof(Transform)) f.SetValue(c, Child(c, f.Name).transform);
+				else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.FieldType.Assembly != c.GetType().Assembly)
+					f.SetValue(c, Child(c, f.Name).AddComponent(f.FieldType));
+			}
+	}
+}
