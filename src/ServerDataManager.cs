@@ -489,32 +489,95 @@ public class ServerDataManager : MonoBehaviour
 	#region Planet building
 	public IEnumerator getPlanetTileData(int from)
 	{
-		// reply handled by the Planet building issue
-		yield return post("getPlanetTileData", null, "from", from);
+		JSONNode reply = null;
+		yield return post("getPlanetTileData", r => reply = r, "from", from);
+		if(reply == null) yield break;
+
+		GameStateManager.instance.setTileData(reply["tile_data"].Value);
+		if(BackgroundManager.instance != null) BackgroundManager.instance.assignTileObjects();
 	}
 
 	public IEnumerator getFriendMemberInfoData(string friendMemID)
 	{
-		// reply handled by the Planet building issue
-		yield return post("getFriendMemberInfoData", null, "friend_id", friendMemID);
+		JSONNode reply = null;
+		yield return post("getFriendMemberInfoData", r => reply = r, "friend_id", friendMemID);
+		if(reply == null) yield break;
+
+		// {puzzle level, planet sectors, today's helps by this player}
+		int helpCount = reply["help_count"].AsInt;
+		GameStateManager.instance.setFriendMemberInfo(new int[]{ reply["puzzle_level"].AsInt, reply["planet_sector"].AsInt, helpCount });
+
+		PlanetGUIControl gui = PlanetGUIControl.instance;
+		gui.friendHelpCount = helpCount;
+		gui.LB_FriendPuzzleNo.text = reply["puzzle_level"].AsInt.ToString();
+		gui.LB_FriendHelp.text = helpCount.ToString();
+
+		BackgroundManager background = BackgroundManager.instance;
+		background.friendItem = reply["my_bg"].Value;
+		if(background.friendItem != string.Empty) background.assignShopBGObjects(true);
+		background.assignLimitTileObjects();
+		background.assignFriendTileObjects(reply["tile_data"].Value);
+
+		LandmarkManager.instance.assignDefaultObjects();
+		// Three helps today: no help buttons, and the done state shows at once.
+		if(helpCount >= 3){
+			LandmarkManager.instance.fromLoadingHelpCheck = true;
+			gui.setFriendHelpInfo(true);
+		}
+		LandmarkManager.instance.assignLandmark(reply["landmark_data"].Value);
+
+		// The friend's residents walk the friend's path, with the friend's pets.
+		GameObject movePath = GameObject.Find("CharacterMovePath");
+		if(movePath != null) movePath.GetComponent<CharacterMovePath>().makeHOTPath();
+		GameObject characters = GameObject.Find("CharacterManager");
+		if(characters != null){
+			characters.GetComponent<CharacterManager>().initCharacters();
+			if(reply["my_pet"].Value != string.Empty) characters.GetComponent<CharacterManager>().spawnFriendPet(reply["my_pet"].Value, 1);
+			if(reply["my_pet2"].Value != string.Empty) characters.GetComponent<CharacterManager>().spawnFriendPet(reply["my_pet2"].Value, 2);
+		}
 	}
 
 	public IEnumerator getMemberGemReset()
 	{
-		// reply handled by the Planet building issue
-		yield return post("getMemberGemReset", null);
+		JSONNode reply = null;
+		yield return post("getMemberGemReset", r => reply = r);
+		if(reply == null) yield break;
+
+		GameStateManager g = GameStateManager.instance;
+		for(int i = 0; i < reply["gem_get_count"].Count && i < 7; i++){
+			g.setGemGetCount(i, reply["gem_get_count"][i].AsInt);
+			g.setGemGetTimeDiff(i, reply["gem_get_timediff"][i].AsInt);
+		}
+
+		// The own planet's landmark layer: the stored data, fetched again after any change (mode 0).
+		if(g.getLandmarkDataAssignMode() == 0){
+			g.setLandmarkData(reply["landmark_data"].Value);
+			g.setLandmarkDataAssignMode(1);
+		}
+		if(LandmarkManager.instance != null) LandmarkManager.instance.assignLandmark(g.getLandmarkData());
 	}
 
 	public IEnumerator getMemberMileage()
 	{
-		// reply handled by the Planet building issue
-		yield return post("getMemberMileage", null);
+		JSONNode reply = null;
+		yield return post("getMemberMileage", r => reply = r);
+		if(reply == null) yield break;
+
+		GameStateManager.instance.setMileage(reply["mileage"].AsInt);
+		GameStateManager.instance.setMileageAssign(1);
+		if(PlanetGUIControl.instance != null) PlanetGUIControl.instance.setMileageGauge(0);
 	}
 
 	public IEnumerator initMemberMileage()
 	{
-		// reply handled by the Planet building issue
-		yield return post("initMemberMileage", null);
+		JSONNode reply = null;
+		yield return post("initMemberMileage", r => reply = r);
+		if(reply == null) yield break;
+
+		// The full gauge is paid out; the reward popup follows.
+		applyBalance(reply);
+		GameStateManager.instance.setMileage(reply["mileage"].AsInt);
+		PlanetGUIControl.instance.resetMileageGauge();
 	}
 
 	public IEnumerator updateMemberMileage(int lmKey, int mileage, int coin)
@@ -546,50 +609,100 @@ public class ServerDataManager : MonoBehaviour
 
 	public IEnumerator updateLandmarkUpgradeFinishByCash(string lmID, int grade, int lmKey, int cash, GameObject lmObject)
 	{
-		// reply handled by the Planet building issue
-		yield return post("updateLandmarkUpgradeFinishByCash", null, "lm_id", lmID, "grade", grade, "lm_key", lmKey, "cash", cash);
+		JSONNode reply = null;
+		yield return post("updateLandmarkUpgradeFinishByCash", r => reply = r, "lm_id", lmID, "grade", grade, "lm_key", lmKey, "cash", cash);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
+		GameStateManager.instance.setLandmarkDataAssignMode(0);
+		LandmarkManager.instance.switchBuildingByID(lmID, grade, lmKey, lmObject.transform.position, lmObject);
+		PlanetGUIControl.instance.StartCoroutine(PlanetGUIControl.instance.hidePlanetModal());
 	}
 
 	public IEnumerator updateMyLandmarkPosition(string lmID, string sector, string lmKey)
 	{
-		// reply handled by the Planet building issue
-		yield return post("updateMyLandmarkPosition", null, "lm_id", lmID, "sector", sector, "lm_key", lmKey);
+		JSONNode reply = null;
+		yield return post("updateMyLandmarkPosition", r => reply = r, "lm_id", lmID, "sector", sector, "lm_key", lmKey);
+		if(reply == null) yield break;
+
+		LandmarkManager.instance.StartCoroutine(LandmarkManager.instance.hideSavingModal());
 	}
 
 	public IEnumerator swapMyLandmarkPosition(string lmID1, string sector1, string lmKey1, string lmID2, string sector2, string lmKey2)
 	{
-		// reply handled by the Planet building issue
-		yield return post("swapMyLandmarkPosition", null, "lm_id1", lmID1, "sector1", sector1, "lm_key1", lmKey1, "lm_id2", lmID2, "sector2", sector2, "lm_key2", lmKey2);
+		JSONNode reply = null;
+		yield return post("swapMyLandmarkPosition", r => reply = r, "lm_id1", lmID1, "sector1", sector1, "lm_key1", lmKey1, "lm_id2", lmID2, "sector2", sector2, "lm_key2", lmKey2);
+		if(reply == null) yield break;
+
+		LandmarkManager.instance.StartCoroutine(LandmarkManager.instance.hideSavingModal());
 	}
 
 	public IEnumerator updateLandmarkUpgrade(string lmID, string lmKey, string duration, string grade, int cost, int costType)
 	{
-		// reply handled by the Planet building issue
-		yield return post("updateLandmarkUpgrade", null, "lm_id", lmID, "lm_key", lmKey, "duration", duration, "grade", grade, "cost", cost, "cost_type", costType);
+		JSONNode reply = null;
+		yield return post("updateLandmarkUpgrade", r => reply = r, "lm_id", lmID, "lm_key", lmKey, "duration", duration, "grade", grade, "cost", cost, "cost_type", costType);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
+		GameStateManager.instance.setLandmarkDataAssignMode(0);
+		PlanetGUIControl gui = PlanetGUIControl.instance;
+		LandmarkManager.instance.makeConstructionBuilding();
+		Destroy(gui.popupAlarmUpgrade);
+		gui.StartCoroutine(gui.hidePlanetModal());
 	}
 
 	public IEnumerator landmarkToBag(int lmKey, string lmID, int grade, GameObject lmObject)
 	{
-		// reply handled by the Planet building issue
-		yield return post("landmarkToBag", null, "lm_key", lmKey, "lm_id", lmID, "grade", grade);
+		JSONNode reply = null;
+		yield return post("landmarkToBag", r => reply = r, "lm_key", lmKey, "lm_id", lmID, "grade", grade);
+		if(reply == null) yield break;
+
+		GameStateManager.instance.setLandmarkDataAssignMode(0);
+		LandmarkManager.instance.insertBagObjectList(lmKey, lmID, grade);
+		LandmarkManager.instance.StartCoroutine(LandmarkManager.instance.ToBagResellEffect(lmObject));
+		Destroy(GameObject.Find("PopUp_Alarm_ToBag"));
+		PlanetGUIControl.instance.StartCoroutine(PlanetGUIControl.instance.hidePlanetModal());
 	}
 
 	public IEnumerator landmarkResell(string lmID, int lmKey, int grade, GameObject lmObject)
 	{
-		// reply handled by the Planet building issue
-		yield return post("landmarkResell", null, "lm_id", lmID, "lm_key", lmKey, "grade", grade);
+		JSONNode reply = null;
+		yield return post("landmarkResell", r => reply = r, "lm_id", lmID, "lm_key", lmKey, "grade", grade);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
+		GameStateManager g = GameStateManager.instance;
+		g.setLandmarkDataAssignMode(0);
+		if(lmID.Substring(0, 2) == "LM") g.modLandmarkCount(-1); else g.modDecoCount(-1);
+		LandmarkManager.instance.StartCoroutine(LandmarkManager.instance.ToBagResellEffect(lmObject));
+		Destroy(GameObject.Find("PopUp_Alarm_Resell"));
+		PlanetGUIControl.instance.StartCoroutine(PlanetGUIControl.instance.hidePlanetModal());
 	}
 
 	public IEnumerator deployLandmarkFromBag(int lmKey, string lmID, int grade, float position)
 	{
-		// reply handled by the Planet building issue
-		yield return post("deployLandmarkFromBag", null, "lm_key", lmKey, "lm_id", lmID, "grade", grade, "position", position);
+		JSONNode reply = null;
+		yield return post("deployLandmarkFromBag", r => reply = r, "lm_key", lmKey, "lm_id", lmID, "grade", grade, "position", position);
+		if(reply == null) yield break;
+
+		GameStateManager.instance.setLandmarkDataAssignMode(0);
+		LandmarkManager.instance.delpoyLandmarkFromBag(lmKey, lmID, grade, position);
+		Destroy(GameObject.Find("Container_Bag"));
+		PlanetGUIControl.instance.StartCoroutine(PlanetGUIControl.instance.hidePlanetModal());
 	}
 
 	public IEnumerator updateMemberSector(int costType)
 	{
-		// reply handled by the Planet building issue
-		yield return post("updateMemberSector", null, "cost_type", costType);
+		JSONNode reply = null;
+		yield return post("updateMemberSector", r => reply = r, "cost_type", costType);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
+		GameStateManager.instance.setPlanetSectorAddedCount(reply["sector_added"].AsInt);
+		GameStateManager.instance.setMyPlanetSector(reply["planet_sector"].AsInt);
+		BackgroundManager.instance.expandPlanetSector();
+		GameObject movePath = GameObject.Find("CharacterMovePath");
+		if(movePath != null) movePath.GetComponent<CharacterMovePath>().resetHOTPath();
 	}
 	#endregion
 
@@ -670,8 +783,21 @@ public class ServerDataManager : MonoBehaviour
 
 	public IEnumerator buyPlanetItem(string productID, float position, string tileJson, float tileSector = 0f)
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("buyPlanetItem", null, "product_id", productID, "position", position, "tile_data", tileJson, "tile_sector", tileSector);
+		JSONNode reply = null;
+		yield return post("buyPlanetItem", r => reply = r, "product_id", productID, "position", position, "tile_data", tileJson, "tile_sector", tileSector);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
+		GameStateManager g = GameStateManager.instance;
+		if(productID.Substring(0, 2) == "TL"){
+			// The tile stands where it was placed; the layout sent is the one stored.
+			g.setTileData(tileJson);
+		}else{
+			g.setLandmarkDataAssignMode(0);
+			if(productID.Substring(0, 2) == "LM") g.modLandmarkCount(1); else g.modDecoCount(1);
+			GameObject shop = GameObject.Find("Container_Shop");
+			if(shop != null) shop.GetComponent<PopUpShopController>().showPopupBuyDeploy(productID, reply["lm_key"].AsInt, position);
+		}
 	}
 
 	public IEnumerator buyPetBGItem(string productID)
@@ -700,8 +826,14 @@ public class ServerDataManager : MonoBehaviour
 
 	public IEnumerator buyBagSlotItem()
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("buyBagSlotItem", null);
+		JSONNode reply = null;
+		yield return post("buyBagSlotItem", r => reply = r);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
+		GameStateManager.instance.setMyBagSlot(reply["bag_slot"].AsInt);
+		GameObject bag = GameObject.Find("Container_Bag");
+		if(bag != null) bag.GetComponent<PopUpBagController>().addBagSlot();
 	}
 
 	public IEnumerator setPayloadPurchase(string itemCode)
