@@ -464,7 +464,7 @@ public class LandmarkManager : MonoBehaviour{
 		landmarkObject.transform.rotation = Quaternion.identity;	
 		landmarkObject.transform.parent = LandmarkContainer.transform;
 		
-		int visitCAP = nodeDecoInfo[LM_ID][7][0].AsInt;
+		int visitCAP = nodeDecoInfo[LM_ID][7][upgrade].AsInt;
 		
 		SnappingObjects snapping = landmarkObject.GetComponent<SnappingObjects>();
 		
@@ -1089,8 +1089,7 @@ public class LandmarkManager : MonoBehaviour{
 		snapping.grid = grid;
 		snapping.LM_Upgrade = LM_Upgrade;
 		snapping.LM_Key = LM_Key;
-		// The visit capacity is indexed by grade, whereas assignSingleLandmark always reads the
-		// first entry.
+		// The visit capacity is indexed by grade.
 		snapping.LM_VisitCapacity =  NodeUpgradeInfo[LM_ID][7][LM_Upgrade].AsInt;
 		
 		float sectorPoint = grid.World2Sector(Position);
