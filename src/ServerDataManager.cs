@@ -548,6 +548,8 @@ public class ServerDataManager : MonoBehaviour
 			g.setGemGetCount(i, reply["gem_get_count"][i].AsInt);
 			g.setGemGetTimeDiff(i, reply["gem_get_timediff"][i].AsInt);
 		}
+		// The planet's gems, from the state just received.
+		if(GemGenerateManager.instance != null) GemGenerateManager.instance.initGems();
 
 		// The own planet's landmark layer: the stored data, fetched again after any change (mode 0).
 		if(g.getLandmarkDataAssignMode() == 0){
