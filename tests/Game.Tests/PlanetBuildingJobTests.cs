@@ -297,8 +297,8 @@ namespace Game.Tests
 			Tap(Placed("LM_001_01A"));
 			var info = gui.LandmarkInfo.GetComponent<LandmarkInfoControl>();
 			Assert.True(gui.LandmarkInfo.activeSelf);
-			Assert.Equal("Eiffel Tower", info.LB_LandmarkName.text);
-			Assert.Equal("France Paris", info.LB_CountryName.text);
+			Assert.Equal("Gyeongbokgung", info.LB_LandmarkName.text);
+			Assert.Equal("South Korea Seoul", info.LB_CountryName.text);
 			Assert.Equal("10/10", info.LB_FillCount.text);
 			Assert.True(info.BTN_Upgrade.activeSelf);
 
@@ -456,7 +456,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void L08_LandmarkGoesToTheBagAndADecorationResellsAtItsPrice()
+		public void L08_LandmarkGoesToTheBagAndAnotherResellsAtItsPrice()
 		{
 			string no = LogIn(null, new object[] { "LM_001_01", 1, 4f }, new object[] { "LM_002_01", 2, 8f });
 			var gui = Planet();
