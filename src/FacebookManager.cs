@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using Facebook.Unity;
 
@@ -104,6 +105,8 @@ public class FacebookManager : MonoBehaviour
 			GameObject screen = GameObject.Find(name);
 			if(screen != null) screen.SendMessage(method, SendMessageOptions.DontRequireReceiver);
 		}
+		// The friends window only hides its modal on login, so its list is loaded here.
+		if(method == "onFBLoggedin" && step == NextStep.TO_FRIEND && GameObject.Find("Container_Friend") != null) CallFBFriendList(0);
 	}
 
 	public bool checkPublishPermission()
@@ -111,54 +114,232 @@ public class FacebookManager : MonoBehaviour
 		return AccessToken.CurrentAccessToken != null && new List<string>(AccessToken.CurrentAccessToken.Permissions).Contains("publish_actions");
 	}
 
+	/// <summary>
+	/// Asks for the publish permission for the overtake boast, then posts the screenshot the popup took.
+	/// </summary>
 	public void CallFBLoginForPublish()
 	{
-		// completed by the Puzzle board issue (overtake boast)
+		isFBUIOpened = true;
+		FB.LogInWithPublishPermissions(new List<string>{ "publish_actions" }, result => {
+			isFBUIOpened = false;
+			PopUpOvertake overtake = FindObjectOfType<PopUpOvertake>();
+			if(overtake == null) return;
+			if(!checkPublishPermission() || result.Cancelled || !string.IsNullOrEmpty(result.Error)){
+				overtake.hideModal();
+			}else{
+				postBoastScreenshot(overtake.friendInfo[0], overtake.screenshot);
+			}
+		});
 	}
 
+	/// <summary>
+	/// Posts the overtake screenshot to the player's photos; the popup then asks to tell the friend,
+	/// or drops its modal on failure.
+	/// </summary>
 	public void postBoastScreenshot(string friendName, byte[] screenshot)
 	{
-		// completed by the Puzzle board issue (overtake boast)
+		WWWForm form = new WWWForm();
+		form.AddBinaryData("image", screenshot, "joyplanet_boast.png");
+		form.AddField("message", "Wow! I've overtaken '" + friendName + "' on the Joy Planet!");
+		FB.API("/me/photos", HttpMethod.POST, result => {
+			PopUpOvertake overtake = FindObjectOfType<PopUpOvertake>();
+			if(overtake == null) return;
+			if(!string.IsNullOrEmpty(result.Error) || result.Cancelled){
+				overtake.hideModal();
+			}else{
+				overtake.showKakaoConfirmPopUp(7, friendName);
+			}
+		}, form);
 	}
 
+	// Facebook users of a graph answer: id → {name, picture URL}; null on an error.
+	private static Dictionary<string, string[]> usersOf(IGraphResult result)
+	{
+		if(!string.IsNullOrEmpty(result.Error) || result.ResultList == null) return null;
+		Dictionary<string, string[]> users = new Dictionary<string, string[]>();
+		foreach(object o in result.ResultList){
+			IDictionary<string, object> user = o as IDictionary<string, object>;
+			object picture, data, url;
+			string pictureURL = string.Empty;
+			if(user.TryGetValue("picture", out picture) && picture is IDictionary<string, object>
+			   && ((IDictionary<string, object>)picture).TryGetValue("data", out data) && data is IDictionary<string, object>
+			   && ((IDictionary<string, object>)data).TryGetValue("url", out url)){
+				pictureURL = url.ToString();
+			}
+			users[user["id"].ToString()] = new string[]{ user["name"].ToString(), pictureURL };
+		}
+		return users;
+	}
+
+	// A paging cursor ("before" or "after") of a graph answer.
+	private static string pagingCursor(IGraphResult result, string cursor)
+	{
+		object paging, cursors, value;
+		if(result.ResultDictionary != null && result.ResultDictionary.TryGetValue("paging", out paging) && paging is IDictionary<string, object>
+		   && ((IDictionary<string, object>)paging).TryGetValue("cursors", out cursors) && cursors is IDictionary<string, object>
+		   && ((IDictionary<string, object>)cursors).TryGetValue(cursor, out value)){
+			return value.ToString();
+		}
+		return string.Empty;
+	}
+
+	/// <summary>
+	/// The friends who play, from Facebook joined with the server's records into the friend tables,
+	/// then listed by the friends window (0) or the ticket-request popup (FLT_UNREGISTED_READY).
+	/// </summary>
 	public void CallFBFriendList(FriendListType listType)
 	{
-		// completed by the Friends, messages and quests issue
+		GameObject screen = GameObject.Find(listType == FriendListType.FLT_UNREGISTED_READY ? "PopUp_TicketFriends" : "Container_Friend");
+		if(!FB.IsLoggedIn){
+			if(screen != null) screen.SendMessage("onFBNeedLogin");
+			return;
+		}
+		FB.API("/me/friends?fields=id,name,picture&limit=5000", HttpMethod.GET, result => StartCoroutine(joinFriendList(listType, usersOf(result))));
 	}
 
+	private IEnumerator joinFriendList(FriendListType listType, Dictionary<string, string[]> friends)
+	{
+		if(friends != null) yield return ServerDataManager.instance.getFBFriendList(friends);
+		bool ticket = listType == FriendListType.FLT_UNREGISTED_READY;
+		GameObject screen = GameObject.Find(ticket ? "PopUp_TicketFriends" : "Container_Friend");
+		if(screen == null) yield break;
+		if(ticket){
+			if(friends == null) screen.GetComponent<PopUpFriendTicketController>().hideModal();
+			else screen.GetComponent<PopUpFriendTicketController>().createFBFriendObject(friends);
+			yield break;
+		}
+		PopUpFriendController friend = screen.GetComponent<PopUpFriendController>();
+		if(friends != null) friend.createFBFriendObject(friends);
+		// Without friends who play, the window shows the visitor title and the Joy row only.
+		if(friends == null || GameStateManager.instance.getFriendStatus().Count == 0) friend.onFBFriendGetComplete();
+	}
+
+	/// <summary>
+	/// The first page of friends to invite, with the invite history and count from the server.
+	/// </summary>
 	public void CallFBInviteFriendList()
 	{
-		// completed by the Friends, messages and quests issue
+		FB.API("/me/invitable_friends?fields=id,name,picture&limit=96", HttpMethod.GET, result => StartCoroutine(listInviteFriends(result, true)));
 	}
 
 	public void CallFBInviteFriendListPaging(string after)
 	{
-		// completed by the Friends, messages and quests issue
+		FB.API("/me/invitable_friends?fields=id,name,picture&limit=96&after=" + after, HttpMethod.GET, result => StartCoroutine(listInviteFriends(result, false)));
+	}
+
+	private IEnumerator listInviteFriends(IGraphResult result, bool firstPage)
+	{
+		Dictionary<string, string[]> friends = usersOf(result);
+		if(friends != null && firstPage) yield return ServerDataManager.instance.getFriendInviteData();
+		GameObject screen = GameObject.Find("Container_Friend");
+		if(screen == null) yield break;
+		PopUpFriendController friend = screen.GetComponent<PopUpFriendController>();
+		if(friends == null){
+			friend.hideModal();
+			yield break;
+		}
+		// Facebook gives the cursors on the last page too, so asking past it brings an empty page.
+		friend.inviteFBPagingBefore = pagingCursor(result, "before");
+		friend.inviteFBPagingAfter = pagingCursor(result, "after");
+		if(firstPage) friend.createFBInviteFriendObject(friends, GameStateManager.instance.getFriendInviteInfo().Count);
+		else friend.createFBInviteFriendObject(friends);
 	}
 
 	public void CallFBFriendInvite(int from)
 	{
-		// completed by the Friends, messages and quests issue
+		// only called by the unused PopUpFriendController.CallFriendInviteFB
 	}
 
+	// Sends an app request through a Facebook dialog; done gets 1 once it went out, 0 when the
+	// dialog was closed, -1 on an error.
+	private void appRequest(string message, OGActionType? action, List<string> fbIDs, System.Action<int> done)
+	{
+		isFBUIOpened = true;
+		FacebookDelegate<IAppRequestResult> answer = result => {
+			isFBUIOpened = false;
+			done(!string.IsNullOrEmpty(result.Error) ? -1 : result.Cancelled ? 0 : 1);
+		};
+		if(action == null) FB.AppRequest(message, fbIDs, null, null, null, "", "Joy Planet", answer);
+		else FB.AppRequest(message, action.Value, "heart", fbIDs, "", "Joy Planet", answer);
+	}
+
+	/// <summary>
+	/// Invites the friend chosen in the friends window; the server keeps the invite by the friend's name.
+	/// </summary>
 	public void CallFriendInviteFBUI(List<string> fbIDs)
 	{
-		// completed by the Friends, messages and quests issue
+		appRequest("Come and build your planet with me on Joy Planet!", null, fbIDs, sent => {
+			GameObject screen = GameObject.Find("Container_Friend");
+			if(screen == null) return;
+			PopUpFriendController friend = screen.GetComponent<PopUpFriendController>();
+			if(sent == 1) StartCoroutine(ServerDataManager.instance.insertFriendInvite(friend.friendFBName));
+			else if(sent == 0) friend.hideModal();
+			else friend.showHeartCompletePopUp(-77);
+		});
 	}
 
+	// The member ids of the friends with these Facebook ids.
+	private static List<string> memberIDs(List<string> fbIDs)
+	{
+		Dictionary<string, string[]> status = GameStateManager.instance.getFriendStatus();
+		List<string> ids = new List<string>();
+		foreach(string fbID in fbIDs){
+			if(status.ContainsKey(fbID)) ids.Add(status[fbID][3]);
+		}
+		return ids;
+	}
+
+	/// <summary>
+	/// Sends a heart to friends, from the mailbox (answering a request), the friends window or a
+	/// puzzle ranking row, in that order of precedence; the screen goes on with the server's record.
+	/// </summary>
 	public void CallHeartSendFBUI(List<string> fbIDs)
 	{
-		// completed by the Friends, messages and quests issue
+		appRequest("Here is a heart for you!", OGActionType.SEND, fbIDs, sent => {
+			GameObject mailbox = GameObject.Find("Container_Message");
+			GameObject friend = GameObject.Find("Container_Friend");
+			GameObject ranking = GameObject.Find("PuzzleStartingUI") ?? GameObject.Find("PopUp_Result");
+			if(mailbox != null){
+				if(sent == 1) mailbox.SendMessage("onSendHeartComplete");
+				else if(sent == 0) mailbox.GetComponent<PopUpMessageController>().hideModal();
+				else mailbox.GetComponent<PopUpMessageController>().showMessageCompletePopUp(-12);
+			}else if(friend != null){
+				if(sent == 1) StartCoroutine(ServerDataManager.instance.sendFriendHeartList(memberIDs(fbIDs), false));
+				else if(sent == 0) friend.GetComponent<PopUpFriendController>().hideModal();
+				else friend.GetComponent<PopUpFriendController>().showHeartCompletePopUp(-12);
+			}else if(ranking != null){
+				if(sent == 1) ranking.SendMessage("onSendMessageComplete");
+				else ranking.SendMessage("showHeartCompletePopUp", -12);
+			}
+		});
 	}
 
+	/// <summary>
+	/// Asks the friends checked in the friends window for a heart.
+	/// </summary>
 	public void CallHeartRequestFBUI(List<string> fbIDs)
 	{
-		// completed by the Friends, messages and quests issue
+		appRequest("Could you send me a heart?", OGActionType.ASKFOR, fbIDs, sent => {
+			GameObject screen = GameObject.Find("Container_Friend");
+			if(screen == null) return;
+			if(sent == 1) StartCoroutine(ServerDataManager.instance.sendFriendHeartList(memberIDs(fbIDs), true));
+			else if(sent == 0) screen.GetComponent<PopUpFriendController>().hideModal();
+			else screen.GetComponent<PopUpFriendController>().showHeartCompletePopUp(-88);
+		});
 	}
 
+	/// <summary>
+	/// Sends a ticket to the friend who asked for one in the mailbox.
+	/// </summary>
 	public void CallTicketSendFBUI(List<string> fbIDs)
 	{
-		// completed by the Friends, messages and quests issue
+		appRequest("Here is a ticket for you!", OGActionType.SEND, fbIDs, sent => {
+			GameObject mailbox = GameObject.Find("Container_Message");
+			if(mailbox == null) return;
+			if(sent == 1) mailbox.SendMessage("onSendTicketComplete");
+			else if(sent == 0) mailbox.GetComponent<PopUpMessageController>().hideModal();
+			else mailbox.GetComponent<PopUpMessageController>().showMessageCompletePopUp(-15);
+		});
 	}
 
 	public void CallTicketRequestFBUI(List<string> fbIDs)

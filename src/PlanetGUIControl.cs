@@ -526,6 +526,7 @@ public class PlanetGUIControl : MonoBehaviour
 		
 		// open popup friend visit
 		GameStateManager.instance.setOpenFriendVisitPopup(true);
+		StartCoroutine(ServerDataManager.instance.getMemberFriendVisitData());
 	}
 	
 	protected void showAlertErrorMessage(string code, string message)

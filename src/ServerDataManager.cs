@@ -442,10 +442,35 @@ public class ServerDataManager : MonoBehaviour
 		yield return post("useDayTicket", null, "puzzle_level", GameStateManager.instance.getMyPuzzleStartAt());
 	}
 
+	/// <summary>
+	/// Claims a bonus quest's keys (type 1 puzzle, 2 planet, as the quest data gives them); five keys
+	/// open the chest. The window then drops the row, lowers its badge and animates the keys.
+	/// </summary>
 	public IEnumerator insertQuestRewardRecord(int questType, int questID)
 	{
-		// reply handled by the Friends, messages and quests issue
-		yield return post("insertQuestRewardRecord", null, "quest_type", questType, "quest_id", questID);
+		int keyCount = 0;
+		JSONNode quests = JSON.Parse(((TextAsset)Resources.Load(questType == 1 ? "GameInfo/BonusQPuzzleInfo" : "GameInfo/BonusQPlanetInfo", typeof(TextAsset))).text);
+		for(int i = 0; i < quests.Count; i++){
+			if(quests[i][0].AsInt == questID) keyCount = quests[i][questType == 1 ? 1 : 4].AsInt;
+		}
+		JSONNode reply = null;
+		yield return post("insertQuestRewardRecord", r => reply = r, "quest_type", questType, "quest_id", questID, "key_count", keyCount);
+
+		if(reply != null){
+			applyBalance(reply);
+			if(!GameStateManager.instance.getMyQuestRecords().ContainsKey(questID)) GameStateManager.instance.setMyQuestRecords(questID, questType);
+			GameStateManager.instance.setMyBonusQKeyCount(reply["bonusq_key"].AsInt);
+		}
+		GameObject window = GameObject.Find("Container_BonusQ");
+		if(window == null) yield break;
+		PopUpBonusQController bonusQ = window.GetComponent<PopUpBonusQController>();
+		if(reply == null){
+			bonusQ.finishCompletePopUp();
+			yield break;
+		}
+		bonusQ.StartCoroutine(bonusQ.gridReposition(questType));
+		bonusQ.resetQuestKeyCount(questType);
+		bonusQ.StartCoroutine(bonusQ.startKeyAnimate(keyCount, reply["is_full"].AsInt, reply["reward_type"].AsInt));
 	}
 	#endregion
 
@@ -718,46 +743,254 @@ public class ServerDataManager : MonoBehaviour
 	#endregion
 
 	#region Friends, messages and quests
+	/// <summary>
+	/// The Facebook friends (id → {name, picture}) that are members, joined with the server's records
+	/// into the friend tables: friendStatus by Facebook id {level, seconds since the last heart sent,
+	/// since the last heart asked, member id}; myFriendList, friendInfo and friendLevel by member id.
+	/// </summary>
+	public IEnumerator getFBFriendList(Dictionary<string, string[]> fbFriends)
+	{
+		GameStateManager g = GameStateManager.instance;
+		JSONNode reply = null;
+		yield return post("getFBFriendList", r => reply = r, "fb_id", g.getFBUserID(), "fb_name", g.getFBName(),
+			"fb_pic", g.getFBProfileImageUrl(), "friend_fb_ids", string.Join(",", new List<string>(fbFriends.Keys).ToArray()));
+		if(reply == null) yield break;
+
+		g.resetMyFriendList();
+		g.resetFriendInfo();
+		g.resetFriendLevel();
+		g.resetFriendStatus();
+		g.resetFriendTicketStatus();
+		for(int i = 0; i < reply["friends"].Count; i++){
+			JSONNode f = reply["friends"][i];
+			string memID = f["mem_no"].Value;
+			string[] fb = fbFriends.ContainsKey(f["fb_id"].Value) ? fbFriends[f["fb_id"].Value] : new string[]{ f["name"].Value, f["pic_url"].Value };
+			string level = f["level"].AsInt.ToString();
+			g.setMyFriendList(memID, new string[]{ fb[0], fb[1], level, f["fb_id"].Value });
+			g.setFriendInfo(memID, new string[]{ fb[0], fb[1], level });
+			g.setFriendLevel(memID, f["level"].AsInt);
+			g.setFriendStatus(f["fb_id"].Value, new string[]{ level, f["send_diff"].AsInt.ToString(), f["req_diff"].AsInt.ToString(), memID });
+			g.setFriendTicketStatus(memID, f["ticket_diff"].AsInt);
+		}
+	}
+
+	/// <summary>
+	/// Records hearts sent to (or asked of) friends from the friends window, which starts each
+	/// friend's cooldown, then marks the rows and shows the result.
+	/// </summary>
+	public IEnumerator sendFriendHeartList(List<string> friendMemIDs, bool isRequest)
+	{
+		JSONNode reply = null;
+		yield return post("sendFriendHeartList", r => reply = r, "friend_ids", string.Join(",", friendMemIDs.ToArray()), "kind", isRequest ? "request" : "send");
+
+		GameObject window = GameObject.Find("Container_Friend");
+		if(window == null) yield break;
+		PopUpFriendController friend = window.GetComponent<PopUpFriendController>();
+		if(reply == null){
+			friend.hideModal();
+		}else if(isRequest){
+			friend.doneHeartRequestFBUI();
+			friend.showHeartCompletePopUp(88);
+		}else{
+			friend.doneHeartSendFBUI();
+			friend.showHeartCompletePopUp(12);
+		}
+	}
+
+	/// <summary>
+	/// The invite history (friends' display names), kept in friendInvite.
+	/// </summary>
+	public IEnumerator getFriendInviteData()
+	{
+		JSONNode reply = null;
+		yield return post("getFriendInviteData", r => reply = r);
+		if(reply == null) yield break;
+
+		GameStateManager.instance.resetFriendInviteInfo();
+		for(int i = 0; i < reply["invites"].Count; i++){
+			if(!GameStateManager.instance.checkFriendInviteInfo(reply["invites"][i].Value)) GameStateManager.instance.setFriendInviteInfo(reply["invites"][i].Value, true);
+		}
+	}
+
+	/// <summary>
+	/// Records an invite sent to the friends window's chosen friend (friendFBName), then marks its
+	/// row invited and shows the count and the result; a friend invited before gives -31.
+	/// </summary>
+	public IEnumerator insertFriendInvite(string friendFBName)
+	{
+		JSONNode reply = null;
+		yield return post("insertFriendInvite", r => reply = r, "fb_name", friendFBName);
+
+		GameObject window = GameObject.Find("Container_Friend");
+		if(window == null) yield break;
+		PopUpFriendController friend = window.GetComponent<PopUpFriendController>();
+		if(reply == null){
+			friend.hideModal();
+			yield break;
+		}
+		if(friend.FObjectToDestroy != null) friend.FObjectToDestroy.GetComponent<ScrollObjectFriendInvite>().invitedBTN();
+		if(reply["status"].AsInt != 0){
+			friend.showHeartCompletePopUp(reply["status"].AsInt);
+			yield break;
+		}
+		if(!GameStateManager.instance.checkFriendInviteInfo(friendFBName)) GameStateManager.instance.setFriendInviteInfo(friendFBName, true);
+		friend.resetInviteCount(reply["invite_count"].AsInt);
+		friend.showHeartCompletePopUp(77);
+	}
+
 	public IEnumerator getMemberMessageData()
 	{
-		// reply handled by the Friends, messages and quests issue
-		yield return post("getMemberMessageData", null);
+		JSONNode reply = null;
+		yield return post("getMemberMessageData", r => reply = r);
+		GameObject mailbox = GameObject.Find("Container_Message");
+		if(mailbox == null) yield break;
+		if(reply == null){
+			mailbox.GetComponent<PopUpMessageController>().hideModal();
+		}else{
+			mailbox.GetComponent<PopUpMessageController>().createMemberMessageObject(reply.ToString());
+		}
 	}
 
+	// The collected or answered message's row leaves the mailbox, then the result popup opens.
+	private void messageDone(GameObject row, int msgType)
+	{
+		GameObject mailbox = GameObject.Find("Container_Message");
+		if(mailbox == null) return;
+		PopUpMessageController message = mailbox.GetComponent<PopUpMessageController>();
+		if(msgType == 0){
+			message.hideModal();
+			return;
+		}
+		message.StartCoroutine(message.destroyScrollObject(row));
+		message.showMessageCompletePopUp(msgType);
+	}
+
+	/// <summary>
+	/// A heart from a friend's message or a gift: one heart more (the room was checked by the row).
+	/// </summary>
 	public IEnumerator getMessageHeart(int messageSeq, GameObject row)
 	{
-		// reply handled by the Friends, messages and quests issue
-		yield return post("getMessageHeart", null, "seq", messageSeq);
+		JSONNode reply = null;
+		yield return post("getMessageHeart", r => reply = r, "seq", messageSeq);
+		if(reply != null){
+			GameStateManager.instance.addHeartNowCount();
+			if(PuzzleHeartTimer.instance != null) PuzzleHeartTimer.instance.updateHeartCount();
+		}
+		messageDone(row, reply == null ? 0 : 11);
 	}
 
+	/// <summary>
+	/// A ticket from a friend's message or the new-player gift; tickets stop at three, and each
+	/// remembers who gave it.
+	/// </summary>
 	public IEnumerator getMessageTicket(int messageSeq, GameObject row)
 	{
-		// reply handled by the Friends, messages and quests issue
-		yield return post("getMessageTicket", null, "seq", messageSeq);
+		JSONNode reply = null;
+		yield return post("getMessageTicket", r => reply = r, "seq", messageSeq);
+		if(reply != null){
+			GameStateManager g = GameStateManager.instance;
+			g.resetTicketGetInfo();
+			for(int i = 0; i < reply["ticket_info"].Count && i < 3; i++){
+				g.setTicketGetInfo(i, reply["ticket_info"][i].Value);
+			}
+			g.setTicketCount(reply["ticket_count"].AsInt);
+		}
+		messageDone(row, reply == null ? 0 : 13);
 	}
 
+	/// <summary>
+	/// A gift: the reward the message holds (coins, cash, gems, hearts, a puzzle item, a heart day
+	/// ticket); packages 101-103 show their own result, the others the gift result.
+	/// </summary>
 	public IEnumerator getMessageGift(int messageSeq, GameObject row, int giftType)
 	{
-		// reply handled by the Friends, messages and quests issue
-		yield return post("getMessageGift", null, "seq", messageSeq, "gift_type", giftType);
+		JSONNode reply = null;
+		yield return post("getMessageGift", r => reply = r, "seq", messageSeq, "gift_type", giftType);
+		if(reply != null){
+			applyBalance(reply);
+			for(int i = 0; i < reply["heart_added"].AsInt; i++) GameStateManager.instance.addHeartNowCount();
+			if(reply["heart_day_ticket"].Value != string.Empty){
+				GameStateManager.instance.setHeartDayTicket(reply["heart_day_ticket"].AsInt);
+				GameStateManager.instance.setDayTicketTimeDiff(reply["day_ticket_timediff"].AsInt);
+			}
+		}
+		messageDone(row, reply == null ? 0 : (giftType >= 101 && giftType <= 103 ? giftType : 10));
 	}
 
+	/// <summary>
+	/// The answer to a friend who asked for a heart, after the Facebook request went out.
+	/// </summary>
 	public IEnumerator sendMessageHeart(int messageSeq, GameObject row)
 	{
-		// reply handled by the Friends, messages and quests issue
-		yield return post("sendMessageHeart", null, "seq", messageSeq);
+		JSONNode reply = null;
+		yield return post("sendMessageHeart", r => reply = r, "seq", messageSeq);
+		sendMessageDone(row, reply == null ? -12 : 12);
 	}
 
 	public IEnumerator sendMessageTicket(int messageSeq, GameObject row)
 	{
-		// reply handled by the Friends, messages and quests issue
-		yield return post("sendMessageTicket", null, "seq", messageSeq);
+		JSONNode reply = null;
+		yield return post("sendMessageTicket", r => reply = r, "seq", messageSeq);
+		sendMessageDone(row, reply == null ? -15 : 15);
 	}
 
+	// An answered request leaves the mailbox and its count; a failed one stays.
+	private void sendMessageDone(GameObject row, int msgType)
+	{
+		GameObject mailbox = GameObject.Find("Container_Message");
+		if(mailbox == null) return;
+		PopUpMessageController message = mailbox.GetComponent<PopUpMessageController>();
+		if(msgType > 0){
+			message.resetMessageCount(1);
+			message.StartCoroutine(message.destroyScrollObject(row));
+		}
+		message.showMessageCompletePopUp(msgType);
+	}
+
+	/// <summary>
+	/// The friends who joined the game during the new-friend event: {member id, yyyyMMdd} each.
+	/// </summary>
 	public IEnumerator getFBNewFriendMakeStatus()
 	{
-		// reply handled by the Friends, messages and quests issue
-		yield return post("getFBNewFriendMakeStatus", null);
+		JSONNode reply = null;
+		yield return post("getFBNewFriendMakeStatus", r => reply = r);
+		GameObject popup = GameObject.Find("Container_FriendMake");
+		if(popup == null) yield break;
+		PopUpEventNewFriendController newFriend = popup.GetComponent<PopUpEventNewFriendController>();
+		if(reply == null){
+			newFriend.hideModal();
+			yield break;
+		}
+		int joinCount = reply["join_count"].AsInt;
+		newFriend.resetFriendStatus();
+		for(int i = 0; i < reply["friends"].Count; i++){
+			newFriend.setFriendStatus(reply["friends"][i][0].Value, reply["friends"][i][1].Value);
+		}
+		newFriend.LB_FCount.text = joinCount.ToString();
+		newFriend.createNewFriendObject(joinCount);
+		newFriend.setRewardInfo(joinCount);
+	}
+
+	/// <summary>
+	/// The friends who helped on the player's planet: names and pictures by friend id, then one
+	/// popup per visit, the first one here.
+	/// </summary>
+	public IEnumerator getMemberFriendVisitData()
+	{
+		JSONNode reply = null;
+		yield return post("getMemberFriendVisitData", r => reply = r);
+		if(reply == null || reply["visits"].Count == 0 || PlanetGUIControl.instance == null) yield break;
+
+		PlanetGUIControl planet = PlanetGUIControl.instance;
+		planet.myFriendList.Clear();
+		planet.myFriendVisitList.Clear();
+		for(int i = 0; i < reply["visits"].Count; i++){
+			JSONNode v = reply["visits"][i];
+			planet.myFriendList[v["friend_id"].Value] = new string[]{ v["name"].Value, v["pic_url"].Value };
+			planet.myFriendVisitList.Add(new string[]{ v["friend_id"].Value, v["mileage"].AsInt.ToString() });
+		}
+		planet.friendVisitCount = planet.myFriendVisitList.Count;
+		planet.StartCoroutine(planet.showFriendVisitPopUp(0));
 	}
 
 	public IEnumerator requestFriendTicket(string friendMemID, int lockLevel)

@@ -24,7 +24,7 @@ namespace UnityEngine
 		public static bool operator ==(Object a, Object b) { bool an = IsNull(a), bn = IsNull(b); return (an || bn) ? an && bn : ReferenceEquals(a, b); }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
-		public override bool Equals(object o) { Object other = o as Object; return (o == null || other != null) && this == other; }
+		public override bool Equals(object o) { Object other = o as Object; return ReferenceEquals(this, o) || (o == null || other != null) && this == other; }
 		public override int GetHashCode() { return instanceId; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
