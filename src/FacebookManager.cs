@@ -92,6 +92,9 @@ public class FacebookManager : MonoBehaviour
 		GameStateManager.instance.setFBProfileImageUrl(pictureURL);
 		GameStateManager.instance.setFBConnected();
 		callBack(step, "onFBLoggedin");
+		// A friend screen that asked for the login waits for its list.
+		if(step == NextStep.TO_FRIEND && GameObject.Find("Container_Friend") != null) CallFBFriendList(FriendListType.FLT_REGISTED);
+		if(step == NextStep.TO_FRIEND && GameObject.Find("PopUp_TicketFriends") != null) CallFBFriendList(FriendListType.FLT_UNREGISTED_READY);
 	}
 
 	private void callBack(int step, string method)
@@ -105,8 +108,6 @@ public class FacebookManager : MonoBehaviour
 			GameObject screen = GameObject.Find(name);
 			if(screen != null) screen.SendMessage(method, SendMessageOptions.DontRequireReceiver);
 		}
-		// The friends window only hides its modal on login, so its list is loaded here.
-		if(method == "onFBLoggedin" && step == NextStep.TO_FRIEND && GameObject.Find("Container_Friend") != null) CallFBFriendList(0);
 	}
 
 	public bool checkPublishPermission()
@@ -342,8 +343,31 @@ public class FacebookManager : MonoBehaviour
 		});
 	}
 
+	/// <summary>
+	/// The request dialog asking the chosen friends for a ticket; once sent the server records it for the
+	/// map locked at the popup's lockLevel, the rows start their cooldown and the result popup opens.
+	/// </summary>
 	public void CallTicketRequestFBUI(List<string> fbIDs)
 	{
-		// completed by the Friends, messages and quests issue
+		isFBUIOpened = true;
+		FB.AppRequest(Language.Get("T_TICKETTOFRIEND"), OGActionType.ASKFOR, "ticket", fbIDs, "ticket", Language.Get("T_TICKETREQ"), result => {
+			isFBUIOpened = false;
+			GameObject popup = GameObject.Find("PopUp_TicketFriends");
+			if(popup == null) return;
+			PopUpFriendTicketController fc = popup.GetComponent<PopUpFriendTicketController>();
+			if(!string.IsNullOrEmpty(result.Error) || result.Cancelled){
+				fc.showTicketCompletePopUp(-14);
+				return;
+			}
+			List<string> memIDs = new List<string>();
+			Dictionary<string, string[]> friendStatus = GameStateManager.instance.getFriendStatus();
+			foreach(string fbID in result.To){
+				if(friendStatus.ContainsKey(fbID)) memIDs.Add(friendStatus[fbID][3]);
+			}
+			fc.friendKakaoID = string.Join(",", memIDs.ToArray());
+			popup.SendMessage("onSendTicketComplete");
+			fc.doneTicketRequestFBUI();
+			fc.showTicketCompletePopUp(14);
+		});
 	}
 }

@@ -61,29 +61,35 @@ public static partial class GameServer
 		switch (request)
 		{
 			case "getFBFriendList":
-				// The Facebook friends that are members; a member's first link tells each friend of a new friend.
+				// The record's friends and the members who linked these Facebook friends; a member's first
+				// link tells each friend of a new friend.
 				bool firstLink = m["fb_id"].Value == "";
 				m["fb_id"] = Get(f, "fb_id");
 				m["fb_name"] = Get(f, "fb_name");
 				m["fb_pic"] = Get(f, "fb_pic");
 				List<string> ids = new List<string>(Get(f, "friend_fb_ids").Split(','));
+				Dictionary<string, JSONNode> known = new Dictionary<string, JSONNode>();
 				JSONArray friends = new JSONArray(), list = new JSONArray();
+				for (int i = 0; i < m["friends"].Count; i++)
+					if (ids.Contains(m["friends"][i]["fb_id"].Value)) friends.Add(known[m["friends"][i]["mem_no"].Value] = m["friends"][i]);
 				foreach (JSONObject o in members.Values)
 				{
 					string no = o["mem_no"].Value;
 					if (no == me || o["fb_id"].Value == "" || !ids.Contains(o["fb_id"].Value)) continue;
 					if (firstLink) o["friend_make"].Add(JSON.Parse("[\"" + me + "\",\"" + DateTime.Now.ToString("yyyyMMdd") + "\"]"));
-					JSONObject e = new JSONObject();
+					if (!known.ContainsKey(no)) friends.Add(known[no] = new JSONObject());
+					JSONNode e = known[no];
 					e["mem_no"] = no;
 					e["fb_id"] = o["fb_id"].Value;
 					e["name"] = o["fb_name"].Value;
 					e["pic_url"] = o["fb_pic"].Value;
 					e["level"] = Num(o["puzzle_level"].AsInt);
-					friends.Add(e);
-					JSONObject s = (JSONObject)JSON.Parse(e.ToString());
-					s["send_diff"] = Num(Since(m["friend_sends"][no]["send"], 43200));
-					s["req_diff"] = Num(Since(m["friend_sends"][no]["request"], 21600));
-					s["ticket_diff"] = Num(Since(m["friend_sends"][no]["ticket"], 86400));
+				}
+				for (int i = 0; i < friends.Count; i++)
+				{
+					JSONNode s = JSON.Parse(friends[i].ToString());
+					s["send_diff"] = Num(Since(m["friend_sends"][s["mem_no"].Value]["send"], 43200));
+					s["req_diff"] = Num(Since(m["friend_sends"][s["mem_no"].Value]["request"], 21600));
 					list.Add(s);
 				}
 				m["friends"] = friends;

@@ -317,6 +317,7 @@ namespace Game.Tests
 			g.setMyPuzzleStatus(13);
 			for (int i = 1; i <= 12; i++) g.setMyPuzzleRecords(new[] { 3, 1000, 0, i == 11 ? 1 : 0 });
 			g.setMyQuestPlanetLMDeco("LM_001_01", 0);
+			g.setMyQuestPlanetLMDeco("LM_001_02", 0);
 			g.setMyBonusQKeyCount(keys);
 			GameServer.Member(me)["bonusq_key"] = JSON.Parse(keys.ToString());
 			return Window<PopUpBonusQController>("Container_BonusQ", w =>
@@ -370,7 +371,7 @@ namespace Game.Tests
 			Assert.True(window.UI_Reward[0].activeSelf);
 			Assert.True(window.QuestModal.activeSelf);
 			Assert.Equal(0, GameStateManager.instance.getMyBonusQKeyCount());
-			Assert.Equal(2, GameStateManager.instance.getMyQuestRecords()[1001]);
+			Assert.Equal(2, GameStateManager.instance.getMyQuestRecords()[101]);
 			Assert.Equal(10, GameStateManager.instance.getCash());
 			window.hideBonusQModal();
 			Assert.False(window.KeyActive[0].activeSelf);
