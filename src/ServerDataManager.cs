@@ -638,34 +638,94 @@ public class ServerDataManager : MonoBehaviour
 	#endregion
 
 	#region Shop and billing
+	// Seconds a store purchase may take before the shop or the event package shows the timeout (72).
+	private const float PURCHASE_TIMEOUT = 30f;
+
+	private PopUpShopController findShop()
+	{
+		GameObject shop = GameObject.Find("Container_Shop");
+		return shop == null ? null : shop.GetComponent<PopUpShopController>();
+	}
+
+	// The heart day ticket the reply carries (a new one starts its clock), and with withHearts the
+	// hearts and heart slots, replace the local values.
+	private void applyShopHearts(JSONNode r, bool withHearts)
+	{
+		GameStateManager g = GameStateManager.instance;
+		if(withHearts){
+			g.setHeartMaxCount(r["heart_max"].AsInt);
+			g.setHeartNowCount(r["heart_count"].AsInt);
+		}
+		if(g.getHeartDayTicket() != r["heart_day_ticket"].AsInt) g.setDayTicketRealTime(0);
+		g.setHeartDayTicket(r["heart_day_ticket"].AsInt);
+		g.setDayTicketTimeDiff(r["day_ticket_timediff"].AsInt);
+		if(PuzzleHeartTimer.instance != null){
+			PuzzleHeartTimer.instance.setHeartTicketInfo();
+			PuzzleHeartTimer.instance.setHeartCountLabel();
+		}
+	}
+
+	// Owned and equipped pets and background from the reply.
+	private void applyPetBG(JSONNode r)
+	{
+		GameStateManager g = GameStateManager.instance;
+		g.setPurchasedPet(r["buy_pet"].Value);
+		g.setPurchasedBG(r["buy_bg"].Value);
+		g.setMyPet(r["my_pet"].Value);
+		g.setMyPet2(r["my_pet2"].Value);
+		g.setMyBG(r["my_bg"].Value);
+	}
+
+	// Cash purchases: the server spends the ShopItemInfo price and grants the product.
+	private IEnumerator buyShopItem(string request, string productID)
+	{
+		JSONNode reply = null;
+		yield return post(request, r => reply = r, "product_id", productID);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
+		if(request == "buyHeartItem") applyShopHearts(reply, true);
+		PopUpShopController shop = findShop();
+		if(shop == null) yield break;
+		if(productID == "HA_ITEM3") shop.setHeartSlotInfo();
+		shop.showBuyCompletePopUp();
+	}
+
 	public IEnumerator buyPuzzleItem(string productID)
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("buyPuzzleItem", null, "product_id", productID);
+		yield return buyShopItem("buyPuzzleItem", productID);
 	}
 
 	public IEnumerator buyCoinItem(string productID)
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("buyCoinItem", null, "product_id", productID);
+		yield return buyShopItem("buyCoinItem", productID);
 	}
 
 	public IEnumerator buyGemItem(string productID)
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("buyGemItem", null, "product_id", productID);
+		yield return buyShopItem("buyGemItem", productID);
 	}
 
 	public IEnumerator buyHeartItem(string productID)
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("buyHeartItem", null, "product_id", productID);
+		yield return buyShopItem("buyHeartItem", productID);
 	}
 
+	/// <summary>
+	/// A landmark bought on the map: the server pays it and stands it on a free place of the planet;
+	/// the shop then offers to go and place it (its key).
+	/// </summary>
 	public IEnumerator getMyLandmarkPositionData(string productID, int buildingUnit)
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("getMyLandmarkPositionData", null, "product_id", productID, "building_unit", buildingUnit);
+		JSONNode reply = null;
+		yield return post("getMyLandmarkPositionData", r => reply = r, "product_id", productID, "building_unit", buildingUnit);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
+		GameStateManager.instance.setLandmarkDataAssignMode(0);
+		if(productID.Substring(0, 2) == "LM") GameStateManager.instance.modLandmarkCount(1); else GameStateManager.instance.modDecoCount(1);
+		PopUpShopController shop = findShop();
+		if(shop != null) shop.showPopupBuyDeploy(productID, reply["lm_key"].AsInt);
 	}
 
 	public IEnumerator buyPlanetItem(string productID, float position, string tileJson, float tileSector = 0f)
@@ -674,28 +734,69 @@ public class ServerDataManager : MonoBehaviour
 		yield return post("buyPlanetItem", null, "product_id", productID, "position", position, "tile_data", tileJson, "tile_sector", tileSector);
 	}
 
+	/// <summary>
+	/// A bought pet or background is owned and equipped at once; the shop then shows it.
+	/// </summary>
 	public IEnumerator buyPetBGItem(string productID)
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("buyPetBGItem", null, "product_id", productID);
+		JSONNode reply = null;
+		yield return post("buyPetBGItem", r => reply = r, "product_id", productID);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
+		applyPetBG(reply);
+		PopUpShopController shop = findShop();
+		if(shop != null) shop.showBuyCompletePopUp(productID);
 	}
 
 	public IEnumerator usePetBGItem(string productID)
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("usePetBGItem", null, "product_id", productID);
+		JSONNode reply = null;
+		yield return post("usePetBGItem", r => reply = r, "product_id", productID);
+		if(reply == null) yield break;
+
+		applyPetBG(reply);
+		PopUpShopController shop = findShop();
+		if(shop != null) shop.showApplyCompletePopUp(21, productID);
 	}
 
+	/// <summary>
+	/// Back to the default background; the id of the background taken off lets the planet redraw.
+	/// </summary>
 	public IEnumerator retoreBGItem()
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("retoreBGItem", null);
+		string restored = string.Empty;
+		JSONNode petBG = JSON.Parse(((TextAsset)Resources.Load("GameInfo/PetBGInfo", typeof(TextAsset))).text);
+		for(int i = 0; i < petBG.Count; i++){
+			if(petBG[i][0].Value.StartsWith("BG") && petBG[i][3].Value == GameStateManager.instance.getMyBG()) restored = petBG[i][0].Value;
+		}
+
+		JSONNode reply = null;
+		yield return post("retoreBGItem", r => reply = r);
+		if(reply == null) yield break;
+
+		applyPetBG(reply);
+		PopUpShopController shop = findShop();
+		if(shop != null) shop.showApplyCompletePopUp(22, restored);
 	}
 
+	/// <summary>
+	/// The server grants the coupon's reward and answers the popup to show (61 granted, 62 unknown,
+	/// 63 already used).
+	/// </summary>
 	public IEnumerator checkCouponNo(string couponNo)
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("checkCouponNo", null, "coupon_no", couponNo);
+		JSONNode reply = null;
+		yield return post("checkCouponNo", r => reply = r, "coupon_no", couponNo);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
+		applyShopHearts(reply, true);
+		PopUpShopController shop = findShop();
+		if(shop == null) yield break;
+		shop.ShopModalIndicator.SetActive(false);
+		shop.showCouponAlarmPopUp(reply["result_id"].AsInt);
+		shop.refreshCouponReward();
 	}
 
 	public IEnumerator buyBagSlotItem()
@@ -704,16 +805,54 @@ public class ServerDataManager : MonoBehaviour
 		yield return post("buyBagSlotItem", null);
 	}
 
+	/// <summary>
+	/// Gets a payload from the server and starts the store purchase with it; the store's answer comes
+	/// back through GPaymnetManager (purchaseCashHandle, or the failed popup). Until then the shop or
+	/// the event package is blocked, and after PURCHASE_TIMEOUT it gives up (closeShopModal).
+	/// </summary>
 	public IEnumerator setPayloadPurchase(string itemCode)
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("setPayloadPurchase", null, "item_code", itemCode);
+		JSONNode reply = null;
+		yield return post("setPayloadPurchase", r => reply = r, "item_code", itemCode);
+		if(reply == null){
+			GameStateManager.instance.setIABOpen(false);
+			yield break;
+		}
+
+		PopUpShopController shop = findShop();
+		GameObject package = GameObject.Find("Poup_PackageEvent");
+		if(shop != null){
+			shop.showShopModal();
+			shop.Invoke("closeShopModal", PURCHASE_TIMEOUT);
+		}else if(package != null){
+			package.GetComponent<PopupEventPackage>().showShopModal();
+			package.GetComponent<PopupEventPackage>().Invoke("closeShopModal", PURCHASE_TIMEOUT);
+		}
+		GPaymnetManager.Purchase(itemCode, reply["payload"].Value);
 	}
 
+	/// <summary>
+	/// The server checks the receipt and credits the purchase (a gift pack to the friend); a credited
+	/// purchase is consumed at the store. The result popup carries the server's response code.
+	/// </summary>
 	public IEnumerator processPurchase(string SKU, string payload, string purchaseData, string signature, string friendID)
 	{
-		// reply handled by the Shop and billing issue
-		yield return post("processPurchase", null, "sku", SKU, "payload", payload, "purchase_data", purchaseData, "signature", signature, "friend_id", friendID);
+		JSONNode reply = null;
+		yield return post("processPurchase", r => reply = r, "sku", SKU, "payload", payload, "purchase_data", purchaseData, "signature", signature, "friend_id", friendID);
+
+		GameStateManager.instance.setIABOpen(false);
+		PopUpShopController shop = findShop();
+		GameObject package = GameObject.Find("Poup_PackageEvent");
+		if(shop != null) shop.CancelInvoke("closeShopModal");
+		else if(package != null) package.GetComponent<PopupEventPackage>().CancelInvoke("closeShopModal");
+		if(reply == null) yield break;
+
+		applyBalance(reply);
+		applyShopHearts(reply, false);
+		int responseCode = reply["response_code"].AsInt;
+		if(responseCode == 0) GPaymnetManager.Consume(SKU);
+		if(shop != null) shop.showBillingCompletePopUp(reply["popup_id"].AsInt, responseCode);
+		else if(package != null) package.GetComponent<PopupEventPackage>().showBillingCompletePopUp(reply["popup_id"].AsInt, responseCode);
 	}
 	#endregion
 
