@@ -146,9 +146,32 @@ public class FacebookManager : MonoBehaviour
 		// completed by the Friends, messages and quests issue
 	}
 
+	/// <summary>
+	/// Sends hearts as Facebook requests. From a puzzle ranking row (start window or result) the popup
+	/// then records the heart on the server (onSendMessageComplete → sendFriendHeart); a cancelled
+	/// request gives the popup back.
+	/// </summary>
 	public void CallHeartSendFBUI(List<string> fbIDs)
 	{
-		// completed by the Friends, messages and quests issue
+		isFBUIOpened = true;
+		FB.AppRequest("A heart for you", fbIDs, data: "heart", title: "Send a heart", callback: result => {
+			isFBUIOpened = false;
+			bool sent = string.IsNullOrEmpty(result.Error) && !result.Cancelled;
+			GameObject ranking = GameObject.Find("PuzzleStartingUI") ?? GameObject.Find("PopUp_Result");
+			if(ranking != null && !GameObject.Find("Container_Friend") && !GameObject.Find("Container_Message")){
+				if(sent){
+					ranking.SendMessage("onSendMessageComplete");
+				}else if(ranking.GetComponent<PuzzleStartUIManager>() != null){
+					ranking.GetComponent<PuzzleStartUIManager>().BTN_Modal.SetActive(false);
+					ranking.GetComponent<PuzzleStartUIManager>().UI_Processing.SetActive(false);
+				}else{
+					ranking.GetComponent<PuzzleResultManager>().BTN_Modal.SetActive(false);
+					ranking.GetComponent<PuzzleResultManager>().UI_Processing.SetActive(false);
+				}
+				return;
+			}
+			// The friend and message screens: completed by the Friends, messages and quests issue.
+		});
 	}
 
 	public void CallHeartRequestFBUI(List<string> fbIDs)

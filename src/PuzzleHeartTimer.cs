@@ -54,9 +54,11 @@ public class PuzzleHeartTimer : MonoBehaviour {
             if (remainedSeconds - (int)timeNow  + (int)resetTime < 0)  //depend on game time start when resetTime was set
             {
                 int diffTime = Mathf.Abs(remainedSeconds - (int)timeNow + (int)resetTime);
+                bool wasFull = GameStateManager.instance.getHeartNowCount() == GameStateManager.instance.getHeartMaxCount();
                 addHeartCount(diffTime);
                 resetTimer(diffTime);
                 setHeartCountLabel();
+                if (!wasFull && GameStateManager.instance.getHeartNowCount() == GameStateManager.instance.getHeartMaxCount()) showChargeFull();
             } // end if
 
             if (GameStateManager.instance.getHeartNowCount() == GameStateManager.instance.getHeartMaxCount()) {
@@ -179,6 +181,16 @@ public class PuzzleHeartTimer : MonoBehaviour {
 	public void setHeartCountLabel()
 	{
 		Guage_HeartCount.text = GameStateManager.instance.getHeartNowCount ().ToString ();
+	}
+
+	// The hearts are full again: the "hearts full" popup (temp_PuzzleHeartFullCharge closes it).
+	void showChargeFull()
+	{
+		if (GameObject.Find("PuzzleStartingUI")) GameObject.Find("PuzzleStartingUI").GetComponent<PuzzleStartUIManager>().BTN_Modal.SetActive(true);
+		GameObject popup = (GameObject)Instantiate(popupChargeFull);
+		popup.transform.parent = GameObject.Find("UI Root").transform;
+		popup.transform.localScale = Vector3.one;
+		popup.transform.localPosition = Vector3.zero;
 	}
 
 	public void useHeartOne()

@@ -147,6 +147,8 @@ public class PuzzleResultManager : MonoBehaviour {
 	public void onFBLoggedin(){
 		UI_RankProcessing.SetActive(false);
 		BTN_FBLogin.SetActive(false);
+		BTN_Modal.SetActive(false);
+		StartCoroutine(getFBFriendPuzzleRanking());
 	}//---------------------------------------------------------
 	
 	public void onFBNeedLogin(){

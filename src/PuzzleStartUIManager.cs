@@ -462,6 +462,8 @@ public class PuzzleStartUIManager : MonoBehaviour {
 	{
 		UI_RankProcessing.SetActive(false);
 		BTN_FBLogin.SetActive(false);
+		BTN_Modal.SetActive (false);
+		StartCoroutine(getFBFriendPuzzleRanking());
 	}
 
 	public void onFBNeedLogin()

@@ -41,6 +41,7 @@ public class ScrollObjectRankingFriend : MonoBehaviour
 		{
 			PuzzleStartUIManager pmStartPop = GameObject.Find("PuzzleStartingUI").GetComponent<PuzzleStartUIManager>();
 			pmStartPop.friendFBID = friendFBID;
+			pmStartPop.friendMemID = friendMemID;
 			// The popup keeps this row so it can call doneHeartSend once the Facebook request
 			// finishes.
 			pmStartPop.FObjectToHeart = gameObject;
@@ -53,6 +54,7 @@ public class ScrollObjectRankingFriend : MonoBehaviour
 		{
 			PuzzleResultManager pmResultPop = GameObject.Find("PopUp_Result").GetComponent<PuzzleResultManager>();
 			pmResultPop.friendFBID = friendFBID;
+			pmResultPop.friendMemID = friendMemID;
 			pmResultPop.FObjectToHeart = gameObject;
 			
 			// FB로 요청

@@ -374,16 +374,60 @@ public class ServerDataManager : MonoBehaviour
 	#endregion
 
 	#region Puzzle flow
+	/// <summary>
+	/// A cleared level: the server keeps the record (best stars and score, the bonus and its keys, the
+	/// new landmark) and raises the level on a first clear, which also gives the heart back; then the
+	/// result opens. A failed upload offers to send it again (PopUp_RetryResult).
+	/// </summary>
 	public IEnumerator updatePuzzlePlayRecord(int puzzleLevel, int starGrade, int score, int bonusKey, string LM_ID)
 	{
-		// reply handled by the Puzzle flow issue
-		yield return post("updatePuzzlePlayRecord", null, "puzzle_level", puzzleLevel, "star", starGrade, "score", score, "bonus_key", bonusKey, "lm_id", LM_ID);
+		JSONNode reply = null;
+		yield return post("updatePuzzlePlayRecord", r => reply = r, "puzzle_level", puzzleLevel, "star", starGrade, "score", score,
+			"bonus_key", bonusKey, "key_count", bonusKey * LevelStructure.instance.bonusQKeyCount, "lm_id", LM_ID);
+		if(reply == null){
+			PuzzleGUIControl.instance.openRetryResultPopUp(puzzleLevel, starGrade, score, bonusKey, LM_ID);
+			yield break;
+		}
+
+		GameStateManager g = GameStateManager.instance;
+		bool firstClear = puzzleLevel == g.getMyPuzzleLevel();
+		applyPuzzleRecords(reply);
+		if(firstClear){
+			g.setMyPuzzleLevel(reply["puzzle_level"].AsInt);
+			g.addHeartNowCount();
+			if(PuzzleHeartTimer.instance != null) PuzzleHeartTimer.instance.setHeartCountLabel();
+		}else{
+			g.setReplayOldStarGap(reply["replay_star_gap"].AsInt);
+		}
+		g.setCarrierMoveForward(firstClear);
+		if(LM_ID != string.Empty) g.setNewLandmarkID(LM_ID);
+
+		PuzzleUIManager.instance.updatePuzzlePlayRecordDone = true;
+		PuzzleGUIControl.instance.StartCoroutine(PuzzleGUIControl.instance.openResultPopUp(1f));
 	}
 
+	// The stored records (level, stars, score, bonus done) and the bonus keys the reply carries.
+	private void applyPuzzleRecords(JSONNode r)
+	{
+		GameStateManager g = GameStateManager.instance;
+		g.resetMyPuzzleRecords();
+		for(int i = 0; i < r["puzzle_records"].Count; i++){
+			JSONNode rec = r["puzzle_records"][i];
+			g.setMyPuzzleRecords(new int[]{ rec[0].AsInt, rec[1].AsInt, rec[2].AsInt, rec[3].AsInt });
+		}
+		g.setMyBonusQKeyCount(r["bonusq_key"].AsInt);
+	}
+
+	/// <summary>
+	/// The bonus quest passed on a replay (or its result when the turns ran out): the level's keys are
+	/// added once.
+	/// </summary>
 	public IEnumerator updateBonusQRecord(int puzzleLevel, int bonusKey)
 	{
-		// reply handled by the Puzzle flow issue
-		yield return post("updateBonusQRecord", null, "puzzle_level", puzzleLevel, "bonus_key", bonusKey);
+		JSONNode reply = null;
+		yield return post("updateBonusQRecord", r => reply = r, "puzzle_level", puzzleLevel, "bonus_key", bonusKey,
+			"key_count", bonusKey * LevelStructure.instance.bonusQKeyCount);
+		if(reply != null) applyPuzzleRecords(reply);
 	}
 
 	public IEnumerator insertPuzzlePlayStatLog(int[] goalResult, int[] startItems, int[] inGameUse, int success, int succTurnTime, int succScore,
@@ -395,51 +439,145 @@ public class ServerDataManager : MonoBehaviour
 			"bonus_turntime", bonusTurnTime, "extra_item", extraItemCount);
 	}
 
+	/// <summary>
+	/// The extra turns or time item (PU_GITEM1). From the out-of-turn popup (1) the item is used here and
+	/// play resumes; from the in-game item panel (2) the client has done that already.
+	/// </summary>
 	public IEnumerator usePuzzleExtraItemInGame(int from)
 	{
-		// reply handled by the Puzzle flow issue
-		yield return post("usePuzzleExtraItemInGame", null, "from", from);
+		JSONNode reply = null;
+		yield return post("usePuzzleExtraItemInGame", r => reply = r, "from", from);
+		if(reply == null || from != 1) yield break;
+
+		GameStateManager.instance.useMyPuzzleItemByPID("PU_GITEM1");
+		resumeAfterOutOfTurn();
 	}
 
+	/// <summary>
+	/// Buys one extra turns or time item with cash at the price of the tier (0, 1, then 2 for every
+	/// later purchase) and resumes play; on a failure the out-of-turn popup opens again.
+	/// </summary>
 	public IEnumerator buyPuzzleExtraItem(int tier)
 	{
-		// reply handled by the Puzzle flow issue
-		yield return post("buyPuzzleExtraItem", null, "tier", tier);
+		string productID = "PU_EXTRAITEM" + Mathf.Min(tier, 2);
+		JSONNode shopInfo = JSON.Parse(((TextAsset)Resources.Load("GameInfo/ShopItemInfo", typeof(TextAsset))).text);
+		JSONNode reply = null;
+		yield return post("buyPuzzleExtraItem", r => reply = r, "product_id", productID, "cash", shopInfo[productID][0].AsInt);
+		if(reply == null){
+			PuzzleGUIControl.instance.StartCoroutine(PuzzleGUIControl.instance.openOutOfTurnPopUp(0.2f));
+			yield break;
+		}
+
+		GameStateManager.instance.setCash(reply["cash"].AsInt);
+		resumeAfterOutOfTurn();
 	}
 
+	// Five more turns or ten more seconds (the countdown stayed paused while the popup was open); the
+	// board, left as it was when the turns ran out, is checked again (a board with no move is shuffled),
+	// and the modal of the out-of-turn popup goes.
+	private void resumeAfterOutOfTurn()
+	{
+		if(LevelStructure.instance.questType == 1){
+			PuzzleUIManager.instance.extraTurnResume();
+		}else{
+			PuzzleUIManager.instance.extraTimeResume();
+		}
+		GameOperations.instance.CheckBoardState();
+		PuzzleGUIControl.instance.StartCoroutine(PuzzleGUIControl.instance.fadeOutModal());
+		PuzzleGUIControl.instance.updateInGameItems();
+	}
+
+	/// <summary>
+	/// In-game items used on the board (2 shuffle, 3 slingshot, 4 basket: PU_GITEM2..4); the client has
+	/// used them already.
+	/// </summary>
 	public IEnumerator usePuzzleItemInGame(int itemNo)
 	{
 		yield return post("usePuzzleItemInGame", null, "item_no", itemNo);
 	}
 
+	/// <summary>
+	/// The coins of a failed level on the server (the result adds them on the client).
+	/// </summary>
 	public IEnumerator updatePuzzleFailReward(int puzzleLevel)
 	{
-		// reply handled by the Puzzle flow issue
 		yield return post("updatePuzzleFailReward", null, "puzzle_level", puzzleLevel);
 	}
 
+	/// <summary>
+	/// The friends' best scores of the level, for the ranking of the start window or the result.
+	/// </summary>
 	public IEnumerator getFBFriendPuzzleRanking(bool fromResult)
 	{
-		// reply handled by the Puzzle flow issue
-		yield return post("getFBFriendPuzzleRanking", null, "from_result", fromResult ? 1 : 0);
+		JSONNode reply = null;
+		yield return post("getFBFriendPuzzleRanking", r => reply = r, "puzzle_level", GameStateManager.instance.getMyPuzzleStartAt());
+		GameObject popup = GameObject.Find(fromResult ? "PopUp_Result" : "PuzzleStartingUI");
+		if(popup == null) yield break;
+		if(reply != null){
+			popup.SendMessage("createFriendRankingObject", reply.ToString());
+		}else if(fromResult){
+			popup.GetComponent<PuzzleResultManager>().UI_RankProcessing.SetActive(false);
+		}else{
+			popup.GetComponent<PuzzleStartUIManager>().UI_RankProcessing.SetActive(false);
+		}
 	}
 
+	/// <summary>
+	/// A heart sent from a ranking row (after the Facebook request): the friend's mailbox gets it and
+	/// the row shows it sent.
+	/// </summary>
 	public IEnumerator sendFriendHeart(string friendMemID, bool fromRanking)
 	{
-		// reply handled by the Puzzle flow issue
-		yield return post("sendFriendHeart", null, "friend_id", friendMemID, "from_ranking", fromRanking ? 1 : 0);
+		JSONNode reply = null;
+		yield return post("sendFriendHeart", r => reply = r, "friend_id", friendMemID, "from_ranking", fromRanking ? 1 : 0);
+		GameObject popup = GameObject.Find("PuzzleStartingUI") ?? GameObject.Find("PopUp_Result");
+		if(popup == null) yield break;
+		PuzzleStartUIManager start = popup.GetComponent<PuzzleStartUIManager>();
+		PuzzleResultManager result = popup.GetComponent<PuzzleResultManager>();
+		if(reply != null){
+			GameObject row = start != null ? start.FObjectToHeart : result.FObjectToHeart;
+			row.GetComponent<ScrollObjectRankingFriend>().doneHeartSend();
+		}
+		if(start != null){
+			start.UI_Processing.SetActive(false);
+			start.showHeartCompletePopUp(reply != null ? 12 : -12);
+		}else{
+			result.UI_Processing.SetActive(false);
+			result.showHeartCompletePopUp(reply != null ? 12 : -12);
+		}
 	}
 
+	/// <summary>
+	/// Play from the start window: one heart and the picked startup items (PU_SITEM1..4) are spent, and
+	/// the puzzle scene loads under the loading overlay the window shows after 1.5 s.
+	/// </summary>
 	public IEnumerator getCurrenPuzzleHeartCount()
 	{
-		// reply handled by the Puzzle flow issue
-		yield return post("getCurrenPuzzleHeartCount", null, "puzzle_level", GameStateManager.instance.getMyPuzzleStartAt());
+		yield return startPuzzle("getCurrenPuzzleHeartCount");
 	}
 
+	/// <summary>
+	/// Play with the heart day ticket: as getCurrenPuzzleHeartCount, without spending a heart.
+	/// </summary>
 	public IEnumerator useDayTicket()
 	{
-		// reply handled by the Puzzle flow issue
-		yield return post("useDayTicket", null, "puzzle_level", GameStateManager.instance.getMyPuzzleStartAt());
+		yield return startPuzzle("useDayTicket");
+	}
+
+	private IEnumerator startPuzzle(string request)
+	{
+		GameStateManager g = GameStateManager.instance;
+		float overlayAt = Time.realtimeSinceStartup + 1.5f;
+		string[] picked = new string[4];
+		for(int i = 0; i < 4; i++) picked[i] = g.getPuzzleStartupItems(i) ? "1" : "0";
+		JSONNode reply = null;
+		yield return post(request, r => reply = r, "puzzle_level", g.getMyPuzzleStartAt(), "startup_items", string.Join(",", picked));
+		if(reply == null) yield break;
+
+		if(request == "getCurrenPuzzleHeartCount") PuzzleHeartTimer.instance.useHeartOne();
+		applyBalance(reply);
+		while(Time.realtimeSinceStartup < overlayAt) yield return null;
+		SceneCallManager.instance.StartCoroutine(SceneCallManager.instance.LoadALevel("puzzlePlay", true));
 	}
 
 	public IEnumerator insertQuestRewardRecord(int questType, int questID)
