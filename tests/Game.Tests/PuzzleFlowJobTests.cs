@@ -10,6 +10,8 @@ namespace Game.Tests
 {
 	public class PuzzleFlowJobTests : EngineTest
 	{
+		public override void Dispose() { FB.LogOut(); base.Dispose(); }
+
 		// ---- the scenes' parts ----
 
 		// A prefab (an asset) carrying T, its fields filled like Make's.
@@ -533,7 +535,6 @@ namespace Game.Tests
 				m["friends"].Add(JSON.Parse("{\"mem_no\":\"" + friendNo + "\",\"name\":\"Ann\",\"pic_url\":\"\",\"level\":12,\"fb_id\":\"fb-ann\"}"));
 			}));
 			FB.Init();
-			FB.LocalUser = new FBUser("fb-me", "Me");
 			PuzzleStartUIManager window = MapStartWindow(11);
 			Assert.True(window.BTN_FBLogin.activeSelf);
 			window.callFBLogin();
@@ -544,7 +545,7 @@ namespace Game.Tests
 			ScrollObjectRankingFriend ann = grid.Find("RankingScrollObject001").GetComponent<ScrollObjectRankingFriend>();
 			ScrollObjectRankingFriend me = grid.Find("RankingScrollObject002").GetComponent<ScrollObjectRankingFriend>();
 			Assert.Equal("Ann 5,000 PU1-sub-gold", ann.LB_Nickname.text + " " + ann.LB_Score.text + " " + ann.RankingMedal.spriteName);
-			Assert.Equal("Me 3,000 PU1-sub-silver", me.LB_Nickname.text + " " + me.LB_Score.text + " " + me.RankingMedal.spriteName);
+			Assert.Equal(FB.LocalUser.name + " 3,000 PU1-sub-silver", me.LB_Nickname.text + " " + me.LB_Score.text + " " + me.RankingMedal.spriteName);
 			Assert.True(ann.BTN_HeartSend.activeSelf);
 			Assert.False(me.BTN_HeartSend.activeSelf);
 
