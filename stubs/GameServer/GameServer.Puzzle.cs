@@ -9,7 +9,6 @@ public static partial class GameServer
 	public static int[] ClearCoin = { 10, 20, 30 };
 	public static int ReplayCoin = 5, FailCoin = 2;
 	const int HeartSeconds = 1800;		// a heart comes back every 30 minutes
-	const int HeartSendSeconds = 43200;	// a friend can be sent a heart every 12 hours
 
 	// Answers this area's requests; null for a request of another area.
 	static JSONNode AnswerPuzzle(string request, Dictionary<string, string> f, JSONObject m, JSONObject reply)
@@ -83,46 +82,30 @@ public static partial class GameServer
 				return reply;
 			case "getFBFriendPuzzleRanking":
 				// The best scores of the level of the friends and the member, highest first.
-				List<KeyValuePair<JSONNode, int>> scores = new List<KeyValuePair<JSONNode, int>>();
-				JSONObject me = new JSONObject();
-				me["mem_no"] = m["mem_no"].Value;
-				foreach (JSONNode who in FriendsAndMe(m, me))
+				List<KeyValuePair<string, int>> scores = new List<KeyValuePair<string, int>>();
+				List<string> players = new List<string> { m["mem_no"].Value };
+				for (int i = 0; i < m["friends"].Count; i++) players.Add(m["friends"][i]["mem_no"].Value);
+				foreach (string who in players)
 				{
-					JSONObject record = Member(who["mem_no"].Value);
+					JSONObject record = Member(who);
 					int score = record == null ? 0 : record["puzzle_records"][level - 1][2].AsInt;
-					if (score > 0) scores.Add(new KeyValuePair<JSONNode, int>(who, score));
+					if (score > 0) scores.Add(new KeyValuePair<string, int>(who, score));
 				}
 				scores.Sort((a, b) => b.Value.CompareTo(a.Value));
 				JSONObject ranking = new JSONObject();
 				for (int i = 0; i < scores.Count; i++)
 				{
 					JSONObject entry = new JSONObject();
-					entry["friend_id"] = scores[i].Key["mem_no"].Value;
+					entry["friend_id"] = scores[i].Key;
 					entry["score"] = Num(scores[i].Value);
-					entry["send_timediff"] = Num(SinceHeartSent(scores[i].Key));
+					entry["send_timediff"] = Num(Since(m["friend_sends"][scores[i].Key]["send"], 43200));
 					ranking[(i + 1).ToString()] = entry;
 				}
 				reply["friends_ranking"] = ranking;
 				return reply;
 			case "sendFriendHeart":
-				// The friend's mailbox gets a heart (message 11) from the member.
-				JSONNode friend = null;
-				for (int i = 0; i < m["friends"].Count; i++)
-					if (m["friends"][i]["mem_no"].Value == Get(f, "friend_id")) friend = m["friends"][i];
-				if (friend == null || SinceHeartSent(friend) > 0) return Fail("cannot send a heart");
-				friend["heart_sent"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-				JSONObject other = Member(Get(f, "friend_id"));
-				if (other != null)
-				{
-					JSONObject message = new JSONObject();
-					message["seq"] = Num(other["messages"].Count + 1);
-					message["message_id"] = Num(11);
-					message["message_type"] = Num(1);
-					message["friend_id"] = m["mem_no"].Value;
-					message["sent"] = friend["heart_sent"].Value;
-					other["messages"].Add(message);
-				}
-				return reply;
+				// The friend's mailbox gets a heart (message 11), as from the friends window.
+				return SendHeart(m, Get(f, "friend_id"), "send") ? reply : Fail("cannot send a heart");
 		}
 		return null;
 	}
@@ -158,20 +141,5 @@ public static partial class GameServer
 			records.Add(row);
 		}
 		return records[level - 1];
-	}
-
-	static IEnumerable<JSONNode> FriendsAndMe(JSONObject m, JSONNode me)
-	{
-		for (int i = 0; i < m["friends"].Count; i++) yield return m["friends"][i];
-		yield return me;
-	}
-
-	// Seconds since a heart was sent to the friend while the wait lasts, else 0.
-	static int SinceHeartSent(JSONNode friend)
-	{
-		DateTime sent;
-		if (!DateTime.TryParse(friend["heart_sent"].Value, out sent)) return 0;
-		int since = (int)(DateTime.Now - sent).TotalSeconds;
-		return since < HeartSendSeconds ? Math.Max(1, since) : 0;
 	}
 }
