@@ -188,6 +188,7 @@ public static partial class GameServer
 		{
 			case "loginService":
 				m["gcm_regid"] = Get(f, "gcm_regid");
+				CurrentHearts(m);
 				JSONNode login = JSON.Parse(m.ToString());
 				login["result"] = "ok";
 				login["daily_today"] = m["daily_date"].Value == today ? "Y" : "N";
