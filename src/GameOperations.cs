@@ -84,8 +84,9 @@ public class GameOperations : MonoBehaviour {
 		return item.obstacleType != ObstacleType.None && item.obstacleType != ObstacleType.Butterfly && !isLeaf(item.obstacleType);
 	}
 
+	// Badges only fall: moved sideways out of their column they could never leave the board.
 	internal bool canSwap(PlayingObject item) {
-		return item && !item.brust && (item.obstacleType == ObstacleType.None || item.obstacleType == ObstacleType.Butterfly);
+		return item && !item.brust && !isBadge(item) && (item.obstacleType == ObstacleType.None || item.obstacleType == ObstacleType.Butterfly);
 	}
 
 	internal static bool isNeighbour(PlayingObject a, PlayingObject b) {
@@ -103,7 +104,7 @@ public class GameOperations : MonoBehaviour {
 		return item.fruitType;
 	}
 
-	FruitType[,] snapshot() {
+	internal FruitType[,] snapshot() {
 		FruitType[,] grid = new FruitType[columnCount, rowCount];
 		for (int c = 0; c < columnCount; c++) {
 			for (int r = 0; r < rowCount; r++) {
@@ -133,7 +134,7 @@ public class GameOperations : MonoBehaviour {
 	}
 
 	// A swap that makes a match, or fires a universal piece or two special pieces: {c, r, c2, r2}.
-	int[] findMoveOn(FruitType[,] grid) {
+	internal int[] findMoveOn(FruitType[,] grid) {
 		for (int c = 0; c < columnCount; c++) {
 			for (int r = 0; r < rowCount; r++) {
 				PlayingObject item = getObject(c, r);
