@@ -144,12 +144,12 @@ public class LevelStructure : MonoBehaviour {
 			questBadgeInterval = new int[NData[LevelNo]["BonusType"][2].Count];
 			questBadgeKinds = new int[NData[LevelNo]["BonusType"][3].Count];
 			questBadgeOutColumns = new int[NData[LevelNo]["BonusType"][4].Count];
-			questBadgeInColumns = new int[NData[LevelNo]["QuestGoalType"][5].Count];
+			questBadgeInColumns = new int[NData[LevelNo]["BonusType"][5].Count];
 			questBadgeOutRowIndex = new int[NData[LevelNo]["numberOfColumns"].AsInt];
-			questBadgeInWhenOut = NData[LevelNo]["QuestGoalType"][6].AsInt;
+			questBadgeInWhenOut = NData[LevelNo]["BonusType"][6].AsInt;
 
 			for(int i=0;i<questBadgeInterval.Length;i++){
-				questBadgeInterval[i] = NData[LevelNo]["QuestGoalType"][2][i].AsInt;
+				questBadgeInterval[i] = NData[LevelNo]["BonusType"][2][i].AsInt;
 			}
 			for(int i=0;i<questBadgeKinds.Length;i++){
 				questBadgeKinds[i] = NData[LevelNo]["BonusType"][3][i].AsInt;
@@ -158,7 +158,7 @@ public class LevelStructure : MonoBehaviour {
 				questBadgeOutColumns[i] = NData[LevelNo]["BonusType"][4][i].AsInt;
 			}
 			for(int i=0;i<questBadgeInColumns.Length;i++){
-				questBadgeInColumns[i] = NData[LevelNo]["QuestGoalType"][5][i].AsInt;
+				questBadgeInColumns[i] = NData[LevelNo]["BonusType"][5][i].AsInt;
 			}
 		}else if(bonusType == 5){
 			bonusQCollectRemoveItem = new int[NData[LevelNo]["BonusType"][1].Count,2];
@@ -293,37 +293,34 @@ public class LevelStructure : MonoBehaviour {
 				
 				//startupItemsIndex
 				if (hasStartupItem == 1) {
-					// Unity's int Random.Range excludes its upper bound, so passing Count - 1
-					// means the last eligible cell is never chosen. With a single eligible cell
-					// the index is 0.
-					int firstIndex = Random.Range (0, startupItemPosition.Count - 1);
+					int firstIndex = Random.Range (0, startupItemPosition.Count);
 					startupItemsIndex [0, 0] = startupItemPosition [firstIndex] [0];
 					startupItemsIndex [0, 1] = startupItemPosition [firstIndex] [1];
 				} else if (hasStartupItem == 2) {
-					int firstIndex = Random.Range (0, startupItemPosition.Count - 1);
-					int secondIndex = Random.Range (0, startupItemPosition.Count - 1);
+					int firstIndex = Random.Range (0, startupItemPosition.Count);
+					int secondIndex = Random.Range (0, startupItemPosition.Count);
 					// Picks are redrawn until their Manhattan distance is at least 2, so no two
 					// boosters share a cell or touch edge to edge. This loop can run without end
 					// when no such pair exists, for example when only one cell is eligible.
 					while ((Mathf.Abs (startupItemPosition [firstIndex] [0] - startupItemPosition [secondIndex] [0]) + Mathf.Abs (startupItemPosition [firstIndex] [1] - startupItemPosition [secondIndex] [1])) < 2) {
-						secondIndex = Random.Range (0, startupItemPosition.Count - 1);
+						secondIndex = Random.Range (0, startupItemPosition.Count);
 					}
 					startupItemsIndex [0, 0] = startupItemPosition [firstIndex] [0];
 					startupItemsIndex [0, 1] = startupItemPosition [firstIndex] [1];
 					startupItemsIndex [1, 0] = startupItemPosition [secondIndex] [0];
 					startupItemsIndex [1, 1] = startupItemPosition [secondIndex] [1];
 				} else if (hasStartupItem == 3) {
-					int firstIndex = Random.Range (0, startupItemPosition.Count - 1);
-					int secondIndex = Random.Range (0, startupItemPosition.Count - 1);
-					int thirdIndex = Random.Range (0, startupItemPosition.Count - 1);
+					int firstIndex = Random.Range (0, startupItemPosition.Count);
+					int secondIndex = Random.Range (0, startupItemPosition.Count);
+					int thirdIndex = Random.Range (0, startupItemPosition.Count);
 					while ((Mathf.Abs(startupItemPosition [firstIndex] [0] - startupItemPosition [secondIndex] [0]) + Mathf.Abs(startupItemPosition [firstIndex] [1] - startupItemPosition [secondIndex] [1])) < 2) {
-						secondIndex = Random.Range (0, startupItemPosition.Count - 1);
+						secondIndex = Random.Range (0, startupItemPosition.Count);
 					}
 					// The third pick must be at least 2 away from both earlier picks. Only the
 					// third index is redrawn; the first two stay fixed.
 					while (((Mathf.Abs(startupItemPosition [firstIndex] [0] - startupItemPosition [thirdIndex] [0]) + Mathf.Abs(startupItemPosition [firstIndex] [1] - startupItemPosition [thirdIndex] [1])) < 2) ||
 						((Mathf.Abs(startupItemPosition [secondIndex] [0] - startupItemPosition [thirdIndex] [0]) + Mathf.Abs(startupItemPosition [secondIndex] [1] - startupItemPosition [thirdIndex] [1])) < 2)) {
-						thirdIndex = Random.Range (0, startupItemPosition.Count - 1);
+						thirdIndex = Random.Range (0, startupItemPosition.Count);
 					}
 					startupItemsIndex [0, 0] = startupItemPosition [firstIndex] [0];
 					startupItemsIndex [0, 1] = startupItemPosition [firstIndex] [1];

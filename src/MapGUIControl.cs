@@ -1078,8 +1078,7 @@ public class MapGUIControl : MonoBehaviour
 	
 	public void openPopUpHowToPlay() {
 		
-		// Returns early if the pop-up is already open. The bonus and Roy variants name theirs
-		// "PopUpHowToPlay", with a different case, so this check does not see them.
+		// Returns early if the pop-up is already open, the bonus and Roy variants included.
 		if(GameObject.Find("PopUPHowToPlay"))
 		  return;
 		  
@@ -1112,7 +1111,7 @@ public class MapGUIControl : MonoBehaviour
 		GameObject PuzzleStartingWindow 							= Instantiate(Popup_HowToPlay) as GameObject;
 		PuzzleStartingWindow.GetComponent<PopUpHowToPlay>().show_type = show_type;
 		PuzzleStartingWindow.GetComponent<PopUpHowToPlay>().NEW_LM_ID = NEW_LM_ID;
-		PuzzleStartingWindow.name = "PopUpHowToPlay";
+		PuzzleStartingWindow.name = "PopUPHowToPlay";
 		PuzzleStartingWindow.transform.parent = GameObject.Find("UI Root").transform;
 		PuzzleStartingWindow.transform.localScale = new Vector3(0f,0f,0f);				
 		PuzzleStartingWindow.transform.localPosition = new Vector3(0, 0, 0);
@@ -1124,7 +1123,7 @@ public class MapGUIControl : MonoBehaviour
 		
 		GameObject PuzzleStartingWindow = Instantiate(Popup_HowToPlay) as GameObject;
 		PuzzleStartingWindow.GetComponent<PopUpHowToPlay>().show_type = 30;
-		PuzzleStartingWindow.name = "PopUpHowToPlay";
+		PuzzleStartingWindow.name = "PopUPHowToPlay";
 		PuzzleStartingWindow.transform.parent = GameObject.Find("UI Root").transform;
 		PuzzleStartingWindow.transform.localScale = new Vector3(0f,0f,0f);				
 		PuzzleStartingWindow.transform.localPosition = new Vector3(0, 0, 0);

@@ -1609,7 +1609,7 @@ public class PlanetGUIControl : MonoBehaviour
 		GameObject PopupInstance = Instantiate( Popup_HowToPlay ) as GameObject;
 		PopupInstance.GetComponent<PopUpHowToPlay>().show_type = 30;
 		
-		PopupInstance.name = "PopUpHowToPlay";
+		PopupInstance.name = "PopUPHowToPlay";
 		PopupInstance.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
 		PopupInstance.transform.localScale = new Vector3(0, 0, 0);
 		PopupInstance.transform.localPosition = new Vector3(0,0,0);

@@ -109,7 +109,7 @@ public class PopUpFriendController : MonoBehaviour {
 		// Without a session or a stored user ID, the popup only shows the login prompt. Otherwise
 		// it loads data for the opening tab; the opened flags stop showUpMenu from loading the
 		// same tab twice.
-		if(!FB.IsLoggedIn || GameStateManager.instance.getFBUserID() == string.Empty){
+		if(!FB.IsLoggedIn || GameStateManager.instance.getFBUserID() == "-"){
 			// FBスタート
 			onFBNeedLogin();
 		}else{
@@ -593,7 +593,7 @@ public class PopUpFriendController : MonoBehaviour {
 				friendInviteOpened = true;
 				// The invite tab is marked opened even when login is needed, so after a later
 				// login this tab does not load again until the popup is reopened.
-				if(!FB.IsLoggedIn || GameStateManager.instance.getFBUserID() == string.Empty){
+				if(!FB.IsLoggedIn || GameStateManager.instance.getFBUserID() == "-"){
 					// FBスタート
 					onFBNeedLogin();
 				}else{

@@ -78,7 +78,7 @@ public class PopUpFriendGiftController : MonoBehaviour {
 
 
 
-		if(FB.IsLoggedIn == false || GameStateManager.instance.getFBUserID() == string.Empty)
+		if(FB.IsLoggedIn == false || GameStateManager.instance.getFBUserID() == "-")
 		{
 			hideModal();
 			onFBNeedLogin();

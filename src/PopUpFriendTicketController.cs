@@ -48,7 +48,7 @@ public class PopUpFriendTicketController : MonoBehaviour {
 		BTN_InviteFriend.SetActive(false);
 		showModal();
 		
-		if(!FacebookManager.instance.isFBLogin() || GameStateManager.instance.getFBUserID() == string.Empty)
+		if(!FacebookManager.instance.isFBLogin() || GameStateManager.instance.getFBUserID() == "-")
 		{
 			BTN_FBLogin.SetActive (true);
 			FriendRequestTable.gameObject.SetActive (false);

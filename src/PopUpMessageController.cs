@@ -169,7 +169,7 @@ public class PopUpMessageController : MonoBehaviour
 	{
 		// Without a login, the friend tab shows no-message and the login button, and friend
 		// messages are skipped in the loop below.
-		if(!FB.IsLoggedIn|| GameStateManager.instance.getFBUserID() == string.Empty)	//FB로그인 정보가 없는 경우 로그인 버튼 활성화
+		if(!FB.IsLoggedIn|| GameStateManager.instance.getFBUserID() == "-")	//FB로그인 정보가 없는 경우 로그인 버튼 활성화
 		{
 			UI_NoMessage[0].SetActive(true);
 			BTN_FBLogin.SetActive(true);
@@ -194,7 +194,7 @@ public class PopUpMessageController : MonoBehaviour
 			{
 				// Friend messages are only built while logged in with a known user id. Type 1
 				// entries from a logged-out session are dropped and not counted.
-				if(_JSON["message_data"][i]["message_type"].AsInt == 1 && FB.IsLoggedIn && GameStateManager.instance.getFBUserID() != string.Empty)		//친구 메세지
+				if(_JSON["message_data"][i]["message_type"].AsInt == 1 && FB.IsLoggedIn && GameStateManager.instance.getFBUserID() != "-")		//친구 메세지
 				{
 					//친구 목록에 없는 사용자의 메세지는 스킵
 					if(!myFriendList.ContainsKey(_JSON["message_data"][i]["friend_id"].Value))	continue;

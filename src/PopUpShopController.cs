@@ -8,7 +8,7 @@ using Holoville.HOTween;
 /// <summary>
 /// Shop popup controller. The opener sets fromGuagePopupOpen (and fromOutOfHeart, friend gift
 /// fields) after instantiating and before Start runs, since Start and closeShopWindow branch on it;
-/// Awake skips the planet item list only for values 4, 5 and 6.
+/// prepareShop, called from Start, skips the planet item list only for values 4, 5 and 6.
 /// </summary>
 public class PopUpShopController : MonoBehaviour
 {
@@ -128,7 +128,7 @@ public class PopUpShopController : MonoBehaviour
 	/// </summary>
 	internal Dictionary<string, string[]> DCProdInfo;
 
-	void Awake()
+	void prepareShop()
 	{
 		// Operation property 2 holds the event end as a yyyyMMdd number; zero means no event is
 		// running.
@@ -327,6 +327,7 @@ public class PopUpShopController : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
+		prepareShop();
 		setLangauge();
 		fromStartSound = true;
 
@@ -377,7 +378,7 @@ public class PopUpShopController : MonoBehaviour
 		else if(this.fromGuagePopupOpen == 7) {
 			showUpMenu(0);
 			showLeftMenuPuzzle(0);		
-			// The new-item level is stored again here because Awake sets it only inside its item
+			// The new-item level is stored again here because prepareShop sets it only inside its item
 			// loop.
 			if(SONewItem != null) { 
 				GameStateManager.instance.setShopNewItemLevel(GameStateManager.instance.getMyPuzzleLevel());

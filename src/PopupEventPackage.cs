@@ -281,6 +281,7 @@ public class PopupEventPackage : MonoBehaviour
 		GameObject	window1 = Instantiate (PopupBuyComplete) as GameObject;
 		
 		window1.GetComponent<PopUpCommon> ().popupID		= popUpID;
+		window1.GetComponent<PopUpCommon> ().responseCode	= responseCode;
 		window1.GetComponent<PopUpCommon> ().openFrom		= 5;
 		
 		window1.transform.parent			= GameObject.Find ("UI Root").transform;

@@ -81,7 +81,7 @@ public class PuzzleHeartTimer : MonoBehaviour {
         }  // end if
         ticketHour = GameStateManager.instance.getHeartDayTicket();
         timeDiffSeconds = GameStateManager.instance.getDayTicketTimeDiff();
-        daysSeconds = 30 * 60 * ticketHour - timeDiffSeconds;
+        daysSeconds = 60 * 60 * ticketHour - timeDiffSeconds;
         UI_Day[0].SetActive(false);
         UI_Day[1].SetActive(false);
         UI_Day[2].SetActive(false);

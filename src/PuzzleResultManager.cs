@@ -70,8 +70,7 @@ public class PuzzleResultManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		BTN_Modal.SetActive(true);
-		// The score is held obscured and decrypted just for display.
-		LB_Score.text = ObscuredInt.Decrypt((int)PuzzleUIManager.instance._ScrPo).ToString("N0");
+		LB_Score.text = ((int)PuzzleUIManager.instance._ScrPo).ToString("N0");
 		setLangauge();
 		StartCoroutine(setStarGrade(1.7f));
 
@@ -443,9 +442,7 @@ public class PuzzleResultManager : MonoBehaviour {
 			if(PuzzleUIManager.instance._nowStarGrade == 1){
 				StarGrade[0].SetActive(true);
 				Instantiate(GamePrefabs.instance.effectUIStarBurst[1], StarGrade[0].transform.position, Quaternion.identity);
-				// iTween reads "delay", so the "dealy" key has no effect and the punch starts at
-				// once.
-				iTween.PunchScale(StarGrade[0].gameObject, iTween.Hash("time", 1f, "amount", new Vector3(1.2f,1.2f,1.2f), "dealy", 0.1F));
+				iTween.PunchScale(StarGrade[0].gameObject, iTween.Hash("time", 1f, "amount", new Vector3(1.2f,1.2f,1.2f), "delay", 0.1F));
 				SoundManager.instance.playPuzzleSound(14);
 				
 				StarGrade[1].SetActive(false);	
@@ -453,7 +450,7 @@ public class PuzzleResultManager : MonoBehaviour {
 			}else if (PuzzleUIManager.instance._nowStarGrade == 2){
 				StarGrade[0].SetActive(true);
 				Instantiate(GamePrefabs.instance.effectUIStarBurst[1], StarGrade[0].transform.position, Quaternion.identity);
-				iTween.PunchScale(StarGrade[0].gameObject, iTween.Hash("time", 1f, "amount", new Vector3(1.2f,1.2f,1.2f), "dealy", 0.1F));
+				iTween.PunchScale(StarGrade[0].gameObject, iTween.Hash("time", 1f, "amount", new Vector3(1.2f,1.2f,1.2f), "delay", 0.1F));
 				SoundManager.instance.playPuzzleSound(14);
 				
 				// Stars are revealed one by one, 0.5 s apart, each with a burst effect, a punch
@@ -462,7 +459,7 @@ public class PuzzleResultManager : MonoBehaviour {
 				
 				StarGrade[1].SetActive(true);
 				Instantiate(GamePrefabs.instance.effectUIStarBurst[1], StarGrade[1].transform.position, Quaternion.identity);
-				iTween.PunchScale(StarGrade[1].gameObject, iTween.Hash("time", 1f, "amount", new Vector3(1.2f,1.2f,1.2f), "dealy", 0.1F));
+				iTween.PunchScale(StarGrade[1].gameObject, iTween.Hash("time", 1f, "amount", new Vector3(1.2f,1.2f,1.2f), "delay", 0.1F));
 				SoundManager.instance.playPuzzleSound(14);
 				
 				StarGrade[2].SetActive(false);		
@@ -470,21 +467,21 @@ public class PuzzleResultManager : MonoBehaviour {
 			}else if (PuzzleUIManager.instance._nowStarGrade == 3){
 				StarGrade[0].SetActive(true);
 				Instantiate(GamePrefabs.instance.effectUIStarBurst[1], StarGrade[0].transform.position, Quaternion.identity);
-				iTween.PunchScale(StarGrade[0].gameObject, iTween.Hash("time", 1f, "amount", new Vector3(1.2f,1.2f,1.2f), "dealy", 0.1F));
+				iTween.PunchScale(StarGrade[0].gameObject, iTween.Hash("time", 1f, "amount", new Vector3(1.2f,1.2f,1.2f), "delay", 0.1F));
 				SoundManager.instance.playPuzzleSound(14);
 				
 				yield return new WaitForSeconds(0.5f);
 				
 				StarGrade[1].SetActive(true);
 				Instantiate(GamePrefabs.instance.effectUIStarBurst[1], StarGrade[1].transform.position, Quaternion.identity);
-				iTween.PunchScale(StarGrade[1].gameObject, iTween.Hash("time", 1f, "amount", new Vector3(1.2f,1.2f,1.2f), "dealy", 0.1F));
+				iTween.PunchScale(StarGrade[1].gameObject, iTween.Hash("time", 1f, "amount", new Vector3(1.2f,1.2f,1.2f), "delay", 0.1F));
 				SoundManager.instance.playPuzzleSound(14);
 				
 				yield return new WaitForSeconds(0.5f);
 				
 				StarGrade[2].SetActive(true);
 				Instantiate(GamePrefabs.instance.effectUIStarBurst[1], StarGrade[2].transform.position, Quaternion.identity);
-				iTween.PunchScale(StarGrade[2].gameObject, iTween.Hash("time", 1f, "amount", new Vector3(1.2f,1.2f,1.2f), "dealy", 0.1F));
+				iTween.PunchScale(StarGrade[2].gameObject, iTween.Hash("time", 1f, "amount", new Vector3(1.2f,1.2f,1.2f), "delay", 0.1F));
 				SoundManager.instance.playPuzzleSound(14);
 			}
 			

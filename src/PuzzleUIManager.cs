@@ -1098,10 +1098,9 @@ public class PuzzleUIManager : MonoBehaviour
 				}
 			} else if(_BonusType == 5) {
 				
-				int key = 0;
+				int key = CollectItemDic[LevelStructure.instance.bonusQCollectRemoveItem[0,0]];
 				
-				// Maps the bonus item code to its _CollectItemCount slot, as CollectItemDic does.
-				// Any code not listed falls back to slot 0.
+				// The codes below get the same _CollectItemCount slots as in CollectItemDic.
 				if(LevelStructure.instance.bonusQCollectRemoveItem[0,0] == 11) {
 					key = 6;
 				} else if(LevelStructure.instance.bonusQCollectRemoveItem[0,0] == 12) {
@@ -1169,9 +1168,8 @@ public class PuzzleUIManager : MonoBehaviour
 		// The gauge reaches 1.0 at starMax and is clamped by the sprite above that.
 		UI_StarGuage.fillAmount = (float)_ScrPo / (float)starMax;
 		
-		// Grades advance at most one step per call, and only from the grade just below. A single
-		// large gain past two thresholds reaches the higher grade on a later call.
-		if(_ScrPo >= _StarGrade[0] && _ScrPo < _StarGrade[1] && _nowStarGrade == 0) {
+		// Grades advance one step at a time, so a single large gain past two thresholds takes both.
+		if(_ScrPo >= _StarGrade[0] && _nowStarGrade == 0) {
 			
 			_nowStarGrade = 1;
 			UI_StarGrade[0].GetComponent<UISprite>().spriteName = "common-star1";
@@ -1179,7 +1177,8 @@ public class PuzzleUIManager : MonoBehaviour
 			iTween.PunchScale(UI_StarGrade[0].gameObject, iTween.Hash("time", 0.8f, "amount", new Vector3(1.2f, 1.2f, 1.2f)));
 		    GameObject effectStarPrefab = Instantiate( GamePrefabs.instance.effectUIStarBurst[0] , UI_StarGrade[0].transform.position, Quaternion.identity) as GameObject;
 			
-		} else if(_ScrPo >= _StarGrade[1] && _ScrPo < _StarGrade[2] && _nowStarGrade == 1) {
+		}
+		if(_ScrPo >= _StarGrade[1] && _nowStarGrade == 1) {
 			
 			_nowStarGrade = 2;
 			
@@ -1188,7 +1187,8 @@ public class PuzzleUIManager : MonoBehaviour
 			iTween.PunchScale(UI_StarGrade[1].gameObject, iTween.Hash("time", 0.8f, "amount", new Vector3(1.2f, 1.2f, 1.2f)));
 			GameObject effectStarPrefab = Instantiate( GamePrefabs.instance.effectUIStarBurst[0] , UI_StarGrade[1].transform.position, Quaternion.identity) as GameObject;
 
-		} else if(_ScrPo >= _StarGrade[2] && _nowStarGrade == 2) {
+		}
+		if(_ScrPo >= _StarGrade[2] && _nowStarGrade == 2) {
 			_nowStarGrade = 3;
 			
 			UI_StarGrade[2].GetComponent<UISprite>().spriteName = "common-star3";

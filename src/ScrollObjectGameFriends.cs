@@ -174,8 +174,8 @@ public class ScrollObjectGameFriends : MonoBehaviour {
 			if(remainedSendTime <= 0)
 			{
 				LB_SendTimer.text = "00:00:00";
-				// At zero the timer is hidden and the button is shown again, yet the flag stays 1,
-				// so this runs each frame.
+				// At zero the timer is hidden and the button is shown again.
+				heartSendTimer = 0;
 				Timer_HeartSend.SetActive(false);
 				BTN_HeartSend.SetActive(true);
 			}
@@ -193,6 +193,7 @@ public class ScrollObjectGameFriends : MonoBehaviour {
 			if(remainedRequestTime <= 0)
 			{
 				LB_RequestTimer.text = "00:00:00";
+				heartRequestTimer = 0;
 				Timer_HeartRequest.SetActive(false);
 				BTN_HeartRequest.SetActive(true);
 			}

@@ -144,13 +144,11 @@ public class ScrollObjectShopCommon : MonoBehaviour
                 BTN_Purchase.SetActive (false);
             }
         } else if(ItemCode == "GE_ITEM1") {
-            // The second and third GE_ITEM1 tests can never match, because this first one takes
-            // the code.
             ItemName.text = Language.Get ("GE_ITEM1", "Sheet1");
-        } else if(ItemCode == "GE_ITEM1") {
-            ItemName.text = Language.Get ("GE_ITEM1", "Sheet1");
-        } else if(ItemCode == "GE_ITEM1") {
-            ItemName.text = Language.Get ("GE_ITEM1", "Sheet1");
+        } else if(ItemCode == "GE_ITEM2") {
+            ItemName.text = Language.Get ("GE_ITEM2", "Sheet1");
+        } else if(ItemCode == "GE_ITEM3") {
+            ItemName.text = Language.Get ("GE_ITEM3", "Sheet1");
         } else if(ItemCode == "GI_PACK1") {
             ItemName.text = Language.Get ("T_PACK1", "Sheet1");
             ItemDesc.text = Language.Get ("T_BUY", "Sheet1");

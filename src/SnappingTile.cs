@@ -62,9 +62,6 @@ public class SnappingTile : MonoBehaviour
         beingDragged = false;
         objRotateZoomPlanet.snapDrag = false;
         objDragDetector.enabled = true;
-        // On release, keeps the last computed slot, even if it fell outside the allowed range and
-        // was not applied.
-        TilePositionSector = snapSector;
     }
 
     void FixedUpdate()

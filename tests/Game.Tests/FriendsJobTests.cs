@@ -168,22 +168,58 @@ namespace Game.Tests
 			int now = (int)DateTimeOffset.Now.ToUnixTimeSeconds();
 			JSONObject m = GameServer.Member(me);
 			m["friend_sends"][ann]["send"] = JSON.Parse((now - 600).ToString());
-			m["friend_sends"][ann]["request"] = JSON.Parse((now - 21700).ToString());
-			m["friend_sends"][bob]["send"] = JSON.Parse((now - 43300).ToString());
+			m["friend_sends"][ann]["request"] = JSON.Parse((now - 21595).ToString());
+			m["friend_sends"][bob]["send"] = JSON.Parse((now - 43195).ToString());
 			var window = FriendWindow();
 			Host.Run(1f);
 			var rows = Rows<ScrollObjectGameFriends>(window.FriendListGrid);
 			Assert.StartsWith("11:50:0", rows[0].LB_SendTimer.text);
-			Assert.Equal(0, (int)Field(rows[0], "heartRequestTimer"));
-			Assert.Equal(0, (int)Field(rows[1], "heartSendTimer"));
+			Assert.StartsWith("00:00:0", rows[1].LB_SendTimer.text);
+			Host.Run(5f);
+			m["friend_sends"][ann]["request"] = JSON.Parse((now - 21700).ToString());	// the same time has passed on the server
+			m["friend_sends"][bob]["send"] = JSON.Parse((now - 43300).ToString());
+			Assert.True(rows[0].BTN_HeartRequest.activeSelf && rows[1].BTN_HeartSend.activeSelf);
 
-			// A heart asked of both: Ann's request time is over, so both are asked and recorded.
+			// Bob's send time is over: a heart sent from his row goes to him (Ann's is still running).
+			rows[1].sendHeartSend();
+			Host.Run(1f);
+			Assert.Equal(new[] { bobFB }, FB.SentAppRequests.Single().to);
+			GameObject.Find("Popup_FriendCofirm").GetComponent<PopUpMessageConfirm>().closePopUp();
+			Host.Run(0.5f);
+
+			// A heart asked of both: Ann's request time is over too, so both are asked and recorded.
 			rows[1].sendHeartRequest();
 			Host.Run(1f);
-			Assert.Equal(new[] { annFB, bobFB }, FB.SentAppRequests.Single().to);
+			Assert.Equal(new[] { annFB, bobFB }, FB.SentAppRequests.Last().to);
 			Assert.True(rows.All(r => (int)Field(r, "heartRequestTimer") == 1));
 			Assert.Equal("Your heart request has been sent.", Confirm("Popup_FriendCofirm"));
-			Assert.Equal(12, GameServer.Member(bob)["messages"][0]["message_id"].AsInt);
+			Assert.Equal(12, GameServer.Member(bob)["messages"][1]["message_id"].AsInt);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void F01_F04_SignedInToFacebookWithoutAStoredIdTheWindowsOfferTheLoginInsteadOfTheLists()
+		{
+			StartGame(2);
+			GameServer.AddMessage(me, 1, 11, ann);
+			FacebookManager.instance.CallFBFriendList(0);
+			Host.Run(0.5f);
+			GameStateManager.instance.resetFBUserID();	// as a withdrawal leaves it, with Facebook still signed in
+			var friends = FriendWindow(1);
+			var mailbox = Window<PopUpMessageController>("Container_Message", w =>
+			{
+				w.fMessageScrollObject = Prefab<ScrollObjectMessageFriend>();
+				w.gMessageScrollObject = Prefab<ScrollObjectMessageGift>();
+			});
+			var gift = Window<PopUpFriendGiftController>("PopUp_FriendGift", w => { w.itemID = "GI_PACK1"; w.FriendGiftScrollObject = Prefab<ScrollObjectFriendGift>(); });
+			var ticket = Window<PopUpFriendTicketController>("PopUp_TicketFriends", w => w.FriendRequestScrollObject = Prefab<ScrollObjectFriendTicket>());
+			Host.Run(1.5f);
+			Assert.True(FB.IsLoggedIn);
+			Assert.Empty(Rows<ScrollObjectFriendInvite>(friends.FriendInviteTable));
+			Assert.Empty(Rows<ScrollObjectMessageFriend>(mailbox.fMessageQGrid));
+			Assert.Empty(Rows<ScrollObjectFriendGift>(gift.FriendRequestTable));
+			Assert.False(ticket.FriendRequestTable.gameObject.activeSelf);
+			Assert.True(new[] { friends.BTN_FBLogin, mailbox.BTN_FBLogin, gift.BTN_FBLogin, ticket.BTN_FBLogin }.All(b => b.activeSelf));
 			AssertNoScriptErrors();
 		}
 

@@ -398,6 +398,7 @@ namespace Game.Tests
 			Host.Tick(Host.FrameTime);
 			GameObject tile = tiles.GetChild(1).gameObject;
 			Press(tile, 4.4f);
+			Press(tile, 100f);	// past the planet's sectors: the tile stays where it was
 			tile.transform.Find("TileEditPanel").GetComponent<EditTileManager>().saveAlign();
 			Host.Run(1f);
 			Assert.InRange(Sector(tile), 4.49f, 4.51f);

@@ -204,6 +204,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void P01_StartupItemsReachTheLastEligibleCellAndTakeAsManyCellsAsThereAre()
+		{
+			// Stage 15 leaves two cells to startup items: column 0 row 0 and column 6 row 6.
+			GameObject column = Prefab<ColumnStructure>("LevelColumnObject");
+			var gsm = Make<GameStateManager>("GameStateManager");
+			gsm.setMyPuzzleStartAt(15);
+			gsm.setInitPuzzleStartupItems();
+			gsm.setPuzzleStartupItems(1, true);
+			var cells = new HashSet<int>();
+			for (int seed = 1; seed <= 6; seed++)
+			{
+				UnityEngine.Random.InitState(seed);
+				cells.Add(Make<LevelStructure>("LevelStructure", l => l.LevelColumnObject = column).startupItemsIndex[0, 0]);
+			}
+			Assert.Equal(new[] { 0, 6 }, cells.OrderBy(c => c));
+			gsm.setPuzzleStartupItems(2, true);
+			int[,] both = Make<LevelStructure>("LevelStructure", l => l.LevelColumnObject = column).startupItemsIndex;
+			gsm.setInitPuzzleStartupItems();
+			Assert.Equal(6, both[0, 0] + both[1, 0]);
+		}
+
+		[Fact]
 		public void P02_SwapMatchesRemovesRefillsAndCountsTheMove()
 		{
 			BuildPuzzle(1);
@@ -321,6 +343,32 @@ namespace Game.Tests
 			Assert.True(butterFly == null);
 			GameObject next = GameOperations.instance.QuestButterFlyList.Single();
 			Assert.NotNull(next.transform.parent.GetComponent<PlayingObject>());
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void P06_OneGainPastTwoStarGradesReachesTheHigherGrade()
+		{
+			BuildPuzzle(1);
+			Hud.AddScore(2500);
+			Assert.Equal(2, Hud._nowStarGrade);
+			Assert.Equal("common-star2", Hud.UI_StarGrade[1].GetComponent<UISprite>().spriteName);
+			Hud.AddScore(600);
+			Assert.Equal(3, Hud._nowStarGrade);
+			AssertNoScriptErrors();
+		}
+
+		// Stage 13 has a badge bonus quest (one badge entering columns 2 to 4) on a score goal; stage 14
+		// a bonus quest of three strawberries (code 2) on a board without apples.
+		[Theory]
+		[InlineData(13)]
+		[InlineData(14)]
+		public void P07_BadgeAndCollectBonusQuestsAreReadAndCounted(int stage)
+		{
+			BuildPuzzle(stage);
+			Func<bool> done = () => stage == 13 ? Board().Any(GameOperations.isBadge) : Hud.isBonusQPass == 1;
+			for (int i = 0; i < 10 && !done(); i++) PlayMove();
+			Assert.True(done());
 			AssertNoScriptErrors();
 		}
 

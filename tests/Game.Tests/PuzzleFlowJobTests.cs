@@ -179,6 +179,8 @@ namespace Game.Tests
 				g.PopUp_OutOfTurn = Prefab<PuzzlePreResultManager>("PopUp_OutOfTurn");
 				g.PopUp_Result = Prefab<PuzzleResultManager>("PopUp_Result", r => {
 					r.RankingScrollObject = RankingRow();
+					foreach (GameObject star in r.StarGrade) star.SetActive(false);
+					r.StarGrade[0].AddComponent<EarlyScale>();
 					r.PopUpMessageConfirm = Prefab<PopUpMessageConfirm>("PopUp_MessageConfirm");
 					Arrays(r.UI_Processing.AddComponent<IndicatorManager>(), 2);
 				});
@@ -206,6 +208,15 @@ namespace Game.Tests
 		}
 
 		static PuzzleUIManager HUD { get { return PuzzleUIManager.instance; } }
+
+		// The star's scale seen in its first 0.09 s on screen (its punch waits 0.1 s).
+		class EarlyScale : MonoBehaviour
+		{
+			float shown;
+			internal Vector3 seen = Vector3.one;
+			void OnEnable() { shown = Time.time; }
+			void LateUpdate() { if (Time.time - shown < 0.09f && transform.localScale != Vector3.one) seen = transform.localScale; }
+		}
 
 		// Waits (at most the given seconds) until the board has settled and takes input again.
 		static void Settle(float most = 15f)
@@ -335,6 +346,8 @@ namespace Game.Tests
 			Assert.True(GameStateManager.instance.getCarrierMoveForward());
 			PuzzleResultManager result = GameObject.Find("PopUp_Result").GetComponent<PuzzleResultManager>();
 			Assert.True(result.StarGrade[stars - 1].activeSelf);
+			Assert.Equal(Score.ToString("N0"), result.LB_Score.text);
+			Assert.Equal(Vector3.one, result.StarGrade[0].GetComponent<EarlyScale>().seen);
 			Assert.Equal(AppConfig.puzzleRewardCoin[stars - 1].ToString("N0"), result.LB_Reward.text);
 			Assert.Equal(AppConfig.puzzleRewardCoin[stars - 1], GameStateManager.instance.getCoin());
 			Assert.Equal(AppConfig.puzzleRewardCoin[stars - 1], record["coin"].AsInt);
@@ -443,7 +456,10 @@ namespace Game.Tests
 		[Fact]
 		public void P10_GivingUpShowsTheFailResultWithItsCoinsAndRetryOpensTheStageWindow()
 		{
-			string memNo = LogIn(Cleared(3));
+			string friendNo = null;
+			string memNo = LogIn(Cleared(3, 3, m => friendNo = Ann(m)));
+			FB.Init();
+			FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
 			PuzzleScene(3);
 			Host.Run(60.5f);
 			GameObject.Find("PopUp_OutOfTurn").GetComponent<PuzzlePreResultManager>().closeOutOfTurnDialog();
@@ -455,6 +471,9 @@ namespace Game.Tests
 			Assert.Equal(2, GameStateManager.instance.getCoin());
 			Assert.Equal(2, GameServer.Member(memNo)["coin"].AsInt);
 			Assert.Equal("-1", LastRequest("insertPuzzlePlayStatLog", memNo)["success"].Value);
+			Array.Find(result.RankingGrid.GetComponentsInChildren<ScrollObjectRankingFriend>(), r => r.LB_Nickname.text == "Ann").sendHeart();
+			Host.Run(1f);
+			Assert.Equal(memNo, GameServer.Member(friendNo)["messages"][0]["friend_id"].Value);
 
 			result.retryPuzzle();
 			Host.Run(3f);
@@ -525,15 +544,20 @@ namespace Game.Tests
 			AssertNoScriptErrors();
 		}
 
+		// Ann, a Facebook friend who has played levels 1 to 11 (5,000 points on the last).
+		static string Ann(JSONObject m)
+		{
+			string friendNo = GameServer.AddMember();
+			GameServer.Member(friendNo)["puzzle_records"] = JSON.Parse("[[1,3,3000,0],[2,3,3000,0],[3,3,3000,0],[4,3,3000,0],[5,3,3000,0],[6,3,3000,0],[7,3,3000,0],[8,3,3000,0],[9,3,3000,0],[10,3,3000,0],[11,3,5000,0]]");
+			m["friends"].Add(JSON.Parse("{\"mem_no\":\"" + friendNo + "\",\"name\":\"Ann\",\"pic_url\":\"\",\"level\":12,\"fb_id\":\"fb-ann\"}"));
+			return friendNo;
+		}
+
 		[Fact]
 		public void P16_FacebookLoginShowsTheFriendRankingAndARowSendsAHeart()
 		{
 			string friendNo = null;
-			string memNo = LogIn(Cleared(11, 3, m => {
-				friendNo = GameServer.AddMember();
-				GameServer.Member(friendNo)["puzzle_records"] = JSON.Parse("[[1,3,3000,0],[2,3,3000,0],[3,3,3000,0],[4,3,3000,0],[5,3,3000,0],[6,3,3000,0],[7,3,3000,0],[8,3,3000,0],[9,3,3000,0],[10,3,3000,0],[11,3,5000,0]]");
-				m["friends"].Add(JSON.Parse("{\"mem_no\":\"" + friendNo + "\",\"name\":\"Ann\",\"pic_url\":\"\",\"level\":12,\"fb_id\":\"fb-ann\"}"));
-			}));
+			string memNo = LogIn(Cleared(11, 3, m => friendNo = Ann(m)));
 			FB.Init();
 			PuzzleStartUIManager window = MapStartWindow(11);
 			Assert.True(window.BTN_FBLogin.activeSelf);
@@ -649,6 +673,7 @@ namespace Game.Tests
 			PuzzleHeartTimer gauge = PuzzleHeartTimer.instance;
 			Assert.True(gauge.UI_Day[2].activeSelf);
 			Assert.False(gauge.Guage_HeartCount.gameObject.activeSelf);
+			Assert.Equal("24:00:00", gauge.Guage_HeartTimerDay.text);
 			window.checkHeartAndPlay();
 			Host.Run(2f);
 			Assert.Equal("puzzlePlay", Host.CurrentScene);

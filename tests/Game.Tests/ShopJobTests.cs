@@ -133,6 +133,7 @@ namespace Game.Tests
 			Assert.Equal(7, shop.ShopPlanetGrid[3].transform.childCount);
 			Assert.Equal(3, shop.ShopPlanetGrid[4].transform.childCount);
 			Assert.Equal("10", shop.ShopPlanetGrid[4].transform.GetChild(0).GetComponent<ScrollObjectShopPlanet>().ItemPrice.text);
+			Assert.NotEqual(0, PlanetRows(shop));
 
 			shop.showUpMenu(2);
 			Host.Run(1f);
@@ -146,8 +147,16 @@ namespace Game.Tests
 			Assert.True(shop == null);
 			Assert.False(map.UI_Processing.activeSelf);
 			Assert.True(map.Container_Guage.activeSelf);
+
+			// From the puzzle's gauge (entry 4) the planet lists are not built; the gem rows name their packs.
+			Assert.Equal(0, PlanetRows(OpenShop(4)));
+			var gems = new[] { "GE_ITEM2", "GE_ITEM3" }.Select(id => Make<ScrollObjectShopCommon>(id, r => r.ItemCode = id)).ToArray();
+			Host.Tick(0f);
+			Assert.Equal("Big Gem Pack|Huge Gem Pack", gems[0].ItemName.text + "|" + gems[1].ItemName.text);
 			AssertNoScriptErrors();
 		}
+
+		static int PlanetRows(PopUpShopController shop) { return Enumerable.Range(0, 3).Sum(i => shop.ShopPlanetGrid[i].transform.childCount); }
 
 		[Fact]
 		public void B02_CashBuysCoinsPuzzleItemsAndAHeartSlot()
@@ -394,6 +403,7 @@ namespace Game.Tests
 			package.buyPackageItemArrange();
 			Confirm();
 			AssertPopUp(73, "The purchase failed.");
+			Assert.Equal(1, Last<PopUpCommon>().responseCode);
 			Assert.Equal(0, gsm.getHeartDayTicket());
 			Last<PopUpCommon>().confirmPopUp();
 			Host.Run(0.5f);

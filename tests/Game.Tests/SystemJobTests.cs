@@ -462,6 +462,15 @@ namespace Game.Tests
 			Assert.True(help == null);
 			Assert.False(map.Container_Modal.activeSelf);
 			Assert.True(map.Container_Guage.activeSelf);
+
+			// The shop's help (Roy's page) is the same popup: a second one does not open, and Escape closes it.
+			map.openPopUpHowToPlayRoy();
+			map.openPopUpHowToPlay();
+			Host.Tick(0f);
+			Assert.Single(Object.FindObjectsOfType<PopUpHowToPlay>());
+			map.openPopUpQuitGame();
+			Host.Tick(0f);
+			Assert.Empty(Object.FindObjectsOfType<PopUpHowToPlay>());
 			AssertNoScriptErrors();
 		}
 

@@ -473,7 +473,7 @@ namespace Game.Tests
 				m["friends"] = JSON.Parse("[{\"mem_no\":\"10000000000000101\",\"name\":\"Ann\",\"level\":30,\"fb_id\":\"201\"},"
 					+ "{\"mem_no\":\"10000000000000102\",\"name\":\"Bob\",\"level\":25,\"fb_id\":\"202\"}]");
 			});
-			if (loggedIn) FB.LogInWithReadPermissions(new[] { "public_profile", "user_friends" });
+			if (loggedIn) { FB.LogInWithReadPermissions(new[] { "public_profile", "user_friends" }); g.setFBUserID(FB.LocalUser.id); }
 			OpenTicketPopup().requestFriends();
 			Host.Run(1.5f);
 			return GameObject.Find("PopUp_TicketFriends").GetComponent<PopUpFriendTicketController>();
@@ -630,7 +630,7 @@ namespace Game.Tests
 			Assert.Equal(Language.Get("BONUS_1", "Sheet3"), bonus.Tut_Text2.text);
 			bonus.showHowToPlay();
 			Host.Run(1f);
-			Assert.True(GameObject.Find("PopUpHowToPlay").GetComponent<PopUpHowToPlay>().PageObjects[14].activeSelf);
+			Assert.True(GameObject.Find("PopUPHowToPlay").GetComponent<PopUpHowToPlay>().PageObjects[14].activeSelf);
 
 			map.openPuzzleStartingGUI();
 			map.showTutorialModal2(8);
