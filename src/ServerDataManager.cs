@@ -368,6 +368,10 @@ public class ServerDataManager : MonoBehaviour
 			if(casino != null){
 				casino.updateRewardAd();
 				casino.Info_Modal.SetActive(false);
+				// showRewardAd locked the planet for the ad; the chip lets it go.
+				PlanetGUIControl.instance.popUpContainerOpen = false;
+				PlanetGUIControl.instance.Planet_Modal_GUI.SetActive(false);
+				PlanetGUIControl.instance.CameraContainer.GetComponent<RotateZoomPlanetAxis>().enabled = true;
 			}
 		}
 	}
@@ -501,8 +505,17 @@ public class ServerDataManager : MonoBehaviour
 
 	public IEnumerator getMemberGemReset()
 	{
-		// reply handled by the Planet building issue
-		yield return post("getMemberGemReset", null);
+		JSONNode reply = null;
+		yield return post("getMemberGemReset", r => reply = r);
+		if(reply == null) yield break;
+
+		GameStateManager g = GameStateManager.instance;
+		for(int i = 0; i < reply["gem_get_count"].Count && i < 7; i++){
+			g.setGemGetCount(i, reply["gem_get_count"][i].AsInt);
+			g.setGemGetTimeDiff(i, reply["gem_get_timediff"][i].AsInt);
+		}
+		// The planet's gems, from the state just received.
+		if(GemGenerateManager.instance != null) GemGenerateManager.instance.initGems();
 	}
 
 	public IEnumerator getMemberMileage()
@@ -522,9 +535,16 @@ public class ServerDataManager : MonoBehaviour
 		yield return post("updateMemberMileage", null, "lm_key", lmKey, "mileage", mileage, "coin", coin);
 	}
 
+	/// <summary>
+	/// A tapped gem: the gem count was already raised on the device; the server's count replaces it.
+	/// </summary>
 	public IEnumerator updateMemberGem(int gemType, int gemLevel)
 	{
-		yield return post("updateMemberGem", null, "gem_type", gemType, "gem_level", gemLevel);
+		JSONNode reply = null;
+		yield return post("updateMemberGem", r => reply = r, "gem_type", gemType, "gem_level", gemLevel);
+		if(reply == null) yield break;
+
+		GameStateManager.instance.setGem(reply["gem"].AsInt);
 	}
 
 	public IEnumerator insertMemberFriendVisit(string friendMemID)
@@ -532,16 +552,30 @@ public class ServerDataManager : MonoBehaviour
 		yield return post("insertMemberFriendVisit", null, "friend_id", friendMemID);
 	}
 
+	/// <summary>
+	/// Ticketing at the travel agency: start pays coins and begins the eight hours, finish pays cash
+	/// and ends them; then the agency and its panel show the new state.
+	/// </summary>
 	public IEnumerator agencyTicketingStart()
 	{
-		// reply handled by the Planet building issue
-		yield return post("agencyTicketingStart", null);
+		yield return agencyTicketing("agencyTicketingStart");
 	}
 
 	public IEnumerator agencyTicketingFinish()
 	{
-		// reply handled by the Planet building issue
-		yield return post("agencyTicketingFinish", null);
+		yield return agencyTicketing("agencyTicketingFinish");
+	}
+
+	private IEnumerator agencyTicketing(string request)
+	{
+		JSONNode reply = null;
+		yield return post(request, r => reply = r);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
+		GameStateManager.instance.setTicketTimeDiff(reply["ticket_timediff"].AsInt);
+		GameStateManager.instance.setTravelTicketStatus(reply["travel_ticket_status"].AsInt);
+		PlanetGUIControl.instance.resetTravelAgency();
 	}
 
 	public IEnumerator updateLandmarkUpgradeFinishByCash(string lmID, int grade, int lmKey, int cash, GameObject lmObject)
@@ -594,46 +628,122 @@ public class ServerDataManager : MonoBehaviour
 	#endregion
 
 	#region Planet life
+	/// <summary>
+	/// A vehicle mission done: a resident picked up (110 + resident index) or a tourist delivered
+	/// (VEHICLE_CAR + vehicle index). The mileage the server grants fills the gauge.
+	/// </summary>
 	public IEnumerator updateVehicleCoin(int resourceID)
 	{
-		// reply handled by the Planet life issue
-		yield return post("updateVehicleCoin", null, "resource_id", resourceID);
+		JSONNode reply = null;
+		yield return post("updateVehicleCoin", r => reply = r, "resource_id", resourceID);
+		if(reply == null) yield break;
+
+		int preMileage = GameStateManager.instance.getMileage();
+		GameStateManager.instance.setMileage(reply["mileage"].AsInt);
+		if(PlanetGUIControl.instance != null) PlanetGUIControl.instance.setMileageGauge(preMileage);
 	}
 
+	/// <summary>
+	/// Roy's full heart gauge (already emptied on the device) gives a heart.
+	/// </summary>
 	public IEnumerator getPetHeartFull()
 	{
-		// reply handled by the Planet life issue
-		yield return post("getPetHeartFull", null);
+		JSONNode reply = null;
+		yield return post("getPetHeartFull", r => reply = r);
+		if(reply == null) yield break;
+
+		GameStateManager.instance.setHeartNowCount(reply["heart_count"].AsInt);
 	}
 
+	/// <summary>
+	/// Coco's full item gauge (already emptied on the device) gives a puzzle item.
+	/// </summary>
 	public IEnumerator getPetItemFull()
 	{
-		// reply handled by the Planet life issue
-		yield return post("getPetItemFull", null);
+		JSONNode reply = null;
+		yield return post("getPetItemFull", r => reply = r);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
 	}
 
 	public IEnumerator playFortuneWheelChip()
 	{
-		// reply handled by the Planet life issue
-		yield return post("playFortuneWheelChip", null);
+		yield return playFortuneWheel("playFortuneWheelChip");
 	}
 
 	public IEnumerator playFortuneWheelGem()
 	{
-		// reply handled by the Planet life issue
-		yield return post("playFortuneWheelGem", null);
+		yield return playFortuneWheel("playFortuneWheelGem");
 	}
 
+	/// <summary>
+	/// A paid spin: the server takes the chip or the gems, counts the play and draws the slot the
+	/// wheel stops on (the prize popup grants it). Without a chip or enough gems, the out-of-chip or
+	/// out-of-gem popup opens; either way the wheel's buttons are released.
+	/// </summary>
+	private IEnumerator playFortuneWheel(string request)
+	{
+		JSONNode reply = null;
+		yield return post(request, r => reply = r);
+
+		GameObject container = GameObject.Find("Container_FortuneWheel");
+		if(container == null) yield break;
+		FortuneWheelController wheel = container.GetComponent<FortuneWheelController>();
+		if(reply != null){
+			GameStateManager.instance.setCasinoFreeChip(reply["free_chip"].AsInt);
+			GameStateManager.instance.setCasinoPlayCount(reply["casino_count"].AsInt);
+			GameStateManager.instance.setGem(reply["gem"].AsInt);
+			if(reply["luck"].Value != string.Empty){
+				wheel.startWheel(reply["luck"].AsInt);
+				yield break;
+			}
+		}
+
+		wheel.UI_Processing.SetActive(false);
+		wheel.BTN_Play.GetComponent<BoxCollider>().enabled = true;
+		wheel.BTN_Close.GetComponent<BoxCollider>().enabled = true;
+		if(reply == null) yield break;
+		if(request == "playFortuneWheelChip"){
+			wheel.ShowPopupOutOfChip();
+		}else{
+			wheel.ShowPopupOutOfGem();
+		}
+	}
+
+	/// <summary>
+	/// The travel ticket made by the agency: one more ticket (three at most), and the agency is idle
+	/// again holding it.
+	/// </summary>
 	public IEnumerator getAgencyTicket()
 	{
-		// reply handled by the Planet life issue
-		yield return post("getAgencyTicket", null);
+		JSONNode reply = null;
+		yield return post("getAgencyTicket", r => reply = r);
+		if(reply == null) yield break;
+
+		GameStateManager g = GameStateManager.instance;
+		g.resetTicketGetInfo();
+		for(int i = 0; i < reply["ticket_info"].Count && i < 3; i++){
+			g.setTicketGetInfo(i, reply["ticket_info"][i].Value);
+		}
+		g.setTicketCount(reply["ticket_count"].AsInt);
+		g.setTravelTicketStatus(reply["travel_ticket_status"].AsInt);
+
+		GameObject agency = GameObject.Find("CM_002_01A");
+		if(agency != null) agency.GetComponent<TravelAgencyManager>().setTravelAgency();
+		if(PlanetGUIControl.instance != null) PlanetGUIControl.instance.TourAgencyInfo.GetComponent<TravelAgencyInfoControl>().setTravelAgencyInfo();
 	}
 
+	/// <summary>
+	/// The planet tutorial's reward, granted once; the tutorial shows its reward popup itself.
+	/// </summary>
 	public IEnumerator insertTutorialReward()
 	{
-		// reply handled by the Planet life issue
-		yield return post("insertTutorialReward", null);
+		JSONNode reply = null;
+		yield return post("insertTutorialReward", r => reply = r);
+		if(reply == null) yield break;
+
+		applyBalance(reply);
 	}
 	#endregion
 

@@ -1,15 +1,107 @@
 // Plain stand-in for the game's server: the requests of planet life (gems, vehicles, pets, fortune wheel, travel agency, tutorial reward).
+using System;
 using System.Collections.Generic;
 using SimpleJSON;
 
 public static partial class GameServer
 {
+	// The slot (0..11) the next fortune-wheel spin stops on; -1 draws one. Set by the player or a test.
+	public static int WheelSlot = -1;
+
+	// Gem value by gem type (0 random, 1..4 tile kinds) and level 0..2.
+	static readonly int[,] gemValue = { { 1, 2, 3 }, { 1, 2, 3 }, { 2, 3, 5 }, { 2, 4, 6 }, { 3, 5, 8 } };
+	// Gems a spin costs by play count (the last entry from the tenth play on).
+	static readonly int[] wheelPrice = { 5, 10, 15, 20, 25, 30, 35, 40, 45, 50 };
+	// Wheel prizes by slot: puzzle item index (-1 none), coins, cash.
+	static readonly int[] wheelItem = { -1, 1, 6, 2, -1, 5, 3, -1, 4, 7, -1, 8 };
+	static readonly int[] wheelCoin = { 0, 0, 0, 0, 1000, 0, 0, 0, 0, 0, 500, 0 };
+	static readonly int[] wheelCash = { 0, 0, 0, 0, 0, 0, 0, 3, 0, 0, 0, 0 };
+	const int TicketingCoin = 500, TicketFinishCash = 5, MissionMileage = 10, TutorialRewardCoin = 1000;
+	static readonly Random draw = new Random();
+
 	// Answers this area's requests; null for a request of another area.
 	static JSONNode AnswerPlanetLife(string request, Dictionary<string, string> f, JSONObject m, JSONObject reply)
 	{
 		switch (request)
 		{
+			case "updateMemberGem":
+				int gemType = GetInt(f, "gem_type"), gemLevel = GetInt(f, "gem_level");
+				if (gemType < 0 || gemType > 4 || gemLevel < 0 || gemLevel > 2) return Fail("unknown gem");
+				m["gem"] = Num(m["gem"].AsInt + gemValue[gemType, gemLevel]);
+				m["gem_get_count"][gemLevel] = Num(m["gem_get_count"][gemLevel].AsInt + 1);
+				reply["gem"] = m["gem"];
+				return reply;
+			case "updateVehicleCoin":
+				m["mileage"] = Num(m["mileage"].AsInt + MissionMileage);
+				reply["mileage"] = m["mileage"];
+				return reply;
+			case "getPetHeartFull":
+				m["heart_count"] = Num(Math.Min(m["heart_max"].AsInt, m["heart_count"].AsInt + 1));
+				reply["heart_count"] = m["heart_count"];
+				return reply;
+			case "getPetItemFull":
+				int item = draw.Next(9);
+				m["puzzle_items"][item] = Num(m["puzzle_items"][item].AsInt + 1);
+				reply["puzzle_items"] = m["puzzle_items"];
+				return reply;
+			case "playFortuneWheelChip":
+			case "playFortuneWheelGem":
+				int price = wheelPrice[Math.Min(m["casino_count"].AsInt, wheelPrice.Length - 1)];
+				bool chip = request == "playFortuneWheelChip";
+				if (chip ? m["free_chip"].AsInt > 0 : m["gem"].AsInt >= price)
+				{
+					if (chip) m["free_chip"] = Num(m["free_chip"].AsInt - 1);
+					else m["gem"] = Num(m["gem"].AsInt - price);
+					m["casino_count"] = Num(m["casino_count"].AsInt + 1);
+					int slot = WheelSlot >= 0 ? WheelSlot : draw.Next(12);
+					if (wheelItem[slot] >= 0) m["puzzle_items"][wheelItem[slot]] = Num(m["puzzle_items"][wheelItem[slot]].AsInt + 1);
+					m["coin"] = Num(m["coin"].AsInt + wheelCoin[slot]);
+					m["cash"] = Num(m["cash"].AsInt + wheelCash[slot]);
+					reply["luck"] = Num(slot);
+				}
+				reply["free_chip"] = m["free_chip"];
+				reply["casino_count"] = m["casino_count"];
+				reply["gem"] = m["gem"];
+				return reply;
+			case "agencyTicketingStart":
+				if (m["travel_ticket_status"].AsInt == 2 || m["coin"].AsInt < TicketingCoin) return Fail("cannot start ticketing");
+				m["coin"] = Num(m["coin"].AsInt - TicketingCoin);
+				m["travel_ticket_status"] = Num(2);
+				m["ticket_timediff"] = Num(0);
+				return Ticketing(m, reply);
+			case "agencyTicketingFinish":
+				if (m["travel_ticket_status"].AsInt != 2 || m["cash"].AsInt < TicketFinishCash) return Fail("cannot finish ticketing");
+				m["cash"] = Num(m["cash"].AsInt - TicketFinishCash);
+				m["travel_ticket_status"] = Num(3);
+				m["ticket_timediff"] = Num(28800);
+				return Ticketing(m, reply);
+			case "getAgencyTicket":
+				if (m["travel_ticket_status"].AsInt < 2) return Fail("no ticket made");
+				if (m["ticket_count"].AsInt < 3)
+				{
+					m["ticket_count"] = Num(m["ticket_count"].AsInt + 1);
+					m["ticket_info"].Add("T_AGENCY");
+				}
+				m["travel_ticket_status"] = Num(1);
+				reply["ticket_count"] = m["ticket_count"];
+				reply["ticket_info"] = m["ticket_info"];
+				reply["travel_ticket_status"] = m["travel_ticket_status"];
+				return reply;
+			case "insertTutorialReward":
+				if (m["tutorial_reward"].Value != "Y") m["coin"] = Num(m["coin"].AsInt + TutorialRewardCoin);
+				m["tutorial_reward"] = "Y";
+				reply["coin"] = m["coin"];
+				return reply;
 		}
 		return null;
+	}
+
+	static JSONNode Ticketing(JSONObject m, JSONObject reply)
+	{
+		reply["coin"] = m["coin"];
+		reply["cash"] = m["cash"];
+		reply["travel_ticket_status"] = m["travel_ticket_status"];
+		reply["ticket_timediff"] = m["ticket_timediff"];
+		return reply;
 	}
 }

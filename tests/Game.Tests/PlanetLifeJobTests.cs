@@ -1,0 +1,465 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using SimpleJSON;
+using SmoothMoves;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	public class PlanetLifeJobTests : EngineTest
+	{
+		// ---- the planet scene's part these jobs touch ----
+
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		static T Get<T>(object o, string field) { return (T)o.GetType().GetField(field, Any).GetValue(o); }
+		static void Set(object o, string field, object value) { o.GetType().GetField(field, Any).SetValue(o, value); }
+		static JSONNode N(int n) { return JSON.Parse(n.ToString()); }
+
+		/// <summary>The persistent services, and a member logged in through the real login path (the map it loads is empty).</summary>
+		static string Login(Action<JSONObject> record = null)
+		{
+			AppConfig.ServerURL = GameServer.Start();
+			GameServer.WheelSlot = -1;
+			Make<GameStateManager>("GameStateManager");
+			Make<ServerDataManager>("ServerDataManager");
+			Make<SoundManager>("SoundManager");
+			Make<SceneCallManager>("SceneCallManager");
+			string no = GameServer.AddMember();
+			if (record != null) record(GameServer.Member(no));
+			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.loginService(no, ""));
+			Host.Run(0.5f);
+			return no;
+		}
+
+		/// <summary>A scene object whose own start is another job's: only its fields are used.</summary>
+		static T Held<T>(string name, Action<T> setup = null) where T : Component
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			T c = go.AddComponent<T>();
+			Fill(c);
+			if (setup != null) setup(c);
+			return c;
+		}
+
+		/// <summary>A prefab (an asset outside the scene) with the component and its filled fields.</summary>
+		static T Prefab<T>(string name, Action<T> setup = null) where T : Component
+		{
+			T c = Host.NewPrefab(name).AddComponent<T>();
+			Fill(c);
+			if (setup != null) setup(c);
+			return c;
+		}
+
+		static GameObject[] Children(Component parent, int n) { return Enumerable.Range(0, n).Select(i => Child(parent, "Item" + i)).ToArray(); }
+
+		/// <summary>The planet: its polar grid (210 sectors), the landmark layer and the HUD controller, the UI root and the bubbles.</summary>
+		static GFPolarGrid Planet(bool mine)
+		{
+			var grid = new GameObject("PolarGrid").AddComponent<GFPolarGrid>();
+			grid.sectors = 210;
+			grid.radius = 110f;
+			new GameObject("UI Root");
+			LandmarkManager.instance = Held<LandmarkManager>("LandmarkManager", l =>
+			{
+				l.isMyPlanet = mine;
+				l.PolarGrid = grid.gameObject;
+				l.MileageCoinEffect = Host.NewPrefab("MileageCoinEffect");
+				l.MileageAmountText = Prefab<tk2dTextMesh>("MileageAmountText").gameObject;
+			});
+			PlanetGUIControl.instance = Held<PlanetGUIControl>("PlanetGUIControl", p =>
+			{
+				p.isMyPlanet = mine;
+				Set(p, "mileageMaxLevel", 300);
+				p.CameraContainer = Held<RotateZoomPlanetAxis>("MainCameraAxis").gameObject;
+				p.BackgroundManager.AddComponent<BackgroundManager>();
+				p.UI_Processing.AddComponent<IndicatorManager>().UI_Title = new GameObject[0];
+				foreach (GameObject panel in new[] { p.LandmarkInfo, p.TourAgencyInfo, p.CasinoInfo, p.PlanetStatInfo, p.Planet_Modal_GUI, p.UI_Processing })
+					panel.SetActive(false);
+			});
+			Host.RegisterPrefab("LandmarkInfo/Bubble_Hello", Prefab<BubbleHelloManager>("Bubble_Hello").gameObject);
+			Host.RegisterPrefab("LandmarkInfo/Bubble_Guide", Prefab<BubbleGuideManager>("Bubble_Guide").gameObject);
+			return grid;
+		}
+
+		/// <summary>The path the residents, pets and vehicles walk, and the traffic it starts.</summary>
+		static CharacterMovePath MovePath(GFPolarGrid grid, Action<TransportManager> traffic = null)
+		{
+			Make<TransportManager>("TransportManager", t =>
+			{
+				t.isMyPlanet = true;
+				t.missionVehicleObj1 = t.missionVehicleObj2 = null;	// no mission runs yet
+				if (traffic != null) traffic(t);
+			});
+			new GameObject("CharactersContainer");
+			return Make<CharacterMovePath>("CharacterMovePath", c => { c.PolarGridPath = grid.gameObject; c.PathPrefab = Host.NewPrefab("PathPoint"); });
+		}
+
+		static GameObject Resident(int index)
+		{
+			return Prefab<CharacterBehavior>("Character" + index, c =>
+			{
+				c.characterIndex = index;
+				c.characterSymbol = Children(c, 2);
+				c.characterBody.AddComponent<BoneAnimation>().clipNames = new[] { "walk", "stay" };
+				c.gameObject.AddComponent<BoxCollider>();
+			}).gameObject;
+		}
+
+		static GameObject Pet(string name, int type, int index)
+		{
+			return Prefab<PetController>(name, p =>
+			{
+				p.petType = type;
+				p.petIndex = index;
+				p.characterBody.AddComponent<BoneAnimation>().clipNames = new[] { "stay", "walk" };
+				p.heartFillEffect.AddComponent<ParticleSystem>();
+			}).gameObject;
+		}
+
+		/// <summary>The residents and pets of the planet: two main characters, the extras by index, Roy's and Coco's kinds.</summary>
+		static CharacterManager Residents()
+		{
+			return Make<CharacterManager>("CharacterManager", m =>
+			{
+				m.isMyPlanet = true;
+				m.mainCharacters = new[] { Resident(1000), Resident(1000) };
+				m.globalCharacters = Enumerable.Range(0, 4).Select(Resident).ToArray();
+				m.myPets = Enumerable.Range(0, 4).Select(i => Pet("Roy" + i, 1, i)).ToArray();
+				m.myPets2 = Enumerable.Range(0, 3).Select(i => Pet("Coco" + i, 2, i)).ToArray();
+			});
+		}
+
+		static void RunUntil(Func<bool> done, float limit)
+		{
+			for (float t = 0; t < limit && !done(); t += 0.5f) Host.Run(0.5f);
+			Assert.True(done(), "not reached within " + limit + " s");
+		}
+
+		static int Requests(string memNo, string request)
+		{
+			lock (GameServer.Received) return GameServer.Received.Count(f => f["mem_no"] == memNo && f["request"] == request);
+		}
+
+		// ---- the jobs ----
+
+		[Fact]
+		public void L12_GemsComeWithThePlanetAndATappedGemAddsItsValue()
+		{
+			string no = Login(m => { m["planet_sector"] = N(30); m["gem"] = N(10); });
+			GFPolarGrid grid = Planet(true);
+			CharacterMovePath path = MovePath(grid);
+			var gems = Make<GemGenerateManager>("GemGenerateManager", g =>
+			{
+				g.GemType1 = Enumerable.Range(0, 3).Select(level => Prefab<GemObjectManager>("Gem0" + level, o =>
+				{
+					o.GemLevel = level;
+					o.gemTransform = o.transform;
+					o.gameObject.AddComponent<BoxCollider>();
+				}).gameObject).ToArray();
+			});
+			Host.Tick(0f);
+			// As LandmarkManager.Start does on the own planet: the gem state, then the gems.
+			LandmarkManager.instance.StartCoroutine(ServerDataManager.instance.getMemberGemReset());
+			Host.Run(0.2f);
+
+			// Sectors 0-39 place one random level-0 gem on the path.
+			GemObjectManager gem = gems.gemContainer.GetComponentInChildren<GemObjectManager>();
+			Assert.Equal(1, gems.gemContainer.transform.childCount);
+			Assert.Contains(gem.transform.position, path.pathPosition);
+
+			gem.SendMessage("OnMouseDown");
+			Host.Run(0.5f);
+			Assert.Equal(11, GameStateManager.instance.getGem());
+			Assert.Equal("11", PlanetGUIControl.instance.GemGauge_LBCount.text);
+			Assert.Equal("+1", gem.gemCount.text);
+			Assert.Equal(11, GameServer.Member(no)["gem"].AsInt);
+			Assert.Equal(1, GameServer.Member(no)["gem_get_count"][0].AsInt);
+			Host.Run(2.5f);
+			Assert.True(gem == null);
+			AssertNoScriptErrors();
+		}
+
+		static GameObject Vehicle(int index)
+		{
+			var ui = Prefab<TransportUIControl>("UI_Mission", u => u.UI_Object = Children(u, 4));
+			return Prefab<TransportBehavior>("Vehicle0" + index, v =>
+			{
+				v.vehicleIndex = index;
+				v.vehicleBody = Children(v, 1);
+				v.vehicleWheel = Children(v, 2);
+				v.passengerFace.AddComponent<tk2dSprite>();
+				v.UI_MissionChar = v.UI_MissionLM = ui.gameObject;
+			}).gameObject;
+		}
+
+		[Fact]
+		public void L13_AVehicleMissionPicksUpTheAskedResidentPaysAndDropsItOff()
+		{
+			string no = Login(m => { m["puzzle_level"] = N(15); m["planet_sector"] = N(30); });
+			MovePath(Planet(true), t => t.objVehicles = new[] { Vehicle(0) });
+			Residents();
+			TransportBehavior vehicle = null;
+			RunUntil(() => (vehicle = Object.FindObjectOfType<TransportBehavior>()) != null, 40f);
+			// Levels 11-20 send one vehicle, a mission one first; its "?" grows in after 6 s.
+			GameObject bubble = Get<GameObject>(vehicle, "missionUI");
+			RunUntil(() => bubble.transform.localScale.x >= 0.99f, 10f);
+
+			TransportUIControl mission = bubble.GetComponent<TransportUIControl>();
+			mission.showMission();
+			Host.Run(0.5f);
+			int asked = Get<int>(TransportManager.instance, "missionCharIndex");
+			Assert.InRange(asked, 0, 1);
+			Assert.True(mission.UI_Object[asked].activeSelf && mission.UI_Activate.activeSelf && !mission.UI_Question.activeSelf);
+			Assert.Equal("pa-" + asked, vehicle.passengerFace.GetComponent<tk2dSprite>().spriteName);
+
+			CharacterBehavior resident = Object.FindObjectsOfType<CharacterBehavior>().Single(c => c.characterIndex == asked);
+			resident.SendMessage("OnMouseDown");
+			Host.Run(0.5f);
+			Assert.Equal(10, GameServer.Member(no)["mileage"].AsInt);
+			Assert.Equal(10, GameStateManager.instance.getMileage());
+			Assert.Equal("10/300", PlanetGUIControl.instance.MGauge_LBCount.text);
+
+			RunUntil(() => !resident.characterBody.activeSelf && vehicle.passengerFace.activeSelf, 60f);
+			Assert.True(mission.UI_Check.activeSelf);
+			RunUntil(() => resident.characterBody.activeSelf && vehicle == null, 120f);
+			Assert.True(TransportManager.instance.missionVehicleObj1 == null);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void L14_ResidentsWalkTheStageCountAndGreetOrGiveTipsWhenTapped()
+		{
+			Login(m => { m["puzzle_level"] = N(15); m["planet_sector"] = N(30); });
+			MovePath(Planet(true));
+			Residents();
+			var stats = PlanetGUIControl.instance.PlanetStatInfo.AddComponent<PlanetStatInfoControl>();
+			Fill(stats);
+			stats.UICharacter = Children(stats, 2);
+			Host.Tick(0f);
+
+			// Stage 15: the two main characters and two residents, walking.
+			CharacterBehavior[] walkers = GameObject.Find("CharactersContainer").GetComponentsInChildren<CharacterBehavior>();
+			Assert.Equal(new[] { "Character0", "Character1", "Character1000", "Character1000" }, walkers.Select(w => w.name).OrderBy(n => n));
+			Vector3[] from = walkers.Select(w => w.transform.position).ToArray();
+			Host.Run(3f);
+			Assert.All(walkers, w => Assert.NotEqual(from[Array.IndexOf(walkers, w)], w.transform.position));
+
+			walkers.Single(w => w.name == "Character1").SendMessage("OnMouseDown");
+			Host.Tick(0f);
+			var hello = GameObject.Find("Character1_HelloBalloon").GetComponent<BubbleHelloManager>();
+			Assert.Equal("Louis", hello.CharacterName.text);
+			Assert.Equal("FR", hello.Flag.spriteName);
+			Assert.Equal("France\nParis\nBonjour! Have you seen the tower?", hello.CharacterHello.text);
+
+			CharacterBehavior[] mains = walkers.Where(w => w.characterIndex == 1000).ToArray();
+			CharacterBehavior guide = mains.Single(w => w.characterSymbol[1].activeSelf);
+			guide.SendMessage("OnMouseDown");
+			Host.Tick(0f);
+			Assert.True(hello == null);
+			string tip = GameObject.Find("Character1000_GuideBalloon").GetComponent<BubbleGuideManager>().CharacterTips.text;
+			Assert.Contains(tip, new[] { "Tap a landmark to see its visitors.", "Upgrade landmarks to bring more visitors." });
+			Host.Run(5.1f);
+			Assert.Null(GameObject.Find("Character1000_GuideBalloon"));
+
+			mains.Single(w => w != guide).SendMessage("OnMouseDown");
+			Assert.True(PlanetGUIControl.instance.PlanetStatInfo.activeSelf);
+			Assert.Equal("15 Stage", stats.LB_PuzzleState.text);
+			// The guide also gives a tip while walking, from 15 s on.
+			Host.Run(7f);
+			Assert.NotNull(GameObject.Find("Character1000_GuideBalloon"));
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void L15_APetDashFillsItsGaugeAndAFullGaugeClaimedGivesItsReward()
+		{
+			string no = Login(m => { m["planet_sector"] = N(30); m["heart_count"] = N(3); m["my_pet"] = "1_2"; m["my_pet2"] = "2_1"; });
+			GameStateManager.instance.setRoyHeartGauge(95);
+			GameStateManager.instance.setCocoItemGauge(100);
+			MovePath(Planet(true));
+			Residents();
+			Host.Tick(0f);
+			PetController roy = GameObject.Find("PetRoy").GetComponent<PetController>();
+			PetController coco = GameObject.Find("PetCoco").GetComponent<PetController>();
+			Assert.Equal("95", roy.heartFilltext.text);
+			Assert.True(coco.heartHalo.activeSelf);
+
+			// Coco's full item gauge: a puzzle item.
+			coco.SendMessage("OnMouseDown");
+			Host.Run(0.5f);
+			Assert.Equal(0, GameStateManager.instance.getCocoItemGauge());
+			Assert.Equal("0", coco.heartFilltext.text);
+			Assert.Equal(1, Enumerable.Range(0, 9).Sum(i => GameServer.Member(no)["puzzle_items"][i].AsInt));
+			Assert.Equal(1, Enumerable.Range(0, 9).Sum(i => GameStateManager.instance.getMyPuzzleItem(i)));
+
+			// Roy dashes in the second 20 s; a tap then adds Roy's points (7 for the second Roy), up to 100.
+			RunUntil(() => Get<bool>(roy, "isRunning"), 100f);
+			roy.SendMessage("OnMouseDown");
+			Host.Run(2.5f);
+			Assert.Equal(100, GameStateManager.instance.getRoyHeartGauge());
+			Assert.Equal("100", roy.heartFilltext.text);
+			Assert.True(roy.heartHalo.activeSelf);
+
+			roy.SendMessage("OnMouseDown");
+			Host.Run(0.5f);
+			Assert.Equal(0, GameStateManager.instance.getRoyHeartGauge());
+			Assert.Equal(4, GameServer.Member(no)["heart_count"].AsInt);
+			Assert.Equal(4, GameStateManager.instance.getHeartNowCount());
+			AssertNoScriptErrors();
+		}
+
+		static GameObject Wheel()
+		{
+			return Prefab<FortuneWheelController>("FortuneWheel", w =>
+			{
+				foreach (GameObject button in new[] { w.BTN_Play, w.BTN_Stop, w.BTN_Close }) button.AddComponent<BoxCollider>();
+				w.BTN_Stop.SetActive(false);
+				w.Modal_BG.SetActive(false);
+				w.UI_Processing.AddComponent<UIPanel>();
+				w.UI_BulbSmall = Children(w, 2);
+				w.UI_BulbBig = Children(w, 2);
+				Object.DestroyImmediate(w.Popup_OutOfGem);
+				Object.DestroyImmediate(w.Popup_WinItem);
+				w.Popup_OutOfGem = Prefab<PopUpCommon>("Popup_OutOfGem").gameObject;
+				w.Popup_WinItem = Prefab<PopUpCasinoReward>("Popup_WinItem", r =>
+				{
+					r.UI_Sprite = Children(r, 12);
+					foreach (GameObject prize in r.UI_Sprite) prize.SetActive(false);
+				}).gameObject;
+			}).gameObject;
+		}
+
+		static CasinoManager Casino()
+		{
+			PlanetGUIControl.instance.FortuneWheelPrefab = Wheel();
+			return Make<CasinoManager>("CM_002_02A", c => c.WheelRotate.AddComponent<rotateObject>());
+		}
+
+		[Fact]
+		public void L16_TheCasinoPanelShowsGemsAndChipsAndAWatchedAdGivesAChip()
+		{
+			string no = Login(m => m["gem"] = N(30));
+			Planet(true);
+			Make<FGLManager>("FGLManager");
+			FGLEnhance.RewardedAdReady = true;
+			FGLEnhance.RewardedAdOutcome = FGLEnhance.RewardOutcome.Granted;
+			FGLEnhance.GrantedRewardType = FGLEnhance.RewardType.Gems;
+			CasinoInfoControl panel = Held<CasinoInfoControl>("CasinoInfo", c => c.BTN_ShowAD.AddComponent<BoxCollider>());
+			PlanetGUIControl.instance.CasinoInfo = panel.gameObject;
+			CasinoManager casino = Casino();
+			Host.Tick(0f);
+			Assert.False(casino.UI_Chip.activeSelf);
+
+			casino.showCasinoInfo();
+			Host.Tick(0f);
+			Assert.Equal("30", panel.LB_GemAmount.text);
+			Assert.Equal("0", panel.LB_Chip.text);
+			Assert.True(panel.BTN_ShowAD.activeSelf);
+
+			panel.showRewardAd();
+			Assert.True(PlanetGUIControl.instance.Planet_Modal_GUI.activeSelf);
+			Host.Run(0.5f);
+			Assert.Equal(1, GameServer.Member(no)["free_chip"].AsInt);
+			Assert.Equal(1, GameStateManager.instance.getCasinoFreeChip());
+			Assert.Equal("1", panel.LB_Chip.text);
+			Assert.False(panel.BTN_ShowAD.activeSelf || panel.UI_Indicator.activeSelf || panel.Info_Modal.activeSelf);
+			Assert.False(Get<bool>(PlanetGUIControl.instance, "popUpContainerOpen") || PlanetGUIControl.instance.Planet_Modal_GUI.activeSelf);
+			Assert.True(PlanetGUIControl.instance.CameraContainer.GetComponent<RotateZoomPlanetAxis>().enabled);
+
+			// One ad a day: reopened, the panel offers no second one.
+			panel.BTN_ShowAD.SetActive(true);
+			panel.gameObject.SetActive(false);
+			panel.gameObject.SetActive(true);
+			Assert.False(panel.BTN_ShowAD.activeSelf);
+
+			panel.goGamePlayWheel();
+			Host.Tick(0f);
+			FortuneWheelController wheel = GameObject.Find("Container_FortuneWheel").GetComponent<FortuneWheelController>();
+			Assert.True(wheel.UI_Chip.activeSelf && !wheel.UI_Gem.activeSelf);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void L17_AChipSpinStopsOnTheDrawnSlotAndGrantsItAndTooFewGemsOpenTheOutOfGemPopup()
+		{
+			string no = Login(m => { m["free_chip"] = N(1); m["coin"] = N(100); });
+			GameServer.WheelSlot = 4;
+			Planet(true);
+			CasinoManager casino = Casino();
+			Host.Tick(0f);
+			Assert.True(casino.UI_Chip.activeSelf);
+			PlanetGUIControl.instance.ShowFortuneWheel();
+			Host.Tick(0f);
+			FortuneWheelController wheel = GameObject.Find("Container_FortuneWheel").GetComponent<FortuneWheelController>();
+			Assert.Equal("x5", wheel.LB_PlayAmount.text);
+
+			wheel.playWheel();
+			Host.Run(2f);
+			Assert.Equal(0, GameServer.Member(no)["free_chip"].AsInt);
+			Assert.Equal(1, GameServer.Member(no)["casino_count"].AsInt);
+			Assert.Equal(0, GameStateManager.instance.getCasinoFreeChip());
+			Assert.Equal(4, wheel.luckyno);
+			Assert.True(wheel.BTN_Stop.activeSelf && !wheel.BTN_Play.activeSelf && !casino.UI_Chip.activeSelf);
+
+			wheel.stopWheel();
+			RunUntil(() => GameObject.Find("Popup_WinItem") != null, 10f);
+			Host.Tick(0f);
+			PopUpCasinoReward prize = GameObject.Find("Popup_WinItem").GetComponent<PopUpCasinoReward>();
+			Assert.Equal(4, prize.popupID);
+			Assert.True(prize.UI_Sprite[4].activeSelf);
+			Assert.InRange(wheel.UI_Wheel.transform.localEulerAngles.z, 125f, 145f);
+			Assert.Equal(1100, GameStateManager.instance.getCoin());
+			Assert.Equal(1100, GameServer.Member(no)["coin"].AsInt);
+
+			prize.closePopUp();
+			Host.Run(0.5f);
+			Assert.True(wheel.BTN_Play.activeSelf && !wheel.BTN_Stop.activeSelf);
+			// The second play costs 10 gems, and there are none.
+			Assert.Equal("x10", wheel.LB_PlayAmount.text);
+			wheel.playWheel();
+			Host.Tick(0f);
+			PopUpCommon outOfGem = GameObject.Find("Popup_NoInfo").GetComponent<PopUpCommon>();
+			Assert.Equal(20, outOfGem.popupID);
+			Assert.True(wheel.Modal_BG.activeSelf && wheel.BTN_Play.GetComponent<BoxCollider>().enabled);
+			Assert.Equal(0, Requests(no, "playFortuneWheelGem"));
+			outOfGem.closePopUp();
+			Assert.False(wheel.Modal_BG.activeSelf);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void L17_AChipTheServerNoLongerHasOpensOutOfChipAndAGemSpinPaysThePlayCountPrice()
+		{
+			string no = Login(m => { m["gem"] = N(30); m["casino_count"] = N(2); });
+			GameStateManager.instance.setCasinoFreeChip(1);
+			Planet(true);
+			Casino();
+			PlanetGUIControl.instance.ShowFortuneWheel();
+			Host.Tick(0f);
+			FortuneWheelController wheel = GameObject.Find("Container_FortuneWheel").GetComponent<FortuneWheelController>();
+
+			wheel.playWheel();
+			Host.Run(0.5f);
+			PopUpCommon outOfChip = GameObject.Find("Popup_NoInfo").GetComponent<PopUpCommon>();
+			Assert.Equal(23, outOfChip.popupID);
+			Assert.Equal(0, GameStateManager.instance.getCasinoFreeChip());
+			Assert.False(wheel.UI_Processing.activeSelf);
+			Assert.True(wheel.BTN_Play.GetComponent<BoxCollider>().enabled && wheel.BTN_Close.GetComponent<BoxCollider>().enabled);
+			outOfChip.closePopUp();
+
+			// The third play costs 15 of the 30 gems.
+			wheel.playWheel();
+			Host.Run(0.5f);
+			Assert.Equal(15, GameServer.Member(no)["gem"].AsInt);
+			Assert.Equal(15, GameStateManager.instance.getGem());
+			Assert.Equal(3, GameStateManager.instance.getCasinoPlayCount());
+			Assert.True(wheel.BTN_Stop.activeSelf);
+			AssertNoScriptErrors();
+		}
+	}
+}
