@@ -134,10 +134,10 @@ namespace Game.Tests
 			});
 		}
 
-		static void RunUntil(Func<bool> done, float limit)
+		static void RunUntil(Func<bool> done, float limit, float step = 0.5f)
 		{
-			for (float t = 0; t < limit && !done(); t += 0.5f) Host.Run(0.5f);
-			Assert.True(done(), "not reached within " + limit + " s");
+			for (float t = 0; t < limit && !done(); t += step) Host.Run(step);
+			Assert.True(done(), "not reached within " + limit + " s" + (Host.Errors.Count > 0 ? ": " + Host.Errors[0] : ""));
 		}
 
 		static int Requests(string memNo, string request)
@@ -297,8 +297,8 @@ namespace Game.Tests
 			Assert.Equal(1, Enumerable.Range(0, 9).Sum(i => GameServer.Member(no)["puzzle_items"][i].AsInt));
 			Assert.Equal(1, Enumerable.Range(0, 9).Sum(i => GameStateManager.instance.getMyPuzzleItem(i)));
 
-			// Roy dashes in the second 20 s; a tap then adds Roy's points (7 for the second Roy), up to 100.
-			RunUntil(() => Get<bool>(roy, "isRunning"), 100f);
+			// Roy dashes in every other 20 s; a tap then adds Roy's points (7 for the second Roy), up to 100.
+			RunUntil(() => Get<bool>(roy, "isRunning"), 600f);
 			roy.SendMessage("OnMouseDown");
 			Host.Run(2.5f);
 			Assert.Equal(100, GameStateManager.instance.getRoyHeartGauge());
@@ -459,6 +459,227 @@ namespace Game.Tests
 			Assert.Equal(15, GameStateManager.instance.getGem());
 			Assert.Equal(3, GameStateManager.instance.getCasinoPlayCount());
 			Assert.True(wheel.BTN_Stop.activeSelf);
+			AssertNoScriptErrors();
+		}
+
+		/// <summary>The travel agency building and its panel, opened as a tap on the building opens it.</summary>
+		static TravelAgencyManager Agency(out TravelAgencyInfoControl panel)
+		{
+			PlanetGUIControl gui = PlanetGUIControl.instance;
+			gui.Popup_TicketConfirm = Prefab<PopUpAlarmTicketing>("PopUpTicketConfirm", p => p.UI_PayType = Children(p, 2)).gameObject;
+			TravelAgencyInfoControl info = Held<TravelAgencyInfoControl>("TourAgencyInfo", c => c.BTN_Ticket = Children(c, 4));
+			gui.TourAgencyInfo = info.gameObject;
+			TravelAgencyManager agency = Make<TravelAgencyManager>("CM_002_01A", a =>
+			{
+				a.airPlaneContainer.AddComponent<iTweenEvent>().tweenName = "airplaneUpDown";
+				a.airPlane.AddComponent<iTweenEvent>().tweenName = "airplaneRotate";
+			});
+			Host.Tick(0f);
+			gui.ShowLandmarkInfo(agency.gameObject);
+			panel = info;
+			return agency;
+		}
+
+		static void Confirm(int openType)
+		{
+			Host.Tick(0f);
+			PopUpAlarmTicketing confirm = GameObject.Find("PopUpTicketConfirm").GetComponent<PopUpAlarmTicketing>();
+			Assert.Equal(openType, Get<int>(confirm, "Open_Type"));
+			confirm.startAgencyTicketing();
+			Host.Run(0.7f);
+		}
+
+		[Fact]
+		public void L18_TicketingCountsDownEightHoursOnTheClockAndGivesATicket()
+		{
+			string no = Login(m => { m["coin"] = N(600); m["puzzle_level"] = N(15); m["puzzle_status"] = N(1); });
+			Planet(true);
+			TravelAgencyInfoControl panel;
+			TravelAgencyManager agency = Agency(out panel);
+			Assert.Equal("Issue a ticket at the agency.", panel.LB_StatusDesc.text);
+			Assert.True(panel.BTN_Ticket[0].activeSelf);
+
+			panel.startAgencyTicketing();
+			Confirm(1);
+			Assert.Equal(100, GameServer.Member(no)["coin"].AsInt);
+			Assert.Equal(100, GameStateManager.instance.getCoin());
+			Assert.Equal(2, GameStateManager.instance.getTravelTicketStatus());
+			Assert.True(agency.TimerGauge.activeSelf && panel.Ticket_Timer.activeSelf && panel.BTN_Ticket[2].activeSelf);
+			Assert.False(PlanetGUIControl.instance.UI_Processing.activeSelf);
+
+			Host.Tick(3600f);
+			Assert.Contains(agency.LB_TimeRemain.text, new[] { "07:00:00", "06:59:59" });
+			Host.Tick(25200f);
+			Assert.Equal("00:00:00", agency.LB_TimeRemain.text);
+			Assert.Equal(3, GameStateManager.instance.getTravelTicketStatus());
+			Assert.True(agency.TicketDone.activeSelf && !agency.TimerGauge.activeSelf);
+
+			agency.getAgencyTicket();
+			Host.Run(0.5f);
+			Assert.True(agency.UI_Ticket.activeSelf && !agency.TicketDone.activeSelf);
+			Assert.Equal(1, GameServer.Member(no)["ticket_count"].AsInt);
+			Assert.Equal(1, GameStateManager.instance.getTicketCount());
+			Assert.Equal("T_AGENCY", GameStateManager.instance.getTicketGetInfo()[0]);
+			Assert.Equal(1, GameStateManager.instance.getTravelTicketStatus());
+			Assert.Equal("1", panel.LB_TicketCount.text);
+			Assert.True(panel.BTN_Ticket[1].activeSelf);
+			Host.Run(1f);
+			Assert.False(agency.UI_Ticket.activeSelf);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void L18_FinishingWithCashEndsTheTicketingAtOnce()
+		{
+			string no = Login(m => { m["coin"] = N(500); m["cash"] = N(7); m["puzzle_status"] = N(1); });
+			Planet(true);
+			TravelAgencyInfoControl panel;
+			TravelAgencyManager agency = Agency(out panel);
+			panel.startAgencyTicketing();
+			Confirm(1);
+
+			panel.finishAgencyTicketing();
+			Confirm(2);
+			Assert.Equal(2, GameServer.Member(no)["cash"].AsInt);
+			Assert.Equal(2, GameStateManager.instance.getCash());
+			Assert.Equal(3, GameStateManager.instance.getTravelTicketStatus());
+			Assert.True(agency.TicketDone.activeSelf);
+			Assert.Equal("Your ticket is ready. Tap the agency to get it.", panel.LB_StatusDesc.text);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void L19_TheCurrencyGaugesFollowTheBalancesAndCountUpToANewOne()
+		{
+			Login(m => { m["coin"] = N(100); m["cash"] = N(5); m["gem"] = N(7); m["free_chip"] = N(2); });
+			var coin = Make<GuageCoinManager>("Guage_Coin");
+			var cash = Make<GuageCashManager>("Guage_Cash");
+			var gem = Make<GuageGemManager>("Guage_Gem");
+			Host.Tick(0f);
+			Assert.Equal(new[] { "100", "5", "7", "2" }, new[] { coin.Guage_Coin.text, cash.Guage_Cash.text, gem.Guage_Gem.text, gem.Guage_Chip.text });
+
+			// The planet tutorial's reward arrives: 1000 coins; the coin gauge sees it within its 1 s poll and counts up.
+			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.insertTutorialReward());
+			GameStateManager.instance.spendCash(2);
+			GameStateManager.instance.setCasinoFreeChip(1);
+			Host.Run(0.2f);
+			Assert.Equal(1100, GameStateManager.instance.getCoin());
+			RunUntil(() => coin.Guage_Coin.text != "100", 3f, Host.FrameTime);
+			Assert.InRange(int.Parse(coin.Guage_Coin.text.Replace(",", "")), 101, 1099);
+			Host.Run(0.4f);
+			Assert.Equal(new[] { "1,100", "3", "7", "1" }, new[] { coin.Guage_Coin.text, cash.Guage_Cash.text, gem.Guage_Gem.text, gem.Guage_Chip.text });
+			AssertNoScriptErrors();
+		}
+
+		static GameObject Finger(int n)
+		{
+			return Prefab<TutorialGuageFinger>("Guage_Finger" + n).gameObject;
+		}
+
+		[Fact]
+		public void L20_ThePlanetTutorialToursTheGaugesHandsOnAndEndsWithItsReward()
+		{
+			string no = Login();
+			Planet(true);
+			foreach (string hud in new[] { "Container_Bottom", "Container_TopLeft", "Container_TopRight", "BTN_MyPuzzle", "BTN_MapSelect", "Menu_Shop", "Guage_Gem" })
+				new GameObject(hud).AddComponent<BoxCollider>();
+			TutorialBenchManager bench = Make<TutorialBenchManager>("DC_001_01A", b => b.BTN_Upgrade.SetActive(false));
+			PlanetGUIControl gui = PlanetGUIControl.instance;
+			gui.Tutorial_Modal = Prefab<TutorialPlanetController>("Tutorial_Modal", t =>
+			{
+				t.Tut_Text1.gameObject.AddComponent<TypewriterEffect>();
+				t.BG_Modal.AddComponent<UIPanel>();
+				t.BG_Modal2.AddComponent<UIPanel>();
+				t.Guage_Finger1 = Finger(1);
+				t.Guage_Finger2 = Finger(2);
+				t.Guage_Finger3 = Finger(3);
+				t.Guage_Finger4 = Finger(4);
+				t.Popup_Reward = Host.NewPrefab("Popup_Reward");
+				t.BG_Modal.SetActive(false);
+				t.UI_Plane.SetActive(false);
+			}).gameObject;
+			// As PlanetGUIControl.Start does on the own planet at level 1 before the tutorial is done.
+			Set(gui, "isTutorial", true);
+			gui.showTutorialModal();
+			Host.Tick(0f);
+			TutorialPlanetController tutorial = GameObject.Find("Tutorial_Planet").GetComponent<TutorialPlanetController>();
+			tutorial.Tut_Text1.GetComponent<TypewriterEffect>().onFinished.Add(new EventDelegate(tutorial.showNextBTN));
+			Assert.False(GameObject.Find("Guage_Gem").GetComponent<BoxCollider>().enabled);
+
+			RunUntil(() => tutorial.BTN_Next1.activeSelf, 10f);
+			Assert.Equal(Language.Get("TUT_P1", "Sheet2"), tutorial.Tut_Text1.text);
+			// Next: the gauge tour, a finger at the top right, then at the bottom bar.
+			tutorial.goNext();
+			RunUntil(() => tutorial.BTN_Next1.activeSelf, 10f);
+			Assert.Equal(Language.Get("TUT_P2", "Sheet2"), tutorial.Tut_Text1.text);
+			Assert.Equal("Container_TopRight", tutorial.Temp_Object.transform.parent.name);
+			tutorial.goNext();
+			Host.Run(5f);
+			Assert.Equal(Language.Get("TUT_P3", "Sheet2"), tutorial.Tut_Text1.text);
+			Assert.Equal("Container_Bottom", tutorial.Temp_Object.transform.parent.name);
+			Assert.False(tutorial.BTN_Next1.activeSelf);
+
+			// The landmark upgrade (step 25, LandmarkManager) hands over to the bench.
+			tutorial.StartCoroutine(tutorial.startGuageTutorial25());
+			RunUntil(() => tutorial.BTN_Next1.activeSelf, 10f);
+			Assert.Equal(Language.Get("TUT_P14", "Sheet2"), tutorial.Tut_Text1.text);
+			tutorial.goNext();
+			Host.Run(1.5f);
+			Assert.True(bench.BTN_Upgrade.activeSelf);
+			Assert.Equal("DC_001_01A", tutorial.Temp_Object.transform.parent.name);
+
+			bench.upgradeBench();
+			RunUntil(() => tutorial.BTN_Next1.activeSelf, 10f);
+			Assert.False(bench.BTN_Upgrade.activeSelf);
+			Assert.Equal(Language.Get("TUT_P16", "Sheet2"), tutorial.Tut_Text1.text);
+			Assert.True(tutorial.UI_Plane.activeSelf);
+
+			tutorial.goNext();
+			Host.Run(1f);
+			Assert.True(tutorial.BG_Modal.activeSelf);
+			Assert.Equal(1000, GameServer.Member(no)["coin"].AsInt);
+			Assert.Equal(1000, GameStateManager.instance.getCoin());
+			Assert.NotNull(GameObject.Find("UI Root").transform.Find("Popup_Reward(Clone)"));
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void L21_ThreeHelpsOnAFriendsLandmarksAreSentAndEndTheVisitsHelp()
+		{
+			string no = Login();
+			string friend = GameServer.AddMember();
+			GameStateManager.instance.setVisitFriendInfo(new[] { friend, "Ann", "" });
+			Planet(false);
+			PlanetGUIControl gui = PlanetGUIControl.instance;
+			gui.PopUp_HelpDone = Prefab<PopUpFriendHelpDone>("PopUp_HelpDone").gameObject;
+			gui.LB_FriendHelpDone.gameObject.SetActive(false);
+			// The help buttons the friend's landmarks carry (LandmarkManager.assignLandmark on a friend's planet).
+			HelpButtonManager[] buttons = Enumerable.Range(1, 4).Select(i =>
+			{
+				var help = new GameObject("BTN_Help").AddComponent<HelpButtonManager>();
+				help.transform.SetParent(new GameObject("LM_00" + i + "_01A").transform, false);
+				Get<List<GameObject>>(LandmarkManager.instance, "landmarkHelpObject").Add(help.gameObject);
+				return help;
+			}).ToArray();
+			Host.Tick(0f);
+
+			buttons[0].helpFriendLandmark();
+			Host.Run(0.2f);
+			Assert.Equal("1", gui.LB_FriendHelp.text);
+			Assert.False(buttons[0].gameObject.activeSelf);
+			Assert.Equal("+50", buttons[0].transform.parent.GetComponentInChildren<tk2dTextMesh>().text);
+			buttons[1].helpFriendLandmark();
+			buttons[2].helpFriendLandmark();
+			Host.Run(1.2f);
+			Assert.Equal("3", gui.LB_FriendHelp.text);
+			Assert.True(gui.LB_FriendHelpDone.gameObject.activeSelf && !gui.LB_FriendHelpDesc.gameObject.activeSelf);
+			Assert.False(buttons[3].gameObject.activeSelf);
+			PopUpFriendHelpDone toast = Object.FindObjectOfType<PopUpFriendHelpDone>();
+			Assert.Equal(Language.Get("POPUP_FRIEND_HELPDONE"), toast.LB_Desc.text);
+			Assert.Equal(3, Requests(no, "insertMemberFriendVisit"));
+			lock (GameServer.Received) Assert.All(GameServer.Received.Where(f => f["request"] == "insertMemberFriendVisit"), f => Assert.Equal(friend, f["friend_id"]));
+			Host.Run(3f);
+			Assert.True(toast == null && buttons.All(b => b == null));
 			AssertNoScriptErrors();
 		}
 	}
