@@ -10,13 +10,11 @@ public static partial class GameServer
 
 	// Gem value by gem type (0 random, 1..4 tile kinds) and level 0..2.
 	static readonly int[,] gemValue = { { 1, 2, 3 }, { 1, 2, 3 }, { 2, 3, 5 }, { 2, 4, 6 }, { 3, 5, 8 } };
-	// Gems a spin costs by play count (the last entry from the tenth play on).
-	static readonly int[] wheelPrice = { 5, 10, 15, 20, 25, 30, 35, 40, 45, 50 };
 	// Wheel prizes by slot: puzzle item index (-1 none), coins, cash.
 	static readonly int[] wheelItem = { -1, 1, 6, 2, -1, 5, 3, -1, 4, 7, -1, 8 };
 	static readonly int[] wheelCoin = { 0, 0, 0, 0, 1000, 0, 0, 0, 0, 0, 500, 0 };
 	static readonly int[] wheelCash = { 0, 0, 0, 0, 0, 0, 0, 3, 0, 0, 0, 0 };
-	const int TicketingCoin = 500, TicketFinishCash = 5, MissionMileage = 10, TutorialRewardCoin = 1000;
+	const int MissionMileage = 10, TutorialRewardCoin = 1000;
 	static readonly Random draw = new Random();
 
 	// Answers this area's requests; null for a request of another area.
@@ -46,7 +44,8 @@ public static partial class GameServer
 				return reply;
 			case "playFortuneWheelChip":
 			case "playFortuneWheelGem":
-				int price = wheelPrice[Math.Min(m["casino_count"].AsInt, wheelPrice.Length - 1)];
+				// Gems by play count, the tenth price from then on (GameInfo/CasinoInfo).
+				int price = PlanetTable("CasinoInfo")["FORTURNWHEEL"][Math.Min(m["casino_count"].AsInt, 9)].AsInt;
 				bool chip = request == "playFortuneWheelChip";
 				if (chip ? m["free_chip"].AsInt > 0 : m["gem"].AsInt >= price)
 				{
@@ -64,14 +63,16 @@ public static partial class GameServer
 				reply["gem"] = m["gem"];
 				return reply;
 			case "agencyTicketingStart":
-				if (m["travel_ticket_status"].AsInt == 2 || m["coin"].AsInt < TicketingCoin) return Fail("cannot start ticketing");
-				m["coin"] = Num(m["coin"].AsInt - TicketingCoin);
+				int coins = PlanetTable("ShopItemInfo")["BUY_TICKET_TAGENCY"][0].AsInt;
+				if (m["travel_ticket_status"].AsInt == 2 || m["coin"].AsInt < coins) return Fail("cannot start ticketing");
+				m["coin"] = Num(m["coin"].AsInt - coins);
 				m["travel_ticket_status"] = Num(2);
 				m["ticket_timediff"] = Num(0);
 				return Ticketing(m, reply);
 			case "agencyTicketingFinish":
-				if (m["travel_ticket_status"].AsInt != 2 || m["cash"].AsInt < TicketFinishCash) return Fail("cannot finish ticketing");
-				m["cash"] = Num(m["cash"].AsInt - TicketFinishCash);
+				int cash = PlanetTable("ShopItemInfo")["BUY_TICKET_FINISH"][0].AsInt;
+				if (m["travel_ticket_status"].AsInt != 2 || m["cash"].AsInt < cash) return Fail("cannot finish ticketing");
+				m["cash"] = Num(m["cash"].AsInt - cash);
 				m["travel_ticket_status"] = Num(3);
 				m["ticket_timediff"] = Num(28800);
 				return Ticketing(m, reply);

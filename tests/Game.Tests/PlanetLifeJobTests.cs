@@ -32,6 +32,13 @@ namespace Game.Tests
 			if (record != null) record(GameServer.Member(no));
 			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.loginService(no, ""));
 			Host.Run(0.5f);
+			// Entering the planet with nothing just bought, placed or asked to open (static state of earlier tests).
+			GameStateManager g = GameStateManager.instance;
+			g.setNewLandmarkID(string.Empty);
+			g.setNewLMKey(0);
+			g.setLandmarkDataAssignMode(0);
+			g.setTravelAgencyOpen(0);
+			g.setPlanetCasinoOpen(false);
 			return no;
 		}
 
@@ -57,7 +64,7 @@ namespace Game.Tests
 
 		static GameObject[] Children(Component parent, int n) { return Enumerable.Range(0, n).Select(i => Child(parent, "Item" + i)).ToArray(); }
 
-		/// <summary>The planet: its polar grid (210 sectors), the landmark layer and the HUD controller, the UI root and the bubbles.</summary>
+		/// <summary>The planet: its polar grid (210 sectors), the landmark layer and HUD controller (held), the camera axis, the UI root and the bubbles.</summary>
 		static GFPolarGrid Planet(bool mine)
 		{
 			var grid = new GameObject("PolarGrid").AddComponent<GFPolarGrid>();
@@ -70,12 +77,15 @@ namespace Game.Tests
 				l.PolarGrid = grid.gameObject;
 				l.MileageCoinEffect = Host.NewPrefab("MileageCoinEffect");
 				l.MileageAmountText = Prefab<tk2dTextMesh>("MileageAmountText").gameObject;
+				l.LoadingModal.AddComponent<UIPanel>();
+				l.UI_ModalBG.AddComponent<UISprite>();
 			});
+			var axis = Make<RotateZoomPlanetAxis>("MainCameraAxis", a => { a.isMyPlanet = mine; a.mainCamera.orthographic = true; });
 			PlanetGUIControl.instance = Held<PlanetGUIControl>("PlanetGUIControl", p =>
 			{
 				p.isMyPlanet = mine;
 				Set(p, "mileageMaxLevel", 300);
-				p.CameraContainer = Held<RotateZoomPlanetAxis>("MainCameraAxis").gameObject;
+				p.CameraContainer = axis.gameObject;
 				p.BackgroundManager.AddComponent<BackgroundManager>();
 				p.UI_Processing.AddComponent<IndicatorManager>().UI_Title = new GameObject[0];
 				foreach (GameObject panel in new[] { p.LandmarkInfo, p.TourAgencyInfo, p.CasinoInfo, p.PlanetStatInfo, p.Planet_Modal_GUI, p.UI_Processing })
@@ -213,7 +223,7 @@ namespace Game.Tests
 			mission.showMission();
 			Host.Run(0.5f);
 			int asked = Get<int>(TransportManager.instance, "missionCharIndex");
-			Assert.InRange(asked, 0, 1);
+			Assert.InRange(asked, 0, 2);
 			Assert.True(mission.UI_Object[asked].activeSelf && mission.UI_Activate.activeSelf && !mission.UI_Question.activeSelf);
 			Assert.Equal("pa-" + asked, vehicle.passengerFace.GetComponent<tk2dSprite>().spriteName);
 
@@ -242,9 +252,9 @@ namespace Game.Tests
 			stats.UICharacter = Children(stats, 2);
 			Host.Tick(0f);
 
-			// Stage 15: the two main characters and two residents, walking.
+			// Stage 15: the two main characters and three residents, walking.
 			CharacterBehavior[] walkers = GameObject.Find("CharactersContainer").GetComponentsInChildren<CharacterBehavior>();
-			Assert.Equal(new[] { "Character0", "Character1", "Character1000", "Character1000" }, walkers.Select(w => w.name).OrderBy(n => n));
+			Assert.Equal(new[] { "Character0", "Character1", "Character1000", "Character1000", "Character2" }, walkers.Select(w => w.name).OrderBy(n => n));
 			Vector3[] from = walkers.Select(w => w.transform.position).ToArray();
 			Host.Run(3f);
 			Assert.All(walkers, w => Assert.NotEqual(from[Array.IndexOf(walkers, w)], w.transform.position));
@@ -252,9 +262,9 @@ namespace Game.Tests
 			walkers.Single(w => w.name == "Character1").SendMessage("OnMouseDown");
 			Host.Tick(0f);
 			var hello = GameObject.Find("Character1_HelloBalloon").GetComponent<BubbleHelloManager>();
-			Assert.Equal("Louis", hello.CharacterName.text);
-			Assert.Equal("FR", hello.Flag.spriteName);
-			Assert.Equal("France\nParis\nBonjour! Have you seen the tower?", hello.CharacterHello.text);
+			Assert.Equal("Mina", hello.CharacterName.text);
+			Assert.Equal("flag_korea", hello.Flag.spriteName);
+			Assert.Equal("Korea\nSeoul\nAnnyeong! Try the street food.", hello.CharacterHello.text);
 
 			CharacterBehavior[] mains = walkers.Where(w => w.characterIndex == 1000).ToArray();
 			CharacterBehavior guide = mains.Single(w => w.characterSymbol[1].activeSelf);
@@ -492,7 +502,7 @@ namespace Game.Tests
 		[Fact]
 		public void L18_TicketingCountsDownEightHoursOnTheClockAndGivesATicket()
 		{
-			string no = Login(m => { m["coin"] = N(600); m["puzzle_level"] = N(15); m["puzzle_status"] = N(1); });
+			string no = Login(m => { m["coin"] = N(5100); m["puzzle_level"] = N(15); m["puzzle_status"] = N(1); });
 			Planet(true);
 			TravelAgencyInfoControl panel;
 			TravelAgencyManager agency = Agency(out panel);
@@ -531,7 +541,7 @@ namespace Game.Tests
 		[Fact]
 		public void L18_FinishingWithCashEndsTheTicketingAtOnce()
 		{
-			string no = Login(m => { m["coin"] = N(500); m["cash"] = N(7); m["puzzle_status"] = N(1); });
+			string no = Login(m => { m["coin"] = N(5000); m["cash"] = N(12); m["puzzle_status"] = N(1); });
 			Planet(true);
 			TravelAgencyInfoControl panel;
 			TravelAgencyManager agency = Agency(out panel);
@@ -581,7 +591,8 @@ namespace Game.Tests
 		{
 			string no = Login();
 			Planet(true);
-			foreach (string hud in new[] { "Container_Bottom", "Container_TopLeft", "Container_TopRight", "BTN_MyPuzzle", "BTN_MapSelect", "Menu_Shop", "Guage_Gem" })
+			foreach (string hud in new[] { "Container_Bottom", "Container_TopLeft", "Container_TopRight", "BTN_MyPuzzle", "BTN_MapSelect", "Menu_Shop", "Guage_Gem",
+				"BTN_EditCancel", "BTN_Swap", "DC_001_01_UP" })
 				new GameObject(hud).AddComponent<BoxCollider>();
 			TutorialBenchManager bench = Make<TutorialBenchManager>("DC_001_01A", b => b.BTN_Upgrade.SetActive(false));
 			PlanetGUIControl gui = PlanetGUIControl.instance;
@@ -618,6 +629,13 @@ namespace Game.Tests
 			Assert.Equal(Language.Get("TUT_P3", "Sheet2"), tutorial.Tut_Text1.text);
 			Assert.Equal("Container_Bottom", tutorial.Temp_Object.transform.parent.name);
 			Assert.False(tutorial.BTN_Next1.activeSelf);
+
+			// The bench bought in the shop (step 17, PopUpShopController) records tutorial step 3.
+			tutorial.StartCoroutine(tutorial.startGuageTutorial17());
+			Host.Run(1f);
+			Assert.Equal(3, GameServer.Member(no)["tutorial"].AsInt);
+			Assert.Equal(3, GameStateManager.instance.getTutorialStep());
+			Assert.Equal("DC_001_01_UP", tutorial.Temp_Object.transform.parent.name);
 
 			// The landmark upgrade (step 25, LandmarkManager) hands over to the bench.
 			tutorial.StartCoroutine(tutorial.startGuageTutorial25());
