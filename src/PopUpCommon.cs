@@ -217,6 +217,12 @@ public class PopUpCommon : MonoBehaviour {
 			PlanetGUIControl.instance.Container_HideGroup.SetActive(true);
 			PlanetGUIControl.instance.Container_Guage.SetActive(true);
 			PlanetGUIControl.instance.CameraContainer.GetComponent<RotateZoomPlanetAxis>().enabled = true;
+			// An ad for a casino chip that was not watched: the casino panel it locked is free again.
+			CasinoInfoControl casino = FindObjectOfType<CasinoInfoControl>();
+			if(casino != null) {
+				casino.Info_Modal.SetActive(false);
+				casino.UI_Indicator.SetActive(false);
+			}
 		}
 		else if(GameStateManager.instance.getCurrentScene() == "MAP") {
 			MapGUIControl.instance.popUpContainerOpen = false;

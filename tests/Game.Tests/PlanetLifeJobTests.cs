@@ -350,17 +350,24 @@ namespace Game.Tests
 			return Make<CasinoManager>("CM_002_02A", c => c.WheelRotate.AddComponent<rotateObject>());
 		}
 
+		/// <summary>The casino panel (shown by a tap on the casino) and the ads service with the ad's outcome.</summary>
+		static CasinoInfoControl CasinoPanel(FGLEnhance.RewardOutcome outcome)
+		{
+			Make<FGLManager>("FGLManager");
+			FGLEnhance.RewardedAdReady = true;
+			FGLEnhance.RewardedAdOutcome = outcome;
+			FGLEnhance.GrantedRewardType = FGLEnhance.RewardType.Gems;
+			CasinoInfoControl panel = Held<CasinoInfoControl>("CasinoInfo", c => c.BTN_ShowAD.AddComponent<BoxCollider>());
+			PlanetGUIControl.instance.CasinoInfo = panel.gameObject;
+			return panel;
+		}
+
 		[Fact]
 		public void L16_TheCasinoPanelShowsGemsAndChipsAndAWatchedAdGivesAChip()
 		{
 			string no = Login(m => m["gem"] = N(30));
 			Planet(true);
-			Make<FGLManager>("FGLManager");
-			FGLEnhance.RewardedAdReady = true;
-			FGLEnhance.RewardedAdOutcome = FGLEnhance.RewardOutcome.Granted;
-			FGLEnhance.GrantedRewardType = FGLEnhance.RewardType.Gems;
-			CasinoInfoControl panel = Held<CasinoInfoControl>("CasinoInfo", c => c.BTN_ShowAD.AddComponent<BoxCollider>());
-			PlanetGUIControl.instance.CasinoInfo = panel.gameObject;
+			CasinoInfoControl panel = CasinoPanel(FGLEnhance.RewardOutcome.Granted);
 			CasinoManager casino = Casino();
 			Host.Tick(0f);
 			Assert.False(casino.UI_Chip.activeSelf);
@@ -391,6 +398,30 @@ namespace Game.Tests
 			Host.Tick(0f);
 			FortuneWheelController wheel = GameObject.Find("Container_FortuneWheel").GetComponent<FortuneWheelController>();
 			Assert.True(wheel.UI_Chip.activeSelf && !wheel.UI_Gem.activeSelf);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void L16_ADeclinedAdGivesNoChipAndItsNoticeFreesTheCasinoPanel()
+		{
+			string no = Login();
+			Planet(true);
+			GameStateManager.instance.setCurrentScene("PLANET");
+			CasinoInfoControl panel = CasinoPanel(FGLEnhance.RewardOutcome.Declined);
+			PlanetGUIControl.instance.Popup_ADReward = Prefab<PopUpCommon>("PopupADReward").gameObject;
+			Casino().showCasinoInfo();
+			panel.showRewardAd();
+			Host.Run(0.5f);
+			FGLEnhance.RewardedAdOutcome = FGLEnhance.RewardOutcome.Granted;
+			PopUpCommon notice = GameObject.Find("PopupADReward").GetComponent<PopUpCommon>();
+			Assert.Equal(810, notice.popupID);
+
+			notice.closePopUp();
+			Host.Run(0.5f);
+			Assert.False(panel.Info_Modal.activeSelf || panel.UI_Indicator.activeSelf);
+			Assert.False(Get<bool>(PlanetGUIControl.instance, "popUpContainerOpen"));
+			Assert.Equal(0, GameServer.Member(no)["free_chip"].AsInt);
+			Assert.Equal(0, Requests(no, "updateGetADReward"));
 			AssertNoScriptErrors();
 		}
 
