@@ -69,7 +69,9 @@ public static partial class GameServer
 				m["coin"] = Num(m["coin"].AsInt + FailCoin);
 				return reply;
 			case "usePuzzleItemInGame":
+				// In-game item n (PU_GITEMn) is stock slot n+3.
 				SpendItem(m, GetInt(f, "item_no") + 3);
+				reply["puzzle_items"] = m["puzzle_items"];
 				return reply;
 			case "usePuzzleExtraItemInGame":
 				SpendItem(m, 4);
