@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using SimpleJSON;
@@ -14,9 +13,7 @@ namespace Game.Tests
 	{
 		// ---- the planet scene's part these jobs touch ----
 
-		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-		static T Get<T>(object o, string field) { return (T)o.GetType().GetField(field, Any).GetValue(o); }
-		static void Set(object o, string field, object value) { o.GetType().GetField(field, Any).SetValue(o, value); }
+		static T Private<T>(object o, string field) { return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o); }
 		static JSONNode N(int n) { return JSON.Parse(n.ToString()); }
 
 		/// <summary>The persistent services, and a member logged in through the real login path (the map it loads is empty).</summary>
@@ -84,7 +81,7 @@ namespace Game.Tests
 			PlanetGUIControl.instance = Held<PlanetGUIControl>("PlanetGUIControl", p =>
 			{
 				p.isMyPlanet = mine;
-				Set(p, "mileageMaxLevel", 300);
+				p.mileageMaxLevel = 300;
 				p.CameraContainer = axis.gameObject;
 				p.BackgroundManager.AddComponent<BackgroundManager>();
 				p.UI_Processing.AddComponent<IndicatorManager>().UI_Title = new GameObject[0];
@@ -216,13 +213,13 @@ namespace Game.Tests
 			TransportBehavior vehicle = null;
 			RunUntil(() => (vehicle = Object.FindObjectOfType<TransportBehavior>()) != null, 40f);
 			// Levels 11-20 send one vehicle, a mission one first; its "?" grows in after 6 s.
-			GameObject bubble = Get<GameObject>(vehicle, "missionUI");
+			GameObject bubble = vehicle.missionUI;
 			RunUntil(() => bubble.transform.localScale.x >= 0.99f, 10f);
 
 			TransportUIControl mission = bubble.GetComponent<TransportUIControl>();
 			mission.showMission();
 			Host.Run(0.5f);
-			int asked = Get<int>(TransportManager.instance, "missionCharIndex");
+			int asked = TransportManager.instance.missionCharIndex;
 			Assert.InRange(asked, 0, 2);
 			Assert.True(mission.UI_Object[asked].activeSelf && mission.UI_Activate.activeSelf && !mission.UI_Question.activeSelf);
 			Assert.Equal("pa-" + asked, vehicle.passengerFace.GetComponent<tk2dSprite>().spriteName);
@@ -308,7 +305,7 @@ namespace Game.Tests
 			Assert.Equal(1, Enumerable.Range(0, 9).Sum(i => GameStateManager.instance.getMyPuzzleItem(i)));
 
 			// Roy dashes in every other 20 s; a tap then adds Roy's points (7 for the second Roy), up to 100.
-			RunUntil(() => Get<bool>(roy, "isRunning"), 600f);
+			RunUntil(() => Private<bool>(roy, "isRunning"), 600f);
 			roy.SendMessage("OnMouseDown");
 			Host.Run(2.5f);
 			Assert.Equal(100, GameStateManager.instance.getRoyHeartGauge());
@@ -385,7 +382,7 @@ namespace Game.Tests
 			Assert.Equal(1, GameStateManager.instance.getCasinoFreeChip());
 			Assert.Equal("1", panel.LB_Chip.text);
 			Assert.False(panel.BTN_ShowAD.activeSelf || panel.UI_Indicator.activeSelf || panel.Info_Modal.activeSelf);
-			Assert.False(Get<bool>(PlanetGUIControl.instance, "popUpContainerOpen") || PlanetGUIControl.instance.Planet_Modal_GUI.activeSelf);
+			Assert.False(PlanetGUIControl.instance.popUpContainerOpen || PlanetGUIControl.instance.Planet_Modal_GUI.activeSelf);
 			Assert.True(PlanetGUIControl.instance.CameraContainer.GetComponent<RotateZoomPlanetAxis>().enabled);
 
 			// One ad a day: reopened, the panel offers no second one.
@@ -419,7 +416,7 @@ namespace Game.Tests
 			notice.closePopUp();
 			Host.Run(0.5f);
 			Assert.False(panel.Info_Modal.activeSelf || panel.UI_Indicator.activeSelf);
-			Assert.False(Get<bool>(PlanetGUIControl.instance, "popUpContainerOpen"));
+			Assert.False(PlanetGUIControl.instance.popUpContainerOpen);
 			Assert.Equal(0, GameServer.Member(no)["free_chip"].AsInt);
 			Assert.Equal(0, Requests(no, "updateGetADReward"));
 			AssertNoScriptErrors();
@@ -525,7 +522,7 @@ namespace Game.Tests
 		{
 			Host.Tick(0f);
 			PopUpAlarmTicketing confirm = GameObject.Find("PopUpTicketConfirm").GetComponent<PopUpAlarmTicketing>();
-			Assert.Equal(openType, Get<int>(confirm, "Open_Type"));
+			Assert.Equal(openType, confirm.Open_Type);
 			confirm.startAgencyTicketing();
 			Host.Run(0.7f);
 		}
@@ -641,7 +638,7 @@ namespace Game.Tests
 				t.UI_Plane.SetActive(false);
 			}).gameObject;
 			// As PlanetGUIControl.Start does on the own planet at level 1 before the tutorial is done.
-			Set(gui, "isTutorial", true);
+			gui.isTutorial = true;
 			gui.showTutorialModal();
 			Host.Tick(0f);
 			TutorialPlanetController tutorial = GameObject.Find("Tutorial_Planet").GetComponent<TutorialPlanetController>();
@@ -707,7 +704,7 @@ namespace Game.Tests
 			{
 				var help = new GameObject("BTN_Help").AddComponent<HelpButtonManager>();
 				help.transform.SetParent(new GameObject("LM_00" + i + "_01A").transform, false);
-				Get<List<GameObject>>(LandmarkManager.instance, "landmarkHelpObject").Add(help.gameObject);
+				LandmarkManager.instance.landmarkHelpObject.Add(help.gameObject);
 				return help;
 			}).ToArray();
 			Host.Tick(0f);
