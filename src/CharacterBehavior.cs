@@ -183,7 +183,7 @@ public class CharacterBehavior : MonoBehaviour {
 			// chance.
 			if(currentWaypoint >= pathPositionUp.Length-3 || randDirection < 0.4f) {
 				characterBody.transform.localEulerAngles = new Vector3(0,0f,-90f);
-				forwardRandomLimit = UnityEngine.Random.Range(5, myPlanetSector / 2);
+				backwardRandomLimit = UnityEngine.Random.Range(5, myPlanetSector / 2);
 				// Stepping back one first means MoveToBackward's decrement still lands on a valid
 				// point.
 				if (currentWaypoint == pathPositionUp.Length - 1) currentWaypoint--;
@@ -202,7 +202,7 @@ public class CharacterBehavior : MonoBehaviour {
 			// forward.
 			if(currentWaypoint <=3 || randDirection < 0.4f) {
 				characterBody.transform.localEulerAngles = new Vector3(0,180f,90f);
-				backwardRandomLimit = UnityEngine.Random.Range(5, myPlanetSector / 2);
+				forwardRandomLimit = UnityEngine.Random.Range(5, myPlanetSector / 2);
 				this.movingDirection = 0;
 				MoveToForward ();
 			} else {

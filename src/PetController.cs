@@ -175,9 +175,7 @@ public class PetController : MonoBehaviour {
 			// the backward step in range.
 			if(currentWaypoint >= (pathPositionUp.Length - 3) || val < 0.4f){
 				characterBody.transform.localEulerAngles = new Vector3(0.0f,0.0f,-90.0f);
-				// This sets the forward limit while heading backward, so the backward limit is
-				// left as before.
-				forwardRandomLimit = Random.Range(3,myPlanetSector/3);
+				backwardRandomLimit = Random.Range(3,myPlanetSector/3);
 				if(currentWaypoint == (pathPositionUp.Length - 1)){
 					currentWaypoint--;
 				}
@@ -195,7 +193,7 @@ public class PetController : MonoBehaviour {
 			// Near the start, or with 40% chance, head forward again.
 			if(currentWaypoint <= 3 || val < 0.4f){
 				characterBody.transform.localEulerAngles = new Vector3(0.0f,180.0f,90.0f);
-				backwardRandomLimit = Random.Range(3,myPlanetSector/3);
+				forwardRandomLimit = Random.Range(3,myPlanetSector/3);
 				movingDirection = 0;
 				MoveToForward();
 			} else {
@@ -429,9 +427,7 @@ public class PetController : MonoBehaviour {
 		} else {
 			heartHalo.SetActive(false);
 			iTween.PunchScale(heartFilltext.gameObject,iTween.Hash("time",1.5f,"amount",new Vector3(1.1f,1.1f,1.1f))); 
-			// This label shows the heart point table entry, while the item gauge was raised from
-			// the item point table.
-			textFillEffect.text = "+" + AppConfig.petRoyHeartPoint[petIndex];
+			textFillEffect.text = "+" + AppConfig.petCoCoItemPoint[petIndex];
 			textFillEffect.gameObject.SetActive(true);
 			HOTween.To(textFillEffect.transform,0.5f, new TweenParms().Prop("localPosition", new Vector3(0.0f,1.2f,0.0f)).Ease(EaseType.EaseOutCirc));
 			heartFillEffect.GetComponent<ParticleSystem>().Play();

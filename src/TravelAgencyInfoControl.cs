@@ -170,7 +170,7 @@ public class TravelAgencyInfoControl : MonoBehaviour {
 		JSONNode NData = JSONNode.Parse(itemInfoText.text);
 		
 		if(GameStateManager.instance.getCash() < NData["BUY_TICKET_FINISH"][0].AsInt){
-			PlanetGUIControl.instance.showNotEnoughAlarm(1);
+			PlanetGUIControl.instance.showNotEnoughAlarm(2);
 		}else{
 			PlanetGUIControl.instance.openPopUpTicketingConfirm(2);
 		}

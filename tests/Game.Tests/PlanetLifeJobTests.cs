@@ -283,6 +283,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void L14_L15_AResidentOrPetTurningAroundDrawsTheWalkLimitOfItsNewDirection()
+		{
+			Login(m => { m["puzzle_level"] = N(10); m["planet_sector"] = N(20); m["my_pet"] = "1_1"; m["my_pet2"] = "2_1"; });
+			MovePath(Planet(true));
+			Residents();
+			Host.Tick(0f);
+			// Stage 10 (no vehicles yet): four residents and two pets. At its first turn each walker draws the new direction's limit: residents 5 to 9 steps on 20 sectors, pets 3 to 5 (10 is the unset one).
+			var walkers = Object.FindObjectsOfType<CharacterBehavior>().Select(c => Tuple.Create((Component)c, (Func<int>)(() => c.movingDirection), 9))
+				.Concat(Object.FindObjectsOfType<PetController>().Select(p => Tuple.Create((Component)p, (Func<int>)(() => p.movingDirection), 5))).ToList();
+			Assert.Equal(6, walkers.Count);
+			int[] first = walkers.Select(w => w.Item2()).ToArray(), limit = new int[6];
+			RunUntil(() =>
+			{
+				for (int i = 0; i < 6; i++)
+					if (limit[i] == 0 && walkers[i].Item2() != first[i]) limit[i] = Private<int>(walkers[i].Item1, first[i] == 0 ? "backwardRandomLimit" : "forwardRandomLimit");
+				return limit.All(l => l > 0);
+			}, 300f);
+			for (int i = 0; i < 6; i++) Assert.InRange(limit[i], 3, walkers[i].Item3);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
 		public void L15_APetDashFillsItsGaugeAndAFullGaugeClaimedGivesItsReward()
 		{
 			string no = Login(m => { m["planet_sector"] = N(30); m["heart_count"] = N(3); m["my_pet"] = "1_2"; m["my_pet2"] = "2_1"; });
@@ -317,6 +339,24 @@ namespace Game.Tests
 			Assert.Equal(0, GameStateManager.instance.getRoyHeartGauge());
 			Assert.Equal(4, GameServer.Member(no)["heart_count"].AsInt);
 			Assert.Equal(4, GameStateManager.instance.getHeartNowCount());
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void L15_ATappedCocoDashShowsTheItemPointsItAdds()
+		{
+			Login(m => { m["planet_sector"] = N(30); m["my_pet2"] = "2_3"; });
+			GameStateManager.instance.setCocoItemGauge(0);
+			MovePath(Planet(true));
+			Residents();
+			Host.Tick(0f);
+			PetController coco = GameObject.Find("PetCoco").GetComponent<PetController>();
+			RunUntil(() => Private<bool>(coco, "isRunning"), 600f);
+			coco.SendMessage("OnMouseDown");
+			Host.Run(2.3f);
+			// The third Coco adds 15 item points (its heart point entry would be 10).
+			Assert.Equal(15, GameStateManager.instance.getCocoItemGauge());
+			Assert.Equal("+15", coco.textFillEffect.text);
 			AssertNoScriptErrors();
 		}
 
@@ -583,6 +623,27 @@ namespace Game.Tests
 			Assert.Equal(3, GameStateManager.instance.getTravelTicketStatus());
 			Assert.True(agency.TicketDone.activeSelf);
 			Assert.Equal("Your ticket is ready. Tap the agency to get it.", panel.LB_StatusDesc.text);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void L18_TooLittleCashToFinishOpensTheNotEnoughCashPopup()
+		{
+			string no = Login(m => { m["coin"] = N(5000); m["cash"] = N(5); m["puzzle_status"] = N(1); });
+			Planet(true);
+			PlanetGUIControl.instance.Popup_Alarm_NotEnough = Prefab<PopUpAlarmNotEnough>("Popup_Alarm_NotEnough").gameObject;
+			TravelAgencyInfoControl panel;
+			Agency(out panel);
+			panel.startAgencyTicketing();
+			Confirm(1);
+
+			panel.finishAgencyTicketing();
+			Host.Tick(0f);
+			PopUpAlarmNotEnough alarm = Object.FindObjectOfType<PopUpAlarmNotEnough>();
+			Assert.Equal(2, alarm.COST_TYPE);
+			Assert.Equal(Language.Get("SHOP_LACKOF_CASH", "Sheet1"), alarm.LB_Desc1.text);
+			Assert.Null(GameObject.Find("PopUpTicketConfirm"));
+			Assert.Equal(5, GameServer.Member(no)["cash"].AsInt);
 			AssertNoScriptErrors();
 		}
 
