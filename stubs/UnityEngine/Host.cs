@@ -339,9 +339,9 @@ namespace UnityEngine
 			if (go != null)
 			{
 				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-				go.transform.SetParentRaw(null);	// before its Transform counts as destroyed (equal to nothing)
 				foreach (Component c in go.components.ToArray()) DestroyComponent(c);
 				go.destroyed = true;
+				go.transform.SetParentRaw(null);
 				scene.Remove(go);
 				return;
 			}
