@@ -14,9 +14,14 @@ public class UIGrid : MonoBehaviour
 
 	public List<Transform> GetChildList()
 	{
+		return UIGrid.ChildList(transform, hideInactive, sorting == Sorting.Alphabetic);
+	}
+	// The children laid out by a grid or table: the active ones (or all), by name when sorted.
+	internal static List<Transform> ChildList(Transform parent, bool hideInactive, bool alphabetic)
+	{
 		var list = new List<Transform>();
-		foreach (Transform t in transform) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		foreach (Transform t in parent) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
+		if (alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		return list;
 	}
 	public Transform GetChild(int index) { List<Transform> list = GetChildList(); return index >= 0 && index < list.Count ? list[index] : null; }
@@ -46,10 +51,7 @@ public class UITable : MonoBehaviour
 
 	public List<Transform> GetChildList()
 	{
-		var list = new List<Transform>();
-		foreach (Transform t in transform) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		return list;
+		return UIGrid.ChildList(transform, hideInactive, sorting == Sorting.Alphabetic);
 	}
 
 	void Start() { Reposition(); }
