@@ -1,19 +1,24 @@
 // The start: does the engine's part. It starts the game-server stand-in (or uses GAME_SERVER_URL), builds
 // the first scene, runs the frame loop on the engine stand-in's clock, prints each scene that loads and
-// the label texts that change, and reads typed lines: `press <object> <method> [argument]`, `wait <seconds>`, `quit`.
+// the label texts that change, and reads typed lines: a button press, the clock, the engine's mouse and touch
+// input and the app's pause and resume (see Help). PlayerPrefs and the server's members are kept in files.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 
 public static class Program
 {
 	static readonly Dictionary<UILabel, string> shown = new Dictionary<UILabel, string>();
+	const string Help = "press <object> <method> [argument] | click <object> | drag <object> <dx> <dy> | touch <x> <y> <dx> <dy> | pinch <x> <y> <gap> <change> | pause | resume | wait <seconds> | quit";
 
 	public static int Main(string[] args)
 	{
+		string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "game-player");
+		Host.KeepPrefsIn(Setting("PLAYER_PREFS_FILE", Path.Combine(data, "prefs.json")));
 		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-		AppConfig.ServerURL = string.IsNullOrEmpty(url) ? GameServer.Start() : url;
+		AppConfig.ServerURL = string.IsNullOrEmpty(url) ? GameServer.Start(Setting("GAME_SERVER_FILE", Path.Combine(data, "members.json"))) : url;
 		Host.SceneLoaded += scene => Console.WriteLine("[scene] " + scene);
 		Scenes.Register();
 		Scenes.BuildFirstScene();
@@ -26,20 +31,67 @@ public static class Program
 			string[] words = line.Trim().Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) continue;
 			if (words[0] == "quit") break;
-			if (words[0] == "wait" && words.Length > 1) Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+			string[] all = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			GameObject target = words.Length > 1 ? Find(words[1]) : null;
+			if (words[0] == "wait" && words.Length > 1) Host.Run(Number(words[1]));
+			else if (words[0] == "pause" || words[0] == "resume") Host.Pause(words[0] == "pause");
+			else if (words[0] == "touch" && all.Length == 5) Host.Touch(new Vector2(Number(all[1]), Number(all[2])), new Vector2(Number(all[3]), Number(all[4])));
+			else if (words[0] == "pinch" && all.Length == 5)
+			{
+				Vector2 centre = new Vector2(Number(all[1]), Number(all[2])), half = new Vector2(Number(all[3]) / 2, 0f), spread = new Vector2(Number(all[4]) / 2, 0f);
+				Host.Touch(centre - half, -spread, 10, centre + half, spread);
+			}
+			else if (words.Length > 1 && target == null && (words[0] == "press" || words[0] == "click" || words[0] == "drag")) Console.WriteLine("no object " + words[1]);
+			else if (words[0] == "click" && words.Length == 2) Host.MouseDrag(target, Vector2.zero, 0);
+			else if (words[0] == "drag" && all.Length == 4) Host.MouseDrag(target, new Vector2(Number(all[2]), Number(all[3])));
 			else if (words[0] == "press" && words.Length > 2)
 			{
-				GameObject target = GameObject.Find(words[1]);
 				int number;
 				object argument = words.Length < 4 ? null : int.TryParse(words[3], out number) ? (object)number : words[3];
-				if (target == null) Console.WriteLine("no object " + words[1]);
-				else target.SendMessage(words[2], argument, SendMessageOptions.RequireReceiver);
+				target.SendMessage(words[2], argument, SendMessageOptions.RequireReceiver);
 				Host.Run(Host.FrameTime);
 			}
-			else Console.WriteLine("press <object> <method> [argument] | wait <seconds> | quit");
+			else Console.WriteLine(Help);
 			PrintLabels();
+			PlayerPrefs.Save();
 		}
+		PlayerPrefs.Save();
 		return 0;
+	}
+
+	static string Setting(string name, string otherwise)
+	{
+		string value = Environment.GetEnvironmentVariable(name);
+		return string.IsNullOrEmpty(value) ? otherwise : value;
+	}
+
+	static float Number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
+
+	// An active object by name or path ("Parent/Child"); "name#k" is the k-th (from 0) child of that name under
+	// the parent before it, "#k" the k-th child whatever its name.
+	static GameObject Find(string path)
+	{
+		GameObject found = null;
+		foreach (string part in path.Split('/'))
+		{
+			int hash = part.IndexOf('#');
+			string name = hash < 0 ? part : part.Substring(0, hash);
+			int index = 0;
+			if (hash >= 0 && !int.TryParse(part.Substring(hash + 1), out index)) return null;
+			if (found == null)
+			{
+				found = GameObject.Find(name);
+				if (found == null || index == 0) continue;
+				if (found.transform.parent == null) return null;
+				found = found.transform.parent.gameObject;
+			}
+			GameObject next = null;
+			foreach (Transform child in found.transform)
+				if ((name == "" || child.name == name) && index-- == 0) { next = child.gameObject; break; }
+			if (next == null) return null;
+			found = next;
+		}
+		return found;
 	}
 
 	// The texts of the active labels that are new or changed since the last print.

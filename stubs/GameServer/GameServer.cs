@@ -1,5 +1,5 @@
 // Plain stand-in for the game's server: answers ServerDataManager's form posts on a loopback port, keeping
-// each member's record (a JSON object of fields) in memory, with the plain bookkeeping each request names.
+// each member's record (a JSON object of fields) in memory (or in a file between starts), with the plain bookkeeping each request names.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +25,7 @@ public static partial class GameServer
 	static readonly Dictionary<string, JSONObject> members = new Dictionary<string, JSONObject>();
 	static readonly object gate = new object();
 	static HttpListener listener;
+	static string file;
 	static long lastMemberNo = 10000000000000000;
 
 	public static string URL { get; private set; }
@@ -44,6 +45,31 @@ public static partial class GameServer
 		listener.Start();
 		new Thread(Serve) { IsBackground = true }.Start(listener);
 		return URL;
+	}
+
+	// Starts as Start() does, keeping the members' records in the file between starts: read now, written after each request.
+	public static string Start(string membersFile)
+	{
+		string url = Start();
+		lock (gate)
+		{
+			file = membersFile;
+			JSONNode kept = File.Exists(file) ? JSON.Parse(File.ReadAllText(file)) : new JSONArray();
+			for (int i = 0; i < kept.Count; i++)
+			{
+				members[kept[i]["mem_no"].Value] = (JSONObject)kept[i];
+				lastMemberNo = Math.Max(lastMemberNo, long.Parse(kept[i]["mem_no"].Value));
+			}
+		}
+		return url;
+	}
+
+	// One record a line, so that a person can read and edit a member between starts.
+	static void Save()
+	{
+		if (file == null) return;
+		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+		File.WriteAllText(file, "[\n" + string.Join(",\n", members.Values) + "\n]\n");
 	}
 
 	public static void Stop()
@@ -125,7 +151,7 @@ public static partial class GameServer
 					if (e > 0) form[Unescape(pair.Substring(0, e))] = Unescape(pair.Substring(e + 1));
 				}
 				string reply;
-				lock (gate) { Received.Add(form); reply = Answer(form).ToString(); }
+				lock (gate) { Received.Add(form); reply = Answer(form).ToString(); Save(); }
 				byte[] bytes = Encoding.UTF8.GetBytes(reply);
 				ctx.Response.ContentType = "application/json";
 				ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);

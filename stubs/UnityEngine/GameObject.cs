@@ -61,6 +61,9 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			if (type == typeof(Transform)) return ownTransform;
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type required in new[] { r.m_Type0, r.m_Type1 })
+					if (required != null && GetComponent(required) == null) AddComponent(required);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.Attach(this);
 			components.Add(c);

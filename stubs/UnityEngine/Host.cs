@@ -43,6 +43,9 @@ namespace UnityEngine
 		/// <summary>A GameObject that is an asset (a prefab): outside the scene, sent no messages; clone it with Instantiate.</summary>
 		public static GameObject NewPrefab(string prefabName) { return GameObject.NewAsset(prefabName); }
 
+		/// <summary>Keeps PlayerPrefs in the file between starts, as a device does: loads it now, writes it at PlayerPrefs.Save.</summary>
+		public static void KeepPrefsIn(string path) { PlayerPrefs.Load(path); }
+
 		/// <summary>Destroys every object and clears the clock, the registries, the input and PlayerPrefs.</summary>
 		public static void Reset()
 		{
@@ -52,6 +55,7 @@ namespace UnityEngine
 			pendingScene = null; pendingOperation = null; CurrentScene = "";
 			frame = 0; time = realtime = deltaTime = 0f; Time.timeScale = 1f;
 			SceneLoaded = null;
+			PlayerPrefs.file = null;
 			PlayerPrefs.DeleteAll();
 			Input.Reset();
 		}
@@ -367,6 +371,62 @@ namespace UnityEngine
 		{
 			go.destroyed = true;
 			foreach (Component c in go.components) c.destroyed = true;
+		}
+
+		// ---- input and app events: what the device's engine sends ----
+
+		/// <summary>The mouse pressed on the object at its screen point (OnMouseDown), moved by the pixels over the
+		/// frames (OnMouseDrag each frame), then released (OnMouseUp, OnMouseUpAsButton); a click when frames is 0.</summary>
+		public static void MouseDrag(GameObject target, Vector2 pixels, int frames = 10)
+		{
+			Camera cam = Camera.main;
+			Vector3 start = cam != null ? cam.WorldToScreenPoint(target.transform.position) : new Vector3(Screen.width / 2, Screen.height / 2, 0f);
+			Input.mousePosition = new Vector3(start.x, start.y, 0f);
+			Input.ButtonsDown.Add(0);
+			Input.ButtonsHeld.Add(0);
+			target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+			Tick(FrameTime);
+			for (int i = 1; i <= frames && !target.destroyed; i++)
+			{
+				Input.mousePosition = new Vector3(start.x + pixels.x * i / frames, start.y + pixels.y * i / frames, 0f);
+				target.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
+				Tick(FrameTime);
+			}
+			Input.ButtonsHeld.Remove(0);
+			Input.ButtonsUp.Add(0);
+			if (!target.destroyed) target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+			if (!target.destroyed) target.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+			Tick(FrameTime);
+		}
+
+		/// <summary>Fingers on the screen over the frames: one finger from a moved by the pixels, or with a second
+		/// finger at b, both moved (b by pixelsB): apart or together is a pinch.</summary>
+		public static void Touch(Vector2 a, Vector2 pixels, int frames = 10, Vector2? b = null, Vector2 pixelsB = default(Vector2))
+		{
+			for (int i = 0; i <= frames + 1; i++)
+			{
+				TouchPhase phase = i == 0 ? TouchPhase.Began : i > frames ? TouchPhase.Ended : TouchPhase.Moved;
+				int step = Math.Min(i, frames);
+				var list = new List<Touch> { Finger(0, a + pixels * step / frames, pixels / frames, phase) };
+				if (b != null) list.Add(Finger(1, b.Value + pixelsB * step / frames, pixelsB / frames, phase));
+				Input.touches = list.ToArray();
+				Tick(FrameTime);
+			}
+			Input.touches = new Touch[0];
+		}
+
+		static Touch Finger(int id, Vector2 position, Vector2 delta, TouchPhase phase)
+		{
+			return new Touch { fingerId = id, position = position, deltaPosition = phase == TouchPhase.Moved ? delta : Vector2.zero, deltaTime = FrameTime, tapCount = 1, phase = phase };
+		}
+
+		/// <summary>The app going to the background (paused) or coming back: OnApplicationFocus and OnApplicationPause to every script.</summary>
+		public static void Pause(bool paused)
+		{
+			if (paused) Broadcast("OnApplicationFocus", false);
+			Broadcast("OnApplicationPause", paused);
+			if (!paused) Broadcast("OnApplicationFocus", true);
+			Tick(FrameTime);
 		}
 
 		// ---- scenes ----

@@ -1,8 +1,10 @@
-// Engine stand-in (plain): Unity's Time, Debug, Application, Screen, PlayerPrefs (in memory), Resources,
+// Engine stand-in (plain): Unity's Time, Debug, Application, Screen, PlayerPrefs (in memory, or kept in a file), Resources,
 // scene loading, the yield instructions and the attributes the scripts use.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -39,7 +41,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static SystemLanguage systemLanguage = SystemLanguage.English;
+		public static SystemLanguage systemLanguage = DeviceLanguage(Environment.GetEnvironmentVariable("LANG"));
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static string temporaryCachePath = Path.Combine(Path.GetTempPath(), "game-cache");
 		public static string persistentDataPath { get { return temporaryCachePath; } }
@@ -53,6 +55,18 @@ namespace UnityEngine
 		/// <summary>The addresses OpenURL was given, last one last.</summary>
 		public static readonly List<string> OpenedURLs = new List<string>();
 		public static bool QuitCalled;
+		// The device's language: this machine's LANG (ko_KR.UTF-8), else the culture .NET reports.
+		internal static SystemLanguage DeviceLanguage(string lang)
+		{
+			string name = string.IsNullOrEmpty(lang) || lang == "POSIX" || lang.Split('.')[0] == "C" ? CultureInfo.CurrentUICulture.Name : lang.Split('.')[0].Replace('_', '-');
+			string code = name.Split('-')[0].ToLowerInvariant();
+			if (code == "") return SystemLanguage.English;
+			if (code == "zh") return name.Contains("TW") || name.Contains("HK") || name.Contains("Hant") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+			SystemLanguage found;
+			try { if (Enum.TryParse(new CultureInfo(code).EnglishName.Split(' ')[0], out found)) return found; }
+			catch (CultureNotFoundException) { }
+			return SystemLanguage.Unknown;
+		}
 		public static void OpenURL(string url) { OpenedURLs.Add(url); Console.WriteLine("OpenURL " + url); }
 		public static void Quit() { QuitCalled = true; Console.WriteLine("Application.Quit"); }
 		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
@@ -90,7 +104,26 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
+		// The file the prefs are kept in between starts, as a device keeps them (null: in memory only).
+		internal static string file;
+		internal static void Load(string path)
+		{
+			file = path;
+			values.Clear();
+			if (!File.Exists(path)) return;
+			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path)))
+				foreach (JsonProperty kind in doc.RootElement.EnumerateObject())
+					foreach (JsonProperty e in kind.Value.EnumerateObject())
+						values[e.Name] = kind.Name == "int" ? e.Value.GetInt32() : kind.Name == "float" ? e.Value.GetSingle() : (object)e.Value.GetString();
+		}
+		public static void Save()
+		{
+			if (file == null) return;
+			var kinds = new Dictionary<string, SortedDictionary<string, object>> { { "int", new SortedDictionary<string, object>() }, { "float", new SortedDictionary<string, object>() }, { "string", new SortedDictionary<string, object>() } };
+			foreach (KeyValuePair<string, object> kv in values) kinds[kv.Value is int ? "int" : kv.Value is float ? "float" : "string"][kv.Key] = kv.Value;
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+			File.WriteAllText(file, JsonSerializer.Serialize(kinds, new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
+		}
 	}
 
 	public class TextAsset : Object
@@ -157,7 +190,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } public RequireComponent(Type a, Type b) { } }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)] public sealed class RequireComponent : Attribute { public Type m_Type0, m_Type1; public RequireComponent(Type t) { m_Type0 = t; } public RequireComponent(Type a, Type b) { m_Type0 = a; m_Type1 = b; } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }

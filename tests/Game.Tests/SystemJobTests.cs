@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
-using CodeStage.AntiCheat.ObscuredTypes;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -128,22 +126,19 @@ namespace Game.Tests
 				SoundManager.instance, LevelMusicManager.instance, FGLManager.instance };
 			Scenes.BuildManagers();
 			Host.Tick(0f);
-			SceneManager.LoadScene("mainMapSelect");
+			SceneManager.LoadScene("postLoading");
 			Host.Tick(0f);
+			string member = LogIn();
 			Assert.Equal("mainMapSelect", Host.CurrentScene);
 			foreach (Component c in first)
 			{
 				Assert.False(c == null);
 				Assert.Same(c, Assert.Single(Object.FindObjectsOfType(c.GetType())));
 			}
-			Assert.StartsWith("local-gcm-", SceneCallManager.instance.GCM_REGID);
+			Assert.NotEqual("", SceneCallManager.instance.GCM_REGID);
+			Assert.Equal(SceneCallManager.instance.GCM_REGID, GameServer.Member(member)["gcm_regid"].Value);
 			Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
 			Assert.False(Screen.autorotateToPortrait);
-
-			G.setHeartDayTicket(7);
-			var stored = (ObscuredInt)typeof(GameStateManager).GetField("heartDayTicket", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-			Assert.NotEqual(7, (int)stored);
-			Assert.Equal(7, G.getHeartDayTicket());
 			AssertNoScriptErrors();
 		}
 

@@ -7,7 +7,7 @@ namespace Game.Tests
 	/// <summary>Each test starts from an empty engine: no objects, clock at 0, no scenes or prefabs registered.</summary>
 	public abstract class EngineTest : IDisposable
 	{
-		protected EngineTest() { Host.Reset(); }
+		protected EngineTest() { Host.Reset(); Application.systemLanguage = SystemLanguage.English; }
 		public virtual void Dispose() { Host.Reset(); }
 
 		/// <summary>The scene's part: a GameObject with the component, its unset serialized fields filled with
