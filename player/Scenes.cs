@@ -11,6 +11,7 @@ public static class Scenes
 	{
 		Host.RegisterScene("postLoading", BuildPostLoading);
 		Host.RegisterScene("mainMapSelect", () => { });
+		PlanetScene.Register();
 	}
 
 	// The first scene: the persistent managers, then the logo.
@@ -101,14 +102,16 @@ public static class Scenes
 		return go;
 	}
 
-	// Unset GameObject, Transform and engine or package component fields get a child of that name.
-	static void Fill(Component c)
+	// Unset GameObject, Transform and engine or package component fields get a child of that name; unset
+	// arrays are empty, as Unity's serialized arrays are.
+	public static void Fill(Component c)
 	{
 		for (Type t = c.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
 				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.GetValue(c) != null) continue;
-				if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(c, f.Name));
+				if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				else if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(c, f.Name));
 				else if (f.FieldType == typeof(Transform)) f.SetValue(c, Child(c, f.Name).transform);
 				else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.FieldType.Assembly != c.GetType().Assembly)
 					f.SetValue(c, Child(c, f.Name).AddComponent(f.FieldType));

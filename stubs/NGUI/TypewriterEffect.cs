@@ -5,12 +5,14 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
 	public MonoBehaviour target;
 	public string methodName;
 	readonly Action mCall;
 
+	public EventDelegate() { }
 	public EventDelegate(Action call) { mCall = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
