@@ -37,10 +37,12 @@ public static class PlanetScene
 			Make<foregroundLayer>("Foreground", b.transform, f => f.gameObject.AddComponent<MeshRenderer>());
 		}, b => {
 			b.PolarGrid = grid.gameObject;
-			b.basicTilePrefab = Piece("BasicTile");
+			// The ground under the placed objects, where their side checks meet it, and the edit mode's blocks past
+			// the owned sectors, where a dragged object's overlap check meets them (placed objects' units, below).
+			b.basicTilePrefab = Piece("BasicTile", p => Box(p, -5.5f, 9f));
 			b.limitTilePrefab = Piece("LimitTile");
 			b.editTilePrefab = Piece("EditTile");
-			b.editColliderPrefab = Piece("EditCollider");
+			b.editColliderPrefab = Piece("EditCollider", p => Box(p, -4.5f, 3f));
 			b.middleBGPrefab = Piece("MiddleBG", p => p.AddComponent<middleBGManager>().nightContainer = Child(p.transform, "Night"));
 			b.farBGPrefab = Piece("FarBG");
 			b.middleBGShopPrefab = Enumerable.Range(1, 3).Select(i => Piece("MiddleBGShop" + i)).ToArray();
@@ -92,11 +94,24 @@ public static class PlanetScene
 		return go;
 	}
 
+	// A ring box of a placed object's units at a depth under the rim: a sector is 3.2 units long.
+	static void Box(GameObject go, float depth, float length)
+	{
+		go.transform.localScale = Vector3.one * Unit;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.center = new Vector3(depth, 0f, 2.5f);
+		box.size = new Vector3(1f, length, 0.5f);
+	}
+
+	// A placed object's unit: its checks (SnappingObjects' triggers) are 2.5 units a sector wide.
+	const float Unit = 0.075f;
+
 	// A placed object: collider, SnappingObjects of its width, tag.
 	static GameObject Placed(string path, int unit, string tag = "LandmarkObject", Action<GameObject> setup = null)
 	{
 		return Load("LandmarkObject/" + path, go => {
 			go.tag = tag;
+			go.transform.localScale = Vector3.one * Unit;
 			go.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 1f);
 			go.AddComponent<SnappingObjects>().unitWidth = unit;
 			if (setup != null) setup(go);

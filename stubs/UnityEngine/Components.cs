@@ -103,9 +103,11 @@ namespace UnityEngine
 		bool isEnabled = true;
 		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
 		public bool isTrigger;
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		/// <summary>The world bounds of the collider's shape.</summary>
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		/// <summary>The shape as a box: its centre and half edges in world space (the bounds, for shapes that are not boxes).</summary>
+		internal virtual Vector3[] Box() { Bounds b = bounds; return new[] { b.center, new Vector3(b.extents.x, 0, 0), new Vector3(0, b.extents.y, 0), new Vector3(0, 0, b.extents.z) }; }
 		/// <summary>Real ray test against the collider's world bounds.</summary>
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
@@ -119,6 +121,10 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 center = Vector3.zero, size = Vector3.one;
+		internal override Vector3[] Box()
+		{
+			return new[] { transform.TransformPoint(center), transform.TransformVector(new Vector3(size.x / 2, 0, 0)), transform.TransformVector(new Vector3(0, size.y / 2, 0)), transform.TransformVector(new Vector3(0, 0, size.z / 2)) };
+		}
 		public override Bounds bounds
 		{
 			get
@@ -183,6 +189,52 @@ namespace UnityEngine
 		}
 		public static bool Raycast(Ray ray, float maxDistance) { RaycastHit h; return Raycast(ray, out h, maxDistance); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance); }
+		static HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+		/// <summary>The physics step's trigger contacts: a trigger and another collider that overlap, one of them on a
+		/// Rigidbody (its own or a parent's), not both on the same one. Both objects are sent OnTriggerEnter, then
+		/// OnTriggerStay each step, and OnTriggerExit when they part.</summary>
+		internal static void Step()
+		{
+			var all = new List<KeyValuePair<Collider, Vector3[]>>();
+			foreach (Collider c in Object.FindObjectsOfType<Collider>()) if (c.enabled) all.Add(new KeyValuePair<Collider, Vector3[]>(c, c.Box()));
+			var now = new HashSet<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < all.Count; i++)
+				for (int j = i + 1; j < all.Count; j++)
+				{
+					Collider a = all[i].Key, b = all[j].Key;
+					if (!a.isTrigger && !b.isTrigger) continue;
+					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					if (ra == rb || !Overlap(all[i].Value, all[j].Value)) continue;
+					now.Add(new KeyValuePair<Collider, Collider>(a, b));
+				}
+			foreach (var p in touching) if (!now.Contains(p)) Contact(p, "OnTriggerExit");
+			foreach (var p in now) Contact(p, touching.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");
+			touching = now;
+		}
+
+		static void Contact(KeyValuePair<Collider, Collider> p, string message)
+		{
+			if (!p.Key.destroyed && !p.Value.destroyed && p.Key.gameObject.activeInHierarchy) p.Key.gameObject.SendMessage(message, p.Value, SendMessageOptions.DontRequireReceiver);
+			if (!p.Key.destroyed && !p.Value.destroyed && p.Value.gameObject.activeInHierarchy) p.Value.gameObject.SendMessage(message, p.Key, SendMessageOptions.DontRequireReceiver);
+		}
+
+		// Two boxes {centre, half edges} overlap unless one of the 15 separating axes parts them.
+		static bool Overlap(Vector3[] a, Vector3[] b)
+		{
+			Vector3 d = b[0] - a[0];
+			var axes = new List<Vector3> { a[1], a[2], a[3], b[1], b[2], b[3] };
+			for (int i = 1; i <= 3; i++) for (int j = 1; j <= 3; j++) axes.Add(Vector3.Cross(a[i], b[j]));
+			foreach (Vector3 l in axes)
+			{
+				if (l.sqrMagnitude < 1e-12f) continue;
+				float ra = 0, rb = 0;
+				for (int i = 1; i <= 3; i++) { ra += Mathf.Abs(Vector3.Dot(a[i], l)); rb += Mathf.Abs(Vector3.Dot(b[i], l)); }
+				if (Mathf.Abs(Vector3.Dot(d, l)) > ra + rb) return false;
+			}
+			return true;
+		}
+
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity)
 		{
 			var hits = new List<RaycastHit>();

@@ -67,7 +67,7 @@ namespace UnityEngine
 			do Tick(FrameTime); while (realtime < end);
 		}
 
-		/// <summary>One frame of the engine: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end of frame, Destroy, scene load.</summary>
+		/// <summary>One frame of the engine: Start, FixedUpdate, trigger contacts, Update, Invoke, coroutines, LateUpdate, end of frame, Destroy, scene load.</summary>
 		public static void Tick(float dt)
 		{
 			inFrame = true;
@@ -81,6 +81,7 @@ namespace UnityEngine
 				WWW.WaitPending();
 				RunStarts();
 				Broadcast("FixedUpdate");
+				Physics.Step();
 				Broadcast("Update");
 				RunInvokes();
 				RunCoroutines(false);
