@@ -20,13 +20,12 @@ public static class PlanetScene
 		Landmarks();
 		Transform root = UIRoot();
 		GameObject backgrounds = new GameObject("Backgrounds");
-		new GameObject("Planet_Earth");
-		// Sector 0 at the top of the planet, sectors counted clockwise, as the camera's turn expects.
-		GFPolarGrid grid = Make<GFPolarGrid>("PolarGrid", null, g => {
-			g.radius = 8f;
+		// The globe and its grid: sector 0 at the top of the planet, sectors counted clockwise, as the camera's turn expects.
+		GFPolarGrid grid = Make<GFPolarGrid>("PolarGrid", new GameObject("Planet_Earth").transform, g => {
+			g.radius = Radius;
 			g.sectors = 210;
 			g.transform.rotation = new Quaternion(0.7071068f, 0.7071068f, 0f, 0f);
-			g.gameObject.AddComponent<BoxCollider>().size = new Vector3(40f, 40f, 0.2f);
+			g.gameObject.AddComponent<BoxCollider>().size = new Vector3(2.2f * Radius, 2.2f * Radius, 0.2f);
 		});
 		Make<DragDetector>("Gesture");
 		BackgroundManager background = Make<BackgroundManager>("BackgroundManager", backgrounds.transform, b => {
@@ -39,18 +38,21 @@ public static class PlanetScene
 			b.PolarGrid = grid.gameObject;
 			// The ground under the placed objects, where their side checks meet it, and the edit mode's blocks past
 			// the owned sectors, where a dragged object's overlap check meets them (placed objects' units, below).
-			b.basicTilePrefab = Piece("BasicTile", p => Box(p, -5.5f, 9f));
+			b.basicTilePrefab = Piece("BasicTile", p => Box(p, -5.8f, 1f, 9.9f));
 			b.limitTilePrefab = Piece("LimitTile");
 			b.editTilePrefab = Piece("EditTile");
-			b.editColliderPrefab = Piece("EditCollider", p => Box(p, -4.5f, 3f));
+			b.editColliderPrefab = Piece("EditCollider", p => Box(p, -4.6f, 0.5f, 16.5f));
 			b.middleBGPrefab = Piece("MiddleBG", p => p.AddComponent<middleBGManager>().nightContainer = Child(p.transform, "Night"));
 			b.farBGPrefab = Piece("FarBG");
 			b.middleBGShopPrefab = Enumerable.Range(1, 3).Select(i => Piece("MiddleBGShop" + i)).ToArray();
 			b.farBGShopPrefab = Enumerable.Range(1, 3).Select(i => Prefab<farBGManager>("FarBGShop" + i, f => { f.BGShopIndex = i; f.nightContainer.SetActive(false); }).gameObject).ToArray();
 			b.starParticle = Host.NewPrefab("StarParticle");
 		});
-		RotateZoomPlanetAxis axis = Make<RotateZoomPlanetAxis>("MainCameraAxis", null, a => {
-			a.isMyPlanet = mine;
+		// The camera turns with the axis at the planet's centre and looks at the top of the rim.
+		RotateZoomPlanetAxis axis = Make<RotateZoomPlanetAxis>("MainCameraAxis", null, a => a.isMyPlanet = mine, a => {
+			GameObject holder = Child(a, "CameraHolder");
+			holder.transform.localPosition = new Vector3(0f, Radius, 0f);
+			a.mainCamera = Child(holder.transform, "Main Camera").AddComponent<Camera>();
 			a.mainCamera.orthographic = true;
 			a.mainCamera.gameObject.tag = "MainCamera";
 			a.middleBG = background.middleBG.transform;
@@ -94,24 +96,23 @@ public static class PlanetScene
 		return go;
 	}
 
-	// A ring box of a placed object's units at a depth under the rim: a sector is 3.2 units long.
-	static void Box(GameObject go, float depth, float length)
+	// The planet's radius: a sector of the rim is 3.3 long, where a placed object's checks (SnappingObjects'
+	// triggers, 2.5 a sector) fit.
+	const float Radius = 110f;
+
+	// A ring box at a depth under the rim, in the plane of the placed objects' checks.
+	static void Box(GameObject go, float depth, float height, float length)
 	{
-		go.transform.localScale = Vector3.one * Unit;
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.center = new Vector3(depth, 0f, 2.5f);
-		box.size = new Vector3(1f, length, 0.5f);
+		box.size = new Vector3(height, length, 0.5f);
 	}
-
-	// A placed object's unit: its checks (SnappingObjects' triggers) are 2.5 units a sector wide.
-	const float Unit = 0.075f;
 
 	// A placed object: collider, SnappingObjects of its width, tag.
 	static GameObject Placed(string path, int unit, string tag = "LandmarkObject", Action<GameObject> setup = null)
 	{
 		return Load("LandmarkObject/" + path, go => {
 			go.tag = tag;
-			go.transform.localScale = Vector3.one * Unit;
 			go.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 1f);
 			go.AddComponent<SnappingObjects>().unitWidth = unit;
 			if (setup != null) setup(go);
@@ -132,7 +133,11 @@ public static class PlanetScene
 	{
 		foreach (string n in new[] { "01", "02", "03" })
 		{
-			Placed("BuiltInObject/CM_001_" + n, n == "02" ? 2 : 1, n == "01" ? "MyHomeObject" : "Untagged");
+			// The home, the signs, and the post at the end of the owned sectors that offers more.
+			Placed("BuiltInObject/CM_001_" + n, n == "02" ? 2 : 1, n == "01" ? "MyHomeObject" : "Untagged", go => {
+				go.GetComponent<SnappingObjects>().touchable = false;
+				if (n == "03") go.AddComponent<SectorAddPostManager>();
+			});
 			Placed("CM_003_" + n + "A", int.Parse(n), "LandmarkObject", go => Add<ConstructionManager>(go, c => c.UI_Progress.AddComponent<UICircularProgress>().gameObject.AddComponent<MeshRenderer>()));
 			Placed("CM_004_" + n + "A", int.Parse(n));
 		}
@@ -142,7 +147,7 @@ public static class PlanetScene
 		{
 			string id = info[i][0].Value;
 			for (int grade = 0; id.StartsWith("TL") == false && grade <= info[i][5].Count; grade++)
-				Placed(id + "ABC"[grade], units[id].AsInt, "LandmarkObject", id == "DC_001_01" && grade == 0 ? go => Add<TutorialBenchManager>(go, b => b.BTN_Upgrade.SetActive(false)) : (Action<GameObject>)null);
+				Placed(id + "ABC"[grade], units[id][0].AsInt, "LandmarkObject", id == "DC_001_01" && grade == 0 ? go => Add<TutorialBenchManager>(go, b => b.BTN_Upgrade.SetActive(false)) : (Action<GameObject>)null);
 		}
 		Placed("CM_002_01A", 2, "LandmarkObject", go => Add<TravelAgencyManager>(go, a => {
 			a.airPlaneContainer.AddComponent<iTweenEvent>().tweenName = "airplaneUpDown";

@@ -27,6 +27,8 @@ namespace UnityEngine
 		public static int WaitMilliseconds = 20000;
 
 		readonly Task task;
+		// An answer is seen from the frame after the request, never within the frame that sent it, as on a device.
+		readonly int sentFrame = Host.frame;
 		byte[] body = new byte[0];
 		string failure;
 		public string url { get; private set; }
@@ -77,8 +79,8 @@ namespace UnityEngine
 			foreach (WWW w in now) w.task.Wait(WaitMilliseconds);
 		}
 
-		public bool isDone { get { return task.IsCompleted; } }
-		public override bool keepWaiting { get { return !task.IsCompleted; } }
+		public bool isDone { get { return task.IsCompleted && Host.frame != sentFrame; } }
+		public override bool keepWaiting { get { return !isDone; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? failure : null; } }
 		public string text { get { return isDone ? System.Text.Encoding.UTF8.GetString(body) : ""; } }
