@@ -21,6 +21,13 @@ public static class AppConfig
 	// Mileage cap by map level (0 = use the last entry).
 	public static int[] mileageMaxLevel = { 300, 600, 900, 1200, 1500, 1800 };
 
+	// Mileage a finished vehicle mission gives (ServerDataManager.updateVehicleCoin): a resident picked up
+	// (CharacterBehavior shows its +10), a tourist dropped off at a landmark.
+	public static int missionResidentMileage = 10;
+	public static int missionTouristMileage = 20;
+	// Mileage a help on a friend's landmark gives the friend (HelpButtonManager shows its +50).
+	public static int friendHelpMileage = 50;
+
 	// Gauge points a tapped pet gives, by PetController.petIndex (Roy: 4 pets, Coco: 3 pets).
 	public static int[] petRoyHeartPoint = { 5, 7, 10, 15 };
 	public static int[] petCoCoItemPoint = { 5, 10, 15 };

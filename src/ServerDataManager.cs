@@ -806,7 +806,7 @@ public class ServerDataManager : MonoBehaviour
 
 	public IEnumerator insertMemberFriendVisit(string friendMemID)
 	{
-		yield return post("insertMemberFriendVisit", null, "friend_id", friendMemID);
+		yield return post("insertMemberFriendVisit", null, "friend_id", friendMemID, "mileage", AppConfig.friendHelpMileage);
 	}
 
 	/// <summary>
@@ -942,7 +942,8 @@ public class ServerDataManager : MonoBehaviour
 	public IEnumerator updateVehicleCoin(int resourceID)
 	{
 		JSONNode reply = null;
-		yield return post("updateVehicleCoin", r => reply = r, "resource_id", resourceID);
+		int mileage = resourceID >= (int)RESOURCES_ID.VEHICLE_CAR ? AppConfig.missionTouristMileage : AppConfig.missionResidentMileage;
+		yield return post("updateVehicleCoin", r => reply = r, "resource_id", resourceID, "mileage", mileage);
 		if(reply == null) yield break;
 
 		int preMileage = GameStateManager.instance.getMileage();

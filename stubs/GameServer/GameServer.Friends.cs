@@ -8,8 +8,6 @@ public static partial class GameServer
 {
 	static int messageSeq;
 
-	static int Now() { return (int)DateTimeOffset.Now.ToUnixTimeSeconds(); }
-
 	// Seconds since the stamp while the cooldown runs (at least 1), else 0.
 	static int Since(JSONNode stamp, int cooldown)
 	{
@@ -76,7 +74,7 @@ public static partial class GameServer
 				{
 					string no = o["mem_no"].Value;
 					if (no == me || o["fb_id"].Value == "" || !ids.Contains(o["fb_id"].Value)) continue;
-					if (firstLink) o["friend_make"].Add(JSON.Parse("[\"" + me + "\",\"" + DateTime.Now.ToString("yyyyMMdd") + "\"]"));
+					if (firstLink) o["friend_make"].Add(JSON.Parse("[\"" + me + "\",\"" + Clock().ToString("yyyyMMdd") + "\"]"));
 					if (!known.ContainsKey(no)) friends.Add(known[no] = new JSONObject());
 					JSONNode e = known[no];
 					e["mem_no"] = no;
@@ -90,6 +88,7 @@ public static partial class GameServer
 					JSONNode s = JSON.Parse(friends[i].ToString());
 					s["send_diff"] = Num(Since(m["friend_sends"][s["mem_no"].Value]["send"], 43200));
 					s["req_diff"] = Num(Since(m["friend_sends"][s["mem_no"].Value]["request"], 21600));
+					s["ticket_diff"] = Num(Since(m["friend_sends"][s["mem_no"].Value]["ticket"], TicketAskSeconds));
 					list.Add(s);
 				}
 				m["friends"] = friends;
@@ -137,8 +136,9 @@ public static partial class GameServer
 				if (r["heart"].Value != "") m["heart_count"] = Num(Math.Min(m["heart_max"].AsInt, m["heart_count"].AsInt + r["heart"].AsInt));
 				if (r["heart_day_ticket"].Value != "")
 				{
-					m["heart_day_ticket"] = reply["heart_day_ticket"] = Num(r["heart_day_ticket"].AsInt);
-					m["day_ticket_timediff"] = reply["day_ticket_timediff"] = Num(0);
+					ShopDayTicket(m, r["heart_day_ticket"].AsInt);
+					reply["heart_day_ticket"] = m["heart_day_ticket"];
+					reply["day_ticket_timediff"] = m["day_ticket_timediff"];
 				}
 				foreach (string k in new[] { "coin", "cash", "gem", "puzzle_items" })
 					reply[k] = m[k];
@@ -184,18 +184,21 @@ public static partial class GameServer
 				reply["cash"] = m["cash"];
 				return reply;
 			case "getMemberFriendVisitData":
-				// The friends who helped on this planet since it was last opened, with their names.
+				// The friends who helped on this planet since it was last opened, with their names; the visits
+				// stay (marked shown) for the friends' daily help count.
 				JSONArray visits = new JSONArray();
 				for (int i = 0; i < m["friend_visits"].Count; i++)
 				{
-					JSONObject o = Member(m["friend_visits"][i][0].Value), e = new JSONObject();
-					e["friend_id"] = m["friend_visits"][i][0].Value;
-					e["mileage"] = Num(m["friend_visits"][i][1].AsInt);
+					JSONNode v = m["friend_visits"][i];
+					if (v["shown"].Value != "") continue;
+					JSONObject o = Member(v["friend_id"].Value), e = new JSONObject();
+					e["friend_id"] = v["friend_id"].Value;
+					e["mileage"] = Num(v["mileage"].AsInt);
 					e["name"] = o == null ? "" : o["fb_name"].Value;
 					e["pic_url"] = o == null ? "" : o["fb_pic"].Value;
 					visits.Add(e);
+					v["shown"] = "Y";
 				}
-				m["friend_visits"] = new JSONArray();
 				reply["visits"] = visits;
 				return reply;
 		}

@@ -6,6 +6,15 @@ using UnityEngine;
 
 public static partial class GameServer
 {
+	const int AdTicketSeconds = 14400;		// an ad gives a ticket once in four hours
+	const int TicketAskSeconds = 86400;		// a friend is asked for a ticket once a day (ScrollObjectFriendTicket)
+
+	// Seconds until an ad may give a ticket again (0: now), from the moment the last one was given.
+	static int AdTicketRemain(JSONObject m)
+	{
+		return m["ad_ticket_at"].Value == "" ? 0 : Math.Max(0, AdTicketSeconds - (Now() - m["ad_ticket_at"].AsInt));
+	}
+
 	// Answers this area's requests; null for a request of another area.
 	static JSONNode AnswerMap(string request, Dictionary<string, string> f, JSONObject m, JSONObject reply)
 	{
@@ -18,8 +27,7 @@ public static partial class GameServer
 				m["overtakes"].Add(Get(f, "puzzle_level"));
 				return reply;
 			case "getADTicketReward":
-				// Seconds until an ad may give a ticket again (0: now); the player or a test sets the field.
-				reply["remain_time"] = Num(Math.Max(0, m["ad_ticket_remain"].AsInt));
+				reply["remain_time"] = Num(AdTicketRemain(m));
 				return reply;
 			case "useGetTicket":
 				if (m["puzzle_status"].AsInt == 0 || m["ticket_count"].AsInt < 3) return Fail("not enough tickets");
@@ -33,19 +41,21 @@ public static partial class GameServer
 				reply["cash"] = m["cash"];
 				return UnlockMap(m, reply);
 			case "useFreePassUnlock":
+				ShopDayTicketTime(m);
 				if (m["puzzle_status"].AsInt == 0 || m["heart_day_ticket"].AsInt != 48) return Fail("no free pass");
 				return UnlockMap(m, reply);
 			case "requestFriendTicket":
-				// One request per friend (member numbers, comma separated); the friend's ticket cooldown starts.
+				// One request per friend (member numbers, comma separated) whose cooldown is over: it goes to the
+				// friend's mailbox (message 14) and the cooldown starts.
 				foreach (string id in Get(f, "friend_id").Split(','))
 				{
-					if (id == "") continue;
+					if (id == "" || Since(m["friend_sends"][id]["ticket"], TicketAskSeconds) != 0) continue;
 					JSONObject r = new JSONObject();
 					r["friend_id"] = id;
 					r["lock_level"] = Num(GetInt(f, "lock_level"));
 					m["ticket_requests"].Add(r);
-					for (int i = 0; i < m["friends"].Count; i++)
-						if (m["friends"][i]["mem_no"].Value == id) m["friends"][i]["ticket_diff"] = Num(1);
+					m["friend_sends"][id]["ticket"] = Num(Now());
+					if (Member(id) != null) AddMessage(id, 1, 14, m["mem_no"].Value);
 				}
 				return reply;
 		}

@@ -19,7 +19,7 @@ public static partial class GameServer
 	static JSONNode AnswerPlanet(string request, Dictionary<string, string> f, JSONObject m, JSONObject reply)
 	{
 		if (!planetRequests.Contains(request)) return null;
-		string today = DateTime.Now.ToString("yyyyMMdd");
+		string today = Clock().ToString("yyyyMMdd");
 		JSONNode lms = PlanetLandmarks(m), lm = PlanetLandmark(lms, GetInt(f, "lm_key"));
 		JSONNode info = PlanetTable("LandmarkDecoInfo");
 		string id = Get(f, "lm_id");
@@ -28,6 +28,8 @@ public static partial class GameServer
 		{
 			case "getMemberGemReset":
 				if (m["gem_date"].Value != today) { m["gem_get_count"] = Zeros(7); m["gem_date"] = today; }
+				// Seconds since a gem of each kind was last collected (tile kinds 1..4 at 3..6), from when first asked.
+				for (int i = 0; i < 7; i++) m["gem_get_timediff"][i] = Num(Age(m["gem_get_at"], i.ToString()));
 				reply["gem_get_count"] = m["gem_get_count"];
 				reply["gem_get_timediff"] = m["gem_get_timediff"];
 				reply["landmark_data"] = PlanetLandmarkReply(lms);
@@ -49,22 +51,22 @@ public static partial class GameServer
 				PlanetSave(m, lms);
 				return reply;
 			case "insertMemberFriendVisit":
-				// One help, kept on the friend's record as {helper, date, mileage}.
+				// One help (three a day), kept on the friend's record as {helper, date, mileage}; the friend gets the mileage.
 				JSONObject friend = Member(Get(f, "friend_id"));
 				if (friend == null) return Fail("unknown friend");
+				if (PlanetHelps(friend, m, today) >= 3) return Fail("helped enough today");
 				JSONObject visit = new JSONObject();
 				visit["friend_id"] = m["mem_no"].Value;
 				visit["date"] = today;
-				visit["mileage"] = Num(50);
+				visit["mileage"] = Num(GetInt(f, "mileage"));
+				friend["mileage"] = Num(friend["mileage"].AsInt + GetInt(f, "mileage"));
 				if (friend["friend_visits"].Count == 0) friend["friend_visits"] = new JSONArray();
 				friend["friend_visits"].Add(visit);
 				return reply;
 			case "getFriendMemberInfoData":
 				JSONObject fr = Member(Get(f, "friend_id"));
 				if (fr == null) return Fail("unknown friend");
-				int helps = 0;
-				for (int i = 0; i < fr["friend_visits"].Count; i++)
-					if (fr["friend_visits"][i]["friend_id"].Value == m["mem_no"].Value && fr["friend_visits"][i]["date"].Value == today) helps++;
+				int helps = PlanetHelps(fr, m, today);
 				foreach (string k in new[] { "puzzle_level", "planet_sector", "my_bg", "my_pet", "my_pet2", "tile_data" })
 					reply[k] = fr[k];
 				reply["help_count"] = Num(helps);
@@ -190,6 +192,15 @@ public static partial class GameServer
 
 	static void PlanetSave(JSONObject m, JSONNode lms) { m["landmark_data"] = lms.ToString(); }
 
+	// The helps the member gave today on the friend's planet.
+	static int PlanetHelps(JSONObject friend, JSONObject m, string today)
+	{
+		int helps = 0;
+		for (int i = 0; i < friend["friend_visits"].Count; i++)
+			if (friend["friend_visits"][i]["friend_id"].Value == m["mem_no"].Value && friend["friend_visits"][i]["date"].Value == today) helps++;
+		return helps;
+	}
+
 	// The records as the client reads them: seconds since the construction and the last visit reward.
 	static string PlanetLandmarkReply(JSONNode lms)
 	{
@@ -221,7 +232,7 @@ public static partial class GameServer
 		return reply;
 	}
 
-	static JSONNode PlanetNow() { return Num((int)DateTimeOffset.Now.ToUnixTimeSeconds()); }
+	static JSONNode PlanetNow() { return Num(Now()); }
 
 	static JSONNode PlanetFloat(string s)
 	{

@@ -14,7 +14,8 @@ public static partial class GameServer
 	static readonly int[] wheelItem = { -1, 1, 6, 2, -1, 5, 3, -1, 4, 7, -1, 8 };
 	static readonly int[] wheelCoin = { 0, 0, 0, 0, 1000, 0, 0, 0, 0, 0, 500, 0 };
 	static readonly int[] wheelCash = { 0, 0, 0, 0, 0, 0, 0, 3, 0, 0, 0, 0 };
-	const int MissionMileage = 10, TutorialRewardCoin = 1000;
+	const int TutorialRewardCoin = 1000;
+	const int TicketingSeconds = 28800;	// the eight hours of the agency's ticketing (TravelAgencyManager)
 	static readonly Random draw = new Random();
 
 	// Answers this area's requests; null for a request of another area.
@@ -27,10 +28,15 @@ public static partial class GameServer
 				if (gemType < 0 || gemType > 4 || gemLevel < 0 || gemLevel > 2) return Fail("unknown gem");
 				m["gem"] = Num(m["gem"].AsInt + gemValue[gemType, gemLevel]);
 				m["gem_get_count"][gemLevel] = Num(m["gem_get_count"][gemLevel].AsInt + 1);
+				if (gemType > 0) m["gem_get_at"][(gemType + 2).ToString()] = Num(Now());
 				reply["gem"] = m["gem"];
 				return reply;
 			case "updateVehicleCoin":
-				m["mileage"] = Num(m["mileage"].AsInt + MissionMileage);
+				// The mileage the game gives for the resource: a resident picked up (110 + index) or a tourist
+				// dropped off by a vehicle (200 + index).
+				int resource = GetInt(f, "resource_id");
+				if (resource < 110 || resource >= 212) return Fail("unknown resource");
+				m["mileage"] = Num(m["mileage"].AsInt + GetInt(f, "mileage"));
 				reply["mileage"] = m["mileage"];
 				return reply;
 			case "getPetHeartFull":
@@ -67,17 +73,17 @@ public static partial class GameServer
 				if (m["travel_ticket_status"].AsInt == 2 || m["coin"].AsInt < coins) return Fail("cannot start ticketing");
 				m["coin"] = Num(m["coin"].AsInt - coins);
 				m["travel_ticket_status"] = Num(2);
-				m["ticket_timediff"] = Num(0);
+				m["ticket_start"] = Num(Now());
 				return Ticketing(m, reply);
 			case "agencyTicketingFinish":
 				int cash = PlanetTable("ShopItemInfo")["BUY_TICKET_FINISH"][0].AsInt;
 				if (m["travel_ticket_status"].AsInt != 2 || m["cash"].AsInt < cash) return Fail("cannot finish ticketing");
 				m["cash"] = Num(m["cash"].AsInt - cash);
-				m["travel_ticket_status"] = Num(3);
-				m["ticket_timediff"] = Num(28800);
+				m["ticket_start"] = Num(Now() - TicketingSeconds);
 				return Ticketing(m, reply);
 			case "getAgencyTicket":
-				if (m["travel_ticket_status"].AsInt < 2) return Fail("no ticket made");
+				TicketingTime(m);
+				if (m["travel_ticket_status"].AsInt < 3) return Fail("no ticket made");
 				if (m["ticket_count"].AsInt < 3)
 				{
 					m["ticket_count"] = Num(m["ticket_count"].AsInt + 1);
@@ -97,8 +103,19 @@ public static partial class GameServer
 		return null;
 	}
 
+	// The agency's ticketing: seconds since it started, up to the eight hours, after which the ticket is made (3).
+	static void TicketingTime(JSONObject m)
+	{
+		int status = m["travel_ticket_status"].AsInt;
+		if (status < 2) return;
+		int gone = status == 3 ? TicketingSeconds : Math.Min(Age(m, "ticket_start"), TicketingSeconds);
+		m["ticket_timediff"] = Num(gone);
+		if (gone == TicketingSeconds) m["travel_ticket_status"] = Num(3);
+	}
+
 	static JSONNode Ticketing(JSONObject m, JSONObject reply)
 	{
+		TicketingTime(m);
 		reply["coin"] = m["coin"];
 		reply["cash"] = m["cash"];
 		reply["travel_ticket_status"] = m["travel_ticket_status"];

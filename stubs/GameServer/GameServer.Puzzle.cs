@@ -18,11 +18,13 @@ public static partial class GameServer
 		{
 			case "getCurrenPuzzleHeartCount":
 			case "useDayTicket":
+				ShopDayTicketTime(m);
+				if (request == "useDayTicket" && m["heart_day_ticket"].AsInt == 0) return Fail("no day ticket");
 				if (request == "getCurrenPuzzleHeartCount")
 				{
 					int hearts = CurrentHearts(m);
 					if (hearts <= 0) return Fail("no heart");
-					if (hearts == m["heart_max"].AsInt) m["heart_last_use"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+					if (hearts == m["heart_max"].AsInt) m["heart_last_use"] = Clock().ToString("yyyy-MM-dd HH:mm:ss");
 					m["heart_count"] = Num(hearts - 1);
 				}
 				string[] picked = Get(f, "startup_items").Split(',');
@@ -64,6 +66,13 @@ public static partial class GameServer
 				reply["puzzle_records"] = m["puzzle_records"];
 				reply["replay_star_gap"] = m["replay_star_gap"];
 				reply["bonusq_key"] = m["bonusq_key"];
+				return reply;
+			case "insertPuzzlePlayStatLog":
+				// The play's statistics, kept in the record's play log.
+				JSONObject log = new JSONObject();
+				foreach (KeyValuePair<string, string> kv in f)
+					if (kv.Key != "mem_no" && kv.Key != "request") log[kv.Key] = kv.Value;
+				m["play_log"].Add(log);
 				return reply;
 			case "updatePuzzleFailReward":
 				m["coin"] = Num(m["coin"].AsInt + FailCoin);
@@ -119,7 +128,7 @@ public static partial class GameServer
 		DateTime last;
 		if (count < max && DateTime.TryParse(m["heart_last_use"].Value, out last))
 		{
-			int back = (int)((DateTime.Now - last).TotalSeconds / HeartSeconds);
+			int back = (int)((Clock() - last).TotalSeconds / HeartSeconds);
 			count = Math.Min(max, count + back);
 			m["heart_last_use"] = last.AddSeconds(back * HeartSeconds).ToString("yyyy-MM-dd HH:mm:ss");
 		}

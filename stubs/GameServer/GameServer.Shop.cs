@@ -123,7 +123,7 @@ public static partial class GameServer
 			message["message_type"] = Num(2);
 			message["friend_id"] = m["mem_no"].Value;
 			message["u_level"] = m["puzzle_level"];
-			message["sent"] = Num((int)DateTimeOffset.Now.ToUnixTimeSeconds());
+			message["sent"] = Num(Now());
 			message["reward"]["cash"] = products[id][0];
 			if (products[id][2].AsInt > 0) message["reward"]["heart_day_ticket"] = products[id][2];
 			friend["messages"].Add(message);
@@ -182,7 +182,18 @@ public static partial class GameServer
 	static void ShopDayTicket(JSONObject m, int code)
 	{
 		m["heart_day_ticket"] = Num(code);
+		m["day_ticket_start"] = Num(Now());
 		m["day_ticket_timediff"] = Num(0);
+	}
+
+	// The heart day ticket (its code is its hours): seconds since it was given; once its hours are over it is gone.
+	static void ShopDayTicketTime(JSONObject m)
+	{
+		int seconds = m["heart_day_ticket"].AsInt * 3600;
+		if (seconds == 0) return;
+		int gone = Age(m, "day_ticket_start");
+		m["day_ticket_timediff"] = Num(gone < seconds ? gone : 0);
+		if (gone >= seconds) m["heart_day_ticket"] = Num(0);
 	}
 
 	// Pets PE_001_.. take the first pet place, PE_002_.. the second; BG_.. the background.
@@ -193,6 +204,7 @@ public static partial class GameServer
 
 	static JSONNode ShopBalances(JSONObject reply, JSONObject m)
 	{
+		ShopDayTicketTime(m);
 		foreach (string k in new[] { "coin", "cash", "gem", "puzzle_items", "heart_max", "heart_count", "heart_day_ticket", "day_ticket_timediff",
 			"my_pet", "my_pet2", "my_bg", "buy_pet", "buy_bg" })
 			reply[k] = m[k];

@@ -80,9 +80,9 @@ public static partial class GameServer
 			m["planet_sector"] = Num(10);
 			m["main_character"] = Num(1);
 			m["push_yn"] = Num(1);
-			m["heart_last_use"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+			m["heart_last_use"] = Clock().ToString("yyyy-MM-dd HH:mm:ss");
 			m["tile_data"] = "-";
-			m["daily_avail"] = DateTime.Now.ToString("yyyyMMdd");
+			m["daily_avail"] = Clock().ToString("yyyyMMdd");
 			foreach (string k in new[] { "landmark_data", "my_pet", "my_pet2", "my_bg", "buy_pet", "buy_bg", "shop_discount", "tb_coupon", "daily_date" })
 				m[k] = "";
 			m["puzzle_items"] = Zeros(9);
@@ -106,6 +106,19 @@ public static partial class GameServer
 		JSONArray a = new JSONArray();
 		for (int i = 0; i < n; i++) a.Add(Num(0));
 		return a;
+	}
+
+	// The game's time: the machine's time when the engine clock stood at 0 plus the time it has run since,
+	// so that the player's `wait` and the tests' clock move the stand-in's timers with the game's.
+	static DateTime Clock() { return UnityEngine.Host.clockStart.AddSeconds(UnityEngine.Host.realtime); }
+
+	static int Now() { return (int)new DateTimeOffset(Clock()).ToUnixTimeSeconds(); }
+
+	// Seconds since the moment stored under the key; a record without one gets it now.
+	static int Age(JSONNode m, string key)
+	{
+		if (m[key].Value == "") m[key] = Num(Now());
+		return Math.Max(0, Now() - m[key].AsInt);
 	}
 
 	static void Serve(object state)
@@ -152,7 +165,7 @@ public static partial class GameServer
 	static JSONNode Answer(Dictionary<string, string> f)
 	{
 		string request = Get(f, "request");
-		string today = DateTime.Now.ToString("yyyyMMdd");
+		string today = Clock().ToString("yyyyMMdd");
 		JSONObject reply = new JSONObject();
 		reply["result"] = "ok";
 		switch (request)
@@ -189,12 +202,16 @@ public static partial class GameServer
 			case "loginService":
 				m["gcm_regid"] = Get(f, "gcm_regid");
 				CurrentHearts(m);
+				TicketingTime(m);
+				ShopDayTicketTime(m);
 				JSONNode login = JSON.Parse(m.ToString());
 				login["result"] = "ok";
 				login["daily_today"] = m["daily_date"].Value == today ? "Y" : "N";
 				DateTime lastUse;
-				int since = DateTime.TryParse(m["heart_last_use"].Value, out lastUse) ? (int)(DateTime.Now - lastUse).TotalSeconds : 0;
+				int since = DateTime.TryParse(m["heart_last_use"].Value, out lastUse) ? (int)(Clock() - lastUse).TotalSeconds : 0;
 				login["heart_timediff"] = Num(Math.Max(0, since));
+				for (int i = 0; i < login["friends"].Count; i++)
+					login["friends"][i]["ticket_diff"] = Num(Since(m["friend_sends"][login["friends"][i]["mem_no"].Value]["ticket"], TicketAskSeconds));
 				return login;
 			case "logoutService":
 				return reply;
@@ -232,13 +249,16 @@ public static partial class GameServer
 				reply["puzzle_items"] = m["puzzle_items"];
 				return reply;
 			case "updateGetADReward":
-				// 1 a heart, 2 a ticket, 3 extra turns (nothing kept), 4 a casino chip.
+				// 1 a heart, 2 a ticket (then none from an ad until the cooldown is over), 3 extra turns (nothing
+				// kept), 4 a casino chip.
 				int adType = GetInt(f, "ad_type");
+				if (adType == 2 && AdTicketRemain(m) > 0) return Fail("ad ticket cooling down");
 				if (adType == 1) m["heart_count"] = Num(Math.Min(m["heart_max"].AsInt, m["heart_count"].AsInt + 1));
 				else if (adType == 2 && m["ticket_count"].AsInt < 3)
 				{
 					m["ticket_count"] = Num(m["ticket_count"].AsInt + 1);
 					m["ticket_info"].Add("T_AD");
+					m["ad_ticket_at"] = Num(Now());
 				}
 				else if (adType == 4) m["free_chip"] = Num(m["free_chip"].AsInt + 1);
 				reply["heart_count"] = m["heart_count"];
@@ -249,13 +269,6 @@ public static partial class GameServer
 
 		JSONNode answer = AnswerPuzzle(request, f, m, reply) ?? AnswerMap(request, f, m, reply) ?? AnswerPlanet(request, f, m, reply)
 			?? AnswerPlanetLife(request, f, m, reply) ?? AnswerShop(request, f, m, reply) ?? AnswerFriends(request, f, m, reply);
-		if (answer != null) return answer;
-
-		// Any other request: its values are stored under the request name.
-		JSONObject values = new JSONObject();
-		foreach (KeyValuePair<string, string> kv in f)
-			if (kv.Key != "mem_no" && kv.Key != "request") values[kv.Key] = kv.Value;
-		m[request] = values;
-		return reply;
+		return answer ?? Fail("unknown request " + request);
 	}
 }

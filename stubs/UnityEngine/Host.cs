@@ -34,6 +34,8 @@ namespace UnityEngine
 		public static readonly List<Exception> Errors = new List<Exception>();
 		internal static int frame;
 		internal static float time, realtime, deltaTime, unscaledDeltaTime;
+		/// <summary>The machine's time when the clock last stood at 0 (the start or the last Reset).</summary>
+		internal static DateTime clockStart = DateTime.Now;
 		static bool inFrame;
 
 		/// <summary>The scene names in build order, for loads by index.</summary>
@@ -51,6 +53,7 @@ namespace UnityEngine
 			sceneBuilders.Clear(); BuildScenes.Clear(); prefabs.Clear(); Errors.Clear();
 			pendingScene = null; pendingOperation = null; CurrentScene = "";
 			frame = 0; time = realtime = deltaTime = 0f; Time.timeScale = 1f;
+			clockStart = DateTime.Now;
 			SceneLoaded = null;
 			PlayerPrefs.DeleteAll();
 			Input.Reset();

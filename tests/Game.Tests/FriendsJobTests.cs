@@ -173,11 +173,9 @@ namespace Game.Tests
 			var window = FriendWindow();
 			Host.Run(1f);
 			var rows = Rows<ScrollObjectGameFriends>(window.FriendListGrid);
-			Assert.StartsWith("11:50:0", rows[0].LB_SendTimer.text);
+			Assert.Contains(rows[0].LB_SendTimer.text, new[] { "11:50:00", "11:49:59" });
 			Assert.StartsWith("00:00:0", rows[1].LB_SendTimer.text);
 			Host.Run(5f);
-			m["friend_sends"][ann]["request"] = JSON.Parse((now - 21700).ToString());	// the same time has passed on the server
-			m["friend_sends"][bob]["send"] = JSON.Parse((now - 43300).ToString());
 			Assert.True(rows[0].BTN_HeartRequest.activeSelf && rows[1].BTN_HeartSend.activeSelf);
 
 			// Bob's send time is over: a heart sent from his row goes to him (Ann's is still running).
@@ -278,6 +276,11 @@ namespace Game.Tests
 			GameServer.AddMessage(me, 2, 503, null, JSON.Parse("{\"coin\":500}"));
 			FacebookManager.instance.CallFBFriendList(0);
 			Host.Run(0.5f);
+			// Bob asks for a ticket from his map's ticket popup, on his own device.
+			GameStateManager.instance.setKakaoUserID(bob);
+			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.requestFriendTicket(me, 21));
+			Host.Run(0.5f);
+			GameStateManager.instance.setKakaoUserID(me);
 			GameStateManager.instance.setHeartNowCount(3);
 			var mailbox = Window<PopUpMessageController>("Container_Message", w =>
 			{
@@ -287,14 +290,14 @@ namespace Game.Tests
 			});
 			Host.Run(1f);
 			var friends = Rows<ScrollObjectMessageFriend>(mailbox.fMessageQGrid);
-			Assert.Equal(new[] { "Ann sent you a heart.", "Bob is asking for a heart." }, friends.Select(r => r.LB_Message.text));
-			Assert.Equal("2", mailbox.LB_NewCount[0].text);
-			Assert.Equal(3, GameStateManager.instance.getMessageCount());
+			Assert.Equal(new[] { "Ann sent you a heart.", "Bob is asking for a heart.", "Bob is asking for a ticket." }, friends.Select(r => r.LB_Message.text));
+			Assert.Equal("3", mailbox.LB_NewCount[0].text);
+			Assert.Equal(4, GameStateManager.instance.getMessageCount());
 
 			friends[0].receiveMessage();
 			Host.Run(1f);
 			Assert.Equal(4, GameStateManager.instance.getHeartNowCount());
-			Assert.Single(Rows<ScrollObjectMessageFriend>(mailbox.fMessageQGrid));
+			Assert.Equal(2, Rows<ScrollObjectMessageFriend>(mailbox.fMessageQGrid).Count);
 			Assert.Equal("You received a heart!", Confirm("Poupup_MessageConfirm"));
 			GameObject.Find("Poupup_MessageConfirm").GetComponent<PopUpMessageConfirm>().closePopUp();
 			Host.Run(0.5f);
@@ -303,6 +306,11 @@ namespace Game.Tests
 			Host.Run(1f);
 			Assert.Equal(new[] { bobFB }, FB.SentAppRequests.Single().to);
 			Assert.Equal(11, GameServer.Member(bob)["messages"][0]["message_id"].AsInt);
+			GameObject.Find("Poupup_MessageConfirm").GetComponent<PopUpMessageConfirm>().closePopUp();
+			Host.Run(0.5f);
+			friends[2].sendMessage();
+			Host.Run(1f);
+			Assert.Equal(13, GameServer.Member(bob)["messages"][1]["message_id"].AsInt);
 			Assert.Empty(Rows<ScrollObjectMessageFriend>(mailbox.fMessageQGrid));
 			Assert.True(mailbox.UI_NoMessage[0].activeSelf);
 			GameObject.Find("Poupup_MessageConfirm").GetComponent<PopUpMessageConfirm>().closePopUp();

@@ -24,7 +24,7 @@ namespace Game.Tests
 			Make<GameStateManager>("GameStateManager");
 			Make<ServerDataManager>("ServerDataManager");
 			Make<SoundManager>("SoundManager");
-			Make<SceneCallManager>("SceneCallManager");
+			Make<SceneCallManager>("SceneCallManager", s => s.popupNoConnect = Prefab<PopUpCommon>("UI_NoConnect").gameObject);
 			string no = GameServer.AddMember();
 			if (record != null) record(GameServer.Member(no));
 			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.loginService(no, ""));
@@ -633,7 +633,7 @@ namespace Game.Tests
 			Planet(true);
 			PlanetGUIControl.instance.Popup_Alarm_NotEnough = Prefab<PopUpAlarmNotEnough>("Popup_Alarm_NotEnough").gameObject;
 			TravelAgencyInfoControl panel;
-			Agency(out panel);
+			TravelAgencyManager agency = Agency(out panel);
 			panel.startAgencyTicketing();
 			Confirm(1);
 
@@ -644,6 +644,17 @@ namespace Game.Tests
 			Assert.Equal(Language.Get("SHOP_LACKOF_CASH", "Sheet1"), alarm.LB_Desc1.text);
 			Assert.Null(GameObject.Find("PopUpTicketConfirm"));
 			Assert.Equal(5, GameServer.Member(no)["cash"].AsInt);
+
+			// The ticketing runs on: an hour later collecting is refused, and a new login carries the hour gone.
+			Host.Tick(3600f);
+			agency.getAgencyTicket();
+			Host.Run(0.5f);
+			Assert.Equal(0, GameStateManager.instance.getTicketCount());
+			Assert.Equal(0, GameServer.Member(no)["ticket_count"].AsInt);
+			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.loginService(no, ""));
+			Host.Run(0.5f);
+			Assert.InRange(GameStateManager.instance.getTicketTimeDiff(), 3600, 3602);
+			Assert.Equal(2, GameStateManager.instance.getTravelTicketStatus());
 			AssertNoScriptErrors();
 		}
 
@@ -787,6 +798,16 @@ namespace Game.Tests
 			lock (GameServer.Received) Assert.All(GameServer.Received.Where(f => f["request"] == "insertMemberFriendVisit"), f => Assert.Equal(friend, f["friend_id"]));
 			Host.Run(3f);
 			Assert.True(toast == null && buttons.All(b => b == null));
+
+			// The friend, on their own planet, is shown each help with its mileage, which the friend has got.
+			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.loginService(friend, ""));
+			Host.Run(0.5f);
+			Planet(true);
+			PlanetGUIControl.instance.PopUp_FriendVisit = Prefab<PopUpFriendHelpManager>("PopUp_FriendVisit", p => p.profileImg = Child(p, "Img").AddComponent<WWWUITextureF>()).gameObject;
+			PlanetGUIControl.instance.loadFriendInfo();
+			Host.Run(0.5f);
+			Assert.Equal("50", Object.FindObjectOfType<PopUpFriendHelpManager>().LB_Point.text);
+			Assert.Equal(150, GameStateManager.instance.getMileage());
 			AssertNoScriptErrors();
 		}
 	}

@@ -656,7 +656,6 @@ namespace Game.Tests
 			Assert.True(full == null);
 			Assert.False(window.BTN_Modal.activeSelf);
 
-			GameServer.Member(memNo)["heart_last_use"] = DateTime.Now.AddSeconds(-1801).ToString("yyyy-MM-dd HH:mm:ss");	// the same time has passed on the server
 			window.checkHeartAndPlay();
 			Host.Run(2f);
 			Assert.Equal("puzzlePlay", Host.CurrentScene);

@@ -27,7 +27,7 @@ namespace Game.Tests
 			Make<GameStateManager>("GameStateManager");
 			Make<SoundManager>("SoundManager");
 			Make<LevelMusicManager>("LevelMusicManager");
-			Make<SceneCallManager>("SceneCallManager");
+			Make<SceneCallManager>("SceneCallManager", s => s.popupNoConnect = Prefab<PopUpCommon>("UI_NoConnect").gameObject);
 			Make<ServerDataManager>("ServerDataManager");
 			Make<FacebookManager>("FacebookManager");
 			Make<FGLManager>("FGLManager");
@@ -422,14 +422,18 @@ namespace Game.Tests
 			sceneSetup = c => c.Popup_TicketRequest = TicketPopup().gameObject;
 			string no = Login(m => {
 				Locked(2, "[\"T_AGENCY\",\"CASH\"]")(m);
-				m["ad_ticket_remain"] = N(7300);
+				m["ad_ticket_at"] = N((int)DateTimeOffset.Now.ToUnixTimeSeconds() - 7100);	// an ad gave a ticket 7100 s ago
 			});
 			PopUpTicketManager popup = OpenTicketPopup();
 			Assert.True(popup.UI_ADTime.activeSelf);
 			Assert.Equal("3hrs", popup.LB_ADTime.text);
 			Assert.False(popup.BTN_Ticket[3].GetComponent<BoxCollider>().enabled);
+			popup.showRewardAd();	// an ad during the cooldown gives no ticket
+			Host.Run(1.5f);
+			Assert.Equal(2, g.getTicketCount());
+			Assert.Equal(2, GameServer.Member(no)["ticket_count"].AsInt);
 
-			GameServer.Member(no)["ad_ticket_remain"] = N(0);
+			Host.Tick(7300f);
 			popup.StartCoroutine(ServerDataManager.instance.getADTicketReward());
 			Host.Run(0.5f);
 			Assert.True(popup.BTN_Ticket[3].GetComponent<BoxCollider>().enabled);
@@ -504,6 +508,14 @@ namespace Game.Tests
 			Assert.False(rows[0].BTN_Request.activeSelf);
 			Assert.Equal(1, g.getFriendTicketStatus()["10000000000000101"]);
 			Assert.Equal(Language.Get("MSG_CONFIRM_TICKETREQUEST"), UnityEngine.Object.FindObjectOfType<PopUpMessageConfirm>().LB_Desc.text);
+
+			// A day later the cooldown is over: the list opened again offers the request.
+			Host.Tick(86400f);
+			popup.closeFriendWindow();
+			Host.Run(1f);
+			OpenTicketPopup().requestFriends();
+			Host.Run(1.5f);
+			Assert.True(Rows(GameObject.Find("PopUp_TicketFriends").GetComponent<PopUpFriendTicketController>())[0].BTN_Request.activeSelf);
 			AssertNoScriptErrors();
 		}
 
@@ -526,7 +538,7 @@ namespace Game.Tests
 			Rows(popup)[1].sendTicketRequest();
 			Host.Run(1f);
 			Assert.Empty(FB.SentAppRequests);
-			Assert.DoesNotContain(GameServer.Received, f => f["request"] == "requestFriendTicket");
+			Assert.DoesNotContain(GameServer.Received, f => f["request"] == "requestFriendTicket" && f["mem_no"] == no);
 			Assert.True(Rows(popup)[1].BTN_Request.activeSelf);
 			Assert.Equal(Language.Get("MSG_CONFIRM_TICKETREQUESTFAIL"), UnityEngine.Object.FindObjectOfType<PopUpMessageConfirm>().LB_Desc.text);
 			AssertNoScriptErrors();
