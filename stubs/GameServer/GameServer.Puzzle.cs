@@ -128,7 +128,7 @@ public static partial class GameServer
 		DateTime last;
 		if (count < max && DateTime.TryParse(m["heart_last_use"].Value, out last))
 		{
-			int back = (int)((Clock() - last).TotalSeconds / HeartSeconds);
+			int back = Math.Max(0, (int)((Clock() - last).TotalSeconds / HeartSeconds));
 			count = Math.Min(max, count + back);
 			m["heart_last_use"] = last.AddSeconds(back * HeartSeconds).ToString("yyyy-MM-dd HH:mm:ss");
 		}
