@@ -59,6 +59,7 @@ public static partial class GameServer
 			{
 				members[kept[i]["mem_no"].Value] = (JSONObject)kept[i];
 				lastMemberNo = Math.Max(lastMemberNo, long.Parse(kept[i]["mem_no"].Value));
+				clockAhead = Math.Max(clockAhead, kept[i]["clock_ahead"].AsInt);
 			}
 		}
 		return url;
@@ -135,8 +136,10 @@ public static partial class GameServer
 	}
 
 	// The game's time: the machine's time when the engine clock stood at 0 plus the time it has run since,
-	// so that the player's `wait` and the tests' clock move the stand-in's timers with the game's.
-	static DateTime Clock() { return UnityEngine.Host.clockStart.AddSeconds(UnityEngine.Host.realtime); }
+	// so that the player's `wait` and the tests' clock move the stand-in's timers with the game's. A record keeps
+	// how far ahead of the machine's time the clock ran at its last request, and a start from kept records goes on from there.
+	static double clockAhead;
+	static DateTime Clock() { return UnityEngine.Host.clockStart.AddSeconds(UnityEngine.Host.realtime + clockAhead); }
 
 	static int Now() { return (int)new DateTimeOffset(Clock()).ToUnixTimeSeconds(); }
 
@@ -223,6 +226,7 @@ public static partial class GameServer
 
 		JSONObject m = Member(Get(f, "mem_no"));
 		if (m == null) return Fail("unknown member");
+		m["clock_ahead"] = Num(Math.Max(0, (int)(Clock() - DateTime.Now).TotalSeconds));
 		switch (request)
 		{
 			case "loginService":
