@@ -51,10 +51,9 @@ public static partial class GameServer
 				PlanetSave(m, lms);
 				return reply;
 			case "insertMemberFriendVisit":
-				// One help (three a day), kept on the friend's record as {helper, date, mileage}; the friend gets the mileage.
+				// One help, kept on the friend's record as {helper, date, mileage}; the friend gets the mileage.
 				JSONObject friend = Member(Get(f, "friend_id"));
 				if (friend == null) return Fail("unknown friend");
-				if (PlanetHelps(friend, m, today) >= 3) return Fail("helped enough today");
 				JSONObject visit = new JSONObject();
 				visit["friend_id"] = m["mem_no"].Value;
 				visit["date"] = today;
