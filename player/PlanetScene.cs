@@ -232,6 +232,8 @@ public static class PlanetScene
 			p.petIndex = index;
 			p.characterBody.AddComponent<BoneAnimation>().clipNames = new[] { "stay", "walk", "play", "heart", "run", "sleep" };
 			p.heartFillEffect.AddComponent<ParticleSystem>();
+			p.heartRunEffect.SetActive(false);
+			p.heartNewOne.SetActive(false);
 			p.gameObject.AddComponent<BoxCollider>();
 		}).gameObject;
 	}
@@ -274,11 +276,11 @@ public static class PlanetScene
 			p.Popup_TicketRequest = Prefab<PopUpAlarmNeedTicket>("Popup_NeedTicket").gameObject;
 			p.Popup_TicketConfirm = Prefab<PopUpAlarmTicketing>("PopUpTicketConfirm", t => t.UI_PayType = Children(t, "PayType", 2)).gameObject;
 			p.Popup_Alarm_NotEnough = Prefab<PopUpAlarmNotEnough>("Popup_Alarm_NotEnough").gameObject;
-			p.Popup_MileageReward = Host.NewPrefab("Popup_MileageReward");
+			p.Popup_MileageReward = Prefab<PopUpCommon>("Popup_MileageReward").gameObject;
 			p.Popup_LackOfBagSlot = Prefab<PopUpCommon>("Popup_LackOfBagSlot").gameObject;
 			p.Popup_MoveToMap = Prefab<PopUpCommon>("PopupMoveToMap").gameObject;
 			p.Popup_ADReward = Prefab<PopUpCommon>("PopupADReward").gameObject;
-			p.PopUp_FriendVisit = Prefab<PopUpFriendHelpManager>("PopUp_FriendVisit").gameObject;
+			p.PopUp_FriendVisit = Prefab<PopUpFriendHelpManager>("PopUp_FriendVisit", v => v.profileImg = Child(v, "profileImg").AddComponent<WWWUITextureF>()).gameObject;
 			p.PopUp_HelpDone = Prefab<PopUpFriendHelpDone>("PopUp_HelpDone").gameObject;
 			p.BagWindowPrefab = Prefab<PopUpBagController>("Container_Bag", c => {
 				c.bagObjectPrefab = Prefab<ScrollObjectBagSlot>("SO_BagSlot", s => s.gameObject.AddComponent<UIDragScrollView>()).gameObject;

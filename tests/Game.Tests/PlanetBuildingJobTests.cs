@@ -84,7 +84,9 @@ namespace Game.Tests
 			Assert.Equal(410, G.getCoin());
 			Assert.Equal(0, G.getMileage());
 			Assert.Equal("0/300", Gui.MGauge_LBCount.text);
-			Assert.NotNull(Placed("Popup_MileageReward(Clone)"));
+			Placed("Popup_MileageReward(Clone)").GetComponent<PopUpCommon>().closePopUp();
+			Host.Run(0.5f);
+			Assert.True(Gui.Container_Guage.activeSelf && !Gui.Planet_Modal_GUI.activeSelf);
 			AssertNoScriptErrors();
 		}
 

@@ -19,10 +19,8 @@ namespace Game.Tests
 			AppConfig.ServerURL = GameServer.Start();
 			Scenes.Register();
 			Scenes.BuildManagers();
-			// What an earlier test of this process left in GameStateManager's statics, as a new start has it.
-			G.setNewLandmarkID(string.Empty);
-			G.setNewLMKey(0);
-			G.setPlanetCasinoOpen(false);
+			// A new device: nothing an earlier test of this process left in GameStateManager's statics.
+			G.deleteAll();
 		}
 
 		/// <summary>A placed object's record {id, key, sector, grade, in bag}.</summary>
