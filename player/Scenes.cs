@@ -6,11 +6,17 @@ using UnityEngine;
 
 public static class Scenes
 {
-	// The scenes the start reaches. The map scene belongs to another part: its load is only printed.
+	// The scenes the start reaches; each builds its own prefabs.
 	public static void Register()
 	{
 		Host.RegisterScene("postLoading", BuildPostLoading);
-		Host.RegisterScene("mainMapSelect", () => { });
+		Scene("mainMapSelect", MapScene.Build);
+	}
+
+	// A scene whose builder makes its own prefabs (Windows' shared ones too).
+	static void Scene(string name, Action build)
+	{
+		Host.RegisterScene(name, () => { Windows.NewScene(); build(); });
 	}
 
 	// The first scene: the persistent managers, then the logo.
@@ -72,9 +78,10 @@ public static class Scenes
 	}
 
 	// A prefab: the same, kept outside the scene until it is instantiated.
-	public static T Prefab<T>(string name, Action<T> setup = null) where T : Component
+	public static T Prefab<T>(string name, Action<T> setup = null, Action<T> prefabs = null) where T : Component
 	{
 		T c = Host.NewPrefab(name).AddComponent<T>();
+		if (prefabs != null) prefabs(c);
 		Fill(c);
 		if (setup != null) setup(c);
 		return c;

@@ -46,6 +46,9 @@ public class AndroidInAppPurchaseManager
 	// Test hook: the next purchase of this SKU succeeds (once per call). Nothing else makes a purchase succeed.
 	public static void MarkPaidForTest(string sku) { int n; paidForTest.TryGetValue(sku, out n); paidForTest[sku] = n + 1; }
 
+	// Test hook: a new device's billing (no listeners, purchases or marks), for the next test.
+	public static void ResetForTest() { client = null; paidForTest.Clear(); }
+
 	public readonly AndroidInventory Inventory = new AndroidInventory();
 	public bool IsConnected { get; private set; }
 	public event Action<BillingResult> ActionBillingSetupFinished;

@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using SimpleJSON;
 using UnityEngine;
 
 namespace Game.Tests
@@ -7,7 +8,7 @@ namespace Game.Tests
 	/// <summary>Each test starts from an empty engine: no objects, clock at 0, no scenes or prefabs registered.</summary>
 	public abstract class EngineTest : IDisposable
 	{
-		protected EngineTest() { Host.Reset(); Application.systemLanguage = SystemLanguage.English; }
+		protected EngineTest() { Host.Reset(); AndroidInAppPurchaseManager.ResetForTest(); Application.systemLanguage = SystemLanguage.English; }
 		public virtual void Dispose() { Host.Reset(); }
 
 		/// <summary>The scene's part: a GameObject with the component, its unset serialized fields filled with
@@ -42,6 +43,31 @@ namespace Game.Tests
 			go.transform.SetParent(parent.transform, false);
 			return go;
 		}
+
+		/// <summary>The game as the player starts it: the server stand-in, the player's scenes and the first scene's
+		/// managers, a device that remembers the member (whose record the test sets: past the map tutorial unless it
+		/// says), the loading screen's start button; the game loads the map scene through the player's builder.</summary>
+		protected static string EnterMap(Action<JSONObject> record = null)
+		{
+			AppConfig.ServerURL = GameServer.Start();
+			Scenes.Register();
+			Scenes.BuildManagers();
+			string no = GameServer.AddMember();
+			GameServer.Member(no)["tutorial"] = JSON.Parse("99");
+			record?.Invoke(GameServer.Member(no));
+			GameStateManager.instance.setJoyMemberID(SecurityUtility.EncryptData(no));
+			UnityEngine.SceneManagement.SceneManager.LoadScene("postLoading");
+			Host.Run(0.5f);
+			LoadingManager.instance.checkStartGame();
+			for (int i = 0; i < 300 && Host.CurrentScene != "mainMapSelect"; i++) Host.Tick(Host.FrameTime);
+			Host.Tick(Host.FrameTime);
+			return no;
+		}
+
+		protected static MapGUIControl Map { get { return MapGUIControl.instance; } }
+		protected static UniflowGallery Gallery { get { return Map.UniFlowGalleryObj.GetComponent<UniflowGallery>(); } }
+
+		protected static JSONNode N(int v) { return JSON.Parse(v.ToString()); }
 
 		protected static void AssertNoScriptErrors()
 		{

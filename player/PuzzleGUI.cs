@@ -1,0 +1,50 @@
+// The puzzle's GUI control (PuzzleGUIControl) with the prefabs it opens, and the stage window that the map,
+// the planet and the puzzle open. The map scene holds the control too: the map opens the stage window and the
+// ad popups through PuzzleGUIControl.instance.
+using UnityEngine;
+
+public static class PuzzleGUI
+{
+	public static PuzzleGUIControl Build(Transform root)
+	{
+		return Scenes.Make<PuzzleGUIControl>("PuzzleGUIControl", root, g => {
+			g.Container_Modal.AddComponent<UIPanel>();
+			g.BTN_Pause.AddComponent<BoxCollider>();
+		}, g => {
+			g.PopUp_Starting = StageWindow();
+			g.Popup_ADReward = g.PopUp_RetryResult = g.Popup_PauseConfirm = Windows.Common();
+			g.PopUp_NotEnough = Windows.NotEnough();
+			g.Popup_HowToPlay = Windows.HowToPlay();
+			g.ShopWindowPrefab = Windows.Shop();
+			g.FriendWindowPrefab = Windows.Friends();
+		});
+	}
+
+	// The stage window (PuzzleStartUIManager): the level's mission, bonus and record, the four startup items,
+	// the friends' ranking rows, and its popups.
+	public static GameObject StageWindow()
+	{
+		return Windows.Once<PuzzleStartUIManager>("PopUp_Starting", w => {
+			w.UI_StarGrade = Scenes.Children(w, "UI_StarGrade", 3);
+			w.UI_CollectSpriteN = Scenes.Children<UISprite>(w, "UI_CollectSpriteN", 4);
+			w.LB_CollectCountN = Scenes.Children<UILabel>(w, "LB_CollectCountN", 4);
+			w.ItemHelpQuestType = Scenes.Children(w, "ItemHelpQuestType", 2);
+			w.Item_TurnTime = Scenes.Children<UISprite>(w, "Item_TurnTime", 2);
+			w.UI_StartingItem = new UISprite[4];
+			w.ItemActive = Scenes.Children(w, "ItemActive", 4);
+			w.ItemLock = Scenes.Children(w, "ItemLock", 4);
+			w.ItemBuy = Scenes.Children(w, "ItemBuy", 4);
+			w.ItemCount = Scenes.Children(w, "ItemCount", 4);
+			w.LB_ItemCount = Scenes.Children<UILabel>(w, "LB_ItemCount", 4);
+			w.UI_ItemBG = Scenes.Children<UISprite>(w, "UI_ItemBG", 4);
+			foreach (UISprite picked in w.UI_ItemBG) picked.gameObject.SetActive(false);
+			w.UI_Processing.AddComponent<IndicatorManager>().UI_Title = Scenes.Children(w.UI_Processing.transform, "UI_Title", 2);
+			Scenes.Child(w, "BTN_Close").AddComponent<BoxCollider>();
+		}, w => {
+			w.RankingScrollObject = Windows.Once<ScrollObjectRankingFriend>("RankingScrollObject", r => r.gameObject.AddComponent<UIDragScrollView>(), r => r.profileImg = Windows.Picture(r));
+			w.PopUpMessageConfirm = Windows.MessageConfirm();
+			w.PopUpKakaoConfirm = Windows.KakaoConfirm();
+			w.PopUp_OutOfHeart = Windows.OutOfHeart();
+		});
+	}
+}
