@@ -67,7 +67,7 @@ public static class MapScene
 			m.Popup_QuitGame = m.Popup_ADReward = Windows.Common();
 			m.PuzzleStarting = PuzzleGUI.StageWindow();
 			m.friendFrameTk2dPrefab = Scenes.Prefab<FriendFrameManager>("friendFrameTk2dPrefab", null,
-				f => f.friendProfileImg = Scenes.Child(f, "Img").AddComponent<WWWTk2dSpriteF>()).gameObject;
+				f => f.friendProfileImg = Scenes.Child(f, "Img").AddComponent<MeshRenderer>().gameObject.AddComponent<WWWTk2dSpriteF>()).gameObject;
 			m.friendFrameNguiPrefab = Scenes.Prefab<FriendFrameNguiManager>("friendFrameNguiPrefab", f => {
 				f.gameObject.AddComponent<UISprite>();
 				f.dupFrames = new GameObject[0];

@@ -1,7 +1,8 @@
 // The start: does the engine's part. It starts the game-server stand-in (or uses GAME_SERVER_URL), builds
 // the first scene, runs the frame loop on the engine stand-in's clock, prints each scene that loads and
-// the label texts that change, and reads typed lines: a button press, the clock, the engine's mouse and touch
-// input and the app's pause and resume (see Help). PlayerPrefs and the server's members are kept in files.
+// the label texts that change, and reads typed lines: a button press, the clock, the engine's mouse, touch and
+// keyboard input (text typed into a text box) and the app's pause and resume (see Help). PlayerPrefs and the
+// server's members are kept in files.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,7 +12,7 @@ using UnityEngine;
 public static class Program
 {
 	static readonly Dictionary<UILabel, string> shown = new Dictionary<UILabel, string>();
-	const string Help = "press <object> <method> [argument] | click <object> | drag <object> <dx> <dy> | touch <x> <y> <dx> <dy> | pinch <x> <y> <gap> <change> | pause | resume | wait <seconds> | quit";
+	const string Help = "press <object> <method> [argument] | type <object> <text> | click <object> | drag <object> <dx> <dy> | touch <x> <y> <dx> <dy> | pinch <x> <y> <gap> <change> | pause | resume | wait <seconds> | quit";
 
 	public static int Main(string[] args)
 	{
@@ -41,7 +42,8 @@ public static class Program
 				Vector2 centre = new Vector2(Number(all[1]), Number(all[2])), half = new Vector2(Number(all[3]) / 2, 0f), spread = new Vector2(Number(all[4]) / 2, 0f);
 				Host.Touch(centre - half, -spread, 10, centre + half, spread);
 			}
-			else if (words.Length > 1 && target == null && (words[0] == "press" || words[0] == "click" || words[0] == "drag")) Console.WriteLine("no object " + words[1]);
+			else if (words.Length > 1 && target == null && (words[0] == "press" || words[0] == "click" || words[0] == "drag" || words[0] == "type")) Console.WriteLine("no object " + words[1]);
+			else if (words[0] == "type" && words.Length > 2 && target.GetComponent<UIInput>() != null) target.GetComponent<UIInput>().value = string.Join(" ", all, 2, all.Length - 2);
 			else if (words[0] == "click" && words.Length == 2) Host.MouseDrag(target, Vector2.zero, 0);
 			else if (words[0] == "drag" && all.Length == 4) Host.MouseDrag(target, new Vector2(Number(all[2]), Number(all[3])));
 			else if (words[0] == "press" && words.Length > 2)

@@ -10,8 +10,18 @@ public static class PuzzleGUI
 		return Scenes.Make<PuzzleGUIControl>("PuzzleGUIControl", root, g => {
 			g.Container_Modal.AddComponent<UIPanel>();
 			g.BTN_Pause.AddComponent<BoxCollider>();
+			g.PopUp_Pause.SetActive(false);
 		}, g => {
 			g.PopUp_Starting = StageWindow();
+			g.PopUp_ToastMSG = Scenes.Prefab<PuzzleToastMSGManager>("PopUp_ToastMSG").gameObject;
+			g.PopUp_Shuffle = Scenes.Prefab<PopUpShuffle>("PopUp_Shuffle").gameObject;
+			g.PopUp_OutOfTurn = Scenes.Prefab<PuzzlePreResultManager>("PopUp_OutOfTurn").gameObject;
+			g.PopUp_Result = Scenes.Prefab<PuzzleResultManager>("PopUp_Result").gameObject;
+			g.PopUp_BonusQ = Scenes.Prefab<PuzzleBonusQWinManager>("PopUp_BonusQ").gameObject;
+			g.PopUp_BonusQToast = Scenes.Prefab<PuzzleBonusQToastManager>("PopUp_BonusQToast").gameObject;
+			g.PopUp_GuestFinish = Scenes.Prefab<PopUpGuestFinish>("PopUp_GuestFinish").gameObject;
+			g.Alarm_Character = Scenes.Prefab<CharacterAlarmManager>("Alarm_Character").gameObject;
+			g.Tutorial_Modal = Scenes.Prefab<TutorialPuzzleController>("Tutorial_Modal").gameObject;
 			g.Popup_ADReward = g.PopUp_RetryResult = g.Popup_PauseConfirm = Windows.Common();
 			g.PopUp_NotEnough = Windows.NotEnough();
 			g.Popup_HowToPlay = Windows.HowToPlay();
@@ -41,10 +51,16 @@ public static class PuzzleGUI
 			w.UI_Processing.AddComponent<IndicatorManager>().UI_Title = Scenes.Children(w.UI_Processing.transform, "UI_Title", 2);
 			Scenes.Child(w, "BTN_Close").AddComponent<BoxCollider>();
 		}, w => {
-			w.RankingScrollObject = Windows.Once<ScrollObjectRankingFriend>("RankingScrollObject", r => r.gameObject.AddComponent<UIDragScrollView>(), r => r.profileImg = Windows.Picture(r));
+			w.RankingScrollObject = RankingRow();
 			w.PopUpMessageConfirm = Windows.MessageConfirm();
 			w.PopUpKakaoConfirm = Windows.KakaoConfirm();
 			w.PopUp_OutOfHeart = Windows.OutOfHeart();
 		});
+	}
+
+	// A friend's row of a level's ranking (the stage window's and the result's).
+	public static GameObject RankingRow()
+	{
+		return Windows.Once<ScrollObjectRankingFriend>("RankingScrollObject", r => r.gameObject.AddComponent<UIDragScrollView>(), r => r.profileImg = Windows.Picture(r));
 	}
 }

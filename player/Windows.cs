@@ -94,6 +94,7 @@ public static class Windows
 			Rows(s.ShopPlanetPanelCharge[2], "HA_ITEM", 6);
 			Rows(s.ShopPlanetPanelCharge[3], "GE_ITEM", 3);
 			Rows(s.ShopPlanetPanelGift[1], "GI_PACK", 3);
+			s.Input_Coupon.label = s.LB_CouponInput;
 			s.ShopModal.SetActive(false);
 			s.ShopModalIndicator.SetActive(false);
 		}, s => {
@@ -141,6 +142,7 @@ public static class Windows
 			f.FriendContent = Scenes.Children(f, "FriendContent", 2);
 			f.InviteBubble = Scenes.Children(f, "InviteBubble", 2);
 			f.FriendJoyScrollObject = Scenes.Make<ScrollObjectGameFriendJoy>("FriendJoyScrollObject", f.transform).gameObject;
+			f.FriendListScrollView.movement = f.FriendInviteScrollView.movement = UIScrollView.Movement.Vertical;
 			f.BTN_Close.AddComponent<BoxCollider>();
 		}, f => {
 			f.FriendListScrollObject = Row<ScrollObjectGameFriends>("FriendListScrollObject", r => r.profileImg = Picture(r));

@@ -246,9 +246,16 @@ public class FacebookManager : MonoBehaviour
 		else friend.createFBInviteFriendObject(friends);
 	}
 
+	/// <summary>
+	/// The friends window's invite button: Facebook's request dialog, in which the player picks the friends
+	/// to invite; the window is released whatever the dialog answers.
+	/// </summary>
 	public void CallFBFriendInvite(int from)
 	{
-		// only called by the unused PopUpFriendController.CallFriendInviteFB
+		appRequest("Come and build your planet with me on Joy Planet!", null, null, sent => {
+			GameObject screen = GameObject.Find("Container_Friend");
+			if(screen != null) screen.GetComponent<PopUpFriendController>().hideModal();
+		});
 	}
 
 	// Sends an app request through a Facebook dialog; done gets 1 once it went out, 0 when the

@@ -140,9 +140,23 @@ public class UIScrollView : MonoBehaviour
 	}
 }
 
+// A list row: the pointer dragged on it moves its scroll view along the view's movement, as far as it moves.
 public class UIDragScrollView : MonoBehaviour
 {
 	public UIScrollView scrollView;
+	Vector3 last;
+
+	void OnMouseDown() { last = Input.mousePosition; }
+
+	void OnMouseDrag()
+	{
+		Vector3 moved = Input.mousePosition - last;
+		last = Input.mousePosition;
+		if (scrollView == null) return;
+		if (scrollView.movement == UIScrollView.Movement.Horizontal) moved.y = 0f;
+		else if (scrollView.movement == UIScrollView.Movement.Vertical) moved.x = 0f;
+		scrollView.MoveRelative(new Vector3(moved.x, moved.y, 0f));
+	}
 }
 
 public class UICenterOnChild : MonoBehaviour

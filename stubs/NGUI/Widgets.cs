@@ -46,4 +46,9 @@ public class UIRoot : MonoBehaviour
 	public int activeHeight { get { return manualHeight; } }
 }
 
-public class UIInput : MonoBehaviour { }
+// A text box: what is typed into it is its value, shown by its label.
+public class UIInput : MonoBehaviour
+{
+	public UILabel label;
+	public string value { get { return label != null ? label.text : ""; } set { if (label != null) label.text = value; } }
+}

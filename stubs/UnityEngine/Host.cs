@@ -46,9 +46,10 @@ namespace UnityEngine
 		/// <summary>Keeps PlayerPrefs in the file between starts, as a device does: loads it now, writes it at PlayerPrefs.Save.</summary>
 		public static void KeepPrefsIn(string path) { PlayerPrefs.Load(path); }
 
-		/// <summary>Destroys every object and clears the clock, the registries, the input and PlayerPrefs.</summary>
+		/// <summary>Destroys every object as quitting does (OnDisable, OnDestroy) and clears the clock, the registries, the input and PlayerPrefs.</summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in scene.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			foreach (GameObject go in scene.ToArray()) MarkDestroyed(go);
 			scene.Clear(); startQueue.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			sceneBuilders.Clear(); BuildScenes.Clear(); prefabs.Clear(); Errors.Clear();

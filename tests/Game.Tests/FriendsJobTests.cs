@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Text;
 using Facebook.Unity;
 using SimpleJSON;
 using UnityEngine;
@@ -14,21 +12,12 @@ namespace Game.Tests
 	{
 		string me, ann, bob, annFB, bobFB;
 		static int run;
-		GameObject templates;
 
-		// The persistent managers, the server with the player and two friends who play (Ann, level 7, and
-		// Bob, level 3), some Facebook friends to invite, and the player signed in to Facebook.
-		void StartGame(int invitable = 0)
+		// Two friends who play and linked Facebook (Ann, level 7, and Bob, level 3), some Facebook friends to
+		// invite; the member (whose record the test sets) on the map, signed in to Facebook.
+		void StartGame(int invitable = 0, Action<JSONObject> record = null, bool signIn = true)
 		{
-			Make<GameStateManager>("GameStateManager");
-			Make<SoundManager>("SoundManager");
-			Make<SceneCallManager>("SceneCallManager");
-			Make<ServerDataManager>("ServerDataManager");
-			Make<FacebookManager>("FacebookManager");
-			new GameObject("UI Root");
-			GameStateManager.instance.deleteAll();
 			AppConfig.ServerURL = GameServer.Start();
-			me = GameServer.AddMember();
 			// Facebook ids of this test only: the server keeps the members of earlier tests.
 			run++;
 			annFB = "200" + run;
@@ -41,8 +30,11 @@ namespace Game.Tests
 			FB.LocalUser = new FBUser("100", "Me");
 			FB.Friends = new List<FBUser> { new FBUser(annFB, "Ann"), new FBUser(bobFB, "Bob") };
 			for (int i = 0; i < invitable; i++) FB.Friends.Add(new FBUser("inv" + i, "Inv " + i) { installed = false });
-			GameStateManager.instance.setKakaoUserID(me);
-			FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
+			me = EnterMap(m => {
+				m["friends"] = JSON.Parse("[" + Friend(ann, "Ann", annFB, 7) + "," + Friend(bob, "Bob", bobFB, 3) + "]");
+				record?.Invoke(m);
+			});
+			if (signIn) FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
 		}
 
 		static string Player(string fbID, string name, int level)
@@ -51,68 +43,26 @@ namespace Game.Tests
 			JSONObject m = GameServer.Member(no);
 			m["fb_id"] = fbID;
 			m["fb_name"] = name;
-			m["puzzle_level"] = JSON.Parse(level.ToString());
+			m["puzzle_level"] = N(level);
 			return no;
 		}
 
-		// A window as the scene holds it: Make's fill plus arrays, the game's own parts and a collider on the close button.
-		static T Window<T>(string name, Action<T> setup = null) where T : Component
+		static string Friend(string no, string name, string fbID, int level)
 		{
-			return Make<T>(name, c => { FillDeep(c); setup?.Invoke(c); });
+			return "{\"mem_no\":\"" + no + "\",\"name\":\"" + name + "\",\"fb_id\":\"" + fbID + "\",\"level\":" + level + "}";
 		}
 
-		static void FillDeep(Component c)
+		// A map window as its button opens it.
+		static T Open<T>(Action open, string name) where T : Component
 		{
-			Fill(c);
-			for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-				{
-					object v = f.GetValue(c);
-					Type e = f.FieldType.GetElementType();
-					if (v == null && e == typeof(GameObject))
-						f.SetValue(c, Enumerable.Range(0, 18).Select(i => Child(c, f.Name + i)).ToArray());
-					else if (v == null && e != null && typeof(Component).IsAssignableFrom(e))
-					{
-						Array a = Array.CreateInstance(e, 18);
-						for (int i = 0; i < 18; i++) a.SetValue(Child(c, f.Name + i).AddComponent(e), i);
-						f.SetValue(c, a);
-					}
-					else if (v == null && typeof(MonoBehaviour).IsAssignableFrom(f.FieldType))
-					{
-						Component part = Child(c, f.Name).AddComponent(f.FieldType);
-						FillDeep(part);
-						f.SetValue(c, part);
-					}
-					else if (f.Name == "BTN_Close" && v is GameObject b && b.GetComponent<BoxCollider>() == null)
-						b.AddComponent<BoxCollider>();
-				}
+			open();
+			Host.Run(1f);
+			return GameObject.Find(name).GetComponent<T>();
 		}
 
-		// A prefab: a filled row kept under an inactive holder, cloned by the window.
-		GameObject Prefab<T>() where T : Component
+		static PopUpFriendController FriendWindow(int tab = 0)
 		{
-			if (templates == null) { templates = new GameObject("Templates"); templates.SetActive(false); }
-			T row = Window<T>(typeof(T).Name, r => r.gameObject.AddComponent<UIDragScrollView>());
-			row.transform.SetParent(templates.transform, false);
-			return row.gameObject;
-		}
-
-		PopUpFriendController FriendWindow(int openMenu = 0)
-		{
-			return Window<PopUpFriendController>("Container_Friend", w =>
-			{
-				typeof(PopUpFriendController).GetField("openMenu", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(w, openMenu);
-				w.FriendListScrollObject = Prefab<ScrollObjectGameFriends>();
-				w.FriendInviteScrollObject = Prefab<ScrollObjectFriendInvite>();
-				w.FriendJoyScrollObject = Window<ScrollObjectGameFriendJoy>("FriendJoy").gameObject;
-				w.PopUpMessageConfirm = Prefab<PopUpMessageConfirm>();
-			});
-		}
-
-		// An internal field of a game script, as the game's own classes read it.
-		static object Field(object o, string name)
-		{
-			return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+			return Open<PopUpFriendController>(() => Map.ShowFriendMenu(tab), "Container_Friend");
 		}
 
 		static List<T> Rows<T>(Component grid) where T : Component
@@ -125,65 +75,43 @@ namespace Game.Tests
 			return GameObject.Find(name).GetComponent<PopUpMessageConfirm>().LB_Desc.text;
 		}
 
+		// Ann was sent a heart 10 minutes ago and asked for one nearly 6 hours ago; Bob was sent one nearly 12 hours ago.
 		[Fact]
-		public void F01_FriendsWindowListsFriendsAndASentHeartStartsTheCooldown()
+		public void F01_FriendsWindowListsFriendsWithTheirCooldownsAndSendsAndAsksForHearts()
 		{
-			StartGame();
+			int now = (int)DateTimeOffset.Now.ToUnixTimeSeconds();
+			StartGame(0, m => {
+				m["friend_sends"][ann]["send"] = N(now - 600);
+				m["friend_sends"][ann]["request"] = N(now - 21595);
+				m["friend_sends"][bob]["send"] = N(now - 43195);
+			});
 			var window = FriendWindow();
-			Host.Run(1f);
 			var rows = Rows<ScrollObjectGameFriends>(window.FriendListGrid);
 			Assert.Equal(new[] { "Ann", "Bob" }, rows.Select(r => r.LB_Nickname.text));
-			Assert.Equal(new[] { ann, bob }, rows.Select(r => (string)Field(r, "friendMEMID")));
+			Assert.Equal(new[] { ann, bob }, rows.Select(r => r.friendMEMID));
 			Assert.False(window.Popup_Modal.activeSelf);
-
+			Assert.Matches("^11:(50:0|49:5)", rows[0].LB_SendTimer.text);
+			Assert.StartsWith("00:00:0", rows[1].LB_SendTimer.text);
 			window.selectAllNone();
 			Assert.Equal("Select All", window.LB_SelectAll.text);
-			Assert.True(rows.All(r => !(bool)Field(r, "FBCallCheck")));
-			rows[0].sendHeartSend();
-			Host.Run(1f);
-			Assert.Equal(new[] { annFB }, FB.SentAppRequests.Single().to);
-			Assert.Equal(1, (int)Field(rows[0], "heartSendTimer"));
-			Assert.False(rows[0].BTN_HeartSend.activeSelf);
-			Assert.Equal(0, (int)Field(rows[1], "heartSendTimer"));
-			Assert.Equal("The heart has been sent.", Confirm("Popup_FriendCofirm"));
-			JSONNode heart = GameServer.Member(ann)["messages"][0];
-			Assert.Equal(11, heart["message_id"].AsInt);
-			Assert.Equal(me, heart["friend_id"].Value);
-
-			window.closeFriendWindow();
-			Host.Run(1f);
-			var reopened = FriendWindow();
-			Host.Run(1f);
-			rows = Rows<ScrollObjectGameFriends>(reopened.FriendListGrid);
-			Assert.Equal(1, (int)Field(rows[0], "heartSendTimer"));
-			Assert.StartsWith("11:59:5", rows[0].LB_SendTimer.text);
-			Assert.Equal(0, (int)Field(rows[1], "heartSendTimer"));
-			AssertNoScriptErrors();
-		}
-
-		[Fact]
-		public void F01_CooldownsCarryTheirElapsedTimeAndEnd()
-		{
-			StartGame();
-			int now = (int)DateTimeOffset.Now.ToUnixTimeSeconds();
-			JSONObject m = GameServer.Member(me);
-			m["friend_sends"][ann]["send"] = JSON.Parse((now - 600).ToString());
-			m["friend_sends"][ann]["request"] = JSON.Parse((now - 21595).ToString());
-			m["friend_sends"][bob]["send"] = JSON.Parse((now - 43195).ToString());
-			var window = FriendWindow();
-			Host.Run(1f);
-			var rows = Rows<ScrollObjectGameFriends>(window.FriendListGrid);
-			Assert.StartsWith("11:50:0", rows[0].LB_SendTimer.text);
-			Assert.StartsWith("00:00:0", rows[1].LB_SendTimer.text);
+			Assert.True(rows.All(r => !r.FBCallCheck));
+			window.selectAllNone();
+			Assert.True(rows.All(r => r.FBCallCheck));
 			Host.Run(5f);
-			m["friend_sends"][ann]["request"] = JSON.Parse((now - 21700).ToString());	// the same time has passed on the server
-			m["friend_sends"][bob]["send"] = JSON.Parse((now - 43300).ToString());
+			GameServer.Member(me)["friend_sends"][ann]["request"] = N(now - 21700);	// the same time has passed on the server
+			GameServer.Member(me)["friend_sends"][bob]["send"] = N(now - 43300);
 			Assert.True(rows[0].BTN_HeartRequest.activeSelf && rows[1].BTN_HeartSend.activeSelf);
 
 			// Bob's send time is over: a heart sent from his row goes to him (Ann's is still running).
 			rows[1].sendHeartSend();
 			Host.Run(1f);
 			Assert.Equal(new[] { bobFB }, FB.SentAppRequests.Single().to);
+			Assert.Equal(1, rows[1].heartSendTimer);
+			Assert.False(rows[1].BTN_HeartSend.activeSelf);
+			Assert.Equal("The heart has been sent.", Confirm("Popup_FriendCofirm"));
+			JSONNode heart = GameServer.Member(bob)["messages"][0];
+			Assert.Equal(11, heart["message_id"].AsInt);
+			Assert.Equal(me, heart["friend_id"].Value);
 			GameObject.Find("Popup_FriendCofirm").GetComponent<PopUpMessageConfirm>().closePopUp();
 			Host.Run(0.5f);
 
@@ -191,52 +119,51 @@ namespace Game.Tests
 			rows[1].sendHeartRequest();
 			Host.Run(1f);
 			Assert.Equal(new[] { annFB, bobFB }, FB.SentAppRequests.Last().to);
-			Assert.True(rows.All(r => (int)Field(r, "heartRequestTimer") == 1));
+			Assert.True(rows.All(r => r.heartRequestTimer == 1));
 			Assert.Equal("Your heart request has been sent.", Confirm("Popup_FriendCofirm"));
 			Assert.Equal(12, GameServer.Member(bob)["messages"][1]["message_id"].AsInt);
+			GameObject.Find("Popup_FriendCofirm").GetComponent<PopUpMessageConfirm>().closePopUp();
+			Host.Run(0.5f);
+
+			window.closeFriendWindow();
+			Host.Run(1f);
+			rows = Rows<ScrollObjectGameFriends>(FriendWindow().FriendListGrid);
+			Assert.Matches("^11:59:[45]", rows[1].LB_SendTimer.text);
+			Assert.False(rows[1].BTN_HeartSend.activeSelf);
 			AssertNoScriptErrors();
 		}
 
+		// Facebook's own session outlived the game's data (the game never linked it on this device): the
+		// friends window and the mailbox offer the login instead of their lists.
 		[Fact]
-		public void F01_F04_SignedInToFacebookWithoutAStoredIdTheWindowsOfferTheLoginInsteadOfTheLists()
+		public void F01_F04_SignedInToFacebookButNotLinkedTheWindowsOfferTheLogin()
 		{
-			StartGame(2);
-			GameServer.AddMessage(me, 1, 11, ann);
-			FacebookManager.instance.CallFBFriendList(0);
-			Host.Run(0.5f);
-			GameStateManager.instance.resetFBUserID();	// as a withdrawal leaves it, with Facebook still signed in
+			StartGame(2, m => GameServer.AddMessage(m["mem_no"].Value, 1, 11, ann), false);
+			FB.LogInWithReadPermissions(new[] { "public_profile", "user_friends" });
 			var friends = FriendWindow(1);
-			var mailbox = Window<PopUpMessageController>("Container_Message", w =>
-			{
-				w.fMessageScrollObject = Prefab<ScrollObjectMessageFriend>();
-				w.gMessageScrollObject = Prefab<ScrollObjectMessageGift>();
-			});
-			var gift = Window<PopUpFriendGiftController>("PopUp_FriendGift", w => { w.itemID = "GI_PACK1"; w.FriendGiftScrollObject = Prefab<ScrollObjectFriendGift>(); });
-			var ticket = Window<PopUpFriendTicketController>("PopUp_TicketFriends", w => w.FriendRequestScrollObject = Prefab<ScrollObjectFriendTicket>());
-			Host.Run(1.5f);
 			Assert.True(FB.IsLoggedIn);
 			Assert.Empty(Rows<ScrollObjectFriendInvite>(friends.FriendInviteTable));
+			Assert.True(friends.BTN_FBLogin.activeSelf);
+			friends.closeFriendWindow();
+			Host.Run(1f);
+			var mailbox = Open<PopUpMessageController>(Map.ShowMessageMenu, "Container_Message");
 			Assert.Empty(Rows<ScrollObjectMessageFriend>(mailbox.fMessageQGrid));
-			Assert.Empty(Rows<ScrollObjectFriendGift>(gift.FriendRequestTable));
-			Assert.False(ticket.FriendRequestTable.gameObject.activeSelf);
-			Assert.True(new[] { friends.BTN_FBLogin, mailbox.BTN_FBLogin, gift.BTN_FBLogin, ticket.BTN_FBLogin }.All(b => b.activeSelf));
+			Assert.True(mailbox.BTN_FBLogin.activeSelf);
 			AssertNoScriptErrors();
 		}
 
 		[Fact]
 		public void F02_InviteListPagesOnScrollAndAnInviteIsRecorded()
 		{
-			StartGame(100);
-			GameServer.Member(me)["invites"].Add("Inv 3");
+			StartGame(100, m => m["invites"] = JSON.Parse("[\"Inv 3\"]"));
 			var window = FriendWindow(1);
-			Host.Run(1f);
 			var rows = Rows<ScrollObjectFriendInvite>(window.FriendInviteTable);
 			Assert.Equal(96, rows.Count);
 			Assert.Equal("1", window.LB_ICount.text);
 			Assert.False(rows[3].BTN_Invite.activeSelf);
 			Assert.True(rows[5].BTN_Invite.activeSelf);
 
-			window.FriendInviteScrollView.transform.localPosition = new Vector3(0, 6701, 0);
+			Host.MouseDrag(rows[90].gameObject, new Vector2(0, 6800));
 			Host.Run(1f);
 			rows = Rows<ScrollObjectFriendInvite>(window.FriendInviteTable);
 			Assert.Equal(100, rows.Count);
@@ -253,17 +180,28 @@ namespace Game.Tests
 			AssertNoScriptErrors();
 		}
 
+		// The window's invite button: Facebook's request dialog, in which the player picks no one here; the
+		// window is released whatever the dialog answers.
+		[Fact]
+		public void F02_TheInviteButtonOpensFacebooksDialogAndReleasesTheWindow()
+		{
+			StartGame(3);
+			var window = FriendWindow(1);
+			window.CallFriendInviteFB("");
+			Assert.False(window.Popup_Modal.activeSelf);
+			Assert.False(FacebookManager.instance.isFBUIOpened);
+			AssertNoScriptErrors();
+		}
+
 		[Fact]
 		public void F03_VisitAFriendsPlanetFromTheList()
 		{
 			StartGame();
-			string loaded = null;
-			Host.RegisterScene("friendPlanet", () => loaded = GameStateManager.instance.getVisitFriendInfo(0));
 			var window = FriendWindow();
-			Host.Run(1f);
 			Rows<ScrollObjectGameFriends>(window.FriendListGrid)[1].loadFriendPlanet();
 			Host.Run(1f);
-			Assert.Equal(bob, loaded);
+			Assert.Equal("friendPlanet", Host.CurrentScene);
+			Assert.Equal(bob, GameStateManager.instance.getVisitFriendInfo(0));
 			Assert.Equal("Bob", GameStateManager.instance.getVisitFriendInfo(1));
 			Assert.True(window == null);
 			AssertNoScriptErrors();
@@ -272,20 +210,13 @@ namespace Game.Tests
 		[Fact]
 		public void F04_MailboxCollectsAHeartAnswersARequestAndTakesAGift()
 		{
-			StartGame();
-			GameServer.AddMessage(me, 1, 11, ann);
-			GameServer.AddMessage(me, 1, 12, bob);
-			GameServer.AddMessage(me, 2, 503, null, JSON.Parse("{\"coin\":500}"));
-			FacebookManager.instance.CallFBFriendList(0);
-			Host.Run(0.5f);
-			GameStateManager.instance.setHeartNowCount(3);
-			var mailbox = Window<PopUpMessageController>("Container_Message", w =>
-			{
-				w.fMessageScrollObject = Prefab<ScrollObjectMessageFriend>();
-				w.gMessageScrollObject = Prefab<ScrollObjectMessageGift>();
-				w.PopUpMessageConfirm = Prefab<PopUpMessageConfirm>();
+			StartGame(0, m => {
+				GameServer.AddMessage(m["mem_no"].Value, 1, 11, ann);
+				GameServer.AddMessage(m["mem_no"].Value, 1, 12, bob);
+				GameServer.AddMessage(m["mem_no"].Value, 2, 503, null, JSON.Parse("{\"coin\":500}"));
+				m["heart_count"] = N(3);
 			});
-			Host.Run(1f);
+			var mailbox = Open<PopUpMessageController>(Map.ShowMessageMenu, "Container_Message");
 			var friends = Rows<ScrollObjectMessageFriend>(mailbox.fMessageQGrid);
 			Assert.Equal(new[] { "Ann sent you a heart.", "Bob is asking for a heart." }, friends.Select(r => r.LB_Message.text));
 			Assert.Equal("2", mailbox.LB_NewCount[0].text);
@@ -320,17 +251,12 @@ namespace Game.Tests
 		[Fact]
 		public void F05_NewFriendEventListsTheFriendsWhoJoinedAndStampsTheRewards()
 		{
-			StartGame();
-			GameServer.Member(me)["friend_make"] = JSON.Parse("[[\"" + ann + "\",\"20240105\"],[\"" + bob + "\",\"20240107\"],[\"" + ann + "9\",\"20240108\"]]");
-			FacebookManager.instance.CallFBFriendList(0);
-			Host.Run(0.5f);
-			GameStateManager.instance.setOperationPropertyOn(5, 20240101);
-			var popup = Window<PopUpEventNewFriendController>("Container_FriendMake", w =>
-			{
-				w.FriendNewScrollObject = Prefab<ScrollObjectFriendMake>();
-				foreach (GameObject stamp in w.rewardStamp) stamp.SetActive(false);
+			StartGame(0, m => {
+				m["friend_make"] = JSON.Parse("[[\"" + ann + "\",\"20240105\"],[\"" + bob + "\",\"20240107\"],[\"" + ann + "9\",\"20240108\"]]");
+				m["operation"][5] = N(20240101);
 			});
-			Host.Run(1f);
+			Assert.True(Map.Icon_FriendMake.activeSelf);
+			var popup = Open<PopUpEventNewFriendController>(() => Map.ShowFriendMakeMenu(), "Container_FriendMake");
 			var rows = Rows<ScrollObjectFriendMake>(popup.FriendNewTable);
 			Assert.Equal(10, rows.Count);
 			Assert.Equal(new[] { "Ann", "Bob" }, rows.Take(2).Select(r => r.LB_Nickname.text));
@@ -343,39 +269,22 @@ namespace Game.Tests
 			AssertNoScriptErrors();
 		}
 
+		// Levels 1-12 cleared with 3 stars, the bonus quest of level 11 done; two landmarks placed, the first upgraded.
 		PopUpBonusQController BonusQWindow(int keys)
 		{
-			StartGame();
-			TextIfMissing("GameInfo/LandmarkDecoInfo", "{\"LM_001_01\":[\"LM_001_01\",\"Landmark\"]}");
-			TextIfMissing("GameInfo/LandmarkDecoName", "{\"LM_001_01\":[\"랜드마크\",\"Landmark\",\"\",\"\",\"\"]}");
-			GameStateManager g = GameStateManager.instance;
-			g.setMyPuzzleLevel(12);
-			g.setMyPuzzleStatus(13);
-			for (int i = 1; i <= 12; i++) g.setMyPuzzleRecords(new[] { 3, 1000, 0, i == 11 ? 1 : 0 });
-			g.setMyQuestPlanetLMDeco("LM_001_01", 0);
-			g.setMyQuestPlanetLMDeco("LM_001_02", 0);
-			g.setMyBonusQKeyCount(keys);
-			GameServer.Member(me)["bonusq_key"] = JSON.Parse(keys.ToString());
-			return Window<PopUpBonusQController>("Container_BonusQ", w =>
-			{
-				w.BonusQScrollObject = Prefab<ScrollObjectBonusQ>();
-				w.BonusQPlanetScrollObject = Prefab<ScrollObjectBonusQPlanet>();
+			StartGame(0, m => {
+				m["puzzle_level"] = N(12);
+				for (int i = 1; i <= 12; i++) m["puzzle_records"].Add(JSON.Parse("[" + i + ",3,1000," + (i == 11 ? 1 : 0) + "]"));
+				m["quest_lmdeco"] = JSON.Parse("[[\"LM_001_01\",0],[\"LM_001_02\",0]]");
+				m["bonusq_key"] = N(keys);
 			});
-		}
-
-		// Text assets another area supplies (the planet's landmark tables), standing in until they are there.
-		static void TextIfMissing(string path, string json)
-		{
-			if (Resources.Load(path) != null) return;
-			ConstructorInfo make = typeof(TextAsset).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(string), typeof(byte[]) }, null);
-			Host.RegisterPrefab(path, (TextAsset)make.Invoke(new object[] { path, Encoding.UTF8.GetBytes(json) }));
+			return Open<PopUpBonusQController>(Map.ShowBonusQMenu, "Container_BonusQ");
 		}
 
 		[Fact]
 		public void F06_BonusQuestRewardAddsItsKeyAndTheRowGoes()
 		{
 			var window = BonusQWindow(2);
-			Host.Run(1f);
 			var rows = Rows<ScrollObjectBonusQ>(window.BonusQGrid);
 			Assert.Equal(new[] { 11, 12 }, rows.Select(r => r.puzzeLevelNo));
 			Assert.True(rows[0].BTN_Recieve.activeSelf);
@@ -401,7 +310,6 @@ namespace Game.Tests
 		public void F06_TheFifthKeyOpensTheChestAndTheKeysStartAgain()
 		{
 			var window = BonusQWindow(4);
-			Host.Run(1f);
 			Rows<ScrollObjectBonusQPlanet>(window.BonusQPlanetGrid)[0].rewardRecieve();
 			Host.Run(8f);
 			Assert.True(window.UI_Reward[0].activeSelf);

@@ -98,53 +98,25 @@ namespace Game.Tests
 			return a;
 		}
 
-		static PuzzleHeartTimer Gauge(Transform parent = null)
-		{
-			return Make<PuzzleHeartTimer>("HeartGauge", p => {
-				Arrays(p, 4);
-				p.popupChargeFull = Prefab<temp_PuzzleHeartFullCharge>("PopUp_HeartFull");
-				if (parent != null) p.transform.SetParent(parent, false);
-			});
-		}
-
-		static GameObject RankingRow()
-		{
-			return Prefab<ScrollObjectRankingFriend>("RankingRow", r => {
-				r.gameObject.AddComponent<UIDragScrollView>();
-				r.profileImg = Child(r, "profileImg").AddComponent<WWWUITextureF>();
-			});
-		}
-
-		static GameObject StartWindowPrefab()
-		{
-			return Prefab<PuzzleStartUIManager>("PopUp_Starting", w => {
-				w.RankingScrollObject = RankingRow();
-				w.PopUpMessageConfirm = Prefab<PopUpMessageConfirm>("PopUp_MessageConfirm");
-				w.PopUp_OutOfHeart = Prefab<PuzzleOutOfHeartManager>("PopUp_OutOfHeart");
-				Arrays(w.UI_Processing.AddComponent<IndicatorManager>(), 2);
-				foreach (UISprite picked in w.UI_ItemBG) picked.gameObject.SetActive(false);
-			});
-		}
-
-		// The map with the heart gauge and the stage window of the level open on it.
+		// The stage window as a person opens it on the map: the puzzle button for the member's level, the
+		// bonus quest's Play for an earlier one.
 		static PuzzleStartUIManager MapStartWindow(int level)
 		{
-			GameStateManager.instance.setCurrentScene("MAP");
-			GameStateManager.instance.setMyPuzzleStartAt(level);
-			Transform root = new GameObject("UI Root").AddComponent<UIPanel>().transform;
-			new GameObject("prefab_UniflowGallery");
-			Make<MapGUIControl>(setup: m => m.enabled = false);
-			Gauge();
-			GameObject window = (GameObject)Object.Instantiate(StartWindowPrefab());
-			window.name = "PuzzleStartingUI";
-			window.transform.parent = root;
-			Host.Tick(0.1f);
-			return window.GetComponent<PuzzleStartUIManager>();
+			if (level == GameStateManager.instance.getMyPuzzleLevel()) MapGUIControl.instance.openShortCutPuzzleStarting();
+			else
+			{
+				MapGUIControl.instance.ShowBonusQMenu();
+				Host.Run(1f);
+				Array.Find(GameObject.Find("Container_BonusQ").GetComponentsInChildren<ScrollObjectBonusQ>(), r => r.puzzeLevelNo == level).goPuzzlePlay();
+			}
+			Host.Run(1f);
+			return GameObject.Find("PuzzleStartingUI").GetComponent<PuzzleStartUIManager>();
 		}
 
 		// The puzzle scene of the level: the HUD, its popups, the board and the heart gauge.
 		static void PuzzleScene(int level)
 		{
+			Windows.NewScene();
 			GameStateManager.instance.setMyPuzzleStartAt(level);
 			new GameObject("UI Root").AddComponent<UIPanel>();
 			new GameObject("UIBG");
@@ -174,11 +146,11 @@ namespace Game.Tests
 				g.BonusQ_Panel.SetActive(false);
 				Fill(g.BonusQ_Panel.AddComponent<BonusQPanelManager>());
 				g.PopUp_Pause.SetActive(false);
-				g.PopUp_Starting = StartWindowPrefab();
+				g.PopUp_Starting = PuzzleGUI.StageWindow();
 				g.PopUp_ToastMSG = Prefab<PuzzleToastMSGManager>("PopUp_ToastMSG");
 				g.PopUp_OutOfTurn = Prefab<PuzzlePreResultManager>("PopUp_OutOfTurn");
 				g.PopUp_Result = Prefab<PuzzleResultManager>("PopUp_Result", r => {
-					r.RankingScrollObject = RankingRow();
+					r.RankingScrollObject = PuzzleGUI.RankingRow();
 					foreach (GameObject star in r.StarGrade) star.SetActive(false);
 					r.StarGrade[0].AddComponent<EarlyScale>();
 					r.PopUpMessageConfirm = Prefab<PopUpMessageConfirm>("PopUp_MessageConfirm");
@@ -190,7 +162,7 @@ namespace Game.Tests
 				g.PopUp_NotEnough = Prefab<PopUpAlarmNotEnough>("PopUp_NotEnough");
 				g.Alarm_Character = Prefab<CharacterAlarmManager>("Alarm_Character", a => Prefab<CharacterJoyTutor>("Character",
 					j => j.characterBody.AddComponent<SmoothMoves.BoneAnimation>()).transform.SetParent(a.transform, false));
-				Gauge(g.Container_Guage.transform);
+				Windows.Gauges(g.Container_Guage);
 				Tidy(g);
 			});
 			Make<PuzzleUIManager>(setup: u => { Arrays(u, 3, "UI_StarGrade"); Arrays(u); });
@@ -276,19 +248,17 @@ namespace Game.Tests
 		[Fact]
 		public void M04_StageWindowShowsTheLevelAndPlaySpendsAHeartAndTheItems()
 		{
-			string memNo = LogIn(m => {
-				m["puzzle_level"] = JSON.Parse("12");
-				m["heart_count"] = JSON.Parse("3");
+			string memNo = EnterMap(m => {
+				m["puzzle_level"] = N(11);
+				m["heart_count"] = N(3);
 				m["puzzle_items"] = Ints(2, 1, 0, 0, 0, 0, 0, 0, 0);
-				m["puzzle_records"].Add(Ints(1, 3, 4000, 0));
-				for (int i = 2; i <= 11; i++) m["puzzle_records"].Add(Ints(i, i == 11 ? 2 : 3, 3000, 0));
+				for (int i = 1; i <= 10; i++) m["puzzle_records"].Add(Ints(i, 3, 3000, 0));
 			});
 			PuzzleStartUIManager window = MapStartWindow(11);
 
 			Assert.Equal("Stage 11", window.LB_LevelNo.text);
 			Assert.Equal("Score 2,000 points within the turn limit.", window.LB_MainQDesc.text);
-			Assert.True(window.UI_StarGrade[1].activeSelf);
-			Assert.False(window.UI_StarGrade[2].activeSelf);
+			Assert.False(window.UI_StarGrade[0].activeSelf);
 			Assert.True(window.BonusQGroup.activeSelf);
 			Assert.Equal("Score 2,500 points or more.", window.LB_BonusQDesc.text);
 			Assert.Equal("x1", window.LB_KeyCount.text);
@@ -527,8 +497,8 @@ namespace Game.Tests
 		[Fact]
 		public void P15_PlayWithoutHeartsOpensTheOutOfHeartPopupWhileTheGaugeRefills()
 		{
-			string memNo = LogIn(Cleared(11, 3, m => { m["heart_count"] = JSON.Parse("0"); m["heart_last_use"] = DateTime.Now.AddSeconds(-1795).ToString("yyyy-MM-dd HH:mm:ss"); }));
-			PuzzleStartUIManager window = MapStartWindow(11);
+			string memNo = EnterMap(Cleared(11, 3, m => { m["heart_count"] = JSON.Parse("0"); m["heart_last_use"] = DateTime.Now.AddSeconds(-1795).ToString("yyyy-MM-dd HH:mm:ss"); }));
+			PuzzleStartUIManager window = MapStartWindow(12);
 			Assert.Equal("0", PuzzleHeartTimer.instance.Guage_HeartCount.text);
 			window.checkHeartAndPlay();
 			Host.Run(1.2f);
@@ -557,8 +527,8 @@ namespace Game.Tests
 		public void P16_FacebookLoginShowsTheFriendRankingAndARowSendsAHeart()
 		{
 			string friendNo = null;
-			string memNo = LogIn(Cleared(11, 3, m => friendNo = Ann(m)));
-			FB.Init();
+			FB.LogOut();
+			string memNo = EnterMap(Cleared(11, 3, m => friendNo = Ann(m)));
 			PuzzleStartUIManager window = MapStartWindow(11);
 			Assert.True(window.BTN_FBLogin.activeSelf);
 			window.callFBLogin();
@@ -643,8 +613,8 @@ namespace Game.Tests
 		[Fact]
 		public void P15_TheGaugeRefillsToFullShowsTheFullPopupAndTheServerCountsTheHeartsBackToo()
 		{
-			string memNo = LogIn(Cleared(11, 3, m => { m["heart_count"] = JSON.Parse("4"); m["heart_last_use"] = DateTime.Now.AddSeconds(-1795).ToString("yyyy-MM-dd HH:mm:ss"); }));
-			PuzzleStartUIManager window = MapStartWindow(11);
+			string memNo = EnterMap(Cleared(11, 3, m => { m["heart_count"] = JSON.Parse("4"); m["heart_last_use"] = DateTime.Now.AddSeconds(-1795).ToString("yyyy-MM-dd HH:mm:ss"); }));
+			PuzzleStartUIManager window = MapStartWindow(12);
 			Assert.Equal("4", PuzzleHeartTimer.instance.Guage_HeartCount.text);
 			Host.Run(6f);
 			Assert.Equal("FULL", PuzzleHeartTimer.instance.Guage_HeartTimer.text);
@@ -668,12 +638,12 @@ namespace Game.Tests
 		[Fact]
 		public void P15_WithADayTicketPlaySpendsNoHeart()
 		{
-			string memNo = LogIn(Cleared(11, 3, m => { m["heart_day_ticket"] = JSON.Parse("24"); m["heart_count"] = JSON.Parse("0"); }));
-			PuzzleStartUIManager window = MapStartWindow(11);
+			string memNo = EnterMap(Cleared(11, 3, m => { m["heart_day_ticket"] = JSON.Parse("24"); m["heart_count"] = JSON.Parse("0"); }));
+			PuzzleStartUIManager window = MapStartWindow(12);
 			PuzzleHeartTimer gauge = PuzzleHeartTimer.instance;
 			Assert.True(gauge.UI_Day[2].activeSelf);
 			Assert.False(gauge.Guage_HeartCount.gameObject.activeSelf);
-			Assert.Equal("24:00:00", gauge.Guage_HeartTimerDay.text);
+			Assert.Matches("^23:59:5[0-9]$", gauge.Guage_HeartTimerDay.text);
 			window.checkHeartAndPlay();
 			Host.Run(2f);
 			Assert.Equal("puzzlePlay", Host.CurrentScene);

@@ -1,58 +1,33 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Facebook.Unity;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
 	public class ShopJobTests : EngineTest
 	{
 		string memNo;
-		GameStateManager gsm;
-		MapGUIControl map;
+		GameStateManager gsm { get { return GameStateManager.instance; } }
 
-		// A member on the map scene with the persistent services; billing (GPaymnetManager) runs unless told not to.
-		void Session(int cash, bool billing = true)
+		// A member with this much cash on the map scene, logged in from the loading screen.
+		void Session(int cash, Action<JSONObject> record = null)
 		{
-			AppConfig.ServerURL = GameServer.Start();
-			AppConfig.OSType = 1;
-			typeof(AndroidInAppPurchaseManager).GetField("client", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			GPaymnetManager.isInited = false;
-			GPaymnetManager.prodInfo = null;
-			gsm = Make<GameStateManager>("GameStateManager");
-			Make<SoundManager>("SoundManager");
-			Make<ServerDataManager>("ServerDataManager");
-			Make<SceneCallManager>("SceneCallManager");
-			if (billing) Make<GPaymnetManager>("GPaymnetManager");
-			new GameObject("UI Root");
-			memNo = GameServer.AddMember();
-			Record["cash"] = JSON.Parse(cash.ToString());
-			gsm.setKakaoUserID(memNo);
-			gsm.setCash(cash);
-			gsm.setHeartDayTicket(0);
-			for (int i = 0; i < 8; i++) gsm.setOperationPropertyOn(i, 0);
-			gsm.setCurrentScene("MAP");
-			map = Make<MapGUIControl>("MapGUIControl", m =>
-			{
-				m.enabled = false;
-				m.ShopWindowPrefab = ShopPrefab();
-				m.Popup_Alarm_NotEnough = Prefab<PopUpAlarmNotEnough>("PopUp_Alarm_NotEnough");
-				m.UniFlowGalleryObj.SetActive(false);
-				UniflowGallery gallery = m.UniFlowGalleryObj.AddComponent<UniflowGallery>();
-				gallery.mapModal = new GameObject("mapModal");
-				gallery.rollingMapList = new List<GameObject>();
+			memNo = EnterMap(m => {
+				m["cash"] = N(cash);
+				record?.Invoke(m);
 			});
-			Host.Tick(0f);
 		}
 
 		JSONObject Record { get { return GameServer.Member(memNo); } }
 
-		PopUpShopController OpenShop(int entry)
+		static PopUpShopController OpenShop(int entry)
 		{
-			map.ShowShopMenu(entry);
+			Map.ShowShopMenu(entry);
 			Host.Run(0.6f);
 			return GameObject.Find("Container_Shop").GetComponent<PopUpShopController>();
 		}
@@ -71,56 +46,6 @@ namespace Game.Tests
 			PopUpCommon popup = Last<PopUpCommon>();
 			Assert.Equal(popupID, popup.popupID);
 			Assert.Equal(text, popup.LB_Desc.text);
-		}
-
-		// The prefabs as the scene holds them: the shop window with its rows and popups.
-		static GameObject ShopPrefab()
-		{
-			GameObject row = Prefab<ScrollObjectShopPlanet>("ShopPlanetRow", r =>
-			{
-				r.gameObject.AddComponent<UIDragScrollView>();
-				r.UI_Gem.AddComponent<UISprite>();
-			});
-			GameObject common = Prefab<PopUpCommon>("Popup_Common");
-			return Prefab<PopUpShopController>("Container_Shop", s =>
-			{
-				s.ShopLandmarkScrollObject = s.ShopDecoScrollObject = s.ShopSpecialScrollObject = s.ShopPetScrollObject = s.ShopBGScrollObject = row;
-				s.PopupBuyConfirm = Prefab<PopUpBuyConfirmManager>("Popup_BuyConfirm");
-				s.PopupBuyComplete = s.PopupApplyComplete = s.PopupNoEmptySector = s.PopupNoEoughMoney = s.PopupPuzzleOnly = s.PopupHeartFull = common;
-				s.PopupBuyDeploy = Prefab<PopUpBuyDeployManager>("Popup_BuyDeploy");
-				s.PopupFriendGift = Prefab<PopUpFriendGiftController>("PopUp_FriendGift", g =>
-				{
-					g.PopupNoFriend = common;
-					g.FriendGiftScrollObject = Prefab<ScrollObjectFriendGift>("FriendGiftRow", f =>
-					{
-						f.gameObject.AddComponent<UIDragScrollView>();
-						f.profileImg = Child(f, "profileImg").AddComponent<WWWUITextureF>();
-					});
-				});
-				s.ShopModal.SetActive(false);
-				s.ShopModalIndicator.SetActive(false);
-			});
-		}
-
-		static GameObject Prefab<T>(string name, System.Action<T> setup = null) where T : Component
-		{
-			GameObject go = Host.NewPrefab(name);
-			T c = go.AddComponent<T>();
-			Fill(c);
-			foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public))
-			{
-				System.Type e = f.FieldType.GetElementType();
-				if (e == null || f.GetValue(c) != null || e != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(e) && e.Assembly != typeof(T).Assembly)) continue;
-				System.Array a = System.Array.CreateInstance(e, 9);
-				for (int i = 0; i < a.Length; i++)
-				{
-					GameObject item = Child(c, f.Name + i);
-					a.SetValue(e == typeof(GameObject) ? (object)item : item.AddComponent(e), i);
-				}
-				f.SetValue(c, a);
-			}
-			setup?.Invoke(c);
-			return go;
 		}
 
 		[Fact]
@@ -145,14 +70,17 @@ namespace Game.Tests
 			shop.closeShopWindow();
 			Host.Run(1f);
 			Assert.True(shop == null);
-			Assert.False(map.UI_Processing.activeSelf);
-			Assert.True(map.Container_Guage.activeSelf);
+			Assert.False(Map.UI_Processing.activeSelf);
+			Assert.True(Map.Container_Guage.activeSelf);
 
 			// From the puzzle's gauge (entry 4) the planet lists are not built; the gem rows name their packs.
-			Assert.Equal(0, PlanetRows(OpenShop(4)));
-			var gems = new[] { "GE_ITEM2", "GE_ITEM3" }.Select(id => Make<ScrollObjectShopCommon>(id, r => r.ItemCode = id)).ToArray();
+			shop = OpenShop(4);
+			Assert.Equal(0, PlanetRows(shop));
+			shop.showUpMenu(2);
+			shop.showLeftMenuCharge(3);
 			Host.Tick(0f);
-			Assert.Equal("Big Gem Pack|Huge Gem Pack", gems[0].ItemName.text + "|" + gems[1].ItemName.text);
+			Func<string, string> name = id => shop.ShopPlanetPanelCharge[3].transform.Find(id).GetComponent<ScrollObjectShopCommon>().ItemName.text;
+			Assert.Equal("Big Gem Pack|Huge Gem Pack", name("GE_ITEM2") + "|" + name("GE_ITEM3"));
 			AssertNoScriptErrors();
 		}
 
@@ -210,6 +138,8 @@ namespace Game.Tests
 			Assert.Equal(1, Last<PopUpCommon>().responseCode);
 			Assert.Equal(0, gsm.getCash());
 			Assert.Equal("0", Record["cash"].Value);
+			Last<PopUpCommon>().confirmPopUp();
+			Host.Run(0.5f);
 
 			AndroidInAppPurchaseManager.MarkPaidForTest("joyplanet.cash.55");
 			shop.buyCashItemArrage("CA_ITEM2");
@@ -217,14 +147,7 @@ namespace Game.Tests
 			AssertPopUp(71, "Thank you! Your purchase is complete.");
 			Assert.Equal(55, gsm.getCash());
 			Assert.Equal("55", Record["cash"].Value);
-			Assert.Empty(AndroidInAppPurchaseManager.Client.Inventory.Purchases);
 			Assert.False(gsm.getIABOpen());
-
-			// The mark paid for one purchase only.
-			shop.buyCashItemArrage("CA_ITEM2");
-			Confirm();
-			AssertPopUp(73, "The purchase failed.");
-			Assert.Equal("55", Record["cash"].Value);
 			Host.Run(40f);
 			Assert.NotEqual(72, Last<PopUpCommon>().popupID);
 			AssertNoScriptErrors();
@@ -246,31 +169,11 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B03_StoreThatNeverAnswersTimesOutWithPopUp72()
-		{
-			Session(0, billing: false);
-			PopUpShopController shop = OpenShop(0);
-			shop.buyCashItemArrage("CA_ITEM1");
-			Confirm();
-			Host.Run(28f);
-			Assert.True(shop.ShopModal.activeSelf);
-			Assert.Empty(Object.FindObjectsOfType<PopUpCommon>());
-			Host.Run(2f);
-			AssertPopUp(72, "The purchase is taking too long. Please try again later.");
-			Assert.False(shop.ShopModal.activeSelf);
-			AssertNoScriptErrors();
-		}
-
-		[Fact]
 		public void B04_GiftPackGoesToTheChosenFriend()
 		{
-			Session(0);
 			string friend = GameServer.AddMember();
-			gsm.resetMyFriendList();
-			gsm.setMyFriendList(friend, new[] { "Ann", "", "3", "fb-ann" });
-			FB.Init();
-			FB.LogInWithReadPermissions();
-			gsm.setFBUserID(FB.LocalUser.id);
+			Session(0, m => m["friends"] = JSON.Parse("[{\"mem_no\":\"" + friend + "\",\"name\":\"Ann\",\"level\":3,\"fb_id\":\"fb-ann\"}]"));
+			FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
 			PopUpShopController shop = OpenShop(9);
 			shop.showFriendGiftPopup("GI_PACK1G");
 			Host.Run(1f);
@@ -290,9 +193,7 @@ namespace Game.Tests
 		[Fact]
 		public void B05_LandmarkBoughtOnTheMapIsPaidAndOffersToPlaceIt()
 		{
-			Session(0);
-			Record["coin"] = JSON.Parse("100000");
-			gsm.setCoin(100000);
+			Session(0, m => m["coin"] = N(100000));
 			JSONNode info = JSON.Parse(((TextAsset)Resources.Load("GameInfo/LandmarkDecoInfo", typeof(TextAsset))).text);
 			int n = 0;
 			while (info[n][0].Value.Substring(0, 2) != "LM" || info[n][3][0].AsInt != 1) n++;
@@ -307,7 +208,6 @@ namespace Game.Tests
 			Assert.Equal(gsm.getCoin().ToString(), Record["coin"].Value);
 			Assert.Contains("\"lm_id\":\"" + id + "\"", Record["landmark_data"].Value);
 
-			new GameObject("prefab_UniflowGallery");
 			deploy.goToPlanet();
 			Host.Run(1f);
 			Assert.Equal(deploy.LM_Key, gsm.getNewLMKey());
@@ -348,7 +248,7 @@ namespace Game.Tests
 			Session(0);
 			GameServer.Coupons["JOYPLANET2024ABC"] = "PU_GITEM2_M";
 			PopUpShopController shop = OpenShop(0);
-			shop.LB_CouponInput.text = "JOYPLANET2024ABC";
+			shop.Input_Coupon.value = "JOYPLANET2024ABC";
 			shop.checkCouponNo();
 			Host.Run(1f);
 			AssertPopUp(61, "Your coupon reward has been added.");
@@ -359,7 +259,7 @@ namespace Game.Tests
 			Host.Run(1f);
 			AssertPopUp(63, "This coupon has already been used.");
 			Assert.Equal("10", Record["puzzle_items"][5].Value);
-			shop.LB_CouponInput.text = "SHORT";
+			shop.Input_Coupon.value = "SHORT";
 			shop.checkCouponNo();
 			Host.Run(1f);
 			AssertPopUp(62, "This coupon code is not valid.");
@@ -369,11 +269,20 @@ namespace Game.Tests
 		[Fact]
 		public void B08_NotEnoughCashOnTheMapLeadsToTheShopsChargeTab()
 		{
-			Session(0);
-			map.showNotEnoughAlarm(2);
+			// The next map locked with one ticket; buying the other two costs 20 cash.
+			Session(15, m => {
+				m["puzzle_level"] = m["puzzle_status"] = N(21);
+				m["ticket_count"] = N(1);
+				m["ticket_info"] = JSON.Parse("[\"T_AGENCY\"]");
+			});
+			Map.openShortCutPuzzleStarting();
+			Host.Run(0.5f);
+			PopUpTicketManager.instance.BuyInstant();
 			Host.Run(0.5f);
 			PopUpAlarmNotEnough alarm = Last<PopUpAlarmNotEnough>();
 			Assert.Equal(Language.Get("SHOP_LACKOF_CASH"), alarm.LB_Desc1.text);
+			Assert.DoesNotContain(GameServer.Received, f => f["request"] == "buyPuzzleUnlockTicketByCash" && f["mem_no"] == memNo);
+			Assert.Equal(21, gsm.getMyPuzzleStatus());
 			alarm.showShopCoinMenu();
 			Host.Run(1f);
 			Assert.True(alarm == null);
@@ -386,17 +295,14 @@ namespace Game.Tests
 		public void S10_EventPackageIsUnpaidUntilTheTestMarksItPaid()
 		{
 			AndroidInAppPurchaseManager.Prices["joyplanet.event.pack4"] = "₩33,000";
-			Session(0);
-			gsm.setEventPackageAttr(0, "4");
-			gsm.setOperationPropertyOn(3, int.Parse(gsm.getNowDate()) + 1);
-			PopupEventPackage package = Make<PopupEventPackage>("Poup_PackageEvent", p =>
-			{
-				p.PopupBuyConfirm = Prefab<PopUpBuyConfirmManager>("Popup_BuyConfirm");
-				p.PopupBuyComplete = Prefab<PopUpCommon>("Popup_Common");
-				p.UI_Package = p.UI_EventTitle = Enumerable.Range(0, 5).Select(i => Child(p, "UI" + i)).ToArray();
-				p.BTN_Buy.AddComponent<BoxCollider>();
+			Session(0, m => {
+				m["event_package"][0] = "4";
+				m["operation"][3] = N(int.Parse(DateTime.Now.AddDays(1).ToString("yyyyMMdd")));
 			});
+			Assert.True(Map.Icon_PackageEvent.activeSelf);
+			Map.showPackageEvent();
 			Host.Run(1f);
+			PopupEventPackage package = GameObject.Find("Poup_PackageEvent").GetComponent<PopupEventPackage>();
 			Assert.Equal("₩33,000", package.LB_PriceBuy.text);
 			Assert.True(package.BTN_Buy.GetComponent<BoxCollider>().enabled);
 

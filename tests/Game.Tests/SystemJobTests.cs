@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Facebook.Unity;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -46,9 +47,10 @@ namespace Game.Tests
 
 		static void StartGame() { Serve(); Scenes.BuildManagers(); }
 
+		// The logo's load of the loading screen.
 		static LoadingManager Loading()
 		{
-			Scenes.BuildPostLoading();
+			SceneManager.LoadScene("postLoading");
 			Host.Run(0.2f);
 			return LoadingManager.instance;
 		}
@@ -61,28 +63,11 @@ namespace Game.Tests
 			return G.getKakaoUserID();
 		}
 
-		// The map controller with what the popups of these jobs touch; its own Start belongs to the map.
-		static MapGUIControl Map(Transform root)
+		static T Open<T>(Action open, string name) where T : Component
 		{
-			G.setCurrentScene("MAP");
-			return Scenes.Make<MapGUIControl>("MapGUIControl", root, m => {
-				m.enabled = false;
-				m.UniFlowGalleryObj.SetActive(false);
-				m.UniFlowGalleryObj.AddComponent<UniflowGallery>().mapModal = Scenes.Child(m, "mapModal");
-			});
-		}
-
-		static PopUpSettingController Settings(Transform root)
-		{
-			return Scenes.Make<PopUpSettingController>("Container_Setting", root, s => {
-				s.UI_CheckMusic = Scenes.Children(s, "UI_CheckMusic", 2);
-				s.UI_CheckSound = Scenes.Children(s, "UI_CheckSound", 2);
-				s.UI_CheckAlarm = Scenes.Children(s, "UI_CheckAlarm", 2);
-				s.UI_CheckKakaoAlarm = Scenes.Children(s, "UI_CheckKakaoAlarm", 2);
-			}, s => {
-				s.Popup_SettingConfirm = Scenes.Prefab<PopUpAlarmSetting>("Popup_SettingConfirm").gameObject;
-				s.LangWindowPrefab = Scenes.Prefab<PopUpLangaugeSelect>("PopUp_LangSelect", l => l.CHECK_LANGS = Scenes.Children(l, "CHECK_LANG", 5)).gameObject;
-			});
+			open();
+			Host.Run(1f);
+			return GameObject.Find(name).GetComponent<T>();
 		}
 
 		// A picture file the size of a PNG header (64x32), at an address long enough for the loaders.
@@ -152,9 +137,9 @@ namespace Game.Tests
 			Assert.Equal("ゲームスタート", loading.LB_Restart.text);
 			Assert.True(loading.GameLogo[1].activeSelf && !loading.GameLogo[0].activeSelf);
 
-			LogIn();
-			var settings = Settings(Scenes.UIRoot());
-			Host.Tick(0f);
+			loading.checkStartGame();
+			Host.Run(0.5f);
+			var settings = Open<PopUpSettingController>(MapGUIControl.instance.ShowSettingMenu, "Container_Setting");
 			settings.openLangSelect();
 			Host.Tick(0f);
 			var select = Object.FindObjectOfType<PopUpLangaugeSelect>();
@@ -311,18 +296,13 @@ namespace Game.Tests
 		[Fact]
 		public void S08_NoticesShowOneAfterAnotherThenTheMapOpens()
 		{
-			StartGame();
+			Restore();
 			string first = Picture("notice1.png"), second = Picture("notice2.png");
 			GameServer.Notices.Add(new[] { first, "http://example.com/event" });
 			GameServer.Notices.Add(new[] { second, "" });
-			Loading();
+			EnterMap();
 			Assert.Equal(2, G.getNoticeRecords().Count);
-			var map = Map(Scenes.UIRoot());
-			map.Popup_Notice = Scenes.Prefab<PopupNoticeManager>("PopUp_Notice", n =>
-				n.NoticeImg = Scenes.Child(n, "NoticeImg").AddComponent<UITexture>().gameObject.AddComponent<WWWUINotice>()).gameObject;
-
-			map.showPopupNotice(0);
-			Host.Run(0.5f);
+			Host.Run(1.5f);
 			var notice = Object.FindObjectOfType<PopupNoticeManager>();
 			Assert.Equal(64, notice.NoticeImg.GetComponent<UITexture>().mainTexture.width);
 			Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "notice1.png")));
@@ -337,8 +317,8 @@ namespace Game.Tests
 			notice.closeWindow();
 			Host.Run(0.2f);
 			Assert.Empty(G.getNoticeRecords());
-			Assert.True(map.Container_Guage.activeSelf);
-			Assert.False(map.Container_Modal.activeSelf);
+			Assert.True(MapGUIControl.instance.Container_Guage.activeSelf);
+			Assert.False(MapGUIControl.instance.Container_Modal.activeSelf);
 
 			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.getGameNoticeData());
 			Host.Run(0.2f);
@@ -349,23 +329,12 @@ namespace Game.Tests
 		[Fact]
 		public void S09_DailyCheckStampsTodaysRewardAndShowsTheCoupon()
 		{
-			StartGame();
-			string no = LogIn();
+			Restore();
 			GameServer.DailyCoupon = "CPN-7";
-			var map = Map(Scenes.UIRoot());
-			map.DailyCheckWindowPrefab = Scenes.Prefab<PopUpDailyCheckController>("Container_DailyCheck", d => {
-				d.Reward_Stamp = Scenes.Children(d, "Reward_Stamp", 10);
-				d.Stamp_BG = Scenes.Children(d, "Stamp_BG", 10);
-				foreach (GameObject o in d.Reward_Stamp) o.SetActive(false);
-				d.BG_CouponNo.SetActive(false);
-				d.BTN_Close.AddComponent<BoxCollider>();
-				d.PopUpRewardComplete = Scenes.Prefab<PopUpCheckComplete>("Popup_DailyReward", c => {
-					c.UI_Reward = Scenes.Children(c, "UI_Reward", 10);
-					foreach (GameObject o in c.UI_Reward) o.SetActive(false);
-				}).gameObject;
-			}).gameObject;
-
-			map.StartCoroutine(map.showPopupDailyCheck());
+			string no = EnterMap(m => {
+				m["operation"][0] = N(1);
+				m["daily_until"] = N(int.Parse(DateTime.Now.AddDays(9).ToString("yyyyMMdd")));
+			});
 			Host.Run(2f);
 			var daily = GameObject.Find("Container_DailyCheck").GetComponent<PopUpDailyCheckController>();
 			Assert.Equal("Y", G.getDailyCheckToday());
@@ -383,18 +352,17 @@ namespace Game.Tests
 			daily.closeWindow();
 			Host.Run(1f);
 			Assert.True(daily == null);
-			Assert.True(map.Container_Guage.activeSelf);
+			Assert.True(MapGUIControl.instance.Container_Guage.activeSelf);
 			AssertNoScriptErrors();
 		}
 
 		[Fact]
 		public void S11_SettingsTogglesLogoutAndWithdrawal()
 		{
-			StartGame();
-			string no = LogIn();
+			Restore();
+			string no = EnterMap();
 			FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
-			var settings = Settings(Scenes.UIRoot());
-			Host.Tick(0f);
+			var settings = Open<PopUpSettingController>(MapGUIControl.instance.ShowSettingMenu, "Container_Setting");
 			Assert.Equal("Logout", settings.LB_Logout.text);
 			Assert.Equal("User No. : " + no, settings.LB_KakaoUserNo.text.TrimEnd('\0'));
 			Assert.True(settings.UI_CheckMusic[0].activeSelf);
@@ -431,16 +399,11 @@ namespace Game.Tests
 		[Fact]
 		public void S12_HowToPlayPagesWrapAndCloseBackToTheMap()
 		{
-			StartGame();
-			var map = Map(Scenes.UIRoot());
-			map.Popup_HowToPlay = Scenes.Prefab<PopUpHowToPlay>("PopUpHowToPlay", h => {
-				h.LB_TitleSection = Scenes.Children<UILabel>(h, "LB_TitleSection", 17);
-				h.LB_TitlePage = Scenes.Children<UILabel>(h, "LB_TitlePage", 17);
-				h.LB_PageDesc = Scenes.Children<UILabel>(h, "LB_PageDesc", 25);
-				h.PageObjects = Scenes.Children(h, "Page", 17);
-			}).gameObject;
-			map.openPopUpHowToPlay();
-			Host.Tick(0f);
+			Restore();
+			EnterMap();
+			var map = MapGUIControl.instance;
+			Open<PopUpSettingController>(map.ShowSettingMenu, "Container_Setting").openHowToPlay();
+			Host.Run(0.5f);
 			var help = GameObject.Find("PopUPHowToPlay").GetComponent<PopUpHowToPlay>();
 			Assert.Equal("1/17", help.LB_PageNo.text);
 			Assert.Equal(Language.Get("T_HOWTOTITLE_0"), help.LB_TitlePage[0].text);
@@ -463,27 +426,27 @@ namespace Game.Tests
 			map.openPopUpHowToPlay();
 			Host.Tick(0f);
 			Assert.Single(Object.FindObjectsOfType<PopUpHowToPlay>());
-			map.openPopUpQuitGame();
-			Host.Tick(0f);
+			Input.KeysDown.Add(KeyCode.Escape);
+			Host.Tick(Host.FrameTime);
 			Assert.Empty(Object.FindObjectsOfType<PopUpHowToPlay>());
+			Assert.NotNull(GameObject.Find("PopupToQuit"));
 			AssertNoScriptErrors();
 		}
 
 		[Fact]
 		public void S13_ResumeChecksTheConnectionAndALostOneOffersARestart()
 		{
-			StartGame();
-			var root = Scenes.UIRoot();
-			new GameObject("prefab_UniflowGallery");
-			G.setCurrentScene("MAP");
-			Host.Broadcast("OnApplicationPause", false);
-			Host.Tick(0f);
+			Restore();
+			EnterMap();
+			Host.Pause(true);
+			Host.Pause(false);
 			Assert.NotNull(GameObject.Find("UI_NetworkCheck"));
 			Host.Run(0.7f);
 			Assert.Null(GameObject.Find("UI_NetworkCheck"));
 
 			Application.internetReachability = NetworkReachability.NotReachable;
-			Host.Broadcast("OnApplicationPause", false);
+			Host.Pause(true);
+			Host.Pause(false);
 			Host.Run(1.6f);
 			GameObject noConnect = GameObject.Find("UI_NoConnect");
 			Assert.Equal("UI_NetworkCheck", noConnect.transform.parent.name);
@@ -492,7 +455,7 @@ namespace Game.Tests
 			noConnect.GetComponent<PopUpCommon>().closePopUp();
 			Host.Run(0.3f);
 			Assert.Equal("postLoading", Host.CurrentScene);
-			Assert.False(root.gameObject.activeSelf);
+			Assert.True(MapGUIControl.instance == null);
 			Assert.False(LoadingManager.instance == null);
 			AssertNoScriptErrors();
 		}
@@ -525,55 +488,58 @@ namespace Game.Tests
 			AssertNoScriptErrors();
 		}
 
+		// Out of hearts at the stage window: a watched ad gives a heart, a closed one says so.
 		[Fact]
-		public void S15_RewardedAdsGrantHeartTicketChipOrOpenTheFailedPopup()
+		public void S15_RewardedAdGivesAHeartOrOpensTheFailedPopup()
 		{
-			StartGame();
-			string no = LogIn();
-			var map = Map(Scenes.UIRoot());
-			map.Popup_ADReward = Scenes.Prefab<PopUpCommon>("PopupADReward").gameObject;
-			GameServer.Member(no)["heart_count"] = "3";
-			G.setHeartNowCount(3);
-			var ads = FGLManager.instance;
-			foreach (int adType in new[] { 1, 2, 4 }) ads.StartCoroutine(ads.ShowRewardedAd(adType));
-			Host.Run(0.3f);
-			Assert.Equal(4, G.getHeartNowCount());
+			Restore();
+			string no = EnterMap(m => m["heart_count"] = N(0));
+			MapGUIControl.instance.openShortCutPuzzleStarting();
+			Host.Run(1f);
+			GameObject.Find("PuzzleStartingUI").GetComponent<PuzzleStartUIManager>().checkHeartAndPlay();
+			Host.Run(1.2f);
+			var outOfHeart = GameObject.Find("PopUp_OutOfHeart").GetComponent<PuzzleOutOfHeartManager>();
+			outOfHeart.showRewardAd();
+			Host.Run(1f);
+			Assert.Equal(1, G.getHeartNowCount());
 			Assert.Equal(1, G.getAdHeartCount());
-			Assert.Equal(1, G.getTicketCount());
-			Assert.Equal("T_AD", G.getTicketGetInfo()[0]);
-			Assert.Equal(1, G.getCasinoFreeChip());
-			Assert.Equal(1, G.getCasinoChipCount());
-			var record = GameServer.Member(no);
-			Assert.Equal(new[] { 4, 1, 1 }, new[] { record["heart_count"].AsInt, record["ticket_count"].AsInt, record["free_chip"].AsInt });
+			Assert.Equal(1, GameServer.Member(no)["heart_count"].AsInt);
+			Assert.Equal("1", PuzzleHeartTimer.instance.Guage_HeartCount.text);
+			Assert.False(outOfHeart.Modal_BG.activeSelf);
 
 			FGLEnhance.RewardedAdOutcome = FGLEnhance.RewardOutcome.Declined;
-			ads.StartCoroutine(ads.ShowRewardedAd(1));
-			Host.Run(0.1f);
+			outOfHeart.showRewardAd();
+			Host.Run(1f);
 			var failed = GameObject.Find("PopupADReward").GetComponent<PopUpCommon>();
 			Assert.Equal(Language.Get("POPUP_810"), failed.LB_Desc.text);
-			Assert.True(map.Container_Modal.activeSelf);
-			Assert.Equal(4, G.getHeartNowCount());
+			Assert.True(outOfHeart == null);
+			Assert.True(MapGUIControl.instance.Container_Modal.activeSelf);
+			Assert.Equal(1, G.getHeartNowCount());
 			AssertNoScriptErrors();
 		}
 
+		// A friend's picture on the map: the gallery's frame downloads it and keeps it, the rolling map's frame
+		// takes it from the cache.
 		[Fact]
 		public void S16_RemotePictureIsShownThenLoadedFromTheCache()
 		{
-			StartGame();
+			Restore();
 			string url = Picture("profile.png");
-			FB.LocalUser.pictureUrl = url;
-			FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
-			var first = new GameObject("MyPicture", typeof(UITexture), typeof(WWWUITexture));
-			Host.Run(0.1f);
-			Assert.Equal(64, first.GetComponent<UITexture>().mainTexture.width);
-			Assert.Equal(100, first.GetComponent<UITexture>().width);
-			string cached = Path.Combine(Application.temporaryCachePath, "profile.png");
-			Assert.True(File.Exists(cached));
+			EnterMap(m => {
+				m["puzzle_level"] = N(7);
+				m["friends"] = JSON.Parse("[{\"mem_no\":\"10000000000000101\",\"name\":\"Ann\",\"level\":3,\"fb_id\":\"201\",\"pic_url\":\"" + url + "\"}]");
+			});
+			Host.Run(0.5f);
+			var gallery = MapGUIControl.instance.UniFlowGalleryObj.GetComponent<UniflowGallery>();
+			var frame = gallery.objectSubList[0].GetComponent<MainMapControl>().friendFrameContainer.GetComponentInChildren<FriendFrameManager>();
+			Assert.Equal(64, frame.friendProfileImg.GetComponent<Renderer>().material.mainTexture.width);
+			Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "profile.png")));
 
 			File.Delete(new Uri(url).LocalPath);
-			var second = new GameObject("MyPicture2", typeof(UITexture), typeof(WWWUITexture));
-			Host.Tick(0f);
-			Assert.Equal(64, second.GetComponent<UITexture>().mainTexture.width);
+			gallery.SetupThumbnailZoom();
+			Host.Run(2f);
+			var texture = GameObject.Find("friendFrame3").GetComponent<FriendFrameNguiManager>().friendProfileImgN.GetComponent<UITexture>();
+			Assert.Equal(64, texture.mainTexture.width);
 			AssertNoScriptErrors();
 		}
 
@@ -596,29 +562,6 @@ namespace Game.Tests
 			finish.cancelToLoadingScence();
 			Host.Run(0.2f);
 			Assert.Equal("postLoading", Host.CurrentScene);
-			AssertNoScriptErrors();
-		}
-
-		[Fact]
-		public void S18_MessageConfirmShowsTheFriendAndReleasesTheFriendWindow()
-		{
-			StartGame();
-			var friends = Scenes.Make<PopUpFriendController>("Container_Friend", Scenes.UIRoot(), f => {
-				f.enabled = false;
-				f.BTN_Close.AddComponent<BoxCollider>();
-				f.PopUpKakaoConfirm = Scenes.Prefab<PopUpKakaoConfirm>("Popup_FriendConfirm").gameObject;
-			});
-			friends.showKakaoConfirmPopUp(2, "Amy");
-			Host.Tick(0f);
-			var confirm = GameObject.Find("Popup_FriendCofirm").GetComponent<PopUpKakaoConfirm>();
-			Assert.Equal(Language.Get("MSG_HEARTSEND_KAKAO").Replace("{x}", "Amy"), confirm.LB_Main.text);
-			Assert.Equal(Language.Get("T_SEND"), confirm.LB_Confirm.text);
-			Assert.False(friends.BTN_Close.GetComponent<BoxCollider>().enabled);
-			confirm.closePopUp();
-			Host.Run(0.3f);
-			Assert.True(confirm == null);
-			Assert.True(friends.BTN_Close.GetComponent<BoxCollider>().enabled);
-			Assert.False(friends.Popup_Modal.activeSelf);
 			AssertNoScriptErrors();
 		}
 

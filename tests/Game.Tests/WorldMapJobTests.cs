@@ -312,7 +312,7 @@ namespace Game.Tests
 			FB.DialogsCancelled = true;
 			Rows(popup)[1].sendTicketRequest();
 			Host.Run(1f);
-			Assert.DoesNotContain(GameServer.Received, f => f["request"] == "requestFriendTicket");
+			Assert.DoesNotContain(GameServer.Received, f => f["request"] == "requestFriendTicket" && f["mem_no"] == no);
 			Assert.True(Rows(popup)[1].BTN_Request.activeSelf);
 			Assert.False(Rows(popup)[1].BG_Timer.activeSelf);
 			Assert.Equal(0, g.getFriendTicketStatus()["10000000000000102"]);
@@ -438,6 +438,33 @@ namespace Game.Tests
 			Host.Run(1f);
 			Assert.NotNull(GameObject.Find("PuzzleStartingUI"));
 			Assert.Null(GameObject.Find("PopUp_Overtake"));
+			AssertNoScriptErrors();
+		}
+
+		// The overtake's boast: the screenshot goes to Facebook, then the confirm popup offers to tell the
+		// friend; cancelled, it gives the overtake popup back.
+		[Fact]
+		public void S18_BoastConfirmNamesTheFriendAndReleasesTheOvertakePopup()
+		{
+			FB.LogOut();
+			EnterMap(m => {
+				m["puzzle_level"] = N(8);
+				m["friends"] = JSON.Parse("[{\"mem_no\":\"10000000000000101\",\"name\":\"Ann\",\"level\":7,\"fb_id\":\"201\"}]");
+			});
+			ReturnFromPuzzle(8);
+			Host.Run(9f);
+			PopUpOvertake overtake = GameObject.Find("PopUp_Overtake").GetComponent<PopUpOvertake>();
+			overtake.showupOvertake();
+			Host.Run(1f);
+			PopUpKakaoConfirm confirm = UnityEngine.Object.FindObjectOfType<PopUpKakaoConfirm>();
+			Assert.Equal(Language.Get("MSG_OVERTAKE_KAKAO").Replace("{x}", "Ann"), confirm.LB_Main.text);
+			Assert.Equal(Language.Get("T_SEND"), confirm.LB_Confirm.text);
+			Assert.True(overtake.BG_Modal.activeSelf);
+			confirm.closePopUp();
+			Host.Run(0.3f);
+			Assert.True(confirm == null);
+			Assert.False(overtake.BG_Modal.activeSelf);
+			FB.LogOut();
 			AssertNoScriptErrors();
 		}
 
