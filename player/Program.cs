@@ -7,11 +7,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using SimpleJSON;
 using UnityEngine;
 
 public static class Program
 {
-	static readonly Dictionary<UILabel, string> shown = new Dictionary<UILabel, string>();
+	static readonly Dictionary<Component, string> shown = new Dictionary<Component, string>();
 	const string Help = "press <object> <method> [argument] | type <object> <text> | click <object> | drag <object> <dx> <dy> | touch <x> <y> <dx> <dy> | pinch <x> <y> <gap> <change> | pause | resume | wait <seconds> | quit";
 
 	public static int Main(string[] args)
@@ -20,6 +21,8 @@ public static class Program
 		Host.KeepPrefsIn(Setting("PLAYER_PREFS_FILE", Path.Combine(data, "prefs.json")));
 		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 		AppConfig.ServerURL = string.IsNullOrEmpty(url) ? GameServer.Start(Setting("GAME_SERVER_FILE", Path.Combine(data, "members.json"))) : url;
+		Services();
+		Directory.CreateDirectory(Application.temporaryCachePath);
 		Host.SceneLoaded += scene => Console.WriteLine("[scene] " + scene);
 		Scenes.Register();
 		Scenes.BuildFirstScene();
@@ -67,6 +70,27 @@ public static class Program
 		return string.IsNullOrEmpty(value) ? otherwise : value;
 	}
 
+	// What the services outside the game hold, from settings: the Facebook account's friends (FB_FRIENDS_FILE:
+	// [{"id", "name", "installed", "picture"}]), what the server's operator set (GAME_SERVER_SETTINGS: {"notices":
+	// [["picture", "link"]], "coupons": [["code", "product"]], "daily_coupon": "code"}) and how the player takes a
+	// rewarded ad (AD_OUTCOME: Granted, Declined or Unavailable).
+	static void Services()
+	{
+		JSONNode friends = Json("FB_FRIENDS_FILE"), server = Json("GAME_SERVER_SETTINGS");
+		for (int i = 0; i < friends.Count; i++)
+			Facebook.Unity.FB.Friends.Add(new Facebook.Unity.FBUser(friends[i]["id"].Value, friends[i]["name"].Value) { installed = friends[i]["installed"].Value != "false", pictureUrl = friends[i]["picture"].Value });
+		for (int i = 0; i < server["notices"].Count; i++) GameServer.Notices.Add(new[] { server["notices"][i][0].Value, server["notices"][i][1].Value });
+		for (int i = 0; i < server["coupons"].Count; i++) GameServer.Coupons[server["coupons"][i][0].Value] = server["coupons"][i][1].Value;
+		GameServer.DailyCoupon = server["daily_coupon"].Value;
+		FGLEnhance.RewardedAdOutcome = (FGLEnhance.RewardOutcome)Enum.Parse(typeof(FGLEnhance.RewardOutcome), Setting("AD_OUTCOME", "Granted"));
+	}
+
+	static JSONNode Json(string setting)
+	{
+		string file = Environment.GetEnvironmentVariable(setting);
+		return string.IsNullOrEmpty(file) ? new JSONObject() : JSON.Parse(File.ReadAllText(file));
+	}
+
 	static float Number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
 
 	// An active object by name or path ("Parent/Child"); "name#k" is the k-th (from 0) child of that name under
@@ -96,16 +120,19 @@ public static class Program
 		return found;
 	}
 
-	// The texts of the active labels that are new or changed since the last print.
+	// The texts of the active labels (NGUI's and the map's text meshes) that are new or changed since the last print.
 	static void PrintLabels()
 	{
-		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
-		{
-			string old;
-			if (label.text == string.Empty || shown.TryGetValue(label, out old) && old == label.text) continue;
-			shown[label] = label.text;
-			Transform parent = label.transform.parent;
-			Console.WriteLine("  " + (parent != null ? parent.name + "/" : "") + label.name + ": " + label.text);
-		}
+		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>()) Print(label, label.text);
+		foreach (EasyFontTextMesh mesh in UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>()) Print(mesh, mesh.Text);
+	}
+
+	static void Print(Component label, string text)
+	{
+		string old;
+		if (text == string.Empty || shown.TryGetValue(label, out old) && old == text) return;
+		shown[label] = text;
+		Transform parent = label.transform.parent;
+		Console.WriteLine("  " + (parent != null ? parent.name + "/" : "") + label.name + ": " + text);
 	}
 }

@@ -20,9 +20,12 @@ public static class Windows
 	}
 
 	// A list row: the window hands its drag the scroll view.
-	static GameObject Row<T>(string name, Action<T> prefabs = null) where T : Component
+	static GameObject Row<T>(string name, Action<T> prefabs = null, Action<T> setup = null) where T : Component
 	{
-		return Once<T>(name, r => r.gameObject.AddComponent<UIDragScrollView>(), prefabs);
+		return Once<T>(name, r => {
+			r.gameObject.AddComponent<UIDragScrollView>();
+			if (setup != null) setup(r);
+		}, prefabs);
 	}
 
 	public static WWWUITextureF Picture(Component parent, string name = "profileImg")
@@ -73,15 +76,22 @@ public static class Windows
 			s.ShopMenuUpA = Scenes.Children(s, "ShopMenuUpA", 4);
 			s.ShopInnerPanel = Scenes.Children(s, "ShopInnerPanel", 4);
 			s.ShopMenuLeft1A = Scenes.Children(s, "ShopMenuLeft1A", 5);
-			s.ShopPlanetPanel = Scenes.Children(s, "ShopPlanetPanel", 5);
-			s.ShopPlanetScrollView = Scenes.Children<UIScrollView>(s, "ShopPlanetScrollView", 5);
-			s.ShopPlanetGrid = Scenes.Children<UIGrid>(s, "ShopPlanetGrid", 5);
+			s.ShopPlanetPanel = Scenes.Children(s.ShopInnerPanel[0].transform, "ShopPlanetPanel", 5);
+			s.ShopPlanetScrollView = new UIScrollView[5];
+			s.ShopPlanetGrid = new UIGrid[5];
+			for (int i = 0; i < 5; i++)
+			{
+				s.ShopPlanetScrollView[i] = Scenes.Child(s.ShopPlanetPanel[i].transform, "ShopPlanetScrollView").AddComponent<UIScrollView>();
+				s.ShopPlanetGrid[i] = Scenes.Child(s.ShopPlanetScrollView[i], "ShopPlanetGrid").AddComponent<UIGrid>();
+			}
 			s.ShopMenuLeftPuzzleA = Scenes.Children(s, "ShopMenuLeftPuzzleA", 2);
-			s.ShopPlanetPanelPuzzle = Scenes.Children(s, "ShopPlanetPanelPuzzle", 2);
+			s.ShopPlanetPanelPuzzle = Scenes.Children(s.ShopInnerPanel[1].transform, "ShopPlanetPanelPuzzle", 2);
 			s.ShopMenuLeftChargeA = Scenes.Children(s, "ShopMenuLeftChargeA", 4);
-			s.ShopPlanetPanelCharge = Scenes.Children(s, "ShopPlanetPanelCharge", 4);
+			s.ShopPlanetPanelCharge = Scenes.Children(s.ShopInnerPanel[2].transform, "ShopPlanetPanelCharge", 4);
 			s.ShopMenuLeftGiftA = Scenes.Children(s, "ShopMenuLeftGiftA", 2);
-			s.ShopPlanetPanelGift = Scenes.Children(s, "ShopPlanetPanelGift", 2);
+			s.ShopPlanetPanelGift = Scenes.Children(s.ShopInnerPanel[3].transform, "ShopPlanetPanelGift", 2);
+			foreach (Component coupon in new Component[] { s.LB_CouponTitle, s.LB_CouponInput, s.LB_CouponConfirm, s.Input_Coupon, s.BTN_Coupon.transform })
+				coupon.transform.SetParent(s.ShopPlanetPanelGift[0].transform, false);
 			s.LB_PuzzleItemCount = Scenes.Children<UILabel>(s, "LB_PuzzleItemCount", 9);
 			s.ShopHeartSlot = Scenes.Children(s, "ShopHeartSlot", 3);
 			s.UI_NewBTN = Scenes.Children(s, "UI_NewBTN", 2);
@@ -105,12 +115,32 @@ public static class Windows
 					r.PetReward = Scenes.Children(r, "PetReward", 2);
 					r.UI_Gem = Scenes.Child(r, "UI_Gem");
 					r.UI_Gem.AddComponent<UISprite>();
+					Nest(r.ObjectLock = Scenes.Child(r, "ObjectLock"), r.LB_Lock = Label(r, "LB_Lock"), r.LB_LockDesc = Label(r, "LB_LockDesc"));
+					Nest(r.BTN_Apply = Scenes.Child(r, "BTN_Apply"), r.LB_Apply = Label(r, "LB_Apply"));
+					Nest(r.BTN_Restore = Scenes.Child(r, "BTN_Restore"), r.LB_Restore = Label(r, "LB_Restore"));
+					Nest(r.UI_Upgrade = Scenes.Child(r, "UI_Upgrade"), r.ItemUpgrade = Label(r, "ItemUpgrade"));
+					Nest(r.ShopDecoRateGroup = Scenes.Child(r, "ShopDecoRateGroup"), r.ItemDecoRate = Label(r, "ItemDecoRate"), r.LB_Increase = Label(r, "LB_Increase"));
 				});
 			s.PopupBuyConfirm = Once<PopUpBuyConfirmManager>("Popup_BuyConfirm");
 			s.PopupBuyDeploy = Once<PopUpBuyDeployManager>("Popup_BuyDeploy");
 			s.PopupBuyComplete = s.PopupApplyComplete = s.PopupNoEmptySector = s.PopupNoEoughMoney = s.PopupPuzzleOnly = s.PopupHeartFull = Common();
 			s.PopupFriendGift = FriendGift();
 		});
+	}
+
+	static UILabel Label(Component parent, string name) { return Scenes.Child(parent, name).AddComponent<UILabel>(); }
+
+	// Parts shown and hidden with the part that holds them.
+	static void Nest(GameObject holder, params Component[] parts)
+	{
+		foreach (Component part in parts) part.transform.SetParent(holder.transform, false);
+	}
+
+	// A tab's list: its scroll view in the tab's content, the grid or table of rows in the view.
+	static void List(GameObject content, UIScrollView view, Component rows)
+	{
+		Nest(content, view);
+		Nest(view.gameObject, rows);
 	}
 
 	// The shop's rows of one kind of product, each named by its code (CA_ITEM1...).
@@ -143,6 +173,8 @@ public static class Windows
 			f.InviteBubble = Scenes.Children(f, "InviteBubble", 2);
 			f.FriendJoyScrollObject = Scenes.Make<ScrollObjectGameFriendJoy>("FriendJoyScrollObject", f.transform).gameObject;
 			f.FriendListScrollView.movement = f.FriendInviteScrollView.movement = UIScrollView.Movement.Vertical;
+			List(f.FriendContent[0], f.FriendListScrollView, f.FriendListGrid);
+			List(f.FriendContent[1], f.FriendInviteScrollView, f.FriendInviteTable);
 			f.BTN_Close.AddComponent<BoxCollider>();
 		}, f => {
 			f.FriendListScrollObject = Row<ScrollObjectGameFriends>("FriendListScrollObject", r => r.profileImg = Picture(r));
@@ -177,6 +209,8 @@ public static class Windows
 			b.UI_New = Scenes.Children(b, "UI_New", 2);
 			b.LB_NewCount = Scenes.Children<UILabel>(b, "LB_NewCount", 2);
 			b.UI_Reward = Scenes.Children(b, "UI_Reward", 1);
+			List(b.BonusQContent[0], b.BonusQScrollView, b.BonusQGrid);
+			List(b.BonusQContent[1], b.BonusQPlanetScrollView, b.BonusQPlanetGrid);
 		}, b => {
 			b.BonusQScrollObject = Row<ScrollObjectBonusQ>("BonusQScrollObject");
 			b.BonusQPlanetScrollObject = Row<ScrollObjectBonusQPlanet>("BonusQPlanetScrollObject");
@@ -195,6 +229,8 @@ public static class Windows
 			m.UI_New = Scenes.Children(m, "UI_New", 2);
 			m.LB_NewCount = Scenes.Children<UILabel>(m, "LB_NewCount", 2);
 			m.BTN_Close.AddComponent<BoxCollider>();
+			List(m.MessageContent[0], m.fMessageScrollView, m.fMessageQGrid);
+			List(m.MessageContent[1], m.gMessageScrollView, m.gMessageQGrid);
 		}, m => {
 			m.fMessageScrollObject = Row<ScrollObjectMessageFriend>("fMessageScrollObject", r => r.profileImg = Picture(r));
 			m.gMessageScrollObject = Row<ScrollObjectMessageGift>("gMessageScrollObject", r => {

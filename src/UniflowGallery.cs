@@ -1169,12 +1169,11 @@ public class UniflowGallery : MonoBehaviour
             if (!m_bZoomMode)
             {
                 m_bZoomMode = false;
-                m_bCanScroll= false;
 
-                // Only unlocked maps open. objectSubList at the selected index must hold a
-                // MainMapControl. The gallery also stops scrolling here even when the map is
-                // locked.
+                // Only unlocked maps open, and only they stop the scrolling. objectSubList at the
+                // selected index must hold a MainMapControl.
                 if(objectSubList[m_iSelectedThumbnailIndex].GetComponent<MainMapControl>().isLocked == false){
+                    m_bCanScroll= false;
                     StartCoroutine(MapGUIChange(m_iSelectedThumbnailIndex));
                 }
             }

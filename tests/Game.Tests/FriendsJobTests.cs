@@ -290,10 +290,12 @@ namespace Game.Tests
 			Assert.True(rows[0].BTN_Recieve.activeSelf);
 			Assert.True(rows[1].BTN_Play.activeSelf);
 			Assert.Equal("1", window.LB_NewCount[0].text);
+			window.showUpMenu(1);
 			var planet = Rows<ScrollObjectBonusQPlanet>(window.BonusQPlanetGrid);
 			Assert.Equal(new[] { true, false }, planet.Select(r => r.BTN_Recieve.activeSelf));
 			Assert.StartsWith("Place '", planet[0].questDesc.text);
 
+			window.showUpMenu(0);
 			rows[0].rewardRecieve();
 			Host.Run(2f);
 			Assert.Equal(3, GameStateManager.instance.getMyBonusQKeyCount());
@@ -310,6 +312,7 @@ namespace Game.Tests
 		public void F06_TheFifthKeyOpensTheChestAndTheKeysStartAgain()
 		{
 			var window = BonusQWindow(4);
+			window.showUpMenu(1);
 			Rows<ScrollObjectBonusQPlanet>(window.BonusQPlanetGrid)[0].rewardRecieve();
 			Host.Run(8f);
 			Assert.True(window.UI_Reward[0].activeSelf);

@@ -60,6 +60,9 @@ namespace Game.Tests
 			Host.Touch(new Vector2(500, 640), new Vector2(-300, 0));
 			Host.Run(1f);
 			Assert.Equal(1, Gallery.selectedThumbnail);
+			Gallery.SetupThumbnailZoom();
+			Host.Run(1f);
+			Assert.False(Gallery.rollingMapList[1].activeSelf);
 			Host.Touch(new Vector2(200, 640), new Vector2(300, 0));
 			Host.Run(1f);
 			Assert.Equal(0, Gallery.selectedThumbnail);
