@@ -26,11 +26,7 @@ public static class MapScene
 		// The map holds the puzzle's GUI for the stage window and the ad popups; its Start belongs to the puzzle scene.
 		PuzzleGUI.Build(root).enabled = false;
 		Scenes.Make<MapGUIControl>("MapGUIControl", root, m => {
-			m.Title_Quest = Scenes.Children(m, "Title_Quest", 5);
-			m.Title_Puzzle = Scenes.Children(m, "Title_Puzzle", 5);
-			m.Title_Planet = Scenes.Children(m, "Title_Planet", 5);
-			m.Title_SaleEvent = Scenes.Children(m, "Title_SaleEvent", 5);
-			m.Title_FriendMake = Scenes.Children(m, "Title_FriendMake", 5);
+			Scenes.Arrays(m, 5, "Title_Quest", "Title_Puzzle", "Title_Planet", "Title_SaleEvent", "Title_FriendMake");
 			m.Container_Modal.AddComponent<UIPanel>();
 			m.SubMenu_BTN.AddComponent<UISprite>();
 			m.effectLandmarkComeOut.AddComponent<ParticleSystem>();
@@ -130,10 +126,7 @@ public static class MapScene
 	{
 		return Scenes.Prefab<MainMapControl>("MainMap" + id, c => {
 			c.mainMapID = id;
-			c.mapTitleUI = Scenes.Children(c, "mapTitleUI", 5);
-			c.Title_Update = Scenes.Children(c, "Title_Update", 5);
-			c.Title_TicketDone = Scenes.Children(c, "Title_TicketDone", 5);
-			c.Title_TicketReq = Scenes.Children(c, "Title_TicketReq", 5);
+			Scenes.Arrays(c, 5, "mapTitleUI", "Title_Update", "Title_TicketDone", "Title_TicketReq");
 			c.carrierPosition = Scenes.Children(c, "carrierPosition", 4);
 			c.mapLock.AddComponent<MapLockAnimate>();
 		}).gameObject;
@@ -200,8 +193,7 @@ public static class MapScene
 	static GameObject DailyCheck()
 	{
 		return Scenes.Prefab<PopUpDailyCheckController>("DailyCheckWindowPrefab", d => {
-			d.Reward_Stamp = Scenes.Children(d, "Reward_Stamp", 10);
-			d.Stamp_BG = Scenes.Children(d, "Stamp_BG", 10);
+			Scenes.Arrays(d, 10, "Reward_Stamp", "Stamp_BG");
 			foreach (GameObject o in d.Reward_Stamp) o.SetActive(false);
 			d.BG_CouponNo.SetActive(false);
 			d.BTN_Close.AddComponent<BoxCollider>();

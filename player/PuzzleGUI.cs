@@ -36,17 +36,10 @@ public static class PuzzleGUI
 	{
 		return Windows.Once<PuzzleStartUIManager>("PopUp_Starting", w => {
 			w.UI_StarGrade = Scenes.Children(w, "UI_StarGrade", 3);
-			w.UI_CollectSpriteN = Scenes.Children<UISprite>(w, "UI_CollectSpriteN", 4);
-			w.LB_CollectCountN = Scenes.Children<UILabel>(w, "LB_CollectCountN", 4);
-			w.ItemHelpQuestType = Scenes.Children(w, "ItemHelpQuestType", 2);
-			w.Item_TurnTime = Scenes.Children<UISprite>(w, "Item_TurnTime", 2);
+			Scenes.Arrays(w, 4, "UI_CollectSpriteN", "LB_CollectCountN");
+			Scenes.Arrays(w, 2, "ItemHelpQuestType", "Item_TurnTime");
 			w.UI_StartingItem = new UISprite[4];
-			w.ItemActive = Scenes.Children(w, "ItemActive", 4);
-			w.ItemLock = Scenes.Children(w, "ItemLock", 4);
-			w.ItemBuy = Scenes.Children(w, "ItemBuy", 4);
-			w.ItemCount = Scenes.Children(w, "ItemCount", 4);
-			w.LB_ItemCount = Scenes.Children<UILabel>(w, "LB_ItemCount", 4);
-			w.UI_ItemBG = Scenes.Children<UISprite>(w, "UI_ItemBG", 4);
+			Scenes.Arrays(w, 4, "ItemActive", "ItemLock", "ItemBuy", "ItemCount", "LB_ItemCount", "UI_ItemBG");
 			foreach (UISprite picked in w.UI_ItemBG) picked.gameObject.SetActive(false);
 			w.UI_Processing.AddComponent<IndicatorManager>().UI_Title = Scenes.Children(w.UI_Processing.transform, "UI_Title", 2);
 			Scenes.Child(w, "BTN_Close").AddComponent<BoxCollider>();

@@ -101,6 +101,23 @@ public static class Scenes
 		return list;
 	}
 
+	// The named array fields, each of count child objects (or their components) named after the field.
+	public static void Arrays(Component c, int count, params string[] fields)
+	{
+		foreach (string name in fields)
+		{
+			FieldInfo f = c.GetType().GetField(name);
+			Type e = f.FieldType.GetElementType();
+			Array a = Array.CreateInstance(e, count);
+			for (int i = 0; i < count; i++)
+			{
+				GameObject go = Child(c, name + i);
+				a.SetValue(e == typeof(GameObject) ? (object)go : go.AddComponent(e), i);
+			}
+			f.SetValue(c, a);
+		}
+	}
+
 	public static GameObject Child(Component parent, string name)
 	{
 		GameObject go = new GameObject(name);

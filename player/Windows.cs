@@ -61,8 +61,7 @@ public static class Windows
 	public static GameObject HowToPlay()
 	{
 		return Once<PopUpHowToPlay>("Popup_HowToPlay", h => {
-			h.LB_TitleSection = Scenes.Children<UILabel>(h, "LB_TitleSection", 17);
-			h.LB_TitlePage = Scenes.Children<UILabel>(h, "LB_TitlePage", 17);
+			Scenes.Arrays(h, 17, "LB_TitleSection", "LB_TitlePage");
 			h.LB_PageDesc = Scenes.Children<UILabel>(h, "LB_PageDesc", 25);
 			h.PageObjects = Scenes.Children(h, "Page", 17);
 		});
@@ -73,8 +72,7 @@ public static class Windows
 	public static GameObject Shop()
 	{
 		return Once<PopUpShopController>("ShopWindowPrefab", s => {
-			s.ShopMenuUpA = Scenes.Children(s, "ShopMenuUpA", 4);
-			s.ShopInnerPanel = Scenes.Children(s, "ShopInnerPanel", 4);
+			Scenes.Arrays(s, 4, "ShopMenuUpA", "ShopInnerPanel");
 			s.ShopMenuLeft1A = Scenes.Children(s, "ShopMenuLeft1A", 5);
 			s.ShopPlanetPanel = Scenes.Children(s.ShopInnerPanel[0].transform, "ShopPlanetPanel", 5);
 			s.ShopPlanetScrollView = new UIScrollView[5];
@@ -110,8 +108,7 @@ public static class Windows
 		}, s => {
 			s.ShopLandmarkScrollObject = s.ShopDecoScrollObject = s.ShopSpecialScrollObject = s.ShopPetScrollObject = s.ShopBGScrollObject =
 				Row<ScrollObjectShopPlanet>("ShopPlanetScrollObject", r => {
-					r.PriceType = Scenes.Children(r, "PriceType", 3);
-					r.ObjectSize = Scenes.Children(r, "ObjectSize", 3);
+					Scenes.Arrays(r, 3, "PriceType", "ObjectSize");
 					r.PetReward = Scenes.Children(r, "PetReward", 2);
 					r.UI_Gem = Scenes.Child(r, "UI_Gem");
 					r.UI_Gem.AddComponent<UISprite>();
@@ -168,9 +165,7 @@ public static class Windows
 	public static GameObject Friends()
 	{
 		return Once<PopUpFriendController>("FriendWindowPrefab", f => {
-			f.FriendMenuUpA = Scenes.Children(f, "FriendMenuUpA", 2);
-			f.FriendContent = Scenes.Children(f, "FriendContent", 2);
-			f.InviteBubble = Scenes.Children(f, "InviteBubble", 2);
+			Scenes.Arrays(f, 2, "FriendMenuUpA", "FriendContent", "InviteBubble");
 			f.FriendJoyScrollObject = Scenes.Make<ScrollObjectGameFriendJoy>("FriendJoyScrollObject", f.transform).gameObject;
 			f.FriendListScrollView.movement = f.FriendInviteScrollView.movement = UIScrollView.Movement.Vertical;
 			List(f.FriendContent[0], f.FriendListScrollView, f.FriendListGrid);
@@ -188,10 +183,7 @@ public static class Windows
 	public static GameObject Settings()
 	{
 		return Once<PopUpSettingController>("SettingWindowPrefab", s => {
-			s.UI_CheckMusic = Scenes.Children(s, "UI_CheckMusic", 2);
-			s.UI_CheckSound = Scenes.Children(s, "UI_CheckSound", 2);
-			s.UI_CheckAlarm = Scenes.Children(s, "UI_CheckAlarm", 2);
-			s.UI_CheckKakaoAlarm = Scenes.Children(s, "UI_CheckKakaoAlarm", 2);
+			Scenes.Arrays(s, 2, "UI_CheckMusic", "UI_CheckSound", "UI_CheckAlarm", "UI_CheckKakaoAlarm");
 		}, s => {
 			s.Popup_SettingConfirm = Once<PopUpAlarmSetting>("Popup_SettingConfirm");
 			s.LangWindowPrefab = Once<PopUpLangaugeSelect>("PopUp_LangSelect", l => l.CHECK_LANGS = Scenes.Children(l, "CHECK_LANG", 5));
@@ -202,12 +194,9 @@ public static class Windows
 	public static GameObject BonusQ()
 	{
 		return Once<PopUpBonusQController>("BonusQWindowPrefab", b => {
-			b.BonusQMenuUpA = Scenes.Children(b, "BonusQMenuUpA", 2);
-			b.BonusQContent = Scenes.Children(b, "BonusQContent", 2);
-			b.KeyActive = Scenes.Children(b, "KeyActive", 5);
-			b.KeyBG = Scenes.Children<UISprite>(b, "KeyBG", 5);
-			b.UI_New = Scenes.Children(b, "UI_New", 2);
-			b.LB_NewCount = Scenes.Children<UILabel>(b, "LB_NewCount", 2);
+			Scenes.Arrays(b, 2, "BonusQMenuUpA", "BonusQContent");
+			Scenes.Arrays(b, 5, "KeyActive", "KeyBG");
+			Scenes.Arrays(b, 2, "UI_New", "LB_NewCount");
 			b.UI_Reward = Scenes.Children(b, "UI_Reward", 1);
 			List(b.BonusQContent[0], b.BonusQScrollView, b.BonusQGrid);
 			List(b.BonusQContent[1], b.BonusQPlanetScrollView, b.BonusQPlanetGrid);
@@ -223,11 +212,7 @@ public static class Windows
 	public static GameObject Messages()
 	{
 		return Once<PopUpMessageController>("MessageWindowPrefab", m => {
-			m.MessageMenuUpA = Scenes.Children(m, "MessageMenuUpA", 2);
-			m.MessageContent = Scenes.Children(m, "MessageContent", 2);
-			m.UI_NoMessage = Scenes.Children(m, "UI_NoMessage", 2);
-			m.UI_New = Scenes.Children(m, "UI_New", 2);
-			m.LB_NewCount = Scenes.Children<UILabel>(m, "LB_NewCount", 2);
+			Scenes.Arrays(m, 2, "MessageMenuUpA", "MessageContent", "UI_NoMessage", "UI_New", "LB_NewCount");
 			m.BTN_Close.AddComponent<BoxCollider>();
 			List(m.MessageContent[0], m.fMessageScrollView, m.fMessageQGrid);
 			List(m.MessageContent[1], m.gMessageScrollView, m.gMessageQGrid);
@@ -248,11 +233,7 @@ public static class Windows
 	public static GameObject TicketRequest()
 	{
 		return Once<PopUpTicketManager>("Popup_TicketRequest", t => {
-			t.UI_TicketsGet = Scenes.Children(t, "UI_TicketsGet", 3);
-			t.UI_TicketsFriend = Scenes.Children(t, "UI_TicketsFriend", 3);
-			t.UI_TicketsAgency = Scenes.Children(t, "UI_TicketsAgency", 3);
-			t.UI_TicketsAD = Scenes.Children(t, "UI_TicketsAD", 3);
-			t.UI_TicketsBG = Scenes.Children(t, "UI_TicketsBG", 3);
+			Scenes.Arrays(t, 3, "UI_TicketsGet", "UI_TicketsFriend", "UI_TicketsAgency", "UI_TicketsAD", "UI_TicketsBG");
 			t.profileImg = new[] { Picture(t, "profileImg0"), Picture(t, "profileImg1"), Picture(t, "profileImg2") };
 			t.BTN_Ticket = Scenes.Children(t, "BTN_Ticket", 4);
 			foreach (GameObject b in t.BTN_Ticket) b.AddComponent<BoxCollider>();
