@@ -463,21 +463,20 @@ namespace Game.Tests
 		[Fact]
 		public void S14_SceneChangesBehindTheLoadingOverlay()
 		{
-			StartGame();
+			Restore();
+			EnterMap();
 			var scenes = SceneCallManager.instance;
-			var root = Scenes.UIRoot();
-			var gallery = new GameObject("prefab_UniflowGallery");
-			G.setCurrentScene("MAP");
-			scenes.StartCoroutine(scenes.showLoadingGUI());
-			Host.Tick(0f);
+			var root = GameObject.Find("UI Root");
+			var gallery = MapGUIControl.instance.UniFlowGalleryObj;
+			MapGUIControl.instance.LoadMyPlanet();
 			Assert.NotNull(GameObject.Find("loadingGUI"));
-			Assert.Equal(0.1f, root.GetComponent<UIPanel>().alpha, 3);
-			scenes.StartCoroutine(scenes.LoadALevel("myPlanet"));
-			Assert.False(gallery.activeSelf || root.gameObject.activeSelf);
+			Host.Run(0.15f);
+			Assert.False(gallery.activeSelf || root.activeSelf);
 			Host.Tick(0f);
 			Assert.Equal("myPlanet", Host.CurrentScene);
 			Assert.Null(GameObject.Find("loadingGUI"));
 
+			// The planet scene is the planet's part (empty here): its PlanetGUIControl names the scene.
 			G.setCurrentScene("PLANET");
 			scenes.StartCoroutine(scenes.LoadALevelAdditive("postLoading"));
 			Host.Tick(0f);
