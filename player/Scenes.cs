@@ -6,12 +6,18 @@ using UnityEngine;
 
 public static class Scenes
 {
-	// The scenes the start reaches. The map scene belongs to another part: its load is only printed.
+	// The scenes the start reaches; each builds its own prefabs.
 	public static void Register()
 	{
 		Host.RegisterScene("postLoading", BuildPostLoading);
-		Host.RegisterScene("mainMapSelect", () => { });
+		Scene("mainMapSelect", MapScene.Build);
 		PlanetScene.Register();
+	}
+
+	// A scene whose builder makes its own prefabs (Windows' shared ones too).
+	static void Scene(string name, Action build)
+	{
+		Host.RegisterScene(name, () => { Windows.NewScene(); build(); });
 	}
 
 	// The first scene: the persistent managers, then the logo.
@@ -73,9 +79,10 @@ public static class Scenes
 	}
 
 	// A prefab: the same, kept outside the scene until it is instantiated.
-	public static T Prefab<T>(string name, Action<T> setup = null) where T : Component
+	public static T Prefab<T>(string name, Action<T> setup = null, Action<T> prefabs = null) where T : Component
 	{
 		T c = Host.NewPrefab(name).AddComponent<T>();
+		if (prefabs != null) prefabs(c);
 		Fill(c);
 		if (setup != null) setup(c);
 		return c;
@@ -93,6 +100,23 @@ public static class Scenes
 		T[] list = new T[count];
 		for (int i = 0; i < count; i++) list[i] = Child(parent, name + i).AddComponent<T>();
 		return list;
+	}
+
+	// The named array fields, each of count child objects (or their components) named after the field.
+	public static void Arrays(Component c, int count, params string[] fields)
+	{
+		foreach (string name in fields)
+		{
+			FieldInfo f = c.GetType().GetField(name);
+			Type e = f.FieldType.GetElementType();
+			Array a = Array.CreateInstance(e, count);
+			for (int i = 0; i < count; i++)
+			{
+				GameObject go = Child(c, name + i);
+				a.SetValue(e == typeof(GameObject) ? (object)go : go.AddComponent(e), i);
+			}
+			f.SetValue(c, a);
+		}
 	}
 
 	public static GameObject Child(Component parent, string name)
