@@ -9,13 +9,7 @@ using static Scenes;
 
 public static class PlanetScene
 {
-	public static void Register()
-	{
-		Host.RegisterScene("myPlanet", () => Build(true));
-		Host.RegisterScene("friendPlanet", () => Build(false));
-	}
-
-	static void Build(bool mine)
+	public static void Build(bool mine)
 	{
 		Landmarks();
 		Transform root = UIRoot();
@@ -241,6 +235,8 @@ public static class PlanetScene
 	// The HUD: PlanetGUIControl with its gauges, menus, panels and the windows and popups it opens.
 	static void Hud(bool mine, Transform root, RotateZoomPlanetAxis axis, BackgroundManager background)
 	{
+		// The planet holds the puzzle's GUI for the stage window and the ad popups; its Start belongs to the puzzle scene.
+		PuzzleGUI.Build(root).enabled = false;
 		Make<PlanetGUIControl>("PlanetGUIControl", root, p => {
 			p.isMyPlanet = mine;
 			p.CameraContainer = axis.gameObject;
@@ -249,10 +245,13 @@ public static class PlanetScene
 			Add<BonusQuestManager>(p.Icon_BonusQ);
 			// The HUD's containers and the buttons the tutorial and the scene changes look up by name.
 			GameObject top = Named(p.Container_HideGroup, "Container_TopLeft"), bottom = Named(p.Container_HideGroup, "Container_Bottom");
-			GameObject gauges = Named(p.Container_Guage, "Container_TopRight");
-			p.BTN_MainMap = Named(top, mine ? "BTN_MapSelect" : "BTN_MyPlanet");
+			GameObject gauges = Named(p.gameObject, "Container_TopRight");
+			p.BTN_MainMap = Named(top, "BTN_MapSelect");
+			Named(top, "BTN_MyPlanet");
 			p.BTN_PuzzleShortCut = Named(bottom, "BTN_MyPuzzle");
 			foreach (string n in new[] { "Menu_Shop", "Menu_Edit", "Menu_Bag", "Menu_Friends", "Menu_Settings", "BTN_BottomDown" }) Named(bottom, n);
+			Named(top, "Quest");
+			foreach (string n in new[] { "BTN_BUY1", "BTN_BUY2", "BTN_BUY3", "Message" }) Named(p.Container_Guage, n);
 			Make<GuageCoinManager>("Guage_Coin", gauges.transform);
 			Make<GuageCashManager>("Guage_Cash", gauges.transform);
 			Make<GuageGemManager>("Guage_Gem", gauges.transform).gameObject.AddComponent<BoxCollider>();
@@ -275,11 +274,18 @@ public static class PlanetScene
 			p.Popup_DeployComplete = Prefab<PopUpAlarmDeployComplete>("Popup_DeployComplete").gameObject;
 			p.Popup_TicketRequest = Prefab<PopUpAlarmNeedTicket>("Popup_NeedTicket").gameObject;
 			p.Popup_TicketConfirm = Prefab<PopUpAlarmTicketing>("PopUpTicketConfirm", t => t.UI_PayType = Children(t, "PayType", 2)).gameObject;
-			p.Popup_Alarm_NotEnough = Prefab<PopUpAlarmNotEnough>("Popup_Alarm_NotEnough").gameObject;
+			p.Popup_Alarm_NotEnough = Windows.NotEnough();
+			p.Popup_HowToPlay = Windows.HowToPlay();
+			p.Popup_ADReward = Windows.Common();
+			p.PuzzleStarting = PuzzleGUI.StageWindow();
+			p.ShopWindowPrefab = Windows.Shop();
+			p.FriendWindowPrefab = Windows.Friends();
+			p.SettingWindowPrefab = Windows.Settings();
+			p.BonusQWindowPrefab = Windows.BonusQ();
+			p.MessageWindowPrefab = Windows.Messages();
 			p.Popup_MileageReward = Prefab<PopUpCommon>("Popup_MileageReward").gameObject;
 			p.Popup_LackOfBagSlot = Prefab<PopUpCommon>("Popup_LackOfBagSlot").gameObject;
 			p.Popup_MoveToMap = Prefab<PopUpCommon>("PopupMoveToMap").gameObject;
-			p.Popup_ADReward = Prefab<PopUpCommon>("PopupADReward").gameObject;
 			p.PopUp_FriendVisit = Prefab<PopUpFriendHelpManager>("PopUp_FriendVisit", v => v.profileImg = Child(v, "profileImg").AddComponent<WWWUITextureF>()).gameObject;
 			p.PopUp_HelpDone = Prefab<PopUpFriendHelpDone>("PopUp_HelpDone").gameObject;
 			p.BagWindowPrefab = Prefab<PopUpBagController>("Container_Bag", c => {

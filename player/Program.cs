@@ -37,7 +37,7 @@ public static class Program
 			if (words[0] == "quit") break;
 			string[] all = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			GameObject target = words.Length > 1 ? Find(words[1]) : null;
-			if (words[0] == "wait" && words.Length > 1) Host.Run(Number(words[1]));
+			if (words[0] == "wait" && words.Length > 1) Wait(Number(words[1]));
 			else if (words[0] == "pause" || words[0] == "resume") Host.Pause(words[0] == "pause");
 			else if (words[0] == "touch" && all.Length == 5) Host.Touch(new Vector2(Number(all[1]), Number(all[2])), new Vector2(Number(all[3]), Number(all[4])));
 			else if (words[0] == "pinch" && all.Length == 5)
@@ -91,6 +91,14 @@ public static class Program
 		return string.IsNullOrEmpty(file) ? new JSONObject() : JSON.Parse(File.ReadAllText(file));
 	}
 
+	// The clock advanced: a long wait (the device left alone for hours) runs in at most 3000 frames.
+	static void Wait(float seconds)
+	{
+		float frame = Host.FrameTime;
+		Host.FrameTime = Math.Max(frame, seconds / 3000f);
+		try { Host.Run(seconds); } finally { Host.FrameTime = frame; }
+	}
+
 	static float Number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
 
 	// An active object by name or path ("Parent/Child"); "name#k" is the k-th (from 0) child of that name under
@@ -120,11 +128,13 @@ public static class Program
 		return found;
 	}
 
-	// The texts of the active labels (NGUI's and the map's text meshes) that are new or changed since the last print.
+	// The texts of the active labels (NGUI's, and the map's and the planet's text meshes) that are new or changed since the last print.
 	static void PrintLabels()
 	{
 		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>()) Print(label, label.text);
 		foreach (EasyFontTextMesh mesh in UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>()) Print(mesh, mesh.Text);
+		foreach (tk2dTextMesh mesh in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>()) Print(mesh, mesh.text);
+		foreach (TextMesh mesh in UnityEngine.Object.FindObjectsOfType<TextMesh>()) Print(mesh, mesh.text);
 	}
 
 	static void Print(Component label, string text)

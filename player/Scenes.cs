@@ -11,7 +11,8 @@ public static class Scenes
 	{
 		Host.RegisterScene("postLoading", BuildPostLoading);
 		Scene("mainMapSelect", MapScene.Build);
-		PlanetScene.Register();
+		Scene("myPlanet", () => PlanetScene.Build(true));
+		Scene("friendPlanet", () => PlanetScene.Build(false));
 	}
 
 	// A scene whose builder makes its own prefabs (Windows' shared ones too).

@@ -88,6 +88,10 @@ public static class Windows
 			s.ShopPlanetPanelCharge = Scenes.Children(s.ShopInnerPanel[2].transform, "ShopPlanetPanelCharge", 4);
 			s.ShopMenuLeftGiftA = Scenes.Children(s, "ShopMenuLeftGiftA", 2);
 			s.ShopPlanetPanelGift = Scenes.Children(s.ShopInnerPanel[3].transform, "ShopPlanetPanelGift", 2);
+			// What the planet's tutorial locks while it points at the bench: the list and the other tabs' buttons.
+			s.ShopPlanetScrollView[0].name = "Scroll View01_01";
+			foreach (string b in new[] { "BTN_UPBG2_B", "BTN_UPBG3_B", "BTN_UPBG4_B", "BTN_Left1_2B", "BTN_Left1_3B", "BTN_Left1_4B", "BTN_Left1_5B" })
+				Scenes.Child(s, b).AddComponent<BoxCollider>();
 			foreach (Component coupon in new Component[] { s.LB_CouponTitle, s.LB_CouponInput, s.LB_CouponConfirm, s.Input_Coupon, s.BTN_Coupon.transform })
 				coupon.transform.SetParent(s.ShopPlanetPanelGift[0].transform, false);
 			s.LB_PuzzleItemCount = Scenes.Children<UILabel>(s, "LB_PuzzleItemCount", 9);
@@ -200,6 +204,9 @@ public static class Windows
 			b.UI_Reward = Scenes.Children(b, "UI_Reward", 1);
 			List(b.BonusQContent[0], b.BonusQScrollView, b.BonusQGrid);
 			List(b.BonusQContent[1], b.BonusQPlanetScrollView, b.BonusQPlanetGrid);
+			// What the planet's tutorial locks and frees.
+			b.BonusQPlanetScrollView.name = "Scroll View_BQ";
+			Scenes.Child(b, "BTN_BQ_Close").AddComponent<BoxCollider>();
 		}, b => {
 			b.BonusQScrollObject = Row<ScrollObjectBonusQ>("BonusQScrollObject");
 			b.BonusQPlanetScrollObject = Row<ScrollObjectBonusQPlanet>("BonusQPlanetScrollObject");
