@@ -14,7 +14,7 @@ namespace Game.Tests
 		[Fact]
 		public void L01_OwnPlanetStartsWithSavedLandmarksAtTheirSectors()
 		{
-			Enter(Member(m => m["mileage"] = N(120), Lm("LM_001_01", 1, 4f), Lm("DC_001_01", 2, 7.5f), Lm("LM_002_01", 3, 0f, 0, 1)));
+			Enter(Planet(m => m["mileage"] = N(120), Lm("LM_001_01", 1, 4f), Lm("DC_001_01", 2, 7.5f), Lm("LM_002_01", 3, 0f, 0, 1)));
 
 			Assert.InRange(Sector(Placed("LM_001_01A")), 3.99f, 4.01f);
 			Assert.InRange(Sector(Placed("DC_001_01A")), 7.49f, 7.51f);
@@ -32,7 +32,7 @@ namespace Game.Tests
 		[Fact]
 		public void L02_DragTurnsThePlanetWithinItsSectorsAndAPinchZooms()
 		{
-			Enter(Member());
+			Enter(Planet());
 			var axis = RotateZoomPlanetAxis.instance;
 			Host.Touch(new Vector2(600, 600), new Vector2(-600, 0), 40);
 			Host.Run(2f);
@@ -49,7 +49,7 @@ namespace Game.Tests
 		[Fact]
 		public void L03_TapOpensLandmarkInfoAndTheHomeOpensPlanetStatistics()
 		{
-			Enter(Member(null, Lm("LM_001_01", 1, 4f)));
+			Enter(Planet(null, Lm("LM_001_01", 1, 4f)));
 			Click(Placed("LM_001_01A"));
 			var info = Gui.LandmarkInfo.GetComponent<LandmarkInfoControl>();
 			Assert.True(Gui.LandmarkInfo.activeSelf);
@@ -70,8 +70,7 @@ namespace Game.Tests
 		[Fact]
 		public void L04_VisitorIncomeFillsTheGaugeAndTheRewardPaysItOut()
 		{
-			string no = Member(m => { m["mileage"] = N(299); m["coin"] = N(100); }, Lm("LM_001_01", 1, 4f));
-			Enter(no);
+			string no = Enter(Planet(m => { m["mileage"] = N(299); m["coin"] = N(100); }, Lm("LM_001_01", 1, 4f)));
 			Placed("LM_001_01A").transform.Find("BTN_Mileage").GetComponent<MileageButtonManager>().fillMileageGauge();
 			Host.Run(1f);
 			// 10 visitors: 10 coins and 1 mileage, which fills the 300 gauge.
@@ -93,8 +92,7 @@ namespace Game.Tests
 		[Fact]
 		public void L05_LandmarkDraggedInEditModeIsSavedAtItsNewSectorAndAnOverlapGoesBack()
 		{
-			string no = Member(null, Lm("LM_001_01", 1, 4f), Lm("DC_001_01", 2, 5.5f));
-			Enter(no);
+			string no = Enter(Planet(null, Lm("LM_001_01", 1, 4f), Lm("DC_001_01", 2, 5.5f)));
 			GameObject lm = Placed("LM_001_01A");
 			Gui.ShowEditMenu();
 			Host.Run(0.1f);
@@ -116,8 +114,7 @@ namespace Game.Tests
 		[Fact]
 		public void L05_SwappedLandmarksAreSavedAtEachOthersSectors()
 		{
-			string no = Member(null, Lm("LM_001_01", 1, 4f), Lm("LM_002_01", 2, 8f));
-			Enter(no);
+			string no = Enter(Planet(null, Lm("LM_001_01", 1, 4f), Lm("LM_002_01", 2, 8f)));
 			GameObject a = Placed("LM_001_01A"), b = Placed("LM_002_01A");
 			Gui.ShowEditMenu();
 			Host.Run(0.1f);
@@ -137,8 +134,7 @@ namespace Game.Tests
 		[Fact]
 		public void L06_BoughtTileComesWhereThePlanetIsTurnedStaysOnItAndIsStored()
 		{
-			string no = Member(m => { m["coin"] = N(100); m["tile_data"] = "1:4.5"; });
-			Enter(no);
+			string no = Enter(Planet(m => { m["coin"] = N(100); m["tile_data"] = "1:4.5"; }));
 			var tiles = BackgroundManager.instance.myTileObjects.transform;
 			Assert.Equal(1, tiles.childCount);
 			Host.Touch(new Vector2(600, 600), new Vector2(-600, 0), 40);
@@ -160,8 +156,7 @@ namespace Game.Tests
 		[Fact]
 		public void L07_UpgradeBuildsAndTheCashFinishCompletesTheNextGrade()
 		{
-			string no = Member(m => { m["coin"] = N(600); m["cash"] = N(3); }, Lm("LM_001_01", 1, 4f));
-			Enter(no);
+			string no = Enter(Planet(m => { m["coin"] = N(600); m["cash"] = N(3); }, Lm("LM_001_01", 1, 4f)));
 			Placed("LM_001_01A").transform.Find("BTN_Upgrade").GetComponent<UpgradeButtonManager>().showUpgradeAlarm();
 			Host.Run(0.5f);
 			Placed("Popup_Alarm_Upgrade").GetComponent<PopUpAlarmUpgrade>().checkUpgrade();
@@ -192,7 +187,7 @@ namespace Game.Tests
 			long now = DateTimeOffset.Now.ToUnixTimeSeconds();
 			Func<int, float, long, string> site = (key, sector, start) => string.Format(CultureInfo.InvariantCulture,
 				"{{\"lm_id\":\"LM_001_01\",\"lm_autokey\":{0},\"lm_position\":{1},\"lm_upgrade\":1,\"disp_stat\":0,\"upg_stat\":1,\"upg_dura\":60,\"upg_start\":{2},\"lm_unit\":2}}", key, sector, start);
-			Enter(Member(m => m["landmark_data"] = "{\"member_landmark_data\":[" + site(1, 4f, now - 30) + "," + site(2, 8f, now - 100) + "]}"));
+			Enter(Planet(m => m["landmark_data"] = "{\"member_landmark_data\":[" + site(1, 4f, now - 30) + "," + site(2, 8f, now - 100) + "]}"));
 			// Half built: a site with the time left; built while away: the next grade at once.
 			Assert.InRange(Sector(Placed("LM_001_01_UP")), 3.99f, 4.01f);
 			Assert.InRange(Sector(Placed("LM_001_01B")), 7.99f, 8.01f);
@@ -207,8 +202,7 @@ namespace Game.Tests
 		[Fact]
 		public void L08_LandmarkGoesToTheBagAndAnotherResellsAtItsPrice()
 		{
-			string no = Member(null, Lm("LM_001_01", 1, 4f), Lm("LM_002_01", 2, 8f));
-			Enter(no);
+			string no = Enter(Planet(null, Lm("LM_001_01", 1, 4f), Lm("LM_002_01", 2, 8f)));
 			var info = Gui.LandmarkInfo.GetComponent<LandmarkInfoControl>();
 			Click(Placed("LM_001_01A"));
 			info.showToBagAlarm();
@@ -236,8 +230,7 @@ namespace Game.Tests
 		[Fact]
 		public void L09_BagBuysASlotAndPlacesTheLandmarkAtItsGrade()
 		{
-			string no = Member(m => m["cash"] = N(5), Lm("LM_001_01", 1, 4f, 1, 1));
-			Enter(no);
+			string no = Enter(Planet(m => m["cash"] = N(5), Lm("LM_001_01", 1, 4f, 1, 1)));
 			Gui.ShowBagMenu();
 			Host.Run(0.5f);
 			var bag = Placed("Container_Bag").GetComponent<PopUpBagController>();
@@ -265,8 +258,7 @@ namespace Game.Tests
 		[Fact]
 		public void L10_SectorPostExpandsThePlanetForCoins()
 		{
-			string no = Member(m => m["coin"] = N(1500));
-			Enter(no);
+			string no = Enter(Planet(m => m["coin"] = N(1500)));
 			Click(LandmarkManager.instance.LimitPostObject);
 			Host.Run(0.6f);
 			var popup = Placed("PopUp_PlanetSectorAdd").GetComponent<PopUpAlarmSectorAdd>();
@@ -284,7 +276,7 @@ namespace Game.Tests
 		[Fact]
 		public void L11_ShopBackdropAndSkyFollowTheTimeOfDay()
 		{
-			Enter(Member(m => m["my_bg"] = "1"));
+			Enter(Planet(m => m["my_bg"] = "1"));
 			var background = BackgroundManager.instance;
 			int phase = G.getPlanetBGCurrentTime();
 			string[] sky = { "BGSky_3", "BGSky_1", "BGSky_1", "BGSky_3" };
@@ -303,9 +295,11 @@ namespace Game.Tests
 		[Fact]
 		public void L22_DeployCompleteThenKeepPlayingAsksForATicketAndGoesToTheMap()
 		{
-			string no = Member(m => { m["puzzle_level"] = N(21); m["puzzle_status"] = N(1); }, Lm("LM_002_01", 7, 3f));
+			Login(Planet(m => { m["puzzle_level"] = N(21); m["puzzle_status"] = N(21); }, Lm("LM_002_01", 7, 3f)));
+			// Back from the level that gave the landmark (as the puzzle's result leaves it), the map's planet button.
 			G.setNewLandmarkID("LM_002_01");
-			Enter(no);
+			Map.LoadMyPlanet();
+			Host.Run(1.5f);
 			var panel = Placed("LM_EditPanel").GetComponent<EditPanelManager>();
 			Assert.True(panel.isNewDeploy);
 			panel.saveLMPosition();

@@ -1,55 +1,83 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Facebook.Unity;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The planet jobs start from the player's scenes: a member of the server stand-in logs in through the
-	/// game's login, the map loads, and the map's planet button (or a friend's visit) loads the planet.</summary>
+	/// <summary>The planet jobs start from the player's scenes: a member of the server stand-in logs in from the
+	/// loading screen, the map loads, and the map's planet button (or a friend's visit) loads the planet.</summary>
 	public abstract class PlanetTest : EngineTest
 	{
 		protected static GameStateManager G { get { return GameStateManager.instance; } }
-		protected static JSONNode N(int n) { return JSON.Parse(n.ToString()); }
+		protected static PlanetGUIControl Gui { get { return PlanetGUIControl.instance; } }
 
-		protected PlanetTest()
+		public override void Dispose()
 		{
-			AppConfig.ServerURL = GameServer.Start();
-			Scenes.Register();
-			Scenes.BuildManagers();
-			// A new device: nothing an earlier test of this process left in GameStateManager's statics.
-			G.deleteAll();
+			FB.LogOut();
+			FB.Friends = new List<FBUser>();
+			base.Dispose();
 		}
 
 		/// <summary>A placed object's record {id, key, sector, grade, in bag}.</summary>
 		protected static object[] Lm(string id, int key, float sector, int grade = 0, int inBag = 0) { return new object[] { id, key, sector, grade, inBag }; }
 
-		/// <summary>A new member of the server stand-in with its record edited and its placed objects; the member number.</summary>
-		protected static string Member(Action<JSONObject> edit = null, params object[][] landmarks)
+		/// <summary>A member's record: stage 5, the placed objects, then the test's own edit.</summary>
+		protected static Action<JSONObject> Planet(Action<JSONObject> edit = null, params object[][] landmarks)
 		{
+			return m => {
+				m["puzzle_level"] = N(5);
+				m["lm_lastkey"] = N(50);
+				m["landmark_data"] = "{\"member_landmark_data\":[" + string.Join(",", landmarks.Select(l => string.Format(CultureInfo.InvariantCulture,
+					"{{\"lm_id\":\"{0}\",\"lm_autokey\":{1},\"lm_position\":{2},\"lm_upgrade\":{3},\"disp_stat\":{4},\"upg_stat\":0,\"lm_unit\":2,\"visit_cap\":10}}", l))) + "]}";
+				if (edit != null) edit(m);
+			};
+		}
+
+		/// <summary>Another member, with the record.</summary>
+		protected static string Member(Action<JSONObject> record)
+		{
+			AppConfig.ServerURL = GameServer.Start();
 			string no = GameServer.AddMember();
-			JSONObject m = GameServer.Member(no);
-			m["tutorial"] = N(30);
-			m["puzzle_level"] = N(5);
-			m["lm_lastkey"] = N(50);
-			m["landmark_data"] = "{\"member_landmark_data\":[" + string.Join(",", landmarks.Select(l => string.Format(CultureInfo.InvariantCulture,
-				"{{\"lm_id\":\"{0}\",\"lm_autokey\":{1},\"lm_position\":{2},\"lm_upgrade\":{3},\"disp_stat\":{4},\"upg_stat\":0,\"lm_unit\":2,\"visit_cap\":10}}", l))) + "]}";
-			if (edit != null) edit(m);
+			record(GameServer.Member(no));
 			return no;
 		}
 
-		/// <summary>The member logs in; the map's planet button loads the own planet.</summary>
-		protected static void Enter(string no)
+		/// <summary>The member (a new device) logs in and reaches the map.</summary>
+		protected static string Login(Action<JSONObject> record)
 		{
-			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.loginService(no, ""));
-			Host.Run(1f);
-			UnityEngine.SceneManagement.SceneManager.LoadScene("myPlanet");
-			Host.Run(1.5f);
+			return EnterMap(m => { GameStateManager.instance.deleteAll(); record(m); });
 		}
 
-		protected static PlanetGUIControl Gui { get { return PlanetGUIControl.instance; } }
+		/// <summary>The member logs in; the map's planet button loads the own planet.</summary>
+		protected static string Enter(Action<JSONObject> record)
+		{
+			string no = Login(record);
+			Map.LoadMyPlanet();
+			Host.Run(1.5f);
+			return no;
+		}
+
+		/// <summary>The member, signed in to Facebook with the friend among its friends, visits the friend's planet from
+		/// the map's friends window.</summary>
+		protected static string Visit(Action<JSONObject> record, string friend, string name)
+		{
+			GameServer.Member(friend)["fb_id"] = "fb" + friend;
+			GameServer.Member(friend)["fb_name"] = name;
+			FB.LocalUser = new FBUser("fb-me", "Me");
+			FB.Friends = new List<FBUser> { new FBUser("fb" + friend, name) };
+			string no = Login(record);
+			FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
+			Map.ShowFriendMenu(0);
+			Host.Run(1f);
+			GameObject.Find("Container_Friend").GetComponentsInChildren<ScrollObjectGameFriends>().Single(r => r.friendMEMID == friend).loadFriendPlanet();
+			Host.Run(1.5f);
+			return no;
+		}
 
 		protected static JSONNode Record(string no, int key)
 		{

@@ -17,8 +17,7 @@ namespace Game.Tests
 		[Fact]
 		public void L12_GemsComeWithThePlanetAndATappedGemAddsItsValue()
 		{
-			string no = Member(m => { m["planet_sector"] = N(30); m["gem"] = N(10); });
-			Enter(no);
+			string no = Enter(Planet(m => { m["planet_sector"] = N(30); m["gem"] = N(10); }));
 			// Sectors 0-39 place one random level-0 gem on the path.
 			GemGenerateManager gems = GemGenerateManager.instance;
 			Assert.Equal(1, gems.gemContainer.transform.childCount);
@@ -40,8 +39,7 @@ namespace Game.Tests
 		[Fact]
 		public void L13_AVehicleMissionPicksUpTheAskedResidentPaysAndDropsItOff()
 		{
-			string no = Member(m => { m["puzzle_level"] = N(15); m["planet_sector"] = N(30); });
-			Enter(no);
+			string no = Enter(Planet(m => { m["puzzle_level"] = N(15); m["planet_sector"] = N(30); }));
 			TransportBehavior vehicle = null;
 			RunUntil(() => (vehicle = Object.FindObjectOfType<TransportBehavior>()) != null, 40f);
 			// Levels 11-20 send one vehicle, a mission one first; its "?" grows in after 6 s.
@@ -73,7 +71,7 @@ namespace Game.Tests
 		[Fact]
 		public void L14_ResidentsWalkTheStageCountAndGreetOrGiveTipsWhenTapped()
 		{
-			Enter(Member(m => { m["puzzle_level"] = N(15); m["planet_sector"] = N(30); }));
+			Enter(Planet(m => { m["puzzle_level"] = N(15); m["planet_sector"] = N(30); }));
 			// Stage 15: the two main characters and three residents, walking.
 			CharacterBehavior[] walkers = GameObject.Find("CharactersContainer").GetComponentsInChildren<CharacterBehavior>();
 			Assert.Equal(new[] { "Character0", "Character1", "Character1000", "Character1000", "Character2" }, walkers.Select(w => w.name).OrderBy(n => n));
@@ -108,7 +106,7 @@ namespace Game.Tests
 		[Fact]
 		public void L14_L15_AResidentOrPetTurningAroundDrawsTheWalkLimitOfItsNewDirection()
 		{
-			Enter(Member(m => { m["puzzle_level"] = N(10); m["planet_sector"] = N(20); m["my_pet"] = "1_1"; m["my_pet2"] = "2_1"; }));
+			Enter(Planet(m => { m["puzzle_level"] = N(10); m["planet_sector"] = N(20); m["my_pet"] = "1_1"; m["my_pet2"] = "2_1"; }));
 			// Stage 10 (no vehicles yet): four residents and two pets. At its first turn each walker draws the new direction's limit: residents 5 to 9 steps on 20 sectors, pets 3 to 5 (10 is the unset one).
 			var walkers = Object.FindObjectsOfType<CharacterBehavior>().Select(c => Tuple.Create((Component)c, (Func<int>)(() => c.movingDirection), 9))
 				.Concat(Object.FindObjectsOfType<PetController>().Select(p => Tuple.Create((Component)p, (Func<int>)(() => p.movingDirection), 5))).ToList();
@@ -127,11 +125,12 @@ namespace Game.Tests
 		[Fact]
 		public void L15_AFullPetGaugeClaimedGivesItsRewardAndATappedDashFillsTheGauge()
 		{
-			string no = Member(m => { m["planet_sector"] = N(30); m["heart_count"] = N(3); m["my_pet"] = "1_1"; m["my_pet2"] = "2_3"; });
+			string no = Login(Planet(m => { m["planet_sector"] = N(30); m["heart_count"] = N(3); m["my_pet"] = "1_1"; m["my_pet2"] = "2_3"; }));
 			// The pets' gauges, as the device keeps them.
 			G.setRoyHeartGauge(100);
 			G.setCocoItemGauge(70);
-			Enter(no);
+			Map.LoadMyPlanet();
+			Host.Run(1.5f);
 			PetController roy = GameObject.Find("PetRoy").GetComponent<PetController>();
 			PetController coco = GameObject.Find("PetCoco").GetComponent<PetController>();
 			Assert.Equal("70", coco.heartFilltext.text);
@@ -158,11 +157,10 @@ namespace Game.Tests
 		[Fact]
 		public void L16_TheCasinoPanelShowsGemsAndChipsAndAWatchedAdGivesAChip()
 		{
-			string no = Member(m => m["gem"] = N(30), Lm("CM_002_02", 1, 4f));
 			FGLEnhance.RewardedAdReady = true;
 			FGLEnhance.RewardedAdOutcome = FGLEnhance.RewardOutcome.Granted;
 			FGLEnhance.GrantedRewardType = FGLEnhance.RewardType.Gems;
-			Enter(no);
+			string no = Enter(Planet(m => m["gem"] = N(30), Lm("CM_002_02", 1, 4f)));
 			CasinoManager casino = GameObject.Find("CM_002_02A").GetComponent<CasinoManager>();
 			Assert.False(casino.UI_Chip.activeSelf);
 
@@ -198,9 +196,8 @@ namespace Game.Tests
 		[Fact]
 		public void L17_AChipSpinStopsOnTheDrawnSlotAndGrantsItAndTooFewGemsOpenTheOutOfGemPopup()
 		{
-			string no = Member(m => { m["free_chip"] = N(1); m["coin"] = N(100); }, Lm("CM_002_02", 1, 4f));
 			GameServer.WheelSlot = 4;
-			Enter(no);
+			string no = Enter(Planet(m => { m["free_chip"] = N(1); m["coin"] = N(100); }, Lm("CM_002_02", 1, 4f)));
 			CasinoManager casino = GameObject.Find("CM_002_02A").GetComponent<CasinoManager>();
 			Assert.True(casino.UI_Chip.activeSelf);
 			Gui.ShowFortuneWheel();
@@ -245,8 +242,7 @@ namespace Game.Tests
 		[Fact]
 		public void L17_AChipTheServerNoLongerHasOpensOutOfChipAndAGemSpinPaysThePlayCountPrice()
 		{
-			string no = Member(m => { m["gem"] = N(30); m["casino_count"] = N(2); m["free_chip"] = N(1); }, Lm("CM_002_02", 1, 4f));
-			Enter(no);
+			string no = Enter(Planet(m => { m["gem"] = N(30); m["casino_count"] = N(2); m["free_chip"] = N(1); }, Lm("CM_002_02", 1, 4f)));
 			// The chip was spent on another device meanwhile.
 			GameServer.Member(no)["free_chip"] = N(0);
 			Gui.ShowFortuneWheel();
@@ -273,9 +269,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>The member's planet with the travel agency, its panel opened by a tap on the building.</summary>
-		static TravelAgencyManager Agency(string no, out TravelAgencyInfoControl panel)
+		static TravelAgencyManager Agency(Action<JSONObject> record, out string no, out TravelAgencyInfoControl panel)
 		{
-			Enter(no);
+			no = Enter(Planet(m => { m["puzzle_level"] = N(21); m["puzzle_status"] = N(21); record(m); }, Lm("CM_002_01", 1, 4f)));
 			GameObject agency = GameObject.Find("CM_002_01A");
 			Click(agency);
 			panel = Gui.TourAgencyInfo.GetComponent<TravelAgencyInfoControl>();
@@ -294,9 +290,9 @@ namespace Game.Tests
 		[Fact]
 		public void L18_TicketingCountsDownEightHoursOnTheClockAndGivesATicket()
 		{
-			string no = Member(m => { m["coin"] = N(5100); m["puzzle_level"] = N(21); m["puzzle_status"] = N(1); }, Lm("CM_002_01", 1, 4f));
+			string no;
 			TravelAgencyInfoControl panel;
-			TravelAgencyManager agency = Agency(no, out panel);
+			TravelAgencyManager agency = Agency(m => m["coin"] = N(5100), out no, out panel);
 			Assert.Equal("Issue a ticket at the agency.", panel.LB_StatusDesc.text);
 			Assert.True(panel.BTN_Ticket[0].activeSelf);
 
@@ -332,9 +328,9 @@ namespace Game.Tests
 		[Fact]
 		public void L18_FinishingWithCashEndsTheTicketingAtOnce()
 		{
-			string no = Member(m => { m["coin"] = N(5000); m["cash"] = N(12); m["puzzle_level"] = N(21); m["puzzle_status"] = N(1); }, Lm("CM_002_01", 1, 4f));
+			string no;
 			TravelAgencyInfoControl panel;
-			TravelAgencyManager agency = Agency(no, out panel);
+			TravelAgencyManager agency = Agency(m => { m["coin"] = N(5000); m["cash"] = N(12); }, out no, out panel);
 			panel.startAgencyTicketing();
 			Confirm(1);
 
@@ -351,9 +347,9 @@ namespace Game.Tests
 		[Fact]
 		public void L18_TooLittleCashToFinishOpensTheNotEnoughCashPopup()
 		{
-			string no = Member(m => { m["coin"] = N(5000); m["cash"] = N(5); m["puzzle_level"] = N(21); m["puzzle_status"] = N(1); }, Lm("CM_002_01", 1, 4f));
+			string no;
 			TravelAgencyInfoControl panel;
-			TravelAgencyManager agency = Agency(no, out panel);
+			TravelAgencyManager agency = Agency(m => { m["coin"] = N(5000); m["cash"] = N(5); }, out no, out panel);
 			panel.startAgencyTicketing();
 			Confirm(1);
 
@@ -381,7 +377,7 @@ namespace Game.Tests
 		[Fact]
 		public void L19_TheCurrencyGaugesShowTheBalancesAndCountUpToANewOne()
 		{
-			Enter(Member(m => { m["coin"] = N(100); m["cash"] = N(5); m["gem"] = N(7); m["free_chip"] = N(2); m["mileage"] = N(300); }));
+			Enter(Planet(m => { m["coin"] = N(100); m["cash"] = N(5); m["gem"] = N(7); m["free_chip"] = N(2); m["mileage"] = N(300); }));
 			var coin = GameObject.Find("Guage_Coin").GetComponent<GuageCoinManager>();
 			var cash = GameObject.Find("Guage_Cash").GetComponent<GuageCashManager>();
 			var gem = GameObject.Find("Guage_Gem").GetComponent<GuageGemManager>();
@@ -400,54 +396,70 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void L20_ThePlanetTutorialToursTheGaugesAndTheMenuAndLeadsToTheAgencyInEditMode()
+		public void L20_ThePlanetTutorialMovesTheAgencyBuildsAndUpgradesTheBenchAndEndsWithItsReward()
 		{
-			Enter(Member(m => { m["puzzle_level"] = N(1); m["tutorial"] = N(0); }, Lm("CM_002_01", 1, 3f)));
+			string no = Login(Planet(m => { m["puzzle_level"] = N(1); m["tutorial"] = N(0); m["coin"] = N(1000); m["cash"] = N(5); }, Lm("CM_002_01", 1, 3f)));
+			// The map's first-run tutorial, Next after Next (the first character chosen), ends at its planet button.
+			TutorialMapController first = GameObject.Find("Tutorial_Map").GetComponent<TutorialMapController>();
+			Func<GameObject> planetButton = () => GameObject.Find("BTN_MyPlanet");
+			for (int i = 0; i < 30 && !(planetButton() != null && planetButton().GetComponent<BoxCollider>().enabled); i++)
+			{
+				PopUpCharacterChoice choice = Object.FindObjectOfType<PopUpCharacterChoice>();
+				if (choice != null) { choice.selectCharacter(1); choice.confirmCharacter(); } else first.goNext();
+				Host.Run(3f);
+			}
+			Action<Action, float> step = (press, wait) => { press(); Host.Run(wait); };
+			step(Map.LoadMyPlanet, 6f);
 			TutorialPlanetController tutorial = GameObject.Find("Tutorial_Planet").GetComponent<TutorialPlanetController>();
-			Assert.False(GameObject.Find("Guage_Gem").GetComponent<BoxCollider>().enabled);
-			Assert.False(RotateZoomPlanetAxis.instance.enabled);
-
-			RunUntil(() => tutorial.BTN_Next1.activeSelf, 10f);
 			Assert.Equal(Language.Get("TUT_P1", "Sheet2"), tutorial.Tut_Text1.text);
-			// Next: the gauge tour, a finger at the top right, then at the bottom bar.
-			tutorial.goNext();
-			RunUntil(() => tutorial.BTN_Next1.activeSelf, 10f);
-			Assert.Equal(Language.Get("TUT_P2", "Sheet2"), tutorial.Tut_Text1.text);
+			Assert.True(tutorial.BTN_Next1.activeSelf);
+			// The gauges, the menus, then edit mode: the agency dragged to where the finger says.
+			step(tutorial.goNext, 6f);
 			Assert.Equal("Container_TopRight", tutorial.Temp_Object.transform.parent.name);
-			tutorial.goNext();
-			Host.Run(5f);
-			Assert.Equal(Language.Get("TUT_P3", "Sheet2"), tutorial.Tut_Text1.text);
-			Assert.Equal("Container_Bottom", tutorial.Temp_Object.transform.parent.name);
-
-			// The menu turned open: only the edit menu answers, then edit mode points at the agency with the planet free to turn.
-			Gui.ArrowShowHideMenu();
-			Host.Run(3f);
-			Assert.Equal(Language.Get("TUT_P4", "Sheet2"), tutorial.Tut_Text1.text);
-			Assert.False(GameObject.Find("Menu_Shop").GetComponent<BoxCollider>().enabled);
-			Gui.ShowEditMenu();
-			Host.Run(1f);
+			step(tutorial.goNext, 6f);
+			step(Gui.ArrowShowHideMenu, 4f);
+			step(Gui.ShowEditMenu, 2f);
 			Assert.Equal("CM_002_01A", tutorial.Temp_Object.transform.parent.name);
-			Assert.True(RotateZoomPlanetAxis.instance.enabled);
+			Host.MouseDrag(GameObject.Find("CM_002_01A"), new Vector2(-240, 0));
+			Host.Run(2f);
+			step(GameObject.Find("LM_EditPanel").GetComponent<EditPanelManager>().saveLMPosition, 4f);
+			Assert.InRange(Record(no, 1)["lm_position"].AsFloat, 0.99f, 1.01f);
+			// The mileage gauge and the quests, then the shop's bench, placed where it comes.
+			step(Gui.ShowEditMenu, 6f);
+			step(tutorial.goNext, 6f);
+			step(tutorial.goNext, 6f);
+			step(Gui.ShowBonusQMenu, 4f);
+			step(GameObject.Find("Container_BonusQ").GetComponent<PopUpBonusQController>().closeBonusQWindow, 4f);
+			step(tutorial.goNext, 6f);
+			step(() => Gui.ShowShopMenu(), 4f);
+			step(() => GameObject.Find("Container_Shop").GetComponent<PopUpShopController>().buyPlanetItem("DC_001_01"), 1f);
+			step(GameObject.Find("Popup_BuyConfirm").GetComponent<PopUpBuyConfirmManager>().buyItem, 4f);
+			Assert.Equal(3, GameServer.Member(no)["tutorial"].AsInt);
+			step(GameObject.Find("LM_EditPanel").GetComponent<EditPanelManager>().saveLMPosition, 10f);
+			// The quests again (the game data has no planet quest at stage 1 to claim), the bench finished at once,
+			// then upgraded by its own button.
+			step(Gui.ShowBonusQMenu, 3f);
+			step(GameObject.Find("Container_BonusQ").GetComponent<PopUpBonusQController>().closeBonusQWindow, 6f);
+			step(tutorial.goNext, 4f);
+			Click(GameObject.Find("DC_001_01_UP"));
+			Host.Run(2f);
+			step(Gui.LandmarkInfo.GetComponent<LandmarkInfoControl>().completeConstruction, 6f);
+			step(tutorial.goNext, 4f);
+			step(GameObject.Find("DC_001_01A").GetComponent<TutorialBenchManager>().upgradeBench, 6f);
+			Assert.Equal(Language.Get("TUT_P16", "Sheet2"), tutorial.Tut_Text1.text);
+			step(tutorial.goNext, 4f);
+			Assert.Equal(1900, GameServer.Member(no)["coin"].AsInt);
+			Assert.Equal(1900, G.getCoin());
+			Assert.NotNull(GameObject.Find("UI Root").transform.Find("Popup_Reward(Clone)"));
 			AssertNoScriptErrors();
-		}
-
-		/// <summary>The member visits the friend's planet.</summary>
-		static void Visit(string no, string friend, string name)
-		{
-			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.loginService(no, ""));
-			Host.Run(1f);
-			G.setVisitFriendInfo(new[] { friend, name, "" });
-			UnityEngine.SceneManagement.SceneManager.LoadScene("friendPlanet");
-			Host.Run(1.5f);
 		}
 
 		[Fact]
 		public void L01_L21_AFriendsPlanetShowsTheirLandmarksAndThreeHelpsAreSentAndEndTheVisitsHelp()
 		{
-			string no = Member();
-			string friend = Member(m => { m["puzzle_level"] = N(7); m["planet_sector"] = N(30); },
-				Lm("LM_001_01", 9, 3f, 1), Lm("LM_002_01", 10, 5f), Lm("DC_001_01", 11, 6.5f), Lm("LM_001_01", 12, 8f), Lm("LM_002_01", 13, 10f));
-			Visit(no, friend, "Ann");
+			string friend = Member(Planet(m => { m["puzzle_level"] = N(7); m["planet_sector"] = N(30); },
+				Lm("LM_001_01", 9, 3f, 1), Lm("LM_002_01", 10, 5f), Lm("DC_001_01", 11, 6.5f), Lm("LM_001_01", 12, 8f), Lm("LM_002_01", 13, 10f)));
+			string no = Visit(Planet(), friend, "Ann");
 			Assert.Equal("7", Gui.LB_FriendPuzzleNo.text);
 			Assert.Equal("Ann", Gui.LB_FriendNickName.text);
 			Assert.InRange(Sector(GameObject.Find("LM_001_01B")), 2.99f, 3.01f);
@@ -476,13 +488,21 @@ namespace Game.Tests
 			Assert.True(toast == null && buttons.All(b => b == null));
 
 			// Visited again the same day: the helps are done, no help buttons.
-			Visit(no, friend, "Ann");
+			Gui.LoadMainMapSelect();
+			Host.Run(1.5f);
+			Map.ShowFriendMenu(0);
+			Host.Run(1f);
+			GameObject.Find("Container_Friend").GetComponentInChildren<ScrollObjectGameFriends>().loadFriendPlanet();
+			Host.Run(1.5f);
 			Assert.Equal("3", Gui.LB_FriendHelp.text);
 			Assert.True(Gui.LB_FriendHelpDone.gameObject.activeSelf);
 			Assert.Empty(Object.FindObjectsOfType<HelpButtonManager>());
 
 			// The friend, on their own planet, is shown each help with its mileage, which the friend has got.
-			Enter(friend);
+			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.loginService(friend, ""));
+			Host.Run(1f);
+			Map.LoadMyPlanet();
+			Host.Run(1.5f);
 			Assert.Equal("50", Object.FindObjectOfType<PopUpFriendHelpManager>().LB_Point.text);
 			Assert.Equal(150, G.getMileage());
 			AssertNoScriptErrors();
