@@ -302,8 +302,7 @@ public static class PlanetScene
 				w.UI_Processing.AddComponent<UIPanel>();
 				w.UI_BulbSmall = Children(w, "BulbSmall", 2);
 				w.UI_BulbBig = Children(w, "BulbBig", 2);
-				UnityEngine.Object.DestroyImmediate(w.Popup_OutOfGem);
-				UnityEngine.Object.DestroyImmediate(w.Popup_WinItem);
+			}, w => {
 				w.Popup_OutOfGem = Prefab<PopUpCommon>("Popup_OutOfGem").gameObject;
 				w.Popup_WinItem = Prefab<PopUpCasinoReward>("Popup_WinItem", r => {
 					r.UI_Sprite = Children(r, "Prize", 12);
@@ -325,7 +324,6 @@ public static class PlanetScene
 			p.effectHelpDone = Host.NewPrefab("effectHelpDone");
 			p.effectMileageTrail = Host.NewPrefab("effectMileageTrail");
 			p.effectMileageFill = Host.NewPrefab("effectMileageFill");
-			p.Title_Puzzle = p.Title_Planet = p.Title_Friends = p.Title_Get = new GameObject[0];
 		});
 	}
 
