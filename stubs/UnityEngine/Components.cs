@@ -2,6 +2,7 @@
 // simulates: they hold what is set on them; the ray and bounds maths of colliders and cameras are real.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -196,21 +197,34 @@ namespace UnityEngine
 		/// OnTriggerStay each step, and OnTriggerExit when they part.</summary>
 		internal static void Step()
 		{
-			var all = new List<KeyValuePair<Collider, Vector3[]>>();
-			foreach (Collider c in Object.FindObjectsOfType<Collider>()) if (c.enabled) all.Add(new KeyValuePair<Collider, Vector3[]>(c, c.Box()));
+			var all = new List<Collider>();
+			foreach (Collider c in Object.FindObjectsOfType<Collider>()) if (c.enabled) all.Add(c);
+			// Only a pair with a script that takes the messages is looked at.
+			List<Collider> heard = all.FindAll(c => c.GetComponents<MonoBehaviour>().Any(Listens));
+			if (heard.Count == 0 && touching.Count == 0) return;
+			var boxes = new Dictionary<Collider, Vector3[]>();
+			Func<Collider, Vector3[]> box = c => { Vector3[] b; if (!boxes.TryGetValue(c, out b)) boxes[c] = b = c.Box(); return b; };
+			Dictionary<Collider, Rigidbody> body = all.ToDictionary(c => c, c => c.attachedRigidbody);
 			var now = new HashSet<KeyValuePair<Collider, Collider>>();
-			for (int i = 0; i < all.Count; i++)
-				for (int j = i + 1; j < all.Count; j++)
+			foreach (Collider a in heard)
+				foreach (Collider b in all)
 				{
-					Collider a = all[i].Key, b = all[j].Key;
-					if (!a.isTrigger && !b.isTrigger) continue;
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if (ra == rb || !Overlap(all[i].Value, all[j].Value)) continue;
+					if (a == b || !a.isTrigger && !b.isTrigger || now.Contains(new KeyValuePair<Collider, Collider>(b, a))) continue;
+					if (body[a] == body[b] || !Overlap(box(a), box(b))) continue;
 					now.Add(new KeyValuePair<Collider, Collider>(a, b));
 				}
 			foreach (var p in touching) if (!now.Contains(p)) Contact(p, "OnTriggerExit");
 			foreach (var p in now) Contact(p, touching.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");
 			touching = now;
+		}
+
+		static readonly Dictionary<Type, bool> listens = new Dictionary<Type, bool>();
+		static bool Listens(MonoBehaviour m)
+		{
+			bool l;
+			if (!listens.TryGetValue(m.GetType(), out l))
+				listens[m.GetType()] = l = Host.HasMethod(m, "OnTriggerEnter") || Host.HasMethod(m, "OnTriggerStay") || Host.HasMethod(m, "OnTriggerExit");
+			return l;
 		}
 
 		static void Contact(KeyValuePair<Collider, Collider> p, string message)
