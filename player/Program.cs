@@ -11,6 +11,7 @@ using UnityEngine;
 public static class Program
 {
 	static readonly Dictionary<UILabel, string> shown = new Dictionary<UILabel, string>();
+	static string board;
 	const string Help = "press <object> <method> [argument] | click <object> | drag <object> <dx> <dy> | touch <x> <y> <dx> <dy> | pinch <x> <y> <gap> <change> | pause | resume | wait <seconds> | quit";
 
 	public static int Main(string[] args)
@@ -105,5 +106,8 @@ public static class Program
 			Transform parent = label.transform.parent;
 			Console.WriteLine("  " + (parent != null ? parent.name + "/" : "") + label.name + ": " + label.text);
 		}
+		string now = PuzzleScene.Board();
+		if (now != null && now != board) Console.Write("  board (Piece<column>,<row>; column 0 on the right):\n" + now);
+		board = now;
 	}
 }

@@ -11,6 +11,7 @@ public static class Scenes
 	{
 		Host.RegisterScene("postLoading", BuildPostLoading);
 		Host.RegisterScene("mainMapSelect", () => { });
+		PuzzleScene.Register();
 	}
 
 	// The first scene: the persistent managers, then the logo.
@@ -102,7 +103,7 @@ public static class Scenes
 	}
 
 	// Unset GameObject, Transform and engine or package component fields get a child of that name.
-	static void Fill(Component c)
+	public static void Fill(Component c)
 	{
 		for (Type t = c.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -79,6 +79,7 @@ public class ColumnScript : MonoBehaviour {
 		}
 		item.columnIndex = columnIndex;
 		item.rowIndex = row;
+		item.name = "Piece" + columnIndex + "," + row;
 		item.transform.parent = transform;
 	}
 

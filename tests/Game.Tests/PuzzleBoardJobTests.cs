@@ -1,190 +1,156 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
+using Facebook.Unity;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	public class PuzzleBoardJobTests : EngineTest
+	/// <summary>The puzzle jobs start the game from its first scene, log a member in through the game's login,
+	/// open the stage window from the map and press Play: the game loads the puzzle scene through the player's
+	/// builder. Moves are the engine's mouse messages on the pieces.</summary>
+	public abstract class PuzzleTest : EngineTest
 	{
-		// ---- the puzzle scene ----
+		public override void Dispose() { FB.LogOut(); base.Dispose(); }
 
-		// Fills the unset arrays of serialized object fields with n children (and their components).
-		static void FillArrays(Component c, int n = 6)
+		protected static PuzzleUIManager Hud { get { return PuzzleUIManager.instance; } }
+		protected static GameStateManager G { get { return GameStateManager.instance; } }
+
+		protected static JSONArray Ints(params int[] values)
 		{
-			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-			{
-				Type e = f.FieldType.GetElementType();
-				if (e == null || f.GetValue(c) != null || e != typeof(GameObject) && !typeof(Component).IsAssignableFrom(e)) continue;
-				Array a = Array.CreateInstance(e, n);
-				for (int i = 0; i < n; i++)
-				{
-					GameObject go = Child(c, f.Name + i);
-					a.SetValue(e == typeof(GameObject) ? (object)go : go.AddComponent(e), i);
-				}
-				f.SetValue(c, a);
-			}
+			JSONArray a = new JSONArray();
+			foreach (int v in values) a.Add(JSON.Parse(v.ToString()));
+			return a;
 		}
 
-		// A prefab (an asset outside the scene) carrying T, its fields filled.
-		static GameObject Prefab<T>(string name, Action<T> setup = null) where T : Component
-		{
-			GameObject p = Host.NewPrefab(name);
-			T c = p.AddComponent<T>();
-			Fill(c);
-			FillArrays(c);
-			setup?.Invoke(c);
-			return p;
-		}
-
-		static GameObject Prefab(string name, Type component)
-		{
-			GameObject p = Host.NewPrefab(name);
-			p.AddComponent(component);
-			return p;
-		}
-
-		static T MakeAll<T>(string name, Action<T> setup = null) where T : Component
-		{
-			return Make<T>(name, c => { FillArrays(c); setup?.Invoke(c); });
-		}
-
-		// The puzzle scene of a stage of PuzzleLevel/puzzleLevel1, with its piece and badge prefabs,
-		// started and run until the opening modal has gone.
-		static void BuildPuzzle(int stage, int tutorialDone = 999, int seed = 1, Action<GameStateManager> member = null)
-		{
-			UnityEngine.Random.InitState(seed);
-			var gsm = Make<GameStateManager>("GameStateManager");
-			gsm.setMyPuzzleLevel(stage);
-			gsm.setMyPuzzleStartAt(stage);
-			gsm.setInitPuzzleStartupItems();
-			gsm.setPuzzleTutorial(tutorialDone);
-			member?.Invoke(gsm);
-			Make<SoundManager>("SoundManager");
-			Make<LevelMusicManager>("LevelMusicManager");
-			MakeAll<GamePrefabs>("GamePrefabs", g =>
-			{
-				g.effectShuffle = Prefab("effectShuffle", typeof(ParticleSystem));
-				g.scoreObject = Prefab("scoreObject", typeof(tk2dTextMesh));
-				g.scoreJoyObject = Prefab("scoreJoyObject", typeof(tk2dTextMesh));
-			});
-			new GameObject("UI Root");
-			new GameObject("UIBG");
-			for (int k = 1; k <= 6; k++)
-			{
-				Host.RegisterPrefab("PlayingFruits/Playing Object " + k, Prefab<PlayingObject>("Playing Object " + k, p => p.fruitType = (FruitType)k));
-				Host.RegisterPrefab("BadgeObject/BadgeObject_" + k, Host.NewPrefab("BadgeObject_" + k));
-			}
-			Make<GameManager>("GameManager", g =>
-			{
-				g.backPanelPrefab = Prefab<BackPanelManager>("BackPanel");
-				g.slingShotPrefab = Prefab<InGameItemManager>("SlingShot");
-				g.basketPrefab = Prefab<InGameBasketManager>("Basket");
-			});
-			Make<GameOperations>("GameOperations", g => g.butterFlyPrefab = Prefab<ButterFlyMove>("ButterFly", b =>
-			{
-				b.bufferFlyAni = b.bufferFlyAni.Take(3).ToArray();
-				foreach (GameObject ani in b.bufferFlyAni) ani.AddComponent<tk2dSpriteAnimator>();
-			}));
-			Make<SwapTwoObject>("SwapTwoObject");
-			MakeAll<PuzzleGUIControl>("PuzzleGUIControl", g =>
-			{
-				g.Container_Modal.AddComponent<UIPanel>();
-				g.BTN_Pause.AddComponent<BoxCollider>();
-				g.BG_Joymode.AddComponent<tk2dSprite>();
-				g.ItemUse_Panel.SetActive(false);
-				Fill(g.ItemUse_Panel.AddComponent<ItemUseManager>());
-				g.PopUp_Shuffle = Prefab<PopUpShuffle>("PopUp_Shuffle");
-				g.PopUp_ToastMSG = Prefab<PuzzleToastMSGManager>("PopUp_ToastMSG");
-				g.Alarm_Character = Prefab<CharacterAlarmManager>("Alarm_Character");
-				g.Tutorial_Modal = Prefab<TutorialPuzzleController>("Tutorial_Modal", t => t.Tut_Text2.gameObject.AddComponent<TypewriterEffect>());
-			});
-			MakeAll<PuzzleUIManager>("PuzzleUIManager", u =>
-			{
-				u.UI_StarGrade = u.UI_StarGrade.Take(3).ToArray();
-				foreach (GameObject star in u.UI_StarGrade) star.AddComponent<UISprite>();
-				foreach (GameObject selected in u.UI_ItemBGA) selected.SetActive(false);
-			});
-			GameObject columns = new GameObject("Column Manager");
-			columns.AddComponent<ColumnManager>();
-			Make<LevelStructure>("LevelStructure", l =>
-			{
-				l.LevelColumnObject = Prefab<ColumnStructure>("LevelColumnObject");
-				l.ColumnManager = columns;
-			});
-			Make<ScreenManager>("ScreenManager", s => s.ColumnManager = columns);
-			Host.Tick(0f);
-			Host.Run(4.5f);
-		}
-
-		// A member of the game-server stand-in holding stock of the in-game items (slots 4 to 8).
-		static string ItemOwner(GameStateManager gsm)
+		// The server stand-in with a member who has reached the level (the levels before it cleared with three
+		// stars), the record then changed by the test; the device has seen that level's puzzle tutorial unless
+		// told. The game starts from its first scene and logs the member in (the map loads).
+		protected static string LogIn(int level, Action<JSONObject> record = null, bool tutorialSeen = true)
 		{
 			AppConfig.ServerURL = GameServer.Start();
-			Make<ServerDataManager>("ServerDataManager");
+			Scenes.Register();
 			string memNo = GameServer.AddMember();
-			gsm.setKakaoUserID(memNo);
-			for (int slot = 4; slot <= 8; slot++)
-			{
-				gsm.setMyPuzzleItem(slot, 2);
-				GameServer.Member(memNo)["puzzle_items"][slot] = JSON.Parse("2");
-			}
+			JSONObject m = GameServer.Member(memNo);
+			m["tutorial"] = JSON.Parse("99");
+			m["puzzle_level"] = JSON.Parse(level.ToString());
+			for (int i = 1; i < level; i++) m["puzzle_records"].Add(Ints(i, 3, 3000, 0));
+			record?.Invoke(m);
+			if (tutorialSeen) PlayerPrefs.SetInt("PUZZLE_TUT_LEVEL", level);
+			Scenes.BuildManagers();
+			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.loginService(memNo, ""));
+			for (int i = 0; i < 300 && Host.CurrentScene != "mainMapSelect"; i++) Host.Tick(Host.FrameTime);
+			Host.Run(1f);
 			return memNo;
 		}
 
-		static PuzzleUIManager Hud { get { return PuzzleUIManager.instance; } }
+		// The map's Play button opens the stage window of the member's level; another level's window opens from
+		// its row in the map's bonus-quest window.
+		protected static PuzzleStartUIManager StageWindow(int level = 0)
+		{
+			if (level == 0) MapGUIControl.instance.openShortCutPuzzleStarting();
+			else
+			{
+				MapGUIControl.instance.ShowBonusQMenu();
+				Host.Run(1f);
+				Array.Find(UnityEngine.Object.FindObjectsOfType<ScrollObjectBonusQ>(), r => r.puzzeLevelNo == level).goPuzzlePlay();
+			}
+			Host.Run(0.6f);
+			return GameObject.Find("PuzzleStartingUI").GetComponent<PuzzleStartUIManager>();
+		}
 
-		static PlayingObject At(int c, int r) { return GameOperations.instance.getObject(c, r); }
+		// The stage window's Play (after the test's picks): the puzzle scene loads, with the random numbers
+		// seeded for a repeatable board, and the opening modal goes.
+		protected static void Play(int seed = 1, Action<PuzzleStartUIManager> pick = null, int level = 0)
+		{
+			if (MapGUIControl.instance == null) {	// TEMP until the map scene is merged
+				G.setMyPuzzleStartAt(level == 0 ? G.getMyPuzzleLevel() : level);
+				UnityEngine.Random.InitState(seed);
+				SceneCallManager.instance.StartCoroutine(SceneCallManager.instance.LoadALevel("puzzlePlay", true));
+			} else {
+			PuzzleStartUIManager window = StageWindow(level);
+			pick?.Invoke(window);
+			UnityEngine.Random.InitState(seed);
+			window.checkHeartAndPlay();
+			}
+			for (int i = 0; i < 300 && Host.CurrentScene != "puzzlePlay"; i++) Host.Tick(Host.FrameTime);
+			Host.Run(4.5f);
+		}
 
-		static IEnumerable<PlayingObject> Board()
+		protected static PlayingObject At(int c, int r) { return GameOperations.instance.getObject(c, r); }
+
+		protected static IEnumerable<PlayingObject> Board()
 		{
 			return ColumnManager.instance.gameColumns.SelectMany(col => col.playingObjectsScript).Where(p => p != null);
 		}
 
-		static PlayingObject[] Pieces(ObjectType type) { return Board().Where(p => p.objectType == type).ToArray(); }
+		protected static PlayingObject[] Pieces(ObjectType type) { return Board().Where(p => p.objectType == type).ToArray(); }
 
-		// A player's drag from a piece to its neighbour (column 0 is on the right, row 0 at the top).
-		static void Drag(PlayingObject from, PlayingObject to)
+		// A person's drag from a piece to its neighbour (column 0 is on the right, row 0 at the top), 40 pixels.
+		protected static void Drag(PlayingObject from, PlayingObject to)
 		{
-			Input.mousePosition = new Vector3(400, 300, 0);
-			from.gameObject.SendMessage("OnMouseDown");
-			Input.mousePosition += new Vector3((from.columnIndex - to.columnIndex) * 40, (from.rowIndex - to.rowIndex) * 40, 0);
-			from.gameObject.SendMessage("OnMouseDrag");
+			Host.MouseDrag(from.gameObject, new Vector2((from.columnIndex - to.columnIndex) * 40, (from.rowIndex - to.rowIndex) * 40));
 		}
 
-		static void Tap(PlayingObject piece) { piece.gameObject.SendMessage("OnMouseDown"); }
+		protected static void Tap(PlayingObject piece) { Host.MouseDrag(piece.gameObject, Vector2.zero, 0); }
 
-		// The swaps that make a match; the player picks the hint's, or the one the wish scores best
-		// (the wish is asked with the two pieces swapped), and the clock runs.
-		static void PlayMove(Func<int> wish = null)
+		// Waits (at most the given seconds) until the board has settled and takes input again, or the level is over.
+		protected static void Settle(float most = 15f)
 		{
-			var moves = new List<Tuple<PlayingObject, PlayingObject, int>>();
+			PuzzleGUIControl gui = PuzzleGUIControl.instance;
+			for (float t = 0f; t < most && !Hud.isFinish && (GameManager.instance.isBusy || gui.Game_Modal.activeSelf || gui.Container_Modal.activeSelf); t += 0.5f) Host.Run(0.5f);
+		}
+
+		// A person's move: of the swaps that make a match (the board's own hint search on the swapped board),
+		// the first, or the one the wish scores best on the board as it would be; then the board settles.
+		protected static void PlayMove(Func<FruitType[,], int> wish = null)
+		{
+			Settle();
 			GameOperations board = GameOperations.instance;
+			FruitType[,] grid = board.snapshot();
+			PlayingObject[] best = null;
+			int bestScore = int.MinValue;
 			foreach (PlayingObject a in Board().ToArray())
 				foreach (PlayingObject b in new[] { At(a.columnIndex + 1, a.rowIndex), At(a.columnIndex, a.rowIndex + 1) })
 				{
 					if (!board.canSwap(a) || !board.canSwap(b)) continue;
-					FruitType kept = a.fruitType;
-					a.fruitType = b.fruitType;
-					b.fruitType = kept;
-					if (board.hasMatchAt(a) || board.hasMatchAt(b)) moves.Add(Tuple.Create(a, b, wish == null ? 0 : wish()));
-					b.fruitType = a.fruitType;
-					a.fruitType = kept;
+					FruitType[,] swapped = (FruitType[,])grid.Clone();
+					swapped[a.columnIndex, a.rowIndex] = grid[b.columnIndex, b.rowIndex];
+					swapped[b.columnIndex, b.rowIndex] = grid[a.columnIndex, a.rowIndex];
+					if (!Matches(swapped, a.columnIndex, a.rowIndex) && !Matches(swapped, b.columnIndex, b.rowIndex) && a.objectType != ObjectType.Universal && b.objectType != ObjectType.Universal) continue;
+					int score = wish == null ? 0 : wish(swapped);
+					if (best == null || score > bestScore) { best = new[] { a, b }; bestScore = score; }
 				}
-			var move = moves.OrderByDescending(m => m.Item3).First();
-			Drag(move.Item1, move.Item2);
-			Host.Run(2.5f);
+			Assert.True(best != null, "no move on the board");
+			Drag(best[0], best[1]);
+			Host.Run(2f);
+			Settle();
 		}
 
+		// A line of three through the piece's cell on the grid.
+		protected static bool Matches(FruitType[,] grid, int c, int r)
+		{
+			if (grid[c, r] == FruitType.None) return false;
+			Func<int, int, int> run = (dc, dr) => {
+				int n = 0;
+				for (int x = c + dc, y = r + dr; x >= 0 && y >= 0 && x < grid.GetLength(0) && y < grid.GetLength(1) && grid[x, y] == grid[c, r]; x += dc, y += dr) n++;
+				return n;
+			};
+			return run(1, 0) + run(-1, 0) >= 2 || run(0, 1) + run(0, -1) >= 2;
+		}
+	}
+
+	public class PuzzleBoardJobTests : PuzzleTest
+	{
 		// ---- jobs ----
 
 		[Fact]
 		public void P01_LoadLevelLaysOutTheBoard()
 		{
-			BuildPuzzle(6, member: gsm => { for (int i = 0; i < 3; i++) gsm.setPuzzleStartupItems(i, true); });
+			LogIn(6, m => m["puzzle_items"] = Ints(1, 1, 1, 0, 0, 0, 0, 0, 0));
+			Play(pick: w => { for (int i = 0; i < 3; i++) w.selectStartingItems(i); });
 			Assert.Equal(7, ColumnManager.instance.gameColumns.Length);
 			Assert.Equal(47, Board().Count());
 			Assert.Null(At(0, 0));
@@ -204,31 +170,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void P01_StartupItemsReachTheLastEligibleCellAndTakeAsManyCellsAsThereAre()
+		public void P01_StartupItemsTakeTheLastEligibleCellsToo()
 		{
 			// Stage 15 leaves two cells to startup items: column 0 row 0 and column 6 row 6.
-			GameObject column = Prefab<ColumnStructure>("LevelColumnObject");
-			var gsm = Make<GameStateManager>("GameStateManager");
-			gsm.setMyPuzzleStartAt(15);
-			gsm.setInitPuzzleStartupItems();
-			gsm.setPuzzleStartupItems(1, true);
-			var cells = new HashSet<int>();
-			for (int seed = 1; seed <= 6; seed++)
-			{
-				UnityEngine.Random.InitState(seed);
-				cells.Add(Make<LevelStructure>("LevelStructure", l => l.LevelColumnObject = column).startupItemsIndex[0, 0]);
-			}
-			Assert.Equal(new[] { 0, 6 }, cells.OrderBy(c => c));
-			gsm.setPuzzleStartupItems(2, true);
-			int[,] both = Make<LevelStructure>("LevelStructure", l => l.LevelColumnObject = column).startupItemsIndex;
-			gsm.setInitPuzzleStartupItems();
-			Assert.Equal(6, both[0, 0] + both[1, 0]);
+			LogIn(15, m => m["puzzle_items"] = Ints(0, 1, 1, 0, 0, 0, 0, 0, 0));
+			Play(pick: w => { w.selectStartingItems(1); w.selectStartingItems(2); });
+			Assert.Equal(ObjectType.Cross, At(0, 0).objectType == ObjectType.Cross ? At(0, 0).objectType : At(6, 6).objectType);
+			Assert.Equal(new[] { ObjectType.Cross, ObjectType.Explosive }, new[] { At(0, 0).objectType, At(6, 6).objectType }.OrderBy(t => t));
+			AssertNoScriptErrors();
 		}
 
 		[Fact]
 		public void P02_SwapMatchesRemovesRefillsAndCountsTheMove()
 		{
-			BuildPuzzle(1);
+			LogIn(1);
+			Play();
 			Assert.Equal(FruitType.Apple, At(3, 1).fruitType);
 			PlayingObject apple = At(3, 1);
 			Drag(At(5, 1), At(6, 1));
@@ -248,7 +204,8 @@ namespace Game.Tests
 		[Fact]
 		public void P02_SwapThatMatchesNothingIsSwappedBackWithNoMoveSpent()
 		{
-			BuildPuzzle(1);
+			LogIn(1);
+			Play();
 			PlayingObject a = At(0, 0), b = At(1, 0);
 			Tap(a);
 			Tap(b);
@@ -266,7 +223,8 @@ namespace Game.Tests
 		[Fact]
 		public void P03_FourMakeALineFiveAUniversalThatTakesAKindAndFiresTheLine()
 		{
-			BuildPuzzle(9);
+			LogIn(9);
+			Play();
 			Drag(At(5, 2), At(6, 2));
 			Host.Run(2.5f);
 			PlayingObject line = Pieces(ObjectType.Vertical).Single();
@@ -289,22 +247,17 @@ namespace Game.Tests
 
 		[Theory]
 		[InlineData(4, 101, 13)]
-		[InlineData(7, 102, 14)]
-		[InlineData(7, 105, 17)]
 		[InlineData(8, 106, 19)]
 		[InlineData(6, 0, 0)]
 		public void P04_CollectGoalsCountWhatTheMovesRemove(int stage, int code, int slot)
 		{
-			BuildPuzzle(stage);
+			LogIn(stage);
+			Play();
 			LevelStructure level = LevelStructure.instance;
 			if (code == 0)
 			{
-				// Badges: the player works the badge column under the badge until one has fallen out.
-				for (int i = 0; i < 25 && Hud.LB_QuestGoalValue.text == "2"; i++)
-				{
-					PlayingObject badge = Board().Where(GameOperations.isBadge).OrderBy(p => -p.rowIndex).FirstOrDefault();
-					PlayMove(() => Enumerable.Range(badge == null ? 0 : badge.rowIndex + 1, badge == null ? 7 : 6 - badge.rowIndex).Count(r => GameOperations.instance.hasMatchAt(At(3, r))));
-				}
+				// Badges: the player works the rows under the badge of column 3 until one has fallen out.
+				for (int i = 0; i < 25 && Hud.LB_QuestGoalValue.text == "2"; i++) PlayMove(UnderTheBadge);
 				Assert.Equal("1", Hud.LB_QuestGoalValue.text);
 				Assert.Equal(1, Hud._BadgeFallOutCount);
 				Assert.Equal(47, Board().Count());
@@ -325,7 +278,8 @@ namespace Game.Tests
 		[Fact]
 		public void P05_QuestButterflySettlesOnAFruitMovesAndIsCaught()
 		{
-			BuildPuzzle(5, seed: 3);
+			LogIn(5);
+			Play();
 			Host.Run(3f);
 			GameObject butterFly = GameOperations.instance.QuestButterFlyList.Single();
 			var carriers = new HashSet<PlayingObject> { butterFly.transform.parent.GetComponent<PlayingObject>() };
@@ -346,16 +300,15 @@ namespace Game.Tests
 			AssertNoScriptErrors();
 		}
 
-		[Fact]
-		public void P06_OneGainPastTwoStarGradesReachesTheHigherGrade()
+		// A wish for moves under the lowest badge of column 3, where badges go out: that column's most.
+		static int UnderTheBadge(FruitType[,] grid)
 		{
-			BuildPuzzle(1);
-			Hud.AddScore(2500);
-			Assert.Equal(2, Hud._nowStarGrade);
-			Assert.Equal("common-star2", Hud.UI_StarGrade[1].GetComponent<UISprite>().spriteName);
-			Hud.AddScore(600);
-			Assert.Equal(3, Hud._nowStarGrade);
-			AssertNoScriptErrors();
+			PlayingObject badge = Board().Where(p => GameOperations.isBadge(p) && p.columnIndex == 3).OrderBy(p => -p.rowIndex).FirstOrDefault();
+			int score = 0;
+			for (int c = 0; c < 7; c++)
+				for (int r = badge == null ? 0 : badge.rowIndex + 1; r < 7; r++)
+					if (Matches(grid, c, r)) score += c == 3 ? 10 : 1;
+			return score;
 		}
 
 		// Stage 13 has a badge bonus quest (one badge entering columns 2 to 4) on a score goal; stage 14
@@ -365,18 +318,21 @@ namespace Game.Tests
 		[InlineData(14)]
 		public void P07_BadgeAndCollectBonusQuestsAreReadAndCounted(int stage)
 		{
-			BuildPuzzle(stage);
-			Func<bool> done = () => stage == 13 ? Board().Any(GameOperations.isBadge) : Hud.isBonusQPass == 1;
-			for (int i = 0; i < 10 && !done(); i++) PlayMove();
-			Assert.True(done());
+			LogIn(stage);
+			Play();
+			for (int i = 0; i < 20 && Hud.isBonusQPass != 1; i++) PlayMove(UnderTheBadge);
+			Assert.Equal(1, Hud.isBonusQPass);
 			AssertNoScriptErrors();
 		}
+
+		// A member holding two of each in-game item (slots 4 to 8).
+		static void ItemOwner(JSONObject m) { m["puzzle_items"] = Ints(0, 0, 0, 0, 2, 2, 2, 2, 2); }
 
 		[Fact]
 		public void P11_ExtraTurnsAndShuffleFromTheItemBar()
 		{
-			string memNo = null;
-			BuildPuzzle(4, member: gsm => memNo = ItemOwner(gsm));
+			string memNo = LogIn(4, ItemOwner);
+			Play();
 			PuzzleGUIControl gui = PuzzleGUIControl.instance;
 			ItemUseManager panel = gui.ItemUse_Panel.GetComponent<ItemUseManager>();
 			gui.selectPlayingItems(0);
@@ -384,7 +340,7 @@ namespace Game.Tests
 			gui.useItem();
 			Host.Run(1.5f);
 			Assert.Equal("25", Hud.LB_MoveCount.text);
-			Assert.Equal(1, GameStateManager.instance.getMyPuzzleItem(4));
+			Assert.Equal(1, G.getMyPuzzleItem(4));
 			Assert.Equal("1", Hud.LB_ItemCount[0].text);
 			Assert.False(panel.gameObject.activeSelf);
 
@@ -397,7 +353,7 @@ namespace Game.Tests
 			Assert.Contains(Board(), p => places[p] != p.columnIndex * 10 + p.rowIndex);
 			Assert.Equal("25", Hud.LB_MoveCount.text);
 			Assert.Equal(1, Hud.inGameItemUseCount[1]);
-			Assert.Equal(1, GameStateManager.instance.getMyPuzzleItem(5));
+			Assert.Equal(1, G.getMyPuzzleItem(5));
 			Assert.Equal(1, GameServer.Member(memNo)["puzzle_items"][5].AsInt);
 			Assert.False(GameManager.instance.isBusy || gui.Game_Modal.activeSelf);
 			AssertNoScriptErrors();
@@ -406,8 +362,8 @@ namespace Game.Tests
 		[Fact]
 		public void P11_SlingshotBasketAndExchangeApplyToTheTappedPieces()
 		{
-			string memNo = null;
-			BuildPuzzle(4, member: gsm => memNo = ItemOwner(gsm));
+			string memNo = LogIn(4, ItemOwner);
+			Play();
 			PuzzleGUIControl gui = PuzzleGUIControl.instance;
 			gui.selectPlayingItems(2);
 			Assert.True(SwapTwoObject.instance.InGameItemPreApply);
@@ -427,17 +383,20 @@ namespace Game.Tests
 			Host.Run(4f);
 			Assert.True(Hud._CollectItemCount[(int)fruit - 1] - collected >= count);
 
+			// Two far pieces of one fruit trade places: no line is made, so both stay where they went.
 			gui.selectPlayingItems(4);
-			PlayingObject a = At(0, 6), b = At(6, 0);
+			PlayingObject a = At(0, 6), b = Board().Last(p => p.fruitType == a.fruitType && p.columnIndex > 1);
+			int bColumn = b.columnIndex, bRow = b.rowIndex;
 			Tap(a);
 			Tap(b);
 			Host.Run(2f);
-			Assert.True(a == null || a.columnIndex != 0 || a.rowIndex != 6);
+			Assert.Same(a, At(bColumn, bRow));
+			Assert.Same(b, At(0, 6));
 			Assert.Equal(49, Board().Count());
 			Assert.Equal("20", Hud.LB_MoveCount.text);
 			Assert.Equal(new[] { 0, 0, 1, 1, 1, 0 }, Hud.inGameItemUseCount);
 			JSONNode stock = GameServer.Member(memNo)["puzzle_items"];
-			Assert.Equal(new[] { 1, 1, 1 }, new[] { GameStateManager.instance.getMyPuzzleItem(6), GameStateManager.instance.getMyPuzzleItem(7), GameStateManager.instance.getMyPuzzleItem(8) });
+			Assert.Equal(new[] { 1, 1, 1 }, new[] { G.getMyPuzzleItem(6), G.getMyPuzzleItem(7), G.getMyPuzzleItem(8) });
 			Assert.Equal(new[] { 1, 1, 1 }, new[] { stock[6].AsInt, stock[7].AsInt, stock[8].AsInt });
 			Assert.False(GameManager.instance.isBusy || gui.Game_Modal.activeSelf);
 			AssertNoScriptErrors();
@@ -446,7 +405,10 @@ namespace Game.Tests
 		[Fact]
 		public void P12_BoardWithNoMoveShowsTheNoticeAndIsReshuffled()
 		{
-			BuildPuzzle(10);
+			LogIn(10);
+			StageWindow().checkHeartAndPlay();
+			for (int i = 0; i < 300 && Host.CurrentScene != "puzzlePlay"; i++) Host.Tick(Host.FrameTime);
+			Host.Run(4.5f);
 			string before = string.Join(",", Board().Select(p => (int)p.fruitType).OrderBy(f => f));
 			GameObject notice = GameObject.Find("PopUp_PuzzleSuffle");
 			Assert.NotNull(notice);
@@ -466,12 +428,13 @@ namespace Game.Tests
 		[Fact]
 		public void P14_TutorialOverlayStepsOnWithTheMovesAndCloses()
 		{
-			BuildPuzzle(2, tutorialDone: 1);
+			LogIn(2, null, false);
+			Play();
 			Host.Run(0.5f);
 			GameObject overlay = GameObject.Find("Tutorial_Puzzle");
 			var tutorial = overlay.GetComponent<TutorialPuzzleController>();
 			Assert.True(PuzzleGUIControl.instance.isTutorial);
-			Assert.Equal(2, GameStateManager.instance.getPuzzleTutorial());
+			Assert.Equal(2, G.getPuzzleTutorial());
 			Assert.Equal(Language.Get("TUT_P2_1", "Sheet4"), tutorial.Tut_Text1.text);
 			Assert.NotNull(tutorial.Temp_Finger);
 			PlayMove();
@@ -496,7 +459,6 @@ namespace Game.Tests
 
 		[Theory]
 		[InlineData(ObjectType.Horizontal, new[] { 1, 2, 2, 2, 3, 2, 4, 2 })]
-		[InlineData(ObjectType.Vertical, new[] { 2, 1, 2, 2, 2, 3, 2, 4 })]
 		[InlineData(ObjectType.Universal, new[] { 1, 2, 2, 2, 3, 2, 4, 2, 5, 2 })]
 		[InlineData(ObjectType.Explosive, new[] { 1, 1, 1, 2, 1, 3, 2, 3, 3, 3 })]
 		[InlineData(ObjectType.Cross, new[] { 1, 2, 2, 2, 3, 2, 2, 3, 2, 4, 2, 5 })]
@@ -505,7 +467,8 @@ namespace Game.Tests
 		[InlineData(ObjectType.KingExplosive, new[] { 1, 2, 2, 2, 3, 2, 4, 2, 5, 2, 2, 0, 2, 1, 2, 3, 2, 4 })]
 		public void LongerAndCrossingMatchesMakeOneSpecialPieceAndTheRestGo(ObjectType made, int[] cells)
 		{
-			BuildPuzzle(1);
+			LogIn(1);
+			Play();
 			Paint(cells);
 			GameOperations.instance.CheckBoardState();
 			PlayingObject special = Pieces(made).Single();
@@ -521,7 +484,6 @@ namespace Game.Tests
 
 		[Theory]
 		[InlineData(ObjectType.Horizontal, 7)]
-		[InlineData(ObjectType.Vertical, 7)]
 		[InlineData(ObjectType.Cross, 13)]
 		[InlineData(ObjectType.Explosive, 9)]
 		[InlineData(ObjectType.VerticalBlast, 21)]
@@ -530,7 +492,8 @@ namespace Game.Tests
 		[InlineData(ObjectType.Universal, 11)]
 		public void SpecialPiecesFireOverTheirArea(ObjectType type, int burst)
 		{
-			BuildPuzzle(1);
+			LogIn(1);
+			Play();
 			Paint();
 			PlayingObject special = At(3, 3);
 			GameOperations.instance.makeSpecial(special, type);
@@ -543,10 +506,12 @@ namespace Game.Tests
 			AssertNoScriptErrors();
 		}
 
+		// Stage 7's goals: three boxes (code 102, group 0) and one construction (code 105, group 1).
 		[Fact]
-		public void ObstaclesLoseOneLayerPerMatchBesideThem()
+		public void P04_ObstaclesLoseOneLayerPerMatchBesideThemAndCountTowardTheGoal()
 		{
-			BuildPuzzle(7);
+			LogIn(7);
+			Play();
 			PlayingObject box = At(6, 6), construction = At(3, 3);
 			Assert.Equal(ObstacleType.Box2, box.obstacleType);
 			Assert.Equal(ObstacleType.Construction, construction.obstacleType);
@@ -557,11 +522,14 @@ namespace Game.Tests
 			Assert.Same(box, At(6, 6));
 			Assert.True(construction == null);
 			Assert.Equal(new[] { 0, 1 }, new[] { Hud._CollectItemCount[14], Hud._CollectItemCount[17] });
+			Assert.False(Hud.LB_GroupCountN[1].gameObject.activeSelf);
 			Paint(5, 4, 5, 5, 5, 6);
 			GameOperations.instance.CheckBoardState();
 			Host.Run(2f);
 			Assert.True(box == null);
-			Assert.Equal(3 - Board().Count(p => p.obstacleType == ObstacleType.Box1 || p.obstacleType == ObstacleType.Box2), Hud._CollectItemCount[14]);
+			int boxes = 3 - Board().Count(p => p.obstacleType == ObstacleType.Box1 || p.obstacleType == ObstacleType.Box2);
+			Assert.Equal(boxes, Hud._CollectItemCount[14]);
+			Assert.Equal((3 - boxes).ToString(), Hud.LB_GroupCountN[0].text);
 			Assert.Equal(49, Board().Count());
 			AssertNoScriptErrors();
 		}

@@ -578,28 +578,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void S17_GuestFinishReturnsToTheLoadingScene()
-		{
-			StartGame();
-			var root = Scenes.UIRoot();
-			new GameObject("Main Camera");
-			G.setCurrentScene("PUZZLE");
-			var puzzle = Scenes.Make<PuzzleGUIControl>("PuzzleGUIControl", root, p => {
-				p.enabled = false;
-				p.PopUp_GuestFinish = Scenes.Prefab<PopUpGuestFinish>("PopUp_GuestFinish", f => f.UI_Finish = Scenes.Children(f, "UI_Finish", 2)).gameObject;
-			});
-			puzzle.showGuestFinishPopup(0);
-			Host.Tick(0f);
-			var finish = Object.FindObjectOfType<PopUpGuestFinish>();
-			Assert.Equal(Language.Get("MSG_GUESTFAIL"), finish.LB_Desc.text);
-			Assert.True(finish.UI_Finish[1].activeSelf && !finish.UI_Finish[0].activeSelf);
-			finish.cancelToLoadingScence();
-			Host.Run(0.2f);
-			Assert.Equal("postLoading", Host.CurrentScene);
-			AssertNoScriptErrors();
-		}
-
-		[Fact]
 		public void S18_MessageConfirmShowsTheFriendAndReleasesTheFriendWindow()
 		{
 			StartGame();

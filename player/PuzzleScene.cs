@@ -1,0 +1,191 @@
+// The puzzle scenes' part that Unity's scene and prefab files hold: "puzzlePlay" and "puzzleGuestPlay" (the same
+// scene in guest play), with the board, the HUD, the heart gauge and the popups the puzzle's scripts instantiate
+// or load, each with its serialized fields set; and the piece and badge prefabs LevelStructure loads.
+using System;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static class PuzzleScene
+{
+	public static void Register()
+	{
+		Host.RegisterScene("puzzlePlay", () => Build(false));
+		Host.RegisterScene("puzzleGuestPlay", () => Build(true));
+		for (int k = 1; k <= 6; k++)
+		{
+			FruitType fruit = (FruitType)k;
+			Host.RegisterPrefab("PlayingFruits/Playing Object " + k, Scenes.Prefab<PlayingObject>("Playing Object " + k, p => p.fruitType = fruit).gameObject);
+			Host.RegisterPrefab("BadgeObject/BadgeObject_" + k, Host.NewPrefab("BadgeObject_" + k));
+		}
+	}
+
+	public static void Build(bool guest)
+	{
+		Transform root = Scenes.UIRoot();
+		new GameObject("UIBG").transform.SetParent(root, false);
+		Scenes.Make<GamePrefabs>("GamePrefabs", null, g => Arrays(g, 2), g => {
+			foreach (FieldInfo f in typeof(GamePrefabs).GetFields())
+				if (f.FieldType == typeof(GameObject)) f.SetValue(g, Host.NewPrefab(f.Name));
+			g.effectShuffle.AddComponent<ParticleSystem>();
+			g.scoreObject.AddComponent<tk2dTextMesh>();
+			g.scoreJoyObject.AddComponent<tk2dTextMesh>();
+		});
+		Scenes.Make<GameManager>("GameManager", null, null, g => {
+			g.backPanelPrefab = Scenes.Prefab<BackPanelManager>("BackPanel").gameObject;
+			g.slingShotPrefab = Scenes.Prefab<InGameItemManager>("SlingShot").gameObject;
+			g.basketPrefab = Scenes.Prefab<InGameBasketManager>("Basket", b => Arrays(b, 2)).gameObject;
+			g.jellyPrefab = Host.NewPrefab("Jelly");
+			g.slingShotTargetPrefab = Host.NewPrefab("SlingShotTarget");
+			g.exchangePrefab = Host.NewPrefab("Exchange");
+			g.exchangeTrailPrefab = Host.NewPrefab("ExchangeTrail");
+		});
+		Scenes.Make<GameOperations>("GameOperations", null, null, g => g.butterFlyPrefab = Scenes.Prefab<ButterFlyMove>("ButterFly",
+			b => b.bufferFlyAni = Array.ConvertAll(Scenes.Children<tk2dSpriteAnimator>(b, "bufferFlyAni", 3), a => a.gameObject)).gameObject);
+		Scenes.Make<SwapTwoObject>("SwapTwoObject");
+		Gui(root, guest);
+		Scenes.Make<PuzzleUIManager>("PuzzleUIManager", root, u => {
+			u.UI_StarGrade = Array.ConvertAll(Scenes.Children<UISprite>(u, "UI_StarGrade", 3), s => s.gameObject);
+			Arrays(u, 6);
+			foreach (GameObject selected in u.UI_ItemBGA) selected.SetActive(false);
+		});
+		GameObject columns = new GameObject("Column Manager", typeof(ColumnManager));
+		Scenes.Make<LevelStructure>("LevelStructure", null, null, l => {
+			l.LevelColumnObject = Scenes.Prefab<ColumnStructure>("LevelColumnObject").gameObject;
+			l.ColumnManager = columns;
+		});
+		Scenes.Make<ScreenManager>("ScreenManager", null, s => s.HorizontalUI.AddComponent<UIWidget>(), s => {
+			s.ColumnManager = columns;
+			s.mainCamera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			s.mainCamera.orthographic = true;
+		});
+	}
+
+	// The puzzle's PuzzleGUIControl: the HUD controls, the item and bonus-quest panels, the pause dialog and the
+	// heart gauge in the scene, and the puzzle's popups.
+	static void Gui(Transform root, bool guest)
+	{
+		Scenes.Make<PuzzleGUIControl>("PuzzleGUIControl", root, g => {
+			g.isGuestPlay = guest;
+			Arrays(g, 6);
+			g.Container_Modal.AddComponent<UIPanel>();
+			g.BG_Joymode.AddComponent<tk2dSprite>();
+			g.BTN_Pause.AddComponent<BoxCollider>();
+			g.PopUp_Pause.SetActive(false);
+			Panel<ItemUseManager>(g.ItemUse_Panel);
+			Panel<BonusQPanelManager>(g.BonusQ_Panel);
+			Scenes.Make<PuzzleHeartTimer>("HeartGauge", g.Container_Guage.transform, h => h.UI_Day = Scenes.Children(h, "UI_Day", 4),
+				h => h.popupChargeFull = Scenes.Prefab<temp_PuzzleHeartFullCharge>("PopUp_HeartFull").gameObject);
+		}, g => {
+			GameObject common = Scenes.Prefab<PopUpCommon>("PopUp_Common").gameObject;
+			g.PopUp_RetryResult = g.Popup_PauseConfirm = g.Popup_ADReward = common;
+			g.PopUp_Starting = StartWindow();
+			g.PopUp_NotEnough = Scenes.Prefab<PopUpAlarmNotEnough>("PopUp_NotEnough").gameObject;
+			g.PopUp_ToastMSG = Scenes.Prefab<PuzzleToastMSGManager>("PopUp_ToastMSG", t => Arrays(t, 6)).gameObject;
+			g.PopUp_Shuffle = Scenes.Prefab<PopUpShuffle>("PopUp_Shuffle").gameObject;
+			g.PopUp_OutOfTurn = Scenes.Prefab<PuzzlePreResultManager>("PopUp_OutOfTurn").gameObject;
+			g.PopUp_Result = Scenes.Prefab<PuzzleResultManager>("PopUp_Result", r => {
+				Arrays(r, 3);
+				foreach (GameObject star in r.StarGrade) star.SetActive(false);
+				r.RankingScrollObject = RankingRow();
+				r.PopUpMessageConfirm = MessageConfirm();
+				Processing(r.UI_Processing);
+			}).gameObject;
+			g.PopUp_BonusQ = Scenes.Prefab<PuzzleBonusQWinManager>("PopUp_BonusQ", w => Arrays(w, 5)).gameObject;
+			g.PopUp_BonusQToast = Scenes.Prefab<PuzzleBonusQToastManager>("PopUp_BonusQToast").gameObject;
+			g.PopUp_GuestFinish = Scenes.Prefab<PopUpGuestFinish>("PopUp_GuestFinish", f => Arrays(f, 2)).gameObject;
+			g.Alarm_Character = Scenes.Prefab<CharacterAlarmManager>("Alarm_Character", a => Scenes.Make<CharacterJoyTutor>("Character", a.transform,
+				j => j.characterBody.AddComponent<SmoothMoves.BoneAnimation>())).gameObject;
+			g.Tutorial_Modal = Scenes.Prefab<TutorialPuzzleController>("Tutorial_Modal", t => {
+				Arrays(t, 6);
+				t.Tut_Text2.gameObject.AddComponent<TypewriterEffect>();
+				t.BG_Modal.AddComponent<UIPanel>();
+			}).gameObject;
+		});
+	}
+
+	// ---- shared with the map's stage window until PuzzleGUI builds it ----
+	static GameObject StartWindow()
+	{
+		return Scenes.Prefab<PuzzleStartUIManager>("PopUp_Starting", w => {
+			Arrays(w, 6);
+			foreach (UISprite picked in w.UI_ItemBG) picked.gameObject.SetActive(false);
+			w.RankingScrollObject = RankingRow();
+			w.PopUpMessageConfirm = MessageConfirm();
+			w.PopUp_OutOfHeart = Scenes.Prefab<PuzzleOutOfHeartManager>("PopUp_OutOfHeart").gameObject;
+			Processing(w.UI_Processing);
+		}).gameObject;
+	}
+
+	static GameObject RankingRow()
+	{
+		return Scenes.Prefab<ScrollObjectRankingFriend>("RankingRow", r => {
+			r.gameObject.AddComponent<UIDragScrollView>();
+			r.profileImg = Scenes.Child(r, "profileImg").AddComponent<WWWUITextureF>();
+		}).gameObject;
+	}
+
+	static GameObject MessageConfirm() { return Scenes.Prefab<PopUpMessageConfirm>("PopUp_MessageConfirm", m => Arrays(m, 2)).gameObject; }
+
+	static void Processing(GameObject indicator) { indicator.AddComponent<IndicatorManager>().UI_Title = Scenes.Children(indicator.transform, "UI_Title", 2); }
+	// ---- end shared ----
+
+	// A panel of the scene that starts hidden, with its component's fields.
+	static void Panel<T>(GameObject panel) where T : Component
+	{
+		panel.SetActive(false);
+		Scenes.Fill(panel.AddComponent<T>());
+	}
+
+	// Unset arrays of objects or components get n children named after the field and an index.
+	static void Arrays(Component c, int n)
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			Type e = f.FieldType.GetElementType();
+			if (e == null || f.GetValue(c) != null || e != typeof(GameObject) && !typeof(Component).IsAssignableFrom(e)) continue;
+			Array a = Array.CreateInstance(e, n);
+			for (int i = 0; i < n; i++)
+			{
+				GameObject go = Scenes.Child(c, f.Name + i);
+				a.SetValue(e == typeof(GameObject) ? go : e == typeof(Transform) ? go.transform : (object)go.AddComponent(e), i);
+			}
+			f.SetValue(c, a);
+		}
+	}
+
+	// The board as the screen shows it, for the player: the pieces, named Piece<column>,<row> by their column, a
+	// line a row (row 0 at the top), column 0 on the right; a piece is its fruit, a special piece's kind after it,
+	// an obstacle its name, "." an empty cell; null outside a puzzle.
+	public static string Board()
+	{
+		GameObject board = GameObject.Find("Column Manager");
+		if (board == null) return null;
+		int columns = board.GetComponentsInChildren<ColumnScript>().Length;
+		var cells = new System.Collections.Generic.SortedDictionary<int, string>();
+		int rows = 0;
+		foreach (PlayingObject p in board.GetComponentsInChildren<PlayingObject>())
+		{
+			string[] at = p.name.StartsWith("Piece") ? p.name.Substring(5).Split(',') : null;
+			if (at == null || at.Length != 2) continue;
+			int c = int.Parse(at[0]), r = int.Parse(at[1]);
+			rows = Math.Max(rows, r + 1);
+			string cell = p.obstacleType != ObstacleType.None && p.obstacleType != ObstacleType.Butterfly ? p.obstacleType.ToString()
+				: p.fruitType != FruitType.None ? p.fruitType.ToString() : p.objectType == ObjectType.Universal ? "" : "Badge";
+			if (p.objectType != ObjectType.NormalObject && p.objectType != ObjectType.Normal) cell += p.objectType;
+			cells[r * 10 + columns - 1 - c] = p.obstacleType == ObstacleType.Butterfly ? cell + "+Butterfly" : cell;
+		}
+		StringBuilder text = new StringBuilder();
+		for (int r = 0; r < rows; r++)
+		{
+			text.Append("  row " + r + ":");
+			for (int c = 0; c < columns; c++)
+			{
+				string cell;
+				text.Append(" " + (cells.TryGetValue(r * 10 + c, out cell) ? cell : "."));
+			}
+			text.AppendLine();
+		}
+		return text.ToString();
+	}
+}
