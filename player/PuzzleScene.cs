@@ -8,10 +8,9 @@ using UnityEngine;
 
 public static class PuzzleScene
 {
-	public static void Register()
+	// The prefabs LevelStructure loads: the pieces of each fruit and the badges.
+	public static void RegisterPieces()
 	{
-		Host.RegisterScene("puzzlePlay", () => Build(false));
-		Host.RegisterScene("puzzleGuestPlay", () => Build(true));
 		for (int k = 1; k <= 6; k++)
 		{
 			FruitType fruit = (FruitType)k;
@@ -61,35 +60,30 @@ public static class PuzzleScene
 		});
 	}
 
-	// The puzzle's PuzzleGUIControl: the HUD controls, the item and bonus-quest panels, the pause dialog and the
-	// heart gauge in the scene, and the puzzle's popups.
+	// The puzzle's own parts of the PuzzleGUIControl: its HUD objects, the item and bonus-quest panels, the pause
+	// dialog and the gauges in the scene, and the puzzle's popups.
 	static void Gui(Transform root, bool guest)
 	{
-		Scenes.Make<PuzzleGUIControl>("PuzzleGUIControl", root, g => {
+		PuzzleGUI.Build(root, g => {
 			g.isGuestPlay = guest;
-			Arrays(g, 6);
-			g.Container_Modal.AddComponent<UIPanel>();
-			g.BG_Joymode.AddComponent<tk2dSprite>();
-			g.BTN_Pause.AddComponent<BoxCollider>();
+			g.BG_Joymode = Scenes.Child(g, "BG_Joymode").AddComponent<tk2dSprite>().gameObject;
+			g.PopUp_Pause = Scenes.Child(g, "PopUp_Pause");
 			g.PopUp_Pause.SetActive(false);
-			Panel<ItemUseManager>(g.ItemUse_Panel);
-			Panel<BonusQPanelManager>(g.BonusQ_Panel);
-			Scenes.Make<PuzzleHeartTimer>("HeartGauge", g.Container_Guage.transform, h => h.UI_Day = Scenes.Children(h, "UI_Day", 4),
-				h => h.popupChargeFull = Scenes.Prefab<temp_PuzzleHeartFullCharge>("PopUp_HeartFull").gameObject);
-		}, g => {
-			GameObject common = Scenes.Prefab<PopUpCommon>("PopUp_Common").gameObject;
-			g.PopUp_RetryResult = g.Popup_PauseConfirm = g.Popup_ADReward = common;
-			g.PopUp_Starting = StartWindow();
-			g.PopUp_NotEnough = Scenes.Prefab<PopUpAlarmNotEnough>("PopUp_NotEnough").gameObject;
+			g.ItemUse_Panel = Panel<ItemUseManager>(g, "ItemUse_Panel");
+			g.BonusQ_Panel = Panel<BonusQPanelManager>(g, "BonusQ_Panel");
+			g.LandmarkIslandA = Scenes.Children(g, "LandmarkIslandA", 6);
+			g.LandmarkIslandB = Scenes.Children(g, "LandmarkIslandB", 6);
+			Windows.Gauges(g.Container_Guage = Scenes.Child(g, "Container_Guage"));
 			g.PopUp_ToastMSG = Scenes.Prefab<PuzzleToastMSGManager>("PopUp_ToastMSG", t => Arrays(t, 6)).gameObject;
 			g.PopUp_Shuffle = Scenes.Prefab<PopUpShuffle>("PopUp_Shuffle").gameObject;
 			g.PopUp_OutOfTurn = Scenes.Prefab<PuzzlePreResultManager>("PopUp_OutOfTurn").gameObject;
 			g.PopUp_Result = Scenes.Prefab<PuzzleResultManager>("PopUp_Result", r => {
 				Arrays(r, 3);
 				foreach (GameObject star in r.StarGrade) star.SetActive(false);
-				r.RankingScrollObject = RankingRow();
-				r.PopUpMessageConfirm = MessageConfirm();
-				Processing(r.UI_Processing);
+				r.UI_Processing.AddComponent<IndicatorManager>().UI_Title = Scenes.Children(r.UI_Processing.transform, "UI_Title", 2);
+			}, r => {
+				r.RankingScrollObject = PuzzleGUI.RankingRow();
+				r.PopUpMessageConfirm = Windows.MessageConfirm();
 			}).gameObject;
 			g.PopUp_BonusQ = Scenes.Prefab<PuzzleBonusQWinManager>("PopUp_BonusQ", w => Arrays(w, 5)).gameObject;
 			g.PopUp_BonusQToast = Scenes.Prefab<PuzzleBonusQToastManager>("PopUp_BonusQToast").gameObject;
@@ -104,37 +98,13 @@ public static class PuzzleScene
 		});
 	}
 
-	// ---- shared with the map's stage window until PuzzleGUI builds it ----
-	static GameObject StartWindow()
-	{
-		return Scenes.Prefab<PuzzleStartUIManager>("PopUp_Starting", w => {
-			Arrays(w, 6);
-			foreach (UISprite picked in w.UI_ItemBG) picked.gameObject.SetActive(false);
-			w.RankingScrollObject = RankingRow();
-			w.PopUpMessageConfirm = MessageConfirm();
-			w.PopUp_OutOfHeart = Scenes.Prefab<PuzzleOutOfHeartManager>("PopUp_OutOfHeart").gameObject;
-			Processing(w.UI_Processing);
-		}).gameObject;
-	}
-
-	static GameObject RankingRow()
-	{
-		return Scenes.Prefab<ScrollObjectRankingFriend>("RankingRow", r => {
-			r.gameObject.AddComponent<UIDragScrollView>();
-			r.profileImg = Scenes.Child(r, "profileImg").AddComponent<WWWUITextureF>();
-		}).gameObject;
-	}
-
-	static GameObject MessageConfirm() { return Scenes.Prefab<PopUpMessageConfirm>("PopUp_MessageConfirm", m => Arrays(m, 2)).gameObject; }
-
-	static void Processing(GameObject indicator) { indicator.AddComponent<IndicatorManager>().UI_Title = Scenes.Children(indicator.transform, "UI_Title", 2); }
-	// ---- end shared ----
-
 	// A panel of the scene that starts hidden, with its component's fields.
-	static void Panel<T>(GameObject panel) where T : Component
+	static GameObject Panel<T>(Component parent, string name) where T : Component
 	{
+		GameObject panel = Scenes.Child(parent, name);
 		panel.SetActive(false);
 		Scenes.Fill(panel.AddComponent<T>());
+		return panel;
 	}
 
 	// Unset arrays of objects or components get n children named after the field and an index.

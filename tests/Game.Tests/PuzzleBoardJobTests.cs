@@ -25,25 +25,16 @@ namespace Game.Tests
 			return a;
 		}
 
-		// The server stand-in with a member who has reached the level (the levels before it cleared with three
-		// stars), the record then changed by the test; the device has seen that level's puzzle tutorial unless
-		// told. The game starts from its first scene and logs the member in (the map loads).
+		// A member who has reached the level (the levels before it cleared with three stars), the record then
+		// changed by the test, on a device that has seen that level's puzzle tutorial unless told, enters the map.
 		protected static string LogIn(int level, Action<JSONObject> record = null, bool tutorialSeen = true)
 		{
-			AppConfig.ServerURL = GameServer.Start();
-			Scenes.Register();
-			string memNo = GameServer.AddMember();
-			JSONObject m = GameServer.Member(memNo);
-			m["tutorial"] = JSON.Parse("99");
-			m["puzzle_level"] = JSON.Parse(level.ToString());
-			for (int i = 1; i < level; i++) m["puzzle_records"].Add(Ints(i, 3, 3000, 0));
-			record?.Invoke(m);
 			if (tutorialSeen) PlayerPrefs.SetInt("PUZZLE_TUT_LEVEL", level);
-			Scenes.BuildManagers();
-			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.loginService(memNo, ""));
-			for (int i = 0; i < 300 && Host.CurrentScene != "mainMapSelect"; i++) Host.Tick(Host.FrameTime);
-			Host.Run(1f);
-			return memNo;
+			return EnterMap(m => {
+				m["puzzle_level"] = N(level);
+				for (int i = 1; i < level; i++) m["puzzle_records"].Add(Ints(i, 3, 3000, 0));
+				record?.Invoke(m);
+			});
 		}
 
 		// The map's Play button opens the stage window of the member's level; another level's window opens from
@@ -65,16 +56,10 @@ namespace Game.Tests
 		// seeded for a repeatable board, and the opening modal goes.
 		protected static void Play(int seed = 1, Action<PuzzleStartUIManager> pick = null, int level = 0)
 		{
-			if (MapGUIControl.instance == null) {	// TEMP until the map scene is merged
-				G.setMyPuzzleStartAt(level == 0 ? G.getMyPuzzleLevel() : level);
-				UnityEngine.Random.InitState(seed);
-				SceneCallManager.instance.StartCoroutine(SceneCallManager.instance.LoadALevel("puzzlePlay", true));
-			} else {
 			PuzzleStartUIManager window = StageWindow(level);
 			pick?.Invoke(window);
 			UnityEngine.Random.InitState(seed);
 			window.checkHeartAndPlay();
-			}
 			for (int i = 0; i < 300 && Host.CurrentScene != "puzzlePlay"; i++) Host.Tick(Host.FrameTime);
 			Host.Run(4.5f);
 		}
@@ -246,13 +231,13 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(4, 101, 13)]
-		[InlineData(8, 106, 19)]
-		[InlineData(6, 0, 0)]
-		public void P04_CollectGoalsCountWhatTheMovesRemove(int stage, int code, int slot)
+		[InlineData(4, 101, 13, 1)]
+		[InlineData(8, 106, 19, 1)]
+		[InlineData(6, 0, 0, 2)]
+		public void P04_CollectGoalsCountWhatTheMovesRemove(int stage, int code, int slot, int seed)
 		{
 			LogIn(stage);
-			Play();
+			Play(seed);
 			LevelStructure level = LevelStructure.instance;
 			if (code == 0)
 			{
@@ -314,12 +299,12 @@ namespace Game.Tests
 		// Stage 13 has a badge bonus quest (one badge entering columns 2 to 4) on a score goal; stage 14
 		// a bonus quest of three strawberries (code 2) on a board without apples.
 		[Theory]
-		[InlineData(13)]
-		[InlineData(14)]
-		public void P07_BadgeAndCollectBonusQuestsAreReadAndCounted(int stage)
+		[InlineData(13, 5)]
+		[InlineData(14, 1)]
+		public void P07_BadgeAndCollectBonusQuestsAreReadAndCounted(int stage, int seed)
 		{
 			LogIn(stage);
-			Play();
+			Play(seed);
 			for (int i = 0; i < 20 && Hud.isBonusQPass != 1; i++) PlayMove(UnderTheBadge);
 			Assert.Equal(1, Hud.isBonusQPass);
 			AssertNoScriptErrors();

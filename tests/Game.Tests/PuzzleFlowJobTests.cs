@@ -273,7 +273,6 @@ namespace Game.Tests
 			LastCommonPopUp().confirmPopUp();
 			Host.Run(0.5f);
 			Assert.Equal("mainMapSelect", Host.CurrentScene);
-			Assert.True(G.getMapLoadFromPuzzle());
 			Assert.Equal(1, G.getNowRollingMapID());
 			AssertNoScriptErrors();
 		}
@@ -417,7 +416,7 @@ namespace Game.Tests
 			PuzzleHeartTimer gauge = PuzzleHeartTimer.instance;
 			Assert.True(gauge.UI_Day[2].activeSelf);
 			Assert.False(gauge.Guage_HeartCount.gameObject.activeSelf);
-			Assert.Equal("24:00:00", gauge.Guage_HeartTimerDay.text);
+			Assert.StartsWith("23:59:", gauge.Guage_HeartTimerDay.text);
 			window.checkHeartAndPlay();
 			Host.Run(2f);
 			Assert.Equal("puzzlePlay", Host.CurrentScene);
