@@ -23,9 +23,10 @@ public static class PuzzleScene
 	{
 		Transform root = Scenes.UIRoot();
 		new GameObject("UIBG").transform.SetParent(root, false);
-		Scenes.Make<GamePrefabs>("GamePrefabs", null, g => Arrays(g, 2), g => {
+		Scenes.Make<GamePrefabs>("GamePrefabs", null, null, g => {
 			foreach (FieldInfo f in typeof(GamePrefabs).GetFields())
 				if (f.FieldType == typeof(GameObject)) f.SetValue(g, Host.NewPrefab(f.Name));
+				else if (f.FieldType == typeof(GameObject[])) f.SetValue(g, new[] { Host.NewPrefab(f.Name + 0), Host.NewPrefab(f.Name + 1) });
 			g.effectShuffle.AddComponent<ParticleSystem>();
 			g.scoreObject.AddComponent<tk2dTextMesh>();
 			g.scoreJoyObject.AddComponent<tk2dTextMesh>();
@@ -88,8 +89,8 @@ public static class PuzzleScene
 			g.PopUp_BonusQ = Scenes.Prefab<PuzzleBonusQWinManager>("PopUp_BonusQ", w => Arrays(w, 5)).gameObject;
 			g.PopUp_BonusQToast = Scenes.Prefab<PuzzleBonusQToastManager>("PopUp_BonusQToast").gameObject;
 			g.PopUp_GuestFinish = Scenes.Prefab<PopUpGuestFinish>("PopUp_GuestFinish", f => Arrays(f, 2)).gameObject;
-			g.Alarm_Character = Scenes.Prefab<CharacterAlarmManager>("Alarm_Character", a => Scenes.Make<CharacterJoyTutor>("Character", a.transform,
-				j => j.characterBody.AddComponent<SmoothMoves.BoneAnimation>())).gameObject;
+			g.Alarm_Character = Scenes.Prefab<CharacterAlarmManager>("Alarm_Character", a => Scenes.Prefab<CharacterJoyTutor>("Character",
+				j => j.characterBody.AddComponent<SmoothMoves.BoneAnimation>()).transform.SetParent(a.transform, false)).gameObject;
 			g.Tutorial_Modal = Scenes.Prefab<TutorialPuzzleController>("Tutorial_Modal", t => {
 				Arrays(t, 6);
 				t.Tut_Text2.gameObject.AddComponent<TypewriterEffect>();
@@ -132,7 +133,7 @@ public static class PuzzleScene
 		GameObject board = GameObject.Find("Column Manager");
 		if (board == null) return null;
 		int columns = board.GetComponentsInChildren<ColumnScript>().Length;
-		var cells = new System.Collections.Generic.SortedDictionary<int, string>();
+		var cells = new System.Collections.Generic.Dictionary<int, string>();
 		int rows = 0;
 		foreach (PlayingObject p in board.GetComponentsInChildren<PlayingObject>())
 		{
