@@ -62,7 +62,7 @@ public static class PuzzleScene
 	}
 
 	// The puzzle's own parts of the PuzzleGUIControl: its HUD objects, the item and bonus-quest panels, the pause
-	// dialog and the gauges in the scene, and the puzzle's popups.
+	// dialog (with its labels and music and sound checks) and the gauges in the scene, and the puzzle's popups.
 	static void Gui(Transform root, bool guest)
 	{
 		PuzzleGUI.Build(root, g => {
@@ -70,6 +70,10 @@ public static class PuzzleScene
 			g.BG_Joymode = Scenes.Child(g, "BG_Joymode").AddComponent<tk2dSprite>().gameObject;
 			g.PopUp_Pause = Scenes.Child(g, "PopUp_Pause");
 			g.PopUp_Pause.SetActive(false);
+			foreach (string label in new[] { "LB_PauseTitle", "LB_Continue", "LB_Retry", "LB_Quit", "LB_Music", "LB_Sound" })
+				typeof(PuzzleGUIControl).GetField(label).SetValue(g, Scenes.Child(g.PopUp_Pause.transform, label).AddComponent<UILabel>());
+			g.UI_CheckMusic = Scenes.Child(g.PopUp_Pause.transform, "UI_CheckMusic");
+			g.UI_CheckSound = Scenes.Child(g.PopUp_Pause.transform, "UI_CheckSound");
 			g.ItemUse_Panel = Panel<ItemUseManager>(g, "ItemUse_Panel");
 			g.BonusQ_Panel = Panel<BonusQPanelManager>(g, "BonusQ_Panel");
 			g.LandmarkIslandA = Scenes.Children(g, "LandmarkIslandA", 6);
@@ -126,8 +130,8 @@ public static class PuzzleScene
 	}
 
 	// The board as the screen shows it, for the player: the pieces, named Piece<column>,<row> by their column, a
-	// line a row (row 0 at the top), column 0 on the right; a piece is its fruit, a special piece's kind after it,
-	// an obstacle its name, "." an empty cell; null outside a puzzle.
+	// line a row (row 0 at the top), column 0 on the right; a piece is its fruit, then a special piece's kind, an
+	// obstacle's name and the butterfly it carries; "." an empty cell; null outside a puzzle.
 	public static string Board()
 	{
 		GameObject board = GameObject.Find("Column Manager");
@@ -141,10 +145,11 @@ public static class PuzzleScene
 			if (at == null || at.Length != 2) continue;
 			int c = int.Parse(at[0]), r = int.Parse(at[1]);
 			rows = Math.Max(rows, r + 1);
-			string cell = p.obstacleType != ObstacleType.None && p.obstacleType != ObstacleType.Butterfly ? p.obstacleType.ToString()
-				: p.fruitType != FruitType.None ? p.fruitType.ToString() : p.objectType == ObjectType.Universal ? "" : "Badge";
+			bool covered = p.obstacleType != ObstacleType.None && p.obstacleType != ObstacleType.Butterfly;
+			string cell = p.fruitType != FruitType.None ? p.fruitType.ToString() : p.objectType == ObjectType.Universal || covered ? "" : "Badge";
 			if (p.objectType != ObjectType.NormalObject && p.objectType != ObjectType.Normal) cell += p.objectType;
-			cells[r * 10 + columns - 1 - c] = p.obstacleType == ObstacleType.Butterfly ? cell + "+Butterfly" : cell;
+			if (covered) cell += (cell == "" ? "" : "+") + p.obstacleType;
+			cells[r * 10 + columns - 1 - c] = p.GetComponentInChildren<ButterFlyMove>() != null ? cell + "+Butterfly" : cell;
 		}
 		StringBuilder text = new StringBuilder();
 		for (int r = 0; r < rows; r++)
