@@ -12,8 +12,10 @@ public static class PuzzleGUI
 		return Scenes.Make<PuzzleGUIControl>("PuzzleGUIControl", root, g => {
 			g.Container_Modal.AddComponent<UIPanel>();
 			g.BTN_Pause.AddComponent<BoxCollider>();
+			g.PopUp_Pause.SetActive(false);
 		}, g => {
 			g.PopUp_Starting = StageWindow();
+			PuzzleScene.Popups(g);
 			g.Popup_ADReward = g.PopUp_RetryResult = g.Popup_PauseConfirm = Windows.Common();
 			g.PopUp_NotEnough = Windows.NotEnough();
 			g.Popup_HowToPlay = Windows.HowToPlay();
@@ -51,7 +53,7 @@ public static class PuzzleGUI
 		});
 	}
 
-	// A friend's row of the ranking lists (the stage window's and the result's).
+	// A friend's row of a level's ranking (the stage window's and the result's).
 	public static GameObject RankingRow()
 	{
 		return Windows.Once<ScrollObjectRankingFriend>("RankingScrollObject", r => r.gameObject.AddComponent<UIDragScrollView>(), r => r.profileImg = Windows.Picture(r));

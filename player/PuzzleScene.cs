@@ -61,8 +61,8 @@ public static class PuzzleScene
 		});
 	}
 
-	// The puzzle's own parts of the PuzzleGUIControl: its HUD objects, the item and bonus-quest panels, the pause
-	// dialog (with its labels and music and sound checks) and the gauges in the scene, and the puzzle's popups.
+	// The puzzle scene's own parts of the PuzzleGUIControl: its HUD objects, the item and bonus-quest panels, the
+	// pause dialog (with its labels and music and sound checks) and the gauges.
 	static void Gui(Transform root, bool guest)
 	{
 		PuzzleGUI.Build(root, g => {
@@ -79,28 +79,33 @@ public static class PuzzleScene
 			g.LandmarkIslandA = Scenes.Children(g, "LandmarkIslandA", 6);
 			g.LandmarkIslandB = Scenes.Children(g, "LandmarkIslandB", 6);
 			Windows.Gauges(g.Container_Guage = Scenes.Child(g, "Container_Guage"));
-			g.PopUp_ToastMSG = Scenes.Prefab<PuzzleToastMSGManager>("PopUp_ToastMSG", t => Arrays(t, 6)).gameObject;
-			g.PopUp_Shuffle = Scenes.Prefab<PopUpShuffle>("PopUp_Shuffle").gameObject;
-			g.PopUp_OutOfTurn = Scenes.Prefab<PuzzlePreResultManager>("PopUp_OutOfTurn").gameObject;
-			g.PopUp_Result = Scenes.Prefab<PuzzleResultManager>("PopUp_Result", r => {
-				Arrays(r, 3);
-				foreach (GameObject star in r.StarGrade) star.SetActive(false);
-				r.UI_Processing.AddComponent<IndicatorManager>().UI_Title = Scenes.Children(r.UI_Processing.transform, "UI_Title", 2);
-			}, r => {
-				r.RankingScrollObject = PuzzleGUI.RankingRow();
-				r.PopUpMessageConfirm = Windows.MessageConfirm();
-			}).gameObject;
-			g.PopUp_BonusQ = Scenes.Prefab<PuzzleBonusQWinManager>("PopUp_BonusQ", w => Arrays(w, 5)).gameObject;
-			g.PopUp_BonusQToast = Scenes.Prefab<PuzzleBonusQToastManager>("PopUp_BonusQToast").gameObject;
-			g.PopUp_GuestFinish = Scenes.Prefab<PopUpGuestFinish>("PopUp_GuestFinish", f => Arrays(f, 2)).gameObject;
-			g.Alarm_Character = Scenes.Prefab<CharacterAlarmManager>("Alarm_Character", a => Scenes.Prefab<CharacterJoyTutor>("Character",
-				j => j.characterBody.AddComponent<SmoothMoves.BoneAnimation>()).transform.SetParent(a.transform, false)).gameObject;
-			g.Tutorial_Modal = Scenes.Prefab<TutorialPuzzleController>("Tutorial_Modal", t => {
-				Arrays(t, 6);
-				t.Tut_Text2.gameObject.AddComponent<TypewriterEffect>();
-				t.BG_Modal.AddComponent<UIPanel>();
-			}).gameObject;
 		});
+	}
+
+	// The puzzle's popups (the map's PuzzleGUIControl holds them too).
+	public static void Popups(PuzzleGUIControl g)
+	{
+		g.PopUp_ToastMSG = Scenes.Prefab<PuzzleToastMSGManager>("PopUp_ToastMSG", t => Arrays(t, 6)).gameObject;
+		g.PopUp_Shuffle = Scenes.Prefab<PopUpShuffle>("PopUp_Shuffle").gameObject;
+		g.PopUp_OutOfTurn = Scenes.Prefab<PuzzlePreResultManager>("PopUp_OutOfTurn").gameObject;
+		g.PopUp_Result = Scenes.Prefab<PuzzleResultManager>("PopUp_Result", r => {
+			Arrays(r, 3);
+			foreach (GameObject star in r.StarGrade) star.SetActive(false);
+			r.UI_Processing.AddComponent<IndicatorManager>().UI_Title = Scenes.Children(r.UI_Processing.transform, "UI_Title", 2);
+		}, r => {
+			r.RankingScrollObject = PuzzleGUI.RankingRow();
+			r.PopUpMessageConfirm = Windows.MessageConfirm();
+		}).gameObject;
+		g.PopUp_BonusQ = Scenes.Prefab<PuzzleBonusQWinManager>("PopUp_BonusQ", w => Arrays(w, 5)).gameObject;
+		g.PopUp_BonusQToast = Scenes.Prefab<PuzzleBonusQToastManager>("PopUp_BonusQToast").gameObject;
+		g.PopUp_GuestFinish = Scenes.Prefab<PopUpGuestFinish>("PopUp_GuestFinish", f => Arrays(f, 2)).gameObject;
+		g.Alarm_Character = Scenes.Prefab<CharacterAlarmManager>("Alarm_Character", a => Scenes.Prefab<CharacterJoyTutor>("Character",
+			j => j.characterBody.AddComponent<SmoothMoves.BoneAnimation>()).transform.SetParent(a.transform, false)).gameObject;
+		g.Tutorial_Modal = Scenes.Prefab<TutorialPuzzleController>("Tutorial_Modal", t => {
+			Arrays(t, 6);
+			t.Tut_Text2.gameObject.AddComponent<TypewriterEffect>();
+			t.BG_Modal.AddComponent<UIPanel>();
+		}).gameObject;
 	}
 
 	// A panel of the scene that starts hidden, with its component's fields.
