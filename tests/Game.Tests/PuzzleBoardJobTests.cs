@@ -88,8 +88,8 @@ namespace Game.Tests
 			for (float t = 0f; t < most && !Hud.isFinish && (GameManager.instance.isBusy || gui.Game_Modal.activeSelf || gui.Container_Modal.activeSelf); t += 0.5f) Host.Run(0.5f);
 		}
 
-		// A person's move: of the swaps that make a match (the board's own hint search on the swapped board),
-		// the first, or the one the wish scores best on the board as it would be; then the board settles.
+		// A person's move: of the swaps that make a line (or move a universal piece), the first, or the one the
+		// wish scores best on the board as it would be; then the board settles.
 		protected static void PlayMove(Func<FruitType[,], int> wish = null)
 		{
 			Settle();
@@ -114,7 +114,7 @@ namespace Game.Tests
 			Settle();
 		}
 
-		// A line of three through the piece's cell on the grid.
+		// A line of three through the cell on the grid.
 		protected static bool Matches(FruitType[,] grid, int c, int r)
 		{
 			if (grid[c, r] == FruitType.None) return false;
@@ -160,7 +160,6 @@ namespace Game.Tests
 			// Stage 15 leaves two cells to startup items: column 0 row 0 and column 6 row 6.
 			LogIn(15, m => m["puzzle_items"] = Ints(0, 1, 1, 0, 0, 0, 0, 0, 0));
 			Play(pick: w => { w.selectStartingItems(1); w.selectStartingItems(2); });
-			Assert.Equal(ObjectType.Cross, At(0, 0).objectType == ObjectType.Cross ? At(0, 0).objectType : At(6, 6).objectType);
 			Assert.Equal(new[] { ObjectType.Cross, ObjectType.Explosive }, new[] { At(0, 0).objectType, At(6, 6).objectType }.OrderBy(t => t));
 			AssertNoScriptErrors();
 		}
