@@ -79,7 +79,7 @@ public class ColumnScript : MonoBehaviour {
 		}
 		item.columnIndex = columnIndex;
 		item.rowIndex = row;
-		item.name = "Piece" + columnIndex + "," + row;
+		item.name = "Piece" + columnIndex + "," + row;	// a piece is named by its cell
 		item.transform.parent = transform;
 	}
 
