@@ -34,7 +34,7 @@ public static class PuzzleScene
 		Scenes.Make<GameManager>("GameManager", null, null, g => {
 			g.backPanelPrefab = Scenes.Prefab<BackPanelManager>("BackPanel").gameObject;
 			g.slingShotPrefab = Scenes.Prefab<InGameItemManager>("SlingShot").gameObject;
-			g.basketPrefab = Scenes.Prefab<InGameBasketManager>("Basket", b => Arrays(b, 2)).gameObject;
+			g.basketPrefab = Scenes.Prefab<InGameBasketManager>("Basket", b => Scenes.Arrays(b, 2, "_selectedFruit1", "_selectedFruit2", "_selectedFruit3", "_selectedFruit4", "_selectedFruit5", "_selectedFruit6")).gameObject;
 			g.jellyPrefab = Host.NewPrefab("Jelly");
 			g.slingShotTargetPrefab = Host.NewPrefab("SlingShotTarget");
 			g.exchangePrefab = Host.NewPrefab("Exchange");
@@ -46,7 +46,9 @@ public static class PuzzleScene
 		Gui(root, guest);
 		Scenes.Make<PuzzleUIManager>("PuzzleUIManager", root, u => {
 			u.UI_StarGrade = Array.ConvertAll(Scenes.Children<UISprite>(u, "UI_StarGrade", 3), s => s.gameObject);
-			Arrays(u, 6);
+			Scenes.Arrays(u, 4, "UI_GroupSpriteN", "UI_CheckSpriteN", "LB_GroupCountN");
+			Scenes.Arrays(u, 2, "UI_ItemTurnTime");
+			Scenes.Arrays(u, 6, "UI_ItemPlaying", "UI_ItemBGA", "UI_ItemActive", "UI_ItemLock", "ItemBuy", "ItemCount", "LB_ItemCount");
 			foreach (GameObject selected in u.UI_ItemBGA) selected.SetActive(false);
 		});
 		GameObject columns = new GameObject("Column Manager", typeof(ColumnManager));
@@ -85,24 +87,24 @@ public static class PuzzleScene
 	// The puzzle's popups (the map's PuzzleGUIControl holds them too).
 	public static void Popups(PuzzleGUIControl g)
 	{
-		g.PopUp_ToastMSG = Scenes.Prefab<PuzzleToastMSGManager>("PopUp_ToastMSG", t => Arrays(t, 6)).gameObject;
+		g.PopUp_ToastMSG = Scenes.Prefab<PuzzleToastMSGManager>("PopUp_ToastMSG", t => Scenes.Arrays(t, 4, "UI_SuccessFont", "UI_JoymodeFont", "UI_Title", "UI_CollectSpriteN", "LB_CollectCountN")).gameObject;
 		g.PopUp_Shuffle = Scenes.Prefab<PopUpShuffle>("PopUp_Shuffle").gameObject;
 		g.PopUp_OutOfTurn = Scenes.Prefab<PuzzlePreResultManager>("PopUp_OutOfTurn").gameObject;
 		g.PopUp_Result = Scenes.Prefab<PuzzleResultManager>("PopUp_Result", r => {
-			Arrays(r, 3);
+			Scenes.Arrays(r, 3, "StarGrade", "Title_Success", "Title_Fail");
 			foreach (GameObject star in r.StarGrade) star.SetActive(false);
 			r.UI_Processing.AddComponent<IndicatorManager>().UI_Title = Scenes.Children(r.UI_Processing.transform, "UI_Title", 2);
 		}, r => {
 			r.RankingScrollObject = PuzzleGUI.RankingRow();
 			r.PopUpMessageConfirm = Windows.MessageConfirm();
 		}).gameObject;
-		g.PopUp_BonusQ = Scenes.Prefab<PuzzleBonusQWinManager>("PopUp_BonusQ", w => Arrays(w, 5)).gameObject;
+		g.PopUp_BonusQ = Scenes.Prefab<PuzzleBonusQWinManager>("PopUp_BonusQ", w => Scenes.Arrays(w, 5, "KeyActive", "KeyBG")).gameObject;
 		g.PopUp_BonusQToast = Scenes.Prefab<PuzzleBonusQToastManager>("PopUp_BonusQToast").gameObject;
-		g.PopUp_GuestFinish = Scenes.Prefab<PopUpGuestFinish>("PopUp_GuestFinish", f => Arrays(f, 2)).gameObject;
+		g.PopUp_GuestFinish = Scenes.Prefab<PopUpGuestFinish>("PopUp_GuestFinish", f => Scenes.Arrays(f, 2, "UI_Finish")).gameObject;
 		g.Alarm_Character = Scenes.Prefab<CharacterAlarmManager>("Alarm_Character", a => Scenes.Prefab<CharacterJoyTutor>("Character",
 			j => j.characterBody.AddComponent<SmoothMoves.BoneAnimation>()).transform.SetParent(a.transform, false)).gameObject;
 		g.Tutorial_Modal = Scenes.Prefab<TutorialPuzzleController>("Tutorial_Modal", t => {
-			Arrays(t, 6);
+			Scenes.Arrays(t, 6, "UI_Items", "UI_Obstacles");
 			t.Tut_Text2.gameObject.AddComponent<TypewriterEffect>();
 			t.BG_Modal.AddComponent<UIPanel>();
 		}).gameObject;
@@ -115,23 +117,6 @@ public static class PuzzleScene
 		panel.SetActive(false);
 		Scenes.Fill(panel.AddComponent<T>());
 		return panel;
-	}
-
-	// Unset arrays of objects or components get n children named after the field and an index.
-	static void Arrays(Component c, int n)
-	{
-		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-		{
-			Type e = f.FieldType.GetElementType();
-			if (e == null || f.GetValue(c) != null || e != typeof(GameObject) && !typeof(Component).IsAssignableFrom(e)) continue;
-			Array a = Array.CreateInstance(e, n);
-			for (int i = 0; i < n; i++)
-			{
-				GameObject go = Scenes.Child(c, f.Name + i);
-				a.SetValue(e == typeof(GameObject) ? go : e == typeof(Transform) ? go.transform : (object)go.AddComponent(e), i);
-			}
-			f.SetValue(c, a);
-		}
 	}
 
 	// The board as the screen shows it, for the player: the pieces, named Piece<column>,<row> by their column, a

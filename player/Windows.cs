@@ -20,9 +20,12 @@ public static class Windows
 	}
 
 	// A list row: the window hands its drag the scroll view.
-	static GameObject Row<T>(string name, Action<T> prefabs = null) where T : Component
+	static GameObject Row<T>(string name, Action<T> prefabs = null, Action<T> setup = null) where T : Component
 	{
-		return Once<T>(name, r => r.gameObject.AddComponent<UIDragScrollView>(), prefabs);
+		return Once<T>(name, r => {
+			r.gameObject.AddComponent<UIDragScrollView>();
+			if (setup != null) setup(r);
+		}, prefabs);
 	}
 
 	public static WWWUITextureF Picture(Component parent, string name = "profileImg")
@@ -58,8 +61,7 @@ public static class Windows
 	public static GameObject HowToPlay()
 	{
 		return Once<PopUpHowToPlay>("Popup_HowToPlay", h => {
-			h.LB_TitleSection = Scenes.Children<UILabel>(h, "LB_TitleSection", 17);
-			h.LB_TitlePage = Scenes.Children<UILabel>(h, "LB_TitlePage", 17);
+			Scenes.Arrays(h, 17, "LB_TitleSection", "LB_TitlePage");
 			h.LB_PageDesc = Scenes.Children<UILabel>(h, "LB_PageDesc", 25);
 			h.PageObjects = Scenes.Children(h, "Page", 17);
 		});
@@ -70,18 +72,24 @@ public static class Windows
 	public static GameObject Shop()
 	{
 		return Once<PopUpShopController>("ShopWindowPrefab", s => {
-			s.ShopMenuUpA = Scenes.Children(s, "ShopMenuUpA", 4);
-			s.ShopInnerPanel = Scenes.Children(s, "ShopInnerPanel", 4);
+			Scenes.Arrays(s, 4, "ShopMenuUpA", "ShopInnerPanel");
 			s.ShopMenuLeft1A = Scenes.Children(s, "ShopMenuLeft1A", 5);
-			s.ShopPlanetPanel = Scenes.Children(s, "ShopPlanetPanel", 5);
-			s.ShopPlanetScrollView = Scenes.Children<UIScrollView>(s, "ShopPlanetScrollView", 5);
-			s.ShopPlanetGrid = Scenes.Children<UIGrid>(s, "ShopPlanetGrid", 5);
+			s.ShopPlanetPanel = Scenes.Children(s.ShopInnerPanel[0].transform, "ShopPlanetPanel", 5);
+			s.ShopPlanetScrollView = new UIScrollView[5];
+			s.ShopPlanetGrid = new UIGrid[5];
+			for (int i = 0; i < 5; i++)
+			{
+				s.ShopPlanetScrollView[i] = Scenes.Child(s.ShopPlanetPanel[i].transform, "ShopPlanetScrollView").AddComponent<UIScrollView>();
+				s.ShopPlanetGrid[i] = Scenes.Child(s.ShopPlanetScrollView[i], "ShopPlanetGrid").AddComponent<UIGrid>();
+			}
 			s.ShopMenuLeftPuzzleA = Scenes.Children(s, "ShopMenuLeftPuzzleA", 2);
-			s.ShopPlanetPanelPuzzle = Scenes.Children(s, "ShopPlanetPanelPuzzle", 2);
+			s.ShopPlanetPanelPuzzle = Scenes.Children(s.ShopInnerPanel[1].transform, "ShopPlanetPanelPuzzle", 2);
 			s.ShopMenuLeftChargeA = Scenes.Children(s, "ShopMenuLeftChargeA", 4);
-			s.ShopPlanetPanelCharge = Scenes.Children(s, "ShopPlanetPanelCharge", 4);
+			s.ShopPlanetPanelCharge = Scenes.Children(s.ShopInnerPanel[2].transform, "ShopPlanetPanelCharge", 4);
 			s.ShopMenuLeftGiftA = Scenes.Children(s, "ShopMenuLeftGiftA", 2);
-			s.ShopPlanetPanelGift = Scenes.Children(s, "ShopPlanetPanelGift", 2);
+			s.ShopPlanetPanelGift = Scenes.Children(s.ShopInnerPanel[3].transform, "ShopPlanetPanelGift", 2);
+			foreach (Component coupon in new Component[] { s.LB_CouponTitle, s.LB_CouponInput, s.LB_CouponConfirm, s.Input_Coupon, s.BTN_Coupon.transform })
+				coupon.transform.SetParent(s.ShopPlanetPanelGift[0].transform, false);
 			s.LB_PuzzleItemCount = Scenes.Children<UILabel>(s, "LB_PuzzleItemCount", 9);
 			s.ShopHeartSlot = Scenes.Children(s, "ShopHeartSlot", 3);
 			s.UI_NewBTN = Scenes.Children(s, "UI_NewBTN", 2);
@@ -100,17 +108,36 @@ public static class Windows
 		}, s => {
 			s.ShopLandmarkScrollObject = s.ShopDecoScrollObject = s.ShopSpecialScrollObject = s.ShopPetScrollObject = s.ShopBGScrollObject =
 				Row<ScrollObjectShopPlanet>("ShopPlanetScrollObject", r => {
-					r.PriceType = Scenes.Children(r, "PriceType", 3);
-					r.ObjectSize = Scenes.Children(r, "ObjectSize", 3);
+					Scenes.Arrays(r, 3, "PriceType", "ObjectSize");
 					r.PetReward = Scenes.Children(r, "PetReward", 2);
 					r.UI_Gem = Scenes.Child(r, "UI_Gem");
 					r.UI_Gem.AddComponent<UISprite>();
+					Nest(r.ObjectLock = Scenes.Child(r, "ObjectLock"), r.LB_Lock = Label(r, "LB_Lock"), r.LB_LockDesc = Label(r, "LB_LockDesc"));
+					Nest(r.BTN_Apply = Scenes.Child(r, "BTN_Apply"), r.LB_Apply = Label(r, "LB_Apply"));
+					Nest(r.BTN_Restore = Scenes.Child(r, "BTN_Restore"), r.LB_Restore = Label(r, "LB_Restore"));
+					Nest(r.UI_Upgrade = Scenes.Child(r, "UI_Upgrade"), r.ItemUpgrade = Label(r, "ItemUpgrade"));
+					Nest(r.ShopDecoRateGroup = Scenes.Child(r, "ShopDecoRateGroup"), r.ItemDecoRate = Label(r, "ItemDecoRate"), r.LB_Increase = Label(r, "LB_Increase"));
 				});
 			s.PopupBuyConfirm = Once<PopUpBuyConfirmManager>("Popup_BuyConfirm");
 			s.PopupBuyDeploy = Once<PopUpBuyDeployManager>("Popup_BuyDeploy");
 			s.PopupBuyComplete = s.PopupApplyComplete = s.PopupNoEmptySector = s.PopupNoEoughMoney = s.PopupPuzzleOnly = s.PopupHeartFull = Common();
 			s.PopupFriendGift = FriendGift();
 		});
+	}
+
+	static UILabel Label(Component parent, string name) { return Scenes.Child(parent, name).AddComponent<UILabel>(); }
+
+	// Parts shown and hidden with the part that holds them.
+	static void Nest(GameObject holder, params Component[] parts)
+	{
+		foreach (Component part in parts) part.transform.SetParent(holder.transform, false);
+	}
+
+	// A tab's list: its scroll view in the tab's content, the grid or table of rows in the view.
+	static void List(GameObject content, UIScrollView view, Component rows)
+	{
+		Nest(content, view);
+		Nest(view.gameObject, rows);
 	}
 
 	// The shop's rows of one kind of product, each named by its code (CA_ITEM1...).
@@ -138,11 +165,11 @@ public static class Windows
 	public static GameObject Friends()
 	{
 		return Once<PopUpFriendController>("FriendWindowPrefab", f => {
-			f.FriendMenuUpA = Scenes.Children(f, "FriendMenuUpA", 2);
-			f.FriendContent = Scenes.Children(f, "FriendContent", 2);
-			f.InviteBubble = Scenes.Children(f, "InviteBubble", 2);
+			Scenes.Arrays(f, 2, "FriendMenuUpA", "FriendContent", "InviteBubble");
 			f.FriendJoyScrollObject = Scenes.Make<ScrollObjectGameFriendJoy>("FriendJoyScrollObject", f.transform).gameObject;
 			f.FriendListScrollView.movement = f.FriendInviteScrollView.movement = UIScrollView.Movement.Vertical;
+			List(f.FriendContent[0], f.FriendListScrollView, f.FriendListGrid);
+			List(f.FriendContent[1], f.FriendInviteScrollView, f.FriendInviteTable);
 			f.BTN_Close.AddComponent<BoxCollider>();
 		}, f => {
 			f.FriendListScrollObject = Row<ScrollObjectGameFriends>("FriendListScrollObject", r => r.profileImg = Picture(r));
@@ -156,10 +183,7 @@ public static class Windows
 	public static GameObject Settings()
 	{
 		return Once<PopUpSettingController>("SettingWindowPrefab", s => {
-			s.UI_CheckMusic = Scenes.Children(s, "UI_CheckMusic", 2);
-			s.UI_CheckSound = Scenes.Children(s, "UI_CheckSound", 2);
-			s.UI_CheckAlarm = Scenes.Children(s, "UI_CheckAlarm", 2);
-			s.UI_CheckKakaoAlarm = Scenes.Children(s, "UI_CheckKakaoAlarm", 2);
+			Scenes.Arrays(s, 2, "UI_CheckMusic", "UI_CheckSound", "UI_CheckAlarm", "UI_CheckKakaoAlarm");
 		}, s => {
 			s.Popup_SettingConfirm = Once<PopUpAlarmSetting>("Popup_SettingConfirm");
 			s.LangWindowPrefab = Once<PopUpLangaugeSelect>("PopUp_LangSelect", l => l.CHECK_LANGS = Scenes.Children(l, "CHECK_LANG", 5));
@@ -170,13 +194,12 @@ public static class Windows
 	public static GameObject BonusQ()
 	{
 		return Once<PopUpBonusQController>("BonusQWindowPrefab", b => {
-			b.BonusQMenuUpA = Scenes.Children(b, "BonusQMenuUpA", 2);
-			b.BonusQContent = Scenes.Children(b, "BonusQContent", 2);
-			b.KeyActive = Scenes.Children(b, "KeyActive", 5);
-			b.KeyBG = Scenes.Children<UISprite>(b, "KeyBG", 5);
-			b.UI_New = Scenes.Children(b, "UI_New", 2);
-			b.LB_NewCount = Scenes.Children<UILabel>(b, "LB_NewCount", 2);
+			Scenes.Arrays(b, 2, "BonusQMenuUpA", "BonusQContent");
+			Scenes.Arrays(b, 5, "KeyActive", "KeyBG");
+			Scenes.Arrays(b, 2, "UI_New", "LB_NewCount");
 			b.UI_Reward = Scenes.Children(b, "UI_Reward", 1);
+			List(b.BonusQContent[0], b.BonusQScrollView, b.BonusQGrid);
+			List(b.BonusQContent[1], b.BonusQPlanetScrollView, b.BonusQPlanetGrid);
 		}, b => {
 			b.BonusQScrollObject = Row<ScrollObjectBonusQ>("BonusQScrollObject");
 			b.BonusQPlanetScrollObject = Row<ScrollObjectBonusQPlanet>("BonusQPlanetScrollObject");
@@ -189,12 +212,10 @@ public static class Windows
 	public static GameObject Messages()
 	{
 		return Once<PopUpMessageController>("MessageWindowPrefab", m => {
-			m.MessageMenuUpA = Scenes.Children(m, "MessageMenuUpA", 2);
-			m.MessageContent = Scenes.Children(m, "MessageContent", 2);
-			m.UI_NoMessage = Scenes.Children(m, "UI_NoMessage", 2);
-			m.UI_New = Scenes.Children(m, "UI_New", 2);
-			m.LB_NewCount = Scenes.Children<UILabel>(m, "LB_NewCount", 2);
+			Scenes.Arrays(m, 2, "MessageMenuUpA", "MessageContent", "UI_NoMessage", "UI_New", "LB_NewCount");
 			m.BTN_Close.AddComponent<BoxCollider>();
+			List(m.MessageContent[0], m.fMessageScrollView, m.fMessageQGrid);
+			List(m.MessageContent[1], m.gMessageScrollView, m.gMessageQGrid);
 		}, m => {
 			m.fMessageScrollObject = Row<ScrollObjectMessageFriend>("fMessageScrollObject", r => r.profileImg = Picture(r));
 			m.gMessageScrollObject = Row<ScrollObjectMessageGift>("gMessageScrollObject", r => {
@@ -212,11 +233,7 @@ public static class Windows
 	public static GameObject TicketRequest()
 	{
 		return Once<PopUpTicketManager>("Popup_TicketRequest", t => {
-			t.UI_TicketsGet = Scenes.Children(t, "UI_TicketsGet", 3);
-			t.UI_TicketsFriend = Scenes.Children(t, "UI_TicketsFriend", 3);
-			t.UI_TicketsAgency = Scenes.Children(t, "UI_TicketsAgency", 3);
-			t.UI_TicketsAD = Scenes.Children(t, "UI_TicketsAD", 3);
-			t.UI_TicketsBG = Scenes.Children(t, "UI_TicketsBG", 3);
+			Scenes.Arrays(t, 3, "UI_TicketsGet", "UI_TicketsFriend", "UI_TicketsAgency", "UI_TicketsAD", "UI_TicketsBG");
 			t.profileImg = new[] { Picture(t, "profileImg0"), Picture(t, "profileImg1"), Picture(t, "profileImg2") };
 			t.BTN_Ticket = Scenes.Children(t, "BTN_Ticket", 4);
 			foreach (GameObject b in t.BTN_Ticket) b.AddComponent<BoxCollider>();
