@@ -98,8 +98,6 @@ namespace Game.Tests
 			window.selectAllNone();
 			Assert.True(rows.All(r => r.FBCallCheck));
 			Host.Run(5f);
-			GameServer.Member(me)["friend_sends"][ann]["request"] = N(now - 21700);	// the same time has passed on the server
-			GameServer.Member(me)["friend_sends"][bob]["send"] = N(now - 43300);
 			Assert.True(rows[0].BTN_HeartRequest.activeSelf && rows[1].BTN_HeartSend.activeSelf);
 
 			// Bob's send time is over: a heart sent from his row goes to him (Ann's is still running).
@@ -216,16 +214,21 @@ namespace Game.Tests
 				GameServer.AddMessage(m["mem_no"].Value, 2, 503, null, JSON.Parse("{\"coin\":500}"));
 				m["heart_count"] = N(3);
 			});
+			// Bob asks for a ticket from his map's ticket popup, on his own device.
+			GameStateManager.instance.setKakaoUserID(bob);
+			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.requestFriendTicket(me, 21));
+			Host.Run(0.5f);
+			GameStateManager.instance.setKakaoUserID(me);
 			var mailbox = Open<PopUpMessageController>(Map.ShowMessageMenu, "Container_Message");
 			var friends = Rows<ScrollObjectMessageFriend>(mailbox.fMessageQGrid);
-			Assert.Equal(new[] { "Ann sent you a heart.", "Bob is asking for a heart." }, friends.Select(r => r.LB_Message.text));
-			Assert.Equal("2", mailbox.LB_NewCount[0].text);
-			Assert.Equal(3, GameStateManager.instance.getMessageCount());
+			Assert.Equal(new[] { "Ann sent you a heart.", "Bob is asking for a heart.", "Bob is asking for a ticket." }, friends.Select(r => r.LB_Message.text));
+			Assert.Equal("3", mailbox.LB_NewCount[0].text);
+			Assert.Equal(4, GameStateManager.instance.getMessageCount());
 
 			friends[0].receiveMessage();
 			Host.Run(1f);
 			Assert.Equal(4, GameStateManager.instance.getHeartNowCount());
-			Assert.Single(Rows<ScrollObjectMessageFriend>(mailbox.fMessageQGrid));
+			Assert.Equal(2, Rows<ScrollObjectMessageFriend>(mailbox.fMessageQGrid).Count);
 			Assert.Equal("You received a heart!", Confirm("Poupup_MessageConfirm"));
 			GameObject.Find("Poupup_MessageConfirm").GetComponent<PopUpMessageConfirm>().closePopUp();
 			Host.Run(0.5f);
@@ -234,6 +237,11 @@ namespace Game.Tests
 			Host.Run(1f);
 			Assert.Equal(new[] { bobFB }, FB.SentAppRequests.Single().to);
 			Assert.Equal(11, GameServer.Member(bob)["messages"][0]["message_id"].AsInt);
+			GameObject.Find("Poupup_MessageConfirm").GetComponent<PopUpMessageConfirm>().closePopUp();
+			Host.Run(0.5f);
+			friends[2].sendMessage();
+			Host.Run(1f);
+			Assert.Equal(13, GameServer.Member(bob)["messages"][1]["message_id"].AsInt);
 			Assert.Empty(Rows<ScrollObjectMessageFriend>(mailbox.fMessageQGrid));
 			Assert.True(mailbox.UI_NoMessage[0].activeSelf);
 			GameObject.Find("Poupup_MessageConfirm").GetComponent<PopUpMessageConfirm>().closePopUp();

@@ -228,14 +228,18 @@ namespace Game.Tests
 			FGLEnhance.GrantedRewardType = FGLEnhance.RewardType.Gems;
 			string no = EnterMap(m => {
 				Locked(2, "[\"T_AGENCY\",\"CASH\"]")(m);
-				m["ad_ticket_remain"] = N(7300);
+				m["ad_ticket_at"] = N((int)DateTimeOffset.Now.ToUnixTimeSeconds() - 7100);	// an ad gave a ticket 7100 s ago
 			});
 			PopUpTicketManager popup = OpenTicketPopup();
 			Assert.True(popup.UI_ADTime.activeSelf);
 			Assert.Equal("3hrs", popup.LB_ADTime.text);
 			Assert.False(popup.BTN_Ticket[3].GetComponent<BoxCollider>().enabled);
+			popup.showRewardAd();	// an ad during the cooldown gives no ticket
+			Host.Run(1.5f);
+			Assert.Equal(2, g.getTicketCount());
+			Assert.Equal(2, GameServer.Member(no)["ticket_count"].AsInt);
 
-			GameServer.Member(no)["ad_ticket_remain"] = N(0);
+			Host.Tick(7300f);
 			popup.StartCoroutine(ServerDataManager.instance.getADTicketReward());
 			Host.Run(0.5f);
 			Assert.True(popup.BTN_Ticket[3].GetComponent<BoxCollider>().enabled);
@@ -294,6 +298,14 @@ namespace Game.Tests
 			Assert.False(rows[0].BTN_Request.activeSelf);
 			Assert.Equal(1, g.getFriendTicketStatus()["10000000000000101"]);
 			Assert.Equal(Language.Get("MSG_CONFIRM_TICKETREQUEST"), UnityEngine.Object.FindObjectOfType<PopUpMessageConfirm>().LB_Desc.text);
+
+			// A day later the cooldown is over: the list opened again offers the request.
+			Host.Tick(86400f);
+			popup.closeFriendWindow();
+			Host.Run(1f);
+			OpenTicketPopup().requestFriends();
+			Host.Run(1.5f);
+			Assert.True(Rows(GameObject.Find("PopUp_TicketFriends").GetComponent<PopUpFriendTicketController>())[0].BTN_Request.activeSelf);
 			AssertNoScriptErrors();
 		}
 
