@@ -13,6 +13,7 @@ using UnityEngine;
 public static class Program
 {
 	static readonly Dictionary<Component, string> shown = new Dictionary<Component, string>();
+	static string board;
 	const string Help = "press <object> <method> [argument] | type <object> <text> | click <object> | drag <object> <dx> <dy> | touch <x> <y> <dx> <dy> | pinch <x> <y> <gap> <change> | pause | resume | wait <seconds> | quit";
 
 	public static int Main(string[] args)
@@ -125,6 +126,9 @@ public static class Program
 	{
 		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>()) Print(label, label.text);
 		foreach (EasyFontTextMesh mesh in UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>()) Print(mesh, mesh.Text);
+		string now = PuzzleScene.Board();
+		if (now != null && now != board) Console.Write("  board (Piece<column>,<row>; column 0 on the right):\n" + now);
+		board = now;
 	}
 
 	static void Print(Component label, string text)

@@ -11,6 +11,9 @@ public static class Scenes
 	{
 		Host.RegisterScene("postLoading", BuildPostLoading);
 		Scene("mainMapSelect", MapScene.Build);
+		Scene("puzzlePlay", () => PuzzleScene.Build(false));
+		Scene("puzzleGuestPlay", () => PuzzleScene.Build(true));
+		PuzzleScene.RegisterPieces();
 	}
 
 	// A scene whose builder makes its own prefabs (Windows' shared ones too).
@@ -126,7 +129,7 @@ public static class Scenes
 	}
 
 	// Unset GameObject, Transform and engine or package component fields get a child of that name.
-	static void Fill(Component c)
+	public static void Fill(Component c)
 	{
 		for (Type t = c.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
