@@ -14,6 +14,8 @@ public static class Program
 {
 	static readonly Dictionary<Component, string> shown = new Dictionary<Component, string>();
 	static string board;
+	static HashSet<GameObject> roots = new HashSet<GameObject>();
+	static string rootsScene;
 	const string Help = "press <object> <method> [argument] | type <object> <text> | click <object> | drag <object> <dx> <dy> | touch <x> <y> <dx> <dy> | pinch <x> <y> <gap> <change> | pause | resume | wait <seconds> | quit";
 
 	public static int Main(string[] args)
@@ -126,9 +128,24 @@ public static class Program
 	{
 		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>()) Print(label, label.text);
 		foreach (EasyFontTextMesh mesh in UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>()) Print(mesh, mesh.Text);
+		PrintRoots();
 		string now = PuzzleScene.Board();
 		if (now != null && now != board) Console.Write("  board (Piece<column>,<row>; column 0 on the right):\n" + now);
 		board = now;
+	}
+
+	// The objects that opened or closed at the top of the scene (overlays such as the network check) since the last print.
+	static void PrintRoots()
+	{
+		var now = new HashSet<GameObject>();
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>()) if (t.parent == null) now.Add(t.gameObject);
+		if (rootsScene == Host.CurrentScene)
+		{
+			foreach (GameObject go in now) if (!roots.Contains(go)) Console.WriteLine("  [open] " + go.name);
+			foreach (GameObject go in roots) if (!now.Contains(go)) Console.WriteLine("  [closed] " + go.name);
+		}
+		roots = now;
+		rootsScene = Host.CurrentScene;
 	}
 
 	static void Print(Component label, string text)
