@@ -1,11 +1,13 @@
 // The puzzle's GUI control (PuzzleGUIControl) with the prefabs it opens, and the stage window that the map,
 // the planet and the puzzle open. The map scene holds the control too: the map opens the stage window and the
 // ad popups through PuzzleGUIControl.instance.
+using System;
 using UnityEngine;
 
 public static class PuzzleGUI
 {
-	public static PuzzleGUIControl Build(Transform root)
+	// The puzzle scene's own parts (puzzle), set before the rest is filled.
+	public static PuzzleGUIControl Build(Transform root, Action<PuzzleGUIControl> puzzle = null)
 	{
 		return Scenes.Make<PuzzleGUIControl>("PuzzleGUIControl", root, g => {
 			g.Container_Modal.AddComponent<UIPanel>();
@@ -13,20 +15,13 @@ public static class PuzzleGUI
 			g.PopUp_Pause.SetActive(false);
 		}, g => {
 			g.PopUp_Starting = StageWindow();
-			g.PopUp_ToastMSG = Scenes.Prefab<PuzzleToastMSGManager>("PopUp_ToastMSG").gameObject;
-			g.PopUp_Shuffle = Scenes.Prefab<PopUpShuffle>("PopUp_Shuffle").gameObject;
-			g.PopUp_OutOfTurn = Scenes.Prefab<PuzzlePreResultManager>("PopUp_OutOfTurn").gameObject;
-			g.PopUp_Result = Scenes.Prefab<PuzzleResultManager>("PopUp_Result").gameObject;
-			g.PopUp_BonusQ = Scenes.Prefab<PuzzleBonusQWinManager>("PopUp_BonusQ").gameObject;
-			g.PopUp_BonusQToast = Scenes.Prefab<PuzzleBonusQToastManager>("PopUp_BonusQToast").gameObject;
-			g.PopUp_GuestFinish = Scenes.Prefab<PopUpGuestFinish>("PopUp_GuestFinish").gameObject;
-			g.Alarm_Character = Scenes.Prefab<CharacterAlarmManager>("Alarm_Character").gameObject;
-			g.Tutorial_Modal = Scenes.Prefab<TutorialPuzzleController>("Tutorial_Modal").gameObject;
+			PuzzleScene.Popups(g);
 			g.Popup_ADReward = g.PopUp_RetryResult = g.Popup_PauseConfirm = Windows.Common();
 			g.PopUp_NotEnough = Windows.NotEnough();
 			g.Popup_HowToPlay = Windows.HowToPlay();
 			g.ShopWindowPrefab = Windows.Shop();
 			g.FriendWindowPrefab = Windows.Friends();
+			if (puzzle != null) puzzle(g);
 		});
 	}
 

@@ -13,6 +13,9 @@ public static class Scenes
 		Scene("mainMapSelect", MapScene.Build);
 		Scene("myPlanet", () => PlanetScene.Build(true));
 		Scene("friendPlanet", () => PlanetScene.Build(false));
+		Scene("puzzlePlay", () => PuzzleScene.Build(false));
+		Scene("puzzleGuestPlay", () => PuzzleScene.Build(true));
+		PuzzleScene.RegisterPieces();
 	}
 
 	// A scene whose builder makes its own prefabs (Windows' shared ones too).
