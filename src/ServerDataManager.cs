@@ -389,7 +389,8 @@ public class ServerDataManager : MonoBehaviour
 	#region Puzzle flow
 	/// <summary>
 	/// A cleared level: the server keeps the record (best stars and score, the bonus and its keys, the
-	/// new landmark) and raises the level on a first clear, which also gives the heart back; then the
+	/// new landmark) and raises the level on a first clear, which also gives the heart back and, after a
+	/// map's last level, locks the next map; then the
 	/// result opens. A failed upload offers to send it again (PopUp_RetryResult).
 	/// </summary>
 	public IEnumerator updatePuzzlePlayRecord(int puzzleLevel, int starGrade, int score, int bonusKey, string LM_ID)
@@ -407,6 +408,7 @@ public class ServerDataManager : MonoBehaviour
 		applyPuzzleRecords(reply);
 		if(firstClear){
 			g.setMyPuzzleLevel(reply["puzzle_level"].AsInt);
+			g.setMyPuzzleStatus(reply["puzzle_status"].AsInt);
 			g.addHeartNowCount();
 			if(PuzzleHeartTimer.instance != null) PuzzleHeartTimer.instance.setHeartCountLabel();
 		}else{

@@ -81,21 +81,7 @@ public static partial class GameServer
 				else
 				{
 					// A new landmark or decoration starts as a construction of its build duration.
-					JSONObject n = new JSONObject();
-					int key = m["lm_lastkey"].AsInt + 1;
-					m["lm_lastkey"] = Num(key);
-					n["lm_id"] = pid;
-					n["lm_autokey"] = Num(key);
-					n["lm_upgrade"] = Num(0);
-					n["lm_position"] = PlanetFloat(Get(f, "position"));
-					n["disp_stat"] = Num(0);
-					n["upg_stat"] = Num(1);
-					n["upg_dura"] = info[pid][4];
-					n["upg_start"] = PlanetNow();
-					n["lm_unit"] = Num(PlanetTable("LandmarkUnitInfo")[pid][0].AsInt);
-					n["visit_cap"] = Num(info[pid][7][0].AsInt);
-					n["visit_reset"] = PlanetNow();
-					lms["member_landmark_data"].Add(n);
+					int key = PlanetAdd(m, lms, pid, PlanetFloat(Get(f, "position")), true);
 					reply["lm_key"] = Num(key);
 					PlanetSave(m, lms);
 				}
@@ -190,6 +176,39 @@ public static partial class GameServer
 	}
 
 	static void PlanetSave(JSONObject m, JSONNode lms) { m["landmark_data"] = lms.ToString(); }
+
+	// A new object's record at the position, a construction of its build duration or already built; returns its key.
+	static int PlanetAdd(JSONObject m, JSONNode lms, string pid, JSONNode position, bool construction)
+	{
+		JSONNode info = PlanetTable("LandmarkDecoInfo");
+		JSONObject n = new JSONObject();
+		int key = m["lm_lastkey"].AsInt + 1;
+		m["lm_lastkey"] = Num(key);
+		n["lm_id"] = pid;
+		n["lm_autokey"] = Num(key);
+		n["lm_upgrade"] = Num(0);
+		n["lm_position"] = position;
+		n["disp_stat"] = Num(0);
+		n["upg_stat"] = Num(construction ? 1 : 0);
+		n["upg_dura"] = info[pid][4];
+		n["upg_start"] = PlanetNow();
+		n["lm_unit"] = Num(PlanetTable("LandmarkUnitInfo")[pid][0].AsInt);
+		n["visit_cap"] = Num(info[pid][7][0].AsInt);
+		n["visit_reset"] = PlanetNow();
+		lms["member_landmark_data"].Add(n);
+		return key;
+	}
+
+	// The landmark a cleared level earns, placed built one sector past the last placed object, to be moved from there.
+	static void PlanetEarn(JSONObject m, string pid)
+	{
+		JSONNode lms = PlanetLandmarks(m);
+		float last = 0f;
+		for (int i = 0; i < lms["member_landmark_data"].Count; i++)
+			if (lms["member_landmark_data"][i]["disp_stat"].AsInt == 0) last = Math.Max(last, lms["member_landmark_data"][i]["lm_position"].AsFloat);
+		PlanetAdd(m, lms, pid, PlanetFloat((last + 1f).ToString(CultureInfo.InvariantCulture)), false);
+		PlanetSave(m, lms);
+	}
 
 	// The helps the member gave today on the friend's planet.
 	static int PlanetHelps(JSONObject friend, JSONObject m, string today)

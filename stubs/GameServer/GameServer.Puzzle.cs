@@ -48,10 +48,13 @@ public static partial class GameServer
 					row[2] = Num(Math.Max(row[2].AsInt, GetInt(f, "score")));
 					if (level == m["puzzle_level"].AsInt)
 					{
-						// A first clear opens the next level and gives the heart back.
+						// A first clear opens the next level (a map's last one locks the next map), gives the heart back
+						// and the level's landmark.
 						m["puzzle_level"] = Num(level + 1);
 						m["heart_count"] = Num(Math.Min(m["heart_max"].AsInt, CurrentHearts(m) + 1));
 						coin = ClearCoin[Math.Min(Math.Max(star, 1), 3) - 1];
+						if (Get(f, "lm_id") != "") PlanetEarn(m, Get(f, "lm_id"));
+						if (level % 20 == 0) m["puzzle_status"] = Num(level + 1);
 					}
 					else
 					{
@@ -60,9 +63,9 @@ public static partial class GameServer
 						else if (gap == 1 && star >= 2) coin = ClearCoin[star - 1] - ClearCoin[star - 2];
 					}
 					m["coin"] = Num(m["coin"].AsInt + coin);
-					if (Get(f, "lm_id") != "") m["new_landmark"] = Get(f, "lm_id");
 				}
 				reply["puzzle_level"] = m["puzzle_level"];
+				reply["puzzle_status"] = m["puzzle_status"];
 				reply["puzzle_records"] = m["puzzle_records"];
 				reply["replay_star_gap"] = m["replay_star_gap"];
 				reply["bonusq_key"] = m["bonusq_key"];

@@ -295,10 +295,17 @@ namespace Game.Tests
 		[Fact]
 		public void L22_DeployCompleteThenKeepPlayingAsksForATicketAndGoesToTheMap()
 		{
-			Login(Planet(m => { m["puzzle_level"] = N(21); m["puzzle_status"] = N(21); }, Lm("LM_002_01", 7, 3f)));
-			// Back from the level that gave the landmark (as the puzzle's result leaves it), the map's planet button.
-			G.setNewLandmarkID("LM_002_01");
-			Map.LoadMyPlanet();
+			// The first map's last level cleared: its landmark and bonus intro come out and the next map locks; after
+			// the intro's help, go to the planet.
+			string no = LogIn(20);
+			ClearLevel();
+			Assert.Equal(21, GameServer.Member(no)["puzzle_status"].AsInt);
+			Host.Run(6.5f);
+			GameObject.Find("Bonus_Map").GetComponent<EpisodeController>().showHowToPlay();
+			Host.Run(1f);
+			GameObject.Find("PopUPHowToPlay").GetComponent<PopUpHowToPlay>().closePopUp();
+			Host.Run(1f);
+			UnityEngine.Object.FindObjectOfType<PopUpAlarmLMDeploy>().goPlanetAndDeploy();
 			Host.Run(1.5f);
 			var panel = Placed("LM_EditPanel").GetComponent<EditPanelManager>();
 			Assert.True(panel.isNewDeploy);

@@ -11,7 +11,7 @@ namespace Game.Tests
 {
 	/// <summary>The planet jobs start from the player's scenes: a member of the server stand-in logs in from the
 	/// loading screen, the map loads, and the map's planet button (or a friend's visit) loads the planet.</summary>
-	public abstract class PlanetTest : EngineTest
+	public abstract class PlanetTest : PuzzleTest
 	{
 		protected static GameStateManager G { get { return GameStateManager.instance; } }
 		protected static PlanetGUIControl Gui { get { return PlanetGUIControl.instance; } }

@@ -114,6 +114,26 @@ namespace Game.Tests
 			Settle();
 		}
 
+		// Moves until the level is finished (at most the given moves).
+		protected static void PlayToTheEnd(int most = 30)
+		{
+			for (int i = 0; i < most && !Hud.isFinish; i++) PlayMove();
+		}
+
+		// The stage window's level played as a person plays it, to the end with its goal reached, then the
+		// result's Next: back on the map as the cleared level leaves it.
+		protected static void ClearLevel()
+		{
+			Play();
+			PlayToTheEnd();
+			GameObject result = null;
+			for (int i = 0; i < 900 && result == null; i++) { Host.Tick(Host.FrameTime); result = GameObject.Find("PopUp_Result"); }
+			Host.Run(1f);
+			result.GetComponent<PuzzleResultManager>().nextPuzzle();
+			for (int i = 0; i < 300 && Host.CurrentScene != "mainMapSelect"; i++) Host.Tick(Host.FrameTime);
+			Host.Tick(Host.FrameTime);
+		}
+
 		// A line of three through the cell on the grid.
 		protected static bool Matches(FruitType[,] grid, int c, int r)
 		{

@@ -20,12 +20,6 @@ namespace Game.Tests
 			return null;
 		}
 
-		// Moves until the level is finished (at most the given moves).
-		static void PlayToTheEnd(int most = 30)
-		{
-			for (int i = 0; i < most && !Hud.isFinish; i++) PlayMove();
-		}
-
 		// ---- the jobs ----
 
 		[Fact]

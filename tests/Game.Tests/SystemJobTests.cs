@@ -476,8 +476,7 @@ namespace Game.Tests
 			Assert.Equal("myPlanet", Host.CurrentScene);
 			Assert.Null(GameObject.Find("loadingGUI"));
 
-			// The planet scene is the planet's part (empty here): its PlanetGUIControl names the scene.
-			G.setCurrentScene("PLANET");
+			Assert.Equal("PLANET", G.getCurrentScene());
 			scenes.StartCoroutine(scenes.LoadALevelAdditive("postLoading"));
 			Host.Tick(0f);
 			Assert.Equal("myPlanet", Host.CurrentScene);

@@ -7,25 +7,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class WorldMapJobTests : EngineTest
+	public class WorldMapJobTests : PuzzleTest
 	{
 		GameStateManager g { get { return GameStateManager.instance; } }
 
 		static MainMapControl Preview(int i) { return Gallery.objectSubList[i].GetComponent<MainMapControl>(); }
 
 		static ScrollObjectManager StripOf(int i) { return Gallery.rollMapScrollObject[i].GetComponent<ScrollObjectManager>(); }
-
-		// Back on the map from the first clear of the level before `reached`, as the puzzle's result leaves the
-		// store for the map (the puzzle scene is the puzzle's part): the carrier moves on, the stage window follows.
-		void ReturnFromPuzzle(int reached, string landmark = "")
-		{
-			g.setMyPuzzleStartAt(reached);
-			g.setCarrierMoveForward(true);
-			g.setNextStartingPopup(true);
-			g.setNewLandmarkID(landmark);
-			PuzzleGUIControl.instance.loadMainMap();
-			Host.Run(0.5f);
-		}
 
 		static Action<JSONObject> Locked(int tickets, string sources, int cash = 0)
 		{
@@ -92,25 +80,23 @@ namespace Game.Tests
 		[Fact]
 		public void M02_ReturnFromAClearedLevelMovesTheCarrierAndShowsTheBadges()
 		{
-			string no = EnterMap(m => {
-				m["puzzle_level"] = N(8);
-				m["quest_lmdeco"] = JSON.Parse("[[\"LM_001_01\", 1]]");
-			});
+			string no = LogIn(9, m => m["quest_lmdeco"] = JSON.Parse("[[\"LM_001_01\", 1]]"));
 			Host.Run(0.5f);
 			Assert.Equal("1", Map.Icon_BonusQ.GetComponent<BonusQuestManager>().LB_Count.text);
 			Assert.Equal(SceneCallManager.instance.GCM_REGID, GameServer.Member(no)["gcm_regid"].Value);
-			ReturnFromPuzzle(8);
+			ClearLevel();
+			Host.Run(0.5f);
 			ScrollObjectManager strip = StripOf(0);
 			Assert.True(Gallery.rollingMapList[0].activeSelf);
 			Assert.False(Map.Container_MainUI.activeSelf);
 			Assert.False(Gallery.enabled);
-			Assert.Equal(600f, strip.carrierObject.transform.localPosition.x, 1);
+			Assert.Equal(800f, strip.carrierObject.transform.localPosition.x, 1);
 			Assert.False(g.getCarrierMoveForward());
 			Assert.False(g.getMapLoadFromPuzzle());
 			Assert.False(Map.Icon_ShopNew.activeSelf);
 
 			Host.Run(3.5f);
-			Assert.Equal(700f, strip.carrierObject.transform.localPosition.x, 1);
+			Assert.Equal(900f, strip.carrierObject.transform.localPosition.x, 1);
 			Assert.NotNull(GameObject.Find("PuzzleStartingUI"));
 			Assert.False(g.getNextStartingPopup());
 			AssertNoScriptErrors();
@@ -407,8 +393,8 @@ namespace Game.Tests
 		[Fact]
 		public void M08_ClearingLevelTenBringsTheBonusIntroAndItsHelpPage()
 		{
-			EnterMap(m => m["puzzle_level"] = N(11));
-			ReturnFromPuzzle(11, "LM_001_02");
+			LogIn(10);
+			ClearLevel();
 			Host.Run(6.5f);
 			EpisodeController bonus = GameObject.Find("Bonus_Map").GetComponent<EpisodeController>();
 			Assert.Equal(Language.Get("BONUS_1", "Sheet3"), bonus.Tut_Text2.text);
@@ -433,19 +419,16 @@ namespace Game.Tests
 		[Fact]
 		public void M09_PassingAFriendOpensTheOvertakePopupThenTheStageWindow()
 		{
-			string no = EnterMap(m => {
-				m["puzzle_level"] = N(8);
-				m["friends"] = JSON.Parse("[{\"mem_no\":\"10000000000000101\",\"name\":\"Ann\",\"level\":7,\"fb_id\":\"201\"}]");
-			});
-			ReturnFromPuzzle(8);
+			string no = LogIn(1, m => m["friends"] = JSON.Parse("[{\"mem_no\":\"10000000000000101\",\"name\":\"Ann\",\"level\":1,\"fb_id\":\"201\"}]"));
+			ClearLevel();
 			Host.Run(4f);
-			Assert.Equal("PassportPrefab007", GameObject.Find("friendFrame7").transform.parent.name);
+			Assert.Equal("PassportPrefab001", GameObject.Find("friendFrame1").transform.parent.name);
 			PopUpOvertake popup = GameObject.Find("PopUp_Overtake").GetComponent<PopUpOvertake>();
 			Assert.Equal("Ann", popup.LB_NameDown.text);
-			Assert.Equal("8", popup.LB_StageUp.text);
-			Assert.Equal("7", popup.LB_StageDown.text);
+			Assert.Equal("2", popup.LB_StageUp.text);
+			Assert.Equal("1", popup.LB_StageDown.text);
 			Assert.Equal("Ann", Map.overtakeFriendName);
-			Assert.Equal("8", GameServer.Member(no)["overtakes"][0].Value);
+			Assert.Equal("2", GameServer.Member(no)["overtakes"][0].Value);
 			Assert.Null(GameObject.Find("PuzzleStartingUI"));
 			Host.Run(5f);
 			Assert.False(popup.BG_Modal.activeSelf);
@@ -462,11 +445,8 @@ namespace Game.Tests
 		public void S18_BoastConfirmNamesTheFriendAndReleasesTheOvertakePopup()
 		{
 			FB.LogOut();
-			EnterMap(m => {
-				m["puzzle_level"] = N(8);
-				m["friends"] = JSON.Parse("[{\"mem_no\":\"10000000000000101\",\"name\":\"Ann\",\"level\":7,\"fb_id\":\"201\"}]");
-			});
-			ReturnFromPuzzle(8);
+			LogIn(1, m => m["friends"] = JSON.Parse("[{\"mem_no\":\"10000000000000101\",\"name\":\"Ann\",\"level\":1,\"fb_id\":\"201\"}]"));
+			ClearLevel();
 			Host.Run(9f);
 			PopUpOvertake overtake = GameObject.Find("PopUp_Overtake").GetComponent<PopUpOvertake>();
 			overtake.showupOvertake();
@@ -486,8 +466,8 @@ namespace Game.Tests
 		[Fact]
 		public void M10_NewLandmarkPopupGoesToThePlanetToDeployIt()
 		{
-			EnterMap(m => m["puzzle_level"] = N(16));
-			ReturnFromPuzzle(16, "LM_001_03");
+			LogIn(15);
+			ClearLevel();
 			ScrollObjectManager strip = StripOf(0);
 			Assert.False(strip.LandmarkObjects[2].GetComponent<LMAnimManager>().LandmarkObjectA.activeSelf);
 			Host.Run(4f);
@@ -505,8 +485,8 @@ namespace Game.Tests
 		[Fact]
 		public void M10_KeepPlayingScrollsOnAndOpensTheStageWindow()
 		{
-			EnterMap(m => m["puzzle_level"] = N(16));
-			ReturnFromPuzzle(16, "LM_001_03");
+			LogIn(15);
+			ClearLevel();
 			Host.Run(4f);
 			UnityEngine.Object.FindObjectOfType<PopUpAlarmLMDeploy>().keepPuzzlePlaying();
 			Host.Run(1.5f);
