@@ -243,6 +243,7 @@ public static class PlanetScene
 			p.BackgroundManager = background.gameObject;
 			Add<IndicatorManager>(p.UI_Processing);
 			Add<BonusQuestManager>(p.Icon_BonusQ);
+			Add<MessageComeupManager>(p.Icon_MessageComeup);
 			// The HUD's containers and the buttons the tutorial and the scene changes look up by name.
 			GameObject top = Named(p.Container_HideGroup, "Container_TopLeft"), bottom = Named(p.Container_HideGroup, "Container_Bottom");
 			GameObject gauges = Named(p.gameObject, "Container_TopRight");

@@ -300,8 +300,8 @@ namespace Game.Tests
 			Assert.Equal("1", window.LB_NewCount[0].text);
 			window.showUpMenu(1);
 			var planet = Rows<ScrollObjectBonusQPlanet>(window.BonusQPlanetGrid);
-			Assert.Equal(new[] { true, false }, planet.Select(r => r.BTN_Recieve.activeSelf));
-			Assert.StartsWith("Place '", planet[0].questDesc.text);
+			Assert.Equal(new[] { false, true, false }, planet.Select(r => r.BTN_Recieve.activeSelf));
+			Assert.StartsWith("Place '", planet[1].questDesc.text);
 
 			window.showUpMenu(0);
 			rows[0].rewardRecieve();
@@ -321,7 +321,7 @@ namespace Game.Tests
 		{
 			var window = BonusQWindow(4);
 			window.showUpMenu(1);
-			Rows<ScrollObjectBonusQPlanet>(window.BonusQPlanetGrid)[0].rewardRecieve();
+			Rows<ScrollObjectBonusQPlanet>(window.BonusQPlanetGrid)[1].rewardRecieve();
 			Host.Run(8f);
 			Assert.True(window.UI_Reward[0].activeSelf);
 			Assert.True(window.QuestModal.activeSelf);

@@ -436,9 +436,13 @@ namespace Game.Tests
 			step(GameObject.Find("Popup_BuyConfirm").GetComponent<PopUpBuyConfirmManager>().buyItem, 4f);
 			Assert.Equal(3, GameServer.Member(no)["tutorial"].AsInt);
 			step(GameObject.Find("LM_EditPanel").GetComponent<EditPanelManager>().saveLMPosition, 10f);
-			// The quests again (the game data has no planet quest at stage 1 to claim), the bench finished at once,
-			// then upgraded by its own button.
+			// The quests again: the bench's quest claimed where the finger points, the bench finished at once, then
+			// upgraded by its own button.
 			step(Gui.ShowBonusQMenu, 3f);
+			Assert.False(GameObject.Find("BTN_BQ_Close").GetComponent<BoxCollider>().enabled);
+			step(Object.FindObjectOfType<ScrollObjectBonusQPlanet>().rewardRecieve, 6f);
+			Assert.True(GameObject.Find("BTN_BQ_Close").GetComponent<BoxCollider>().enabled);
+			Assert.Equal("[100,2]", GameServer.Member(no)["quest_records"][0].ToString());
 			step(GameObject.Find("Container_BonusQ").GetComponent<PopUpBonusQController>().closeBonusQWindow, 6f);
 			step(tutorial.goNext, 4f);
 			Click(GameObject.Find("DC_001_01_UP"));
