@@ -144,11 +144,12 @@ public static class Program
 		board = now;
 	}
 
-	// The objects that opened or closed at the top of the scene (overlays such as the network check) since the last print.
+	// The game's objects that opened or closed at the top of the scene (overlays such as the network check) since the last print.
 	static void PrintRoots()
 	{
 		var now = new HashSet<GameObject>();
-		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>()) if (t.parent == null) now.Add(t.gameObject);
+		foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+			if (b.transform.parent == null && b.GetType().Assembly == typeof(AppConfig).Assembly) now.Add(b.gameObject);
 		if (rootsScene == Host.CurrentScene)
 		{
 			foreach (GameObject go in now) if (!roots.Contains(go)) Console.WriteLine("  [open] " + go.name);
