@@ -252,11 +252,13 @@ public class FacebookManager : MonoBehaviour
 	/// </summary>
 	public void CallFBFriendInvite(int from)
 	{
-		appRequest("Come and build your planet with me on Joy Planet!", null, null, sent => {
+		appRequest(inviteMessage, null, null, sent => {
 			GameObject screen = GameObject.Find("Container_Friend");
 			if(screen != null) screen.GetComponent<PopUpFriendController>().hideModal();
 		});
 	}
+
+	const string inviteMessage = "Come and build your planet with me on Joy Planet!";
 
 	// Sends an app request through a Facebook dialog; done gets 1 once it went out, 0 when the
 	// dialog was closed, -1 on an error.
@@ -276,7 +278,7 @@ public class FacebookManager : MonoBehaviour
 	/// </summary>
 	public void CallFriendInviteFBUI(List<string> fbIDs)
 	{
-		appRequest("Come and build your planet with me on Joy Planet!", null, fbIDs, sent => {
+		appRequest(inviteMessage, null, fbIDs, sent => {
 			GameObject screen = GameObject.Find("Container_Friend");
 			if(screen == null) return;
 			PopUpFriendController friend = screen.GetComponent<PopUpFriendController>();
