@@ -64,6 +64,7 @@ public static class Program
 			PlayerPrefs.Save();
 		}
 		PlayerPrefs.Save();
+		GameServer.Stop();
 		return 0;
 	}
 

@@ -73,9 +73,15 @@ public static partial class GameServer
 		File.WriteAllText(file, "[\n" + string.Join(",\n", members.Values) + "\n]\n");
 	}
 
+	// Stops answering; kept records are written with the clock as it stands, so a wait after the last request counts.
 	public static void Stop()
 	{
 		if (listener == null) return;
+		lock (gate)
+		{
+			foreach (JSONObject m in members.Values) m["clock_ahead"] = Num(Math.Max(0, (int)(Clock() - DateTime.Now).TotalSeconds));
+			Save();
+		}
 		listener.Close();
 		listener = null;
 		URL = null;
