@@ -247,9 +247,9 @@ namespace Game.Tests
 		public void B07_CouponGrantsItsRewardOnce()
 		{
 			Session(0);
-			GameServer.Coupons["JOYPLANET2024ABC"] = "PU_GITEM2_M";
+			GameServer.Coupons["SPRINGGIFT2024AB"] = "PU_GITEM2_M";
 			PopUpShopController shop = OpenShop(0);
-			shop.Input_Coupon.value = "JOYPLANET2024ABC";
+			shop.Input_Coupon.value = "SPRINGGIFT2024AB";
 			shop.checkCouponNo();
 			Host.Run(1f);
 			AssertPopUp(61, "Your coupon reward has been added.");
