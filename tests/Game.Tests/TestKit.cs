@@ -8,7 +8,8 @@ namespace Game.Tests
 	/// <summary>Each test starts from an empty engine: no objects, clock at 0, no scenes or prefabs registered.</summary>
 	public abstract class EngineTest : IDisposable
 	{
-		protected EngineTest() { Host.Reset(); AndroidInAppPurchaseManager.ResetForTest(); Application.systemLanguage = SystemLanguage.English; }
+		/// <summary>A new device: English, its billing new, its random numbers repeatable.</summary>
+		protected EngineTest() { Host.Reset(); AndroidInAppPurchaseManager.ResetForTest(); Application.systemLanguage = SystemLanguage.English; UnityEngine.Random.InitState(1); }
 		public virtual void Dispose() { Host.Reset(); }
 
 		/// <summary>The scene's part: a GameObject with the component, its unset serialized fields filled with
