@@ -66,9 +66,11 @@ public static partial class GameServer
 	}
 
 	// One record a line, so that a person can read and edit a member between starts.
+	// Each record keeps how far ahead of the machine's time the game's clock stands when written.
 	static void Save()
 	{
 		if (file == null) return;
+		foreach (JSONObject m in members.Values) m["clock_ahead"] = Num(Math.Max(0, (int)(Clock() - DateTime.Now).TotalSeconds));
 		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
 		File.WriteAllText(file, "[\n" + string.Join(",\n", members.Values) + "\n]\n");
 	}
@@ -77,11 +79,7 @@ public static partial class GameServer
 	public static void Stop()
 	{
 		if (listener == null) return;
-		lock (gate)
-		{
-			foreach (JSONObject m in members.Values) m["clock_ahead"] = Num(Math.Max(0, (int)(Clock() - DateTime.Now).TotalSeconds));
-			Save();
-		}
+		lock (gate) Save();
 		listener.Close();
 		listener = null;
 		URL = null;
@@ -143,7 +141,7 @@ public static partial class GameServer
 
 	// The game's time: the machine's time when the engine clock stood at 0 plus the time it has run since,
 	// so that the player's `wait` and the tests' clock move the stand-in's timers with the game's. A record keeps
-	// how far ahead of the machine's time the clock ran at its last request, and a start from kept records goes on from there.
+	// how far ahead of the machine's time the clock ran when last written, and a start from kept records goes on from there.
 	static double clockAhead;
 	static DateTime Clock() { return UnityEngine.Host.clockStart.AddSeconds(UnityEngine.Host.realtime + clockAhead); }
 
@@ -232,7 +230,6 @@ public static partial class GameServer
 
 		JSONObject m = Member(Get(f, "mem_no"));
 		if (m == null) return Fail("unknown member");
-		m["clock_ahead"] = Num(Math.Max(0, (int)(Clock() - DateTime.Now).TotalSeconds));
 		switch (request)
 		{
 			case "loginService":
