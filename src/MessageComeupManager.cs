@@ -1,24 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Unread message badge on the message icon of the map and the planet.
+/// Unread message badge on the message icon of the map and the planet: BonusQuestManager's badge
+/// (its resetCount shows the message count) under the name the message icon's callers use.
 /// </summary>
-public class MessageComeupManager : MonoBehaviour
+public class MessageComeupManager : BonusQuestManager
 {
-	public GameObject UI_BGCount;
-	public UILabel LB_Count;
-	
-	public void resetCount()
-	{
-		LB_Count.text = GameStateManager.instance.getMessageCount().ToString();
-		
-		if(GameStateManager.instance.getMessageCount() <= 0)
-		{
-			this.UI_BGCount.SetActive(false);
-		}
-		else
-		{
-			this.UI_BGCount.SetActive(true);
-		}
-	}
 }

@@ -44,7 +44,11 @@ public class RollingMapManager : MonoBehaviour {
 
 	void Update()
 	{
-		if(scrollingObject == null) return;
+		// While no rolling map is open, a pinch or the wheel leaves no speed for the next one.
+		if(scrollingObject == null || !scrollingObject.activeInHierarchy) {
+			zoomSpeed = 0f;
+			return;
+		}
 
 		ObjSize -= Time.deltaTime * zoomSpeed * 0.01f;
 		ObjSize = Mathf.Clamp(ObjSize, zoomMin, zoomMax);

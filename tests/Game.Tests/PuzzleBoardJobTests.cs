@@ -318,12 +318,15 @@ namespace Game.Tests
 		// Stage 13 has a badge bonus quest (one badge entering columns 2 to 4) on a score goal; stage 14
 		// a bonus quest of three strawberries (code 2) on a board without apples.
 		[Theory]
-		[InlineData(13, 5)]
-		[InlineData(14, 1)]
-		public void P07_BadgeAndCollectBonusQuestsAreReadAndCounted(int stage, int seed)
+		[InlineData(13, 5, "Bring 1 badges down to the bottom.")]
+		[InlineData(14, 1, "Collect the targets shown.")]
+		public void P07_BadgeAndCollectBonusQuestsAreReadAndCounted(int stage, int seed, string text)
 		{
 			LogIn(stage);
-			Play(seed);
+			Play(seed, window => {
+				Assert.Equal(text, window.LB_BonusQDesc.text);
+				Assert.Equal("x1", window.LB_KeyCount.text);
+			});
 			for (int i = 0; i < 20 && Hud.isBonusQPass != 1; i++) PlayMove(UnderTheBadge);
 			Assert.Equal(1, Hud.isBonusQPass);
 			AssertNoScriptErrors();

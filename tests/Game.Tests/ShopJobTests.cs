@@ -230,6 +230,10 @@ namespace Game.Tests
 			Assert.Equal("1_1|2|:1_1|:1:2", gsm.getMyPet() + "|" + gsm.getMyBG() + "|" + gsm.getPurchasedPet() + "|" + gsm.getPurchasedBG());
 			ScrollObjectShopPlanet petRow = shop.ShopPlanetGrid[3].transform.GetChild(0).GetComponent<ScrollObjectShopPlanet>();
 			Assert.True(petRow.LB_InApply.gameObject.activeSelf && !petRow.BTN_Buy.activeSelf);
+			shop.showUpMenu(0);
+			shop.showLeftMenu(3);
+			Host.Run(0.1f);
+			Assert.Equal("Roy Lv.1", petRow.ItemName.text);
 
 			shop.usePetBGItem("BG_001_01");
 			Confirm(apply: true);

@@ -503,9 +503,13 @@ namespace Game.Tests
 		public void M11_PinchShrinksTheOpenMapAndTheWheelBringsItBack()
 		{
 			EnterMap(m => m["puzzle_level"] = N(7));
+			// A pinch on the gallery, with no map open, leaves the next map at its own size.
+			Host.Touch(new Vector2(160, 640), new Vector2(200, 0), 10, new Vector2(560, 640), new Vector2(-200, 0));
+			Host.Run(1f);
 			Gallery.SetupThumbnailZoom();
 			Host.Run(2f);
 			Transform strip = StripOf(0).transform;
+			Assert.Equal(1f, strip.localScale.x, 3);
 			Host.Touch(new Vector2(160, 640), new Vector2(200, 0), 10, new Vector2(560, 640), new Vector2(-200, 0));
 			Host.Run(1f);
 			Assert.InRange(strip.localScale.x, 0.5f, 0.9f);
