@@ -1,8 +1,8 @@
 // The start: does the engine's part. It starts the game-server stand-in (or uses GAME_SERVER_URL), builds
 // the first scene, runs the frame loop on the engine stand-in's clock, prints each scene that loads and
-// the label texts that change, and reads typed lines: a button press, the clock, the engine's mouse, touch and
-// keyboard input (text typed into a text box) and the app's pause and resume (see Help). PlayerPrefs and the
-// server's members are kept in files.
+// the label texts that change (and the printed labels that go out of view), and reads typed lines: a button
+// press on a shown object, the clock, the engine's mouse, touch and keyboard input (text typed into a text box)
+// and the app's pause and resume (see Help). PlayerPrefs and the server's members are kept in files.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,7 +12,8 @@ using UnityEngine;
 
 public static class Program
 {
-	static readonly Dictionary<Component, string> shown = new Dictionary<Component, string>();
+	static readonly OrderedDictionary<Component, (string name, string text)> shown = new OrderedDictionary<Component, (string, string)>();
+	static readonly HashSet<Component> inView = new HashSet<Component>();
 	static string board;
 	static HashSet<GameObject> roots = new HashSet<GameObject>();
 	static string rootsScene;
@@ -26,7 +27,11 @@ public static class Program
 		AppConfig.ServerURL = string.IsNullOrEmpty(url) ? GameServer.Start(Setting("GAME_SERVER_FILE", Path.Combine(data, "members.json"))) : url;
 		Services();
 		Directory.CreateDirectory(Application.temporaryCachePath);
-		Host.SceneLoaded += scene => Console.WriteLine("[scene] " + scene);
+		Host.SceneLoaded += scene => {
+			Console.WriteLine("[scene] " + scene);
+			// The labels the load destroyed go without a line each.
+			foreach (Component label in new List<Component>(shown.Keys)) if (label == null) shown.Remove(label);
+		};
 		Scenes.Register();
 		Scenes.BuildFirstScene();
 		Console.WriteLine("[scene] first scene (logo)");
@@ -48,7 +53,7 @@ public static class Program
 				Vector2 centre = new Vector2(Number(all[1]), Number(all[2])), half = new Vector2(Number(all[3]) / 2, 0f), spread = new Vector2(Number(all[4]) / 2, 0f);
 				Host.Touch(centre - half, -spread, 10, centre + half, spread);
 			}
-			else if (words.Length > 1 && target == null && (words[0] == "press" || words[0] == "click" || words[0] == "drag" || words[0] == "type")) Console.WriteLine("no object " + words[1]);
+			else if (words.Length > 1 && target == null && (words[0] == "press" || words[0] == "click" || words[0] == "drag" || words[0] == "type")) Console.WriteLine("no object " + words[1] + " on the screen");
 			else if (words[0] == "type" && words.Length > 2 && target.GetComponent<UIInput>() != null) target.GetComponent<UIInput>().value = string.Join(" ", all, 2, all.Length - 2);
 			else if (words[0] == "click" && words.Length == 2) Host.MouseDrag(target, Vector2.zero, 0);
 			else if (words[0] == "drag" && all.Length == 4) Host.MouseDrag(target, new Vector2(Number(all[2]), Number(all[3])));
@@ -105,8 +110,8 @@ public static class Program
 
 	static float Number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
 
-	// An active object by name or path ("Parent/Child"); "name#k" is the k-th (from 0) child of that name under
-	// the parent before it, "#k" the k-th child whatever its name.
+	// An active object by name or path ("Parent/Child"), as a tap reaches only what is shown; "name#k" is the k-th
+	// (from 0) shown child of that name under the parent before it, "#k" the k-th shown child whatever its name.
 	static GameObject Find(string path)
 	{
 		GameObject found = null;
@@ -125,20 +130,24 @@ public static class Program
 			}
 			GameObject next = null;
 			foreach (Transform child in found.transform)
-				if ((name == "" || child.name == name) && index-- == 0) { next = child.gameObject; break; }
+				if (child.gameObject.activeInHierarchy && (name == "" || child.name == name) && index-- == 0) { next = child.gameObject; break; }
 			if (next == null) return null;
 			found = next;
 		}
 		return found;
 	}
 
-	// The texts of the active labels (NGUI's, and the map's and the planet's text meshes) that are new or changed since the last print.
+	// The texts of the active labels (NGUI's, and the map's and the planet's text meshes) that are new or changed since the last print,
+	// and the printed labels that have gone out of view (hidden or destroyed) since.
 	static void PrintLabels()
 	{
+		inView.Clear();
 		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>()) Print(label, label.text);
 		foreach (EasyFontTextMesh mesh in UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>()) Print(mesh, mesh.Text);
 		foreach (tk2dTextMesh mesh in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>()) Print(mesh, mesh.text);
 		foreach (TextMesh mesh in UnityEngine.Object.FindObjectsOfType<TextMesh>()) Print(mesh, mesh.text);
+		foreach (Component label in new List<Component>(shown.Keys))
+			if (!inView.Contains(label)) { Console.WriteLine("  " + shown[label].name + ": (hidden)"); shown.Remove(label); }
 		PrintRoots();
 		string now = PuzzleScene.Board();
 		if (now != null && now != board) Console.Write("  board (Piece<column>,<row>; column 0 on the right):\n" + now);
@@ -162,10 +171,11 @@ public static class Program
 
 	static void Print(Component label, string text)
 	{
-		string old;
-		if (text == string.Empty || shown.TryGetValue(label, out old) && old == text) return;
-		shown[label] = text;
+		inView.Add(label);
+		(string name, string text) old;
+		if (text == string.Empty || shown.TryGetValue(label, out old) && old.text == text) return;
 		Transform parent = label.transform.parent;
-		Console.WriteLine("  " + (parent != null ? parent.name + "/" : "") + label.name + ": " + text);
+		shown[label] = ((parent != null ? parent.name + "/" : "") + label.name, text);
+		Console.WriteLine("  " + shown[label].name + ": " + text);
 	}
 }
