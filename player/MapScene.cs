@@ -58,9 +58,10 @@ public static class MapScene
 				p.BTN_Buy.AddComponent<BoxCollider>();
 			}, p => {
 				p.PopupBuyConfirm = Windows.Once<PopUpBuyConfirmManager>("Popup_BuyConfirm");
-				p.PopupBuyComplete = Windows.Common();
+				p.PopupBuyComplete = Windows.BuyComplete();
 			}).gameObject;
-			m.Popup_QuitGame = m.Popup_ADReward = Windows.Common();
+			m.Popup_QuitGame = Scenes.Prefab<PopUpCommon>("Popup_QuitGame", p => p.LB_Desc.text = Language.Get("MSG_QUITGAME")).gameObject;
+			m.Popup_ADReward = Windows.Common();
 			m.PuzzleStarting = PuzzleGUI.StageWindow();
 			m.friendFrameTk2dPrefab = Scenes.Prefab<FriendFrameManager>("friendFrameTk2dPrefab", null,
 				f => f.friendProfileImg = Scenes.Child(f, "Img").AddComponent<MeshRenderer>().gameObject.AddComponent<WWWTk2dSpriteF>()).gameObject;
@@ -170,6 +171,9 @@ public static class MapScene
 				p.BG_Select = Scenes.Children(p, "BG_Select", 2);
 				p.BTN_Close.AddComponent<BoxCollider>();
 				p.BTN_Confirm.AddComponent<BoxCollider>();
+				// The warning with nothing chosen holds its label; closed until Confirm finds nothing chosen.
+				p.LB_DescChoose.transform.SetParent(p.Popup_NoSelect.transform, false);
+				p.Popup_NoSelect.SetActive(false);
 			}).gameObject;
 			t.Guage_Finger1 = Scenes.Prefab<TutorialGuageFinger>("Guage_Finger1").gameObject;
 			t.Guage_Finger2 = Scenes.Prefab<TutorialGuageFinger>("Guage_Finger2").gameObject;

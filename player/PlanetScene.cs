@@ -318,7 +318,8 @@ public static class PlanetScene
 				t.Guage_Finger2 = Prefab<TutorialGuageFinger>("Guage_Finger2").gameObject;
 				t.Guage_Finger3 = Prefab<TutorialGuageFinger>("Guage_Finger3").gameObject;
 				t.Guage_Finger4 = Prefab<TutorialGuageFinger>("Guage_Finger4").gameObject;
-				t.Popup_Reward = Host.NewPrefab("Popup_Reward");
+				// The tutorial's reward, a notice with its own text whose confirm closes it and gives the planet back.
+				t.Popup_Reward = Prefab<PopUpCommon>("Popup_Reward", r => r.LB_Desc.text = Language.Get("MSG_TUTORIALREWARD")).gameObject;
 				t.BG_Modal.SetActive(false);
 				t.UI_Plane.SetActive(false);
 			}).gameObject;

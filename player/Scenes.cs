@@ -36,7 +36,8 @@ public static class Scenes
 		Make<GameStateManager>("GameStateManager");
 		Make<SceneCallManager>("SceneCallManager", null, null, s => {
 			s.loadingGUI = Prefab<SceneResumeManager>("loadingGUI", r => r.UI_NetworkCheck.SetActive(false)).gameObject;
-			s.popupNoConnect = Prefab<PopUpCommon>("PopUp_NoConnect").gameObject;
+			// The no-connection popup keeps the prefab's id (100): its text, and its close restarts from the loading screen.
+			s.popupNoConnect = Prefab<PopUpCommon>("PopUp_NoConnect", p => p.popupID = 100).gameObject;
 		});
 		Make<ServerDataManager>("ServerDataManager");
 		Make<FacebookManager>("FacebookManager");
@@ -49,7 +50,7 @@ public static class Scenes
 	// The loading screen: LoadingManager with its labels, buttons, logos and popups.
 	public static void BuildPostLoading()
 	{
-		Make<LoadingManager>("LoadingManager", UIRoot(), l => {
+		LoadingManager loading = Make<LoadingManager>("LoadingManager", UIRoot(), l => {
 			l.GameLogo = Children(l, "GameLogo", 2);
 			l.UI_CheckTerms.SetActive(false);
 			l.UI_CheckPrivacy.SetActive(false);
@@ -58,8 +59,10 @@ public static class Scenes
 			l.popupGameUpdate = Prefab<PopUpGameUpdate>("PopUp_GameUpdate", p => p.LB_Cancel = null).gameObject;
 			l.popupGameUpdateYN = Prefab<PopUpGameUpdate>("PopUp_GameUpdateYN").gameObject;
 			l.popupSystemMaintenance = Prefab<PopUpMaintenance>("PopUp_Maintenance").gameObject;
-			l.popupGameAgree = Host.NewPrefab("PopUp_GameAgree");
+			l.popupGameAgree = Prefab<PopUpCommon>("PopUp_GameAgree").gameObject;
 		});
+		// The agreement notice's own text (no popupID), in the language LoadingManager.Awake has just chosen.
+		loading.popupGameAgree.GetComponent<PopUpCommon>().LB_Desc.text = Language.Get("MSG_GAMEAGREE");
 	}
 
 	public static Transform UIRoot()

@@ -50,6 +50,12 @@ public static class Windows
 		Scenes.Make<GuageCoinManager>("CoinGauge", container.transform);
 	}
 
+	// The buy-complete popup (PopUpCommon): its own text, or with a popupID the billing result's.
+	public static GameObject BuyComplete()
+	{
+		return Once<PopUpCommon>("Popup_BuyComplete", p => p.LB_Desc.text = Language.Get("MSG_BUYCOMPLETE"));
+	}
+
 	public static GameObject OutOfHeart() { return Once<PuzzleOutOfHeartManager>("PopUp_OutOfHeart"); }
 
 	public static GameObject MessageConfirm() { return Once<PopUpMessageConfirm>("PopUp_MessageConfirm", p => p.UI_FGift = Scenes.Children(p, "UI_FGift", 3)); }
@@ -124,7 +130,8 @@ public static class Windows
 				});
 			s.PopupBuyConfirm = Once<PopUpBuyConfirmManager>("Popup_BuyConfirm");
 			s.PopupBuyDeploy = Once<PopUpBuyDeployManager>("Popup_BuyDeploy");
-			s.PopupBuyComplete = s.PopupApplyComplete = s.PopupNoEmptySector = s.PopupNoEoughMoney = s.PopupPuzzleOnly = s.PopupHeartFull = Common();
+			s.PopupBuyComplete = BuyComplete();
+			s.PopupApplyComplete = s.PopupNoEmptySector = s.PopupNoEoughMoney = s.PopupPuzzleOnly = s.PopupHeartFull = Common();
 			s.PopupFriendGift = FriendGift();
 		});
 	}

@@ -454,7 +454,11 @@ namespace Game.Tests
 			step(tutorial.goNext, 4f);
 			Assert.Equal(1900, GameServer.Member(no)["coin"].AsInt);
 			Assert.Equal(1900, G.getCoin());
-			Assert.NotNull(GameObject.Find("UI Root").transform.Find("Popup_Reward(Clone)"));
+			PopUpCommon reward = GameObject.Find("UI Root").transform.Find("Popup_Reward(Clone)").GetComponent<PopUpCommon>();
+			Assert.Equal(Language.Get("MSG_TUTORIALREWARD"), reward.LB_Desc.text);
+			reward.confirmPopUp();
+			Host.Run(0.5f);
+			Assert.True(reward == null && RotateZoomPlanetAxis.instance.enabled);
 			AssertNoScriptErrors();
 		}
 

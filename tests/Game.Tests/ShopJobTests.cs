@@ -95,7 +95,7 @@ namespace Game.Tests
 			Confirm();
 			Assert.Equal(50, gsm.getCash());
 			Assert.Equal(55000, gsm.getCoin());
-			Assert.Equal(0, Last<PopUpCommon>().popupID);
+			AssertPopUp(0, Language.Get("MSG_BUYCOMPLETE"));
 			Last<PopUpCommon>().confirmPopUp();
 			Host.Run(0.5f);
 			Assert.False(shop.ShopModal.activeSelf);

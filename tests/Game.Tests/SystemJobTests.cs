@@ -213,6 +213,10 @@ namespace Game.Tests
 			Host.Run(0.4f);
 			Transform agree = GameObject.Find("UI Root").transform.Find("PopUp_GameAgree(Clone)");
 			Assert.Equal(Vector3.one, agree.localScale);
+			Assert.Equal(Language.Get("MSG_GAMEAGREE"), agree.GetComponent<PopUpCommon>().LB_Desc.text);
+			agree.GetComponent<PopUpCommon>().closePopUp();
+			Host.Run(0.4f);
+			Assert.True(agree == null);
 			AssertNoScriptErrors();
 		}
 
@@ -450,6 +454,7 @@ namespace Game.Tests
 			Host.Run(1.6f);
 			GameObject noConnect = GameObject.Find("UI_NoConnect");
 			Assert.Equal("UI_NetworkCheck", noConnect.transform.parent.name);
+			Assert.Equal(Language.Get("POPUP_100"), noConnect.GetComponent<PopUpCommon>().LB_Desc.text);
 
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			noConnect.GetComponent<PopUpCommon>().closePopUp();

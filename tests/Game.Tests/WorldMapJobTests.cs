@@ -132,6 +132,7 @@ namespace Game.Tests
 			Input.KeysDown.Add(KeyCode.Escape);
 			Host.Run(0.1f);
 			Assert.Null(GameObject.Find("Container_Shop"));
+			Assert.Equal(Language.Get("MSG_QUITGAME"), GameObject.Find("PopupToQuit").GetComponent<PopUpCommon>().LB_Desc.text);
 			GameObject.Find("PopupToQuit").GetComponent<PopUpCommon>().quitGame();
 			Host.Run(0.5f);
 			Assert.True(Application.QuitCalled);
@@ -333,6 +334,13 @@ namespace Game.Tests
 			Action next = () => { tut.goNext(); Host.Run(0.5f); };
 			next(); next(); next();
 			PopUpCharacterChoice choice = UnityEngine.Object.FindObjectOfType<PopUpCharacterChoice>();
+			// Confirm with nothing chosen: the warning shows its label until it is closed.
+			Assert.False(choice.LB_DescChoose.gameObject.activeInHierarchy);
+			choice.confirmCharacter();
+			Assert.True(choice.LB_DescChoose.gameObject.activeInHierarchy);
+			Assert.Equal(Language.Get("CHOOSEFIRST", "Sheet2"), choice.LB_DescChoose.text);
+			choice.closePopup();
+			Assert.False(choice.LB_DescChoose.gameObject.activeInHierarchy);
 			choice.selectCharacter(2);
 			choice.confirmCharacter();
 			Host.Run(1f);
