@@ -127,8 +127,19 @@ public static class Windows
 					Nest(r.BTN_Restore = Scenes.Child(r, "BTN_Restore"), r.LB_Restore = Label(r, "LB_Restore"));
 					Nest(r.UI_Upgrade = Scenes.Child(r, "UI_Upgrade"), r.ItemUpgrade = Label(r, "ItemUpgrade"));
 					Nest(r.ShopDecoRateGroup = Scenes.Child(r, "ShopDecoRateGroup"), r.ItemDecoRate = Label(r, "ItemDecoRate"), r.LB_Increase = Label(r, "LB_Increase"));
+				}, r => {
+					// A row starts as not owned: setPlanetPetBGInfo shows In Use, Apply and Restore for an owned pet or background.
+					r.LB_InApply.gameObject.SetActive(false);
+					r.BTN_Apply.SetActive(false);
+					r.BTN_Restore.SetActive(false);
 				});
-			s.PopupBuyConfirm = Once<PopUpBuyConfirmManager>("Popup_BuyConfirm");
+			// The confirm starts in buy mode: setApplyInfo shows the apply parts.
+			s.PopupBuyConfirm = Once<PopUpBuyConfirmManager>("Popup_BuyConfirm", p => {
+				Nest(p.BTN_Buy, p.LB_Buy);
+				Nest(p.BTN_Apply, p.LB_Apply);
+				p.LB_Desc2.gameObject.SetActive(false);
+				p.BTN_Apply.SetActive(false);
+			});
 			s.PopupBuyDeploy = Once<PopUpBuyDeployManager>("Popup_BuyDeploy");
 			s.PopupBuyComplete = BuyComplete();
 			s.PopupApplyComplete = s.PopupNoEmptySector = s.PopupNoEoughMoney = s.PopupPuzzleOnly = s.PopupHeartFull = Common();
