@@ -26,6 +26,9 @@ public class GFPolarGrid : MonoBehaviour
 	public float World2Sector(Vector3 world, GFAngleMode mode)
 	{
 		float s = World2Angle(world) / (2f * Mathf.PI) * sectors;
+		// A point put on a whole or half sector (where objects snap) reads that number back, not the float error beside it.
+		float snapped = Mathf.Round(s * 2f) / 2f;
+		if (Mathf.Abs(s - snapped) < 0.001f) s = snapped;
 		return s >= sectors ? s - sectors : s;
 	}
 

@@ -422,6 +422,8 @@ namespace Game.Tests
 			Assert.Equal("CM_002_01A", tutorial.Temp_Object.transform.parent.name);
 			Host.MouseDrag(GameObject.Find("CM_002_01A"), new Vector2(-240, 0));
 			Host.Run(2f);
+			// On sector 1 the tutorial unlocks Confirm.
+			Assert.True(GameObject.Find("BTN_EditConfirm").GetComponent<BoxCollider>().enabled);
 			step(GameObject.Find("LM_EditPanel").GetComponent<EditPanelManager>().saveLMPosition, 4f);
 			Assert.InRange(Record(no, 1)["lm_position"].AsFloat, 0.99f, 1.01f);
 			// The mileage gauge and the quests, then the shop's bench, placed where it comes.
