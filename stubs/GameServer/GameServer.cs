@@ -91,6 +91,9 @@ public static partial class GameServer
 		lock (gate) { JSONObject m; return memNo != null && members.TryGetValue(memNo, out m) ? m : null; }
 	}
 
+	// A new member's coins and cash.
+	public const int NewMemberCoin = 100, NewMemberCash = 5;
+
 	// Creates a member with a new record and returns the member number (17 digits).
 	public static string AddMember()
 	{
@@ -99,7 +102,7 @@ public static partial class GameServer
 			string no = (++lastMemberNo).ToString();
 			JSONObject m = new JSONObject();
 			m["mem_no"] = no;
-			foreach (string k in new[] { "coin", "cash", "gem", "mileage", "puzzle_status", "bonusq_key", "replay_star_gap", "tutorial",
+			foreach (string k in new[] { "gem", "mileage", "puzzle_status", "bonusq_key", "replay_star_gap", "tutorial",
 				"heart_day_ticket", "day_ticket_timediff", "ticket_count", "travel_ticket_status", "sector_added", "casino_count",
 				"free_chip", "daily_count", "daily_until", "friend_make_date" })
 				m[k] = Num(0);
@@ -114,8 +117,15 @@ public static partial class GameServer
 			m["heart_last_use"] = Clock().ToString("yyyy-MM-dd HH:mm:ss");
 			m["tile_data"] = "-";
 			m["daily_avail"] = Clock().ToString("yyyyMMdd");
-			foreach (string k in new[] { "landmark_data", "my_pet", "my_pet2", "my_bg", "buy_pet", "buy_bg", "shop_discount", "tb_coupon", "daily_date" })
+			foreach (string k in new[] { "my_pet", "my_pet2", "my_bg", "buy_pet", "buy_bg", "shop_discount", "tb_coupon", "daily_date" })
 				m[k] = "";
+			// What the planet's first visit works on: the travel agency (sector 3) and the casino (sector 5) placed and
+			// built, and coins and cash for the tutorial's bench and its finish.
+			m["coin"] = Num(NewMemberCoin);
+			m["cash"] = Num(NewMemberCash);
+			m["lm_lastkey"] = Num(2);
+			m["landmark_data"] = "{\"member_landmark_data\":[{\"lm_id\":\"CM_002_01\",\"lm_autokey\":1,\"lm_position\":3,\"lm_upgrade\":0,\"disp_stat\":0,\"upg_stat\":0,\"lm_unit\":2,\"visit_cap\":0},"
+				+ "{\"lm_id\":\"CM_002_02\",\"lm_autokey\":2,\"lm_position\":5,\"lm_upgrade\":0,\"disp_stat\":0,\"upg_stat\":0,\"lm_unit\":2,\"visit_cap\":0}]}";
 			m["puzzle_items"] = Zeros(9);
 			m["gem_get_count"] = Zeros(7);
 			m["gem_get_timediff"] = Zeros(7);

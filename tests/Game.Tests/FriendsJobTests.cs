@@ -249,7 +249,7 @@ namespace Game.Tests
 
 			Rows<ScrollObjectMessageGift>(mailbox.gMessageQGrid)[0].receiveGift();
 			Host.Run(1f);
-			Assert.Equal(500, GameStateManager.instance.getCoin());
+			Assert.Equal(GameServer.NewMemberCoin + 500, GameStateManager.instance.getCoin());
 			Assert.Equal("Gift received!", Confirm("Poupup_MessageConfirm"));
 			Assert.Equal(0, GameStateManager.instance.getMessageCount());
 			Assert.Equal(0, GameServer.Member(me)["messages"].Count);
@@ -327,7 +327,7 @@ namespace Game.Tests
 			Assert.True(window.QuestModal.activeSelf);
 			Assert.Equal(0, GameStateManager.instance.getMyBonusQKeyCount());
 			Assert.Equal(2, GameStateManager.instance.getMyQuestRecords()[101]);
-			Assert.Equal(10, GameStateManager.instance.getCash());
+			Assert.Equal(GameServer.NewMemberCash + 10, GameStateManager.instance.getCash());
 			window.hideBonusQModal();
 			Assert.False(window.KeyActive[0].activeSelf);
 			Assert.False(window.QuestModal.activeSelf);

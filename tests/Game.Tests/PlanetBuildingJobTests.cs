@@ -221,8 +221,8 @@ namespace Game.Tests
 			// LandmarkDecoInfo gives 200 coins for LM_002_01 at grade 0.
 			Assert.Null(Placed("LM_002_01A"));
 			Assert.Null(Record(no, 2));
-			Assert.Equal(200, Coin(no));
-			Assert.Equal(200, G.getCoin());
+			Assert.Equal(GameServer.NewMemberCoin + 200, Coin(no));
+			Assert.Equal(GameServer.NewMemberCoin + 200, G.getCoin());
 			Assert.False(Gui.Planet_Modal_GUI.activeSelf);
 			AssertNoScriptErrors();
 		}

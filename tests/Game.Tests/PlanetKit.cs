@@ -26,13 +26,14 @@ namespace Game.Tests
 		/// <summary>A placed object's record {id, key, sector, grade, in bag}.</summary>
 		protected static object[] Lm(string id, int key, float sector, int grade = 0, int inBag = 0) { return new object[] { id, key, sector, grade, inBag }; }
 
-		/// <summary>A member's record: stage 5, the placed objects, then the test's own edit.</summary>
+		/// <summary>A member's record: stage 5, the placed objects (none given: a new member's, the travel agency and the
+		/// casino), then the test's own edit.</summary>
 		protected static Action<JSONObject> Planet(Action<JSONObject> edit = null, params object[][] landmarks)
 		{
 			return m => {
 				m["puzzle_level"] = N(5);
 				m["lm_lastkey"] = N(50);
-				m["landmark_data"] = "{\"member_landmark_data\":[" + string.Join(",", landmarks.Select(l => string.Format(CultureInfo.InvariantCulture,
+				if (landmarks.Length > 0) m["landmark_data"] = "{\"member_landmark_data\":[" + string.Join(",", landmarks.Select(l => string.Format(CultureInfo.InvariantCulture,
 					"{{\"lm_id\":\"{0}\",\"lm_autokey\":{1},\"lm_position\":{2},\"lm_upgrade\":{3},\"disp_stat\":{4},\"upg_stat\":0,\"lm_unit\":2,\"visit_cap\":10}}", l))) + "]}";
 				if (edit != null) edit(m);
 			};

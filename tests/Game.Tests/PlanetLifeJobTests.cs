@@ -160,7 +160,7 @@ namespace Game.Tests
 			FGLEnhance.RewardedAdReady = true;
 			FGLEnhance.RewardedAdOutcome = FGLEnhance.RewardOutcome.Granted;
 			FGLEnhance.GrantedRewardType = FGLEnhance.RewardType.Gems;
-			string no = Enter(Planet(m => m["gem"] = N(30), Lm("CM_002_02", 1, 4f)));
+			string no = Enter(Planet(m => m["gem"] = N(30)));
 			CasinoManager casino = GameObject.Find("CM_002_02A").GetComponent<CasinoManager>();
 			Assert.False(casino.UI_Chip.activeSelf);
 
@@ -197,7 +197,7 @@ namespace Game.Tests
 		public void L17_AChipSpinStopsOnTheDrawnSlotAndGrantsItAndTooFewGemsOpenTheOutOfGemPopup()
 		{
 			GameServer.WheelSlot = 4;
-			string no = Enter(Planet(m => { m["free_chip"] = N(1); m["coin"] = N(100); }, Lm("CM_002_02", 1, 4f)));
+			string no = Enter(Planet(m => m["free_chip"] = N(1)));
 			CasinoManager casino = GameObject.Find("CM_002_02A").GetComponent<CasinoManager>();
 			Assert.True(casino.UI_Chip.activeSelf);
 			Gui.ShowFortuneWheel();
@@ -242,7 +242,7 @@ namespace Game.Tests
 		[Fact]
 		public void L17_AChipTheServerNoLongerHasOpensOutOfChipAndAGemSpinPaysThePlayCountPrice()
 		{
-			string no = Enter(Planet(m => { m["gem"] = N(30); m["casino_count"] = N(2); m["free_chip"] = N(1); }, Lm("CM_002_02", 1, 4f)));
+			string no = Enter(Planet(m => { m["gem"] = N(30); m["casino_count"] = N(2); m["free_chip"] = N(1); }));
 			// The chip was spent on another device meanwhile.
 			GameServer.Member(no)["free_chip"] = N(0);
 			Gui.ShowFortuneWheel();
@@ -271,7 +271,7 @@ namespace Game.Tests
 		/// <summary>The member's planet with the travel agency, its panel opened by a tap on the building.</summary>
 		static TravelAgencyManager Agency(Action<JSONObject> record, out string no, out TravelAgencyInfoControl panel)
 		{
-			no = Enter(Planet(m => { m["puzzle_level"] = N(21); m["puzzle_status"] = N(21); record(m); }, Lm("CM_002_01", 1, 4f)));
+			no = Enter(Planet(m => { m["puzzle_level"] = N(21); m["puzzle_status"] = N(21); record(m); }));
 			GameObject agency = GameObject.Find("CM_002_01A");
 			Click(agency);
 			panel = Gui.TourAgencyInfo.GetComponent<TravelAgencyInfoControl>();
@@ -398,7 +398,16 @@ namespace Game.Tests
 		[Fact]
 		public void L20_ThePlanetTutorialMovesTheAgencyBuildsAndUpgradesTheBenchAndEndsWithItsReward()
 		{
-			string no = Login(Planet(m => { m["puzzle_level"] = N(1); m["tutorial"] = N(0); m["coin"] = N(1000); m["cash"] = N(5); }, Lm("CM_002_01", 1, 3f)));
+			// A new device: the start button registers a new member, with the agency and the bench's coins and cash.
+			AppConfig.ServerURL = GameServer.Start();
+			Scenes.Register();
+			Scenes.BuildManagers();
+			G.deleteAll();
+			UnityEngine.SceneManagement.SceneManager.LoadScene("postLoading");
+			Host.Run(0.5f);
+			LoadingManager.instance.checkStartGame();
+			RunUntil(() => Host.CurrentScene == "mainMapSelect", 5f);
+			string no = G.getKakaoUserID();
 			// The map's first-run tutorial, Next after Next (the first character chosen), ends at its planet button.
 			TutorialMapController first = GameObject.Find("Tutorial_Map").GetComponent<TutorialMapController>();
 			Func<GameObject> planetButton = () => GameObject.Find("BTN_MyPlanet");
@@ -454,8 +463,8 @@ namespace Game.Tests
 			step(GameObject.Find("DC_001_01A").GetComponent<TutorialBenchManager>().upgradeBench, 6f);
 			Assert.Equal(Language.Get("TUT_P16", "Sheet2"), tutorial.Tut_Text1.text);
 			step(tutorial.goNext, 4f);
-			Assert.Equal(1900, GameServer.Member(no)["coin"].AsInt);
-			Assert.Equal(1900, G.getCoin());
+			Assert.Equal(1000, GameServer.Member(no)["coin"].AsInt);
+			Assert.Equal(1000, G.getCoin());
 			Assert.NotNull(GameObject.Find("UI Root").transform.Find("Popup_Reward(Clone)"));
 			AssertNoScriptErrors();
 		}

@@ -95,8 +95,8 @@ namespace Game.Tests
 			Assert.True(result.StarGrade[stars - 1].activeSelf);
 			Assert.Equal(Score.ToString("N0"), result.LB_Score.text);
 			Assert.Equal(AppConfig.puzzleRewardCoin[stars - 1].ToString("N0"), result.LB_Reward.text);
-			Assert.Equal(AppConfig.puzzleRewardCoin[stars - 1], G.getCoin());
-			Assert.Equal(AppConfig.puzzleRewardCoin[stars - 1], record["coin"].AsInt);
+			Assert.Equal(GameServer.NewMemberCoin + AppConfig.puzzleRewardCoin[stars - 1], G.getCoin());
+			Assert.Equal(GameServer.NewMemberCoin + AppConfig.puzzleRewardCoin[stars - 1], record["coin"].AsInt);
 			Assert.Equal("1", LastRequest("insertPuzzlePlayStatLog", memNo)["success"].Value);
 
 			result.nextPuzzle();
@@ -214,8 +214,8 @@ namespace Game.Tests
 			Assert.True(result.UI_Fail.activeSelf);
 			Assert.False(result.BTN_Next.activeSelf);
 			Assert.Equal("2", result.LB_Reward.text);
-			Assert.Equal(2, G.getCoin());
-			Assert.Equal(2, GameServer.Member(memNo)["coin"].AsInt);
+			Assert.Equal(GameServer.NewMemberCoin + 2, G.getCoin());
+			Assert.Equal(GameServer.NewMemberCoin + 2, GameServer.Member(memNo)["coin"].AsInt);
 			Assert.Equal("-1", LastRequest("insertPuzzlePlayStatLog", memNo)["success"].Value);
 			Array.Find(result.RankingGrid.GetComponentsInChildren<ScrollObjectRankingFriend>(), r => r.LB_Nickname.text == "Ann").sendHeart();
 			Host.Run(1f);
@@ -363,7 +363,7 @@ namespace Game.Tests
 			Host.Run(2f);
 			JSONObject record = GameServer.Member(memNo);
 			Assert.Equal("[9,3,5000,0]", record["puzzle_records"][8].ToString());
-			Assert.Equal(AppConfig.puzzleRewardCoin[2] - AppConfig.puzzleRewardCoin[0], record["coin"].AsInt);
+			Assert.Equal(GameServer.NewMemberCoin + AppConfig.puzzleRewardCoin[2] - AppConfig.puzzleRewardCoin[0], record["coin"].AsInt);
 			Assert.Equal(2, G.getReplayOldStarGap());
 			Assert.Equal(3, G.getMyPuzzleRecords(8, 1));
 			Assert.Equal(12, G.getMyPuzzleLevel());
@@ -373,7 +373,7 @@ namespace Game.Tests
 			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.updatePuzzlePlayRecord(9, 1, 1000, 0, ""));
 			Host.Run(1f);
 			Assert.Equal("[9,3,5000,0]", GameServer.Member(memNo)["puzzle_records"][8].ToString());
-			Assert.Equal(AppConfig.puzzleRewardCoin[2] - AppConfig.puzzleRewardCoin[0] + AppConfig.puzzleRewardReplayCoin, record["coin"].AsInt);
+			Assert.Equal(GameServer.NewMemberCoin + AppConfig.puzzleRewardCoin[2] - AppConfig.puzzleRewardCoin[0] + AppConfig.puzzleRewardReplayCoin, record["coin"].AsInt);
 			AssertNoScriptErrors();
 		}
 

@@ -94,7 +94,7 @@ namespace Game.Tests
 			shop.buyCoinItem("CO_ITEM2");
 			Confirm();
 			Assert.Equal(50, gsm.getCash());
-			Assert.Equal(55000, gsm.getCoin());
+			Assert.Equal(GameServer.NewMemberCoin + 55000, gsm.getCoin());
 			Assert.Equal(0, Last<PopUpCommon>().popupID);
 			Last<PopUpCommon>().confirmPopUp();
 			Host.Run(0.5f);
@@ -108,7 +108,7 @@ namespace Game.Tests
 			Assert.Equal("3", shop.LB_PuzzleItemCount[0].text);
 			Assert.Equal(6, gsm.getHeartMaxCount());
 			Assert.True(shop.ShopHeartSlot[0].activeSelf && !shop.ShopHeartSlot[1].activeSelf);
-			Assert.Equal("14|55000|3|6", Record["cash"].Value + "|" + Record["coin"].Value + "|" + Record["puzzle_items"][0].Value + "|" + Record["heart_max"].Value);
+			Assert.Equal("14|" + (GameServer.NewMemberCoin + 55000) + "|3|6", Record["cash"].Value + "|" + Record["coin"].Value + "|" + Record["puzzle_items"][0].Value + "|" + Record["heart_max"].Value);
 			AssertNoScriptErrors();
 		}
 
@@ -122,7 +122,7 @@ namespace Game.Tests
 			Assert.Empty(Object.FindObjectsOfType<PopUpBuyConfirmManager>());
 			Assert.Equal(Language.Get("SHOP_LACKOF_CASH"), Last<PopUpCommon>().LB_Desc.text);
 			Assert.Equal(5, gsm.getCash());
-			Assert.Equal(0, gsm.getCoin());
+			Assert.Equal(GameServer.NewMemberCoin, gsm.getCoin());
 			Assert.Equal("5", Record["cash"].Value);
 			AssertNoScriptErrors();
 		}
