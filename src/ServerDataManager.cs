@@ -171,6 +171,7 @@ public class ServerDataManager : MonoBehaviour
 		g.setDailyCheckAvailDate(r["daily_avail"].Value);
 		g.setMakeFriendOpenPopupDate(r["friend_make_date"].AsInt);
 		g.setTourBaksaCoupon(r["tb_coupon"].Value);
+		g.setMessageCount(r["message_count"].AsInt);
 
 		// Friend rows: friendStatus by Facebook id {level, send, request, member id}; the others by member id.
 		g.resetMyFriendList();

@@ -250,6 +250,7 @@ public static partial class GameServer
 				JSONNode login = JSON.Parse(m.ToString());
 				login["result"] = "ok";
 				login["daily_today"] = m["daily_date"].Value == today ? "Y" : "N";
+				login["message_count"] = Num(m["messages"].Count);
 				DateTime lastUse;
 				int since = DateTime.TryParse(m["heart_last_use"].Value, out lastUse) ? (int)(Clock() - lastUse).TotalSeconds : 0;
 				login["heart_timediff"] = Num(Math.Max(0, since));

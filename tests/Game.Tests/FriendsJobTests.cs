@@ -214,6 +214,9 @@ namespace Game.Tests
 				GameServer.AddMessage(m["mem_no"].Value, 2, 503, null, JSON.Parse("{\"coin\":500}"));
 				m["heart_count"] = N(3);
 			});
+			// The login counts the three waiting: the map's message badge shows them.
+			Assert.True(Map.Icon_MessageComeup.activeSelf);
+			Assert.Equal("3", Map.Icon_MessageComeup.transform.Find("LB_Count").GetComponent<UILabel>().text);
 			// Bob asks for a ticket from his map's ticket popup, on his own device.
 			GameStateManager.instance.setKakaoUserID(bob);
 			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.requestFriendTicket(me, 21));
