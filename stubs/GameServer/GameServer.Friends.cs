@@ -6,6 +6,7 @@ using SimpleJSON;
 
 public static partial class GameServer
 {
+	// The last message number given; a start from kept records goes on from the highest kept.
 	static int messageSeq;
 
 	// Seconds since the stamp while the cooldown runs (at least 1), else 0.

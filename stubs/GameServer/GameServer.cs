@@ -60,6 +60,7 @@ public static partial class GameServer
 				members[kept[i]["mem_no"].Value] = (JSONObject)kept[i];
 				lastMemberNo = Math.Max(lastMemberNo, long.Parse(kept[i]["mem_no"].Value));
 				clockAhead = Math.Max(clockAhead, kept[i]["clock_ahead"].AsInt);
+				for (int j = 0; j < kept[i]["messages"].Count; j++) messageSeq = Math.Max(messageSeq, kept[i]["messages"][j]["seq"].AsInt);
 			}
 		}
 		return url;
