@@ -74,13 +74,14 @@ public static class Program
 		return string.IsNullOrEmpty(value) ? otherwise : value;
 	}
 
-	// What the services outside the game hold, from settings: the Facebook account's friends (FB_FRIENDS_FILE:
-	// [{"id", "name", "installed", "picture"}]), what the server's operator set (GAME_SERVER_SETTINGS: {"notices":
-	// [["picture", "link"]], "coupons": [["code", "product"]], "daily_coupon": "code"}) and how the player takes a
-	// rewarded ad (AD_OUTCOME: Granted, Declined or Unavailable).
+	// What the services outside the game hold, from settings: the Facebook user signed in (FB_USER_ID, FB_USER_NAME),
+	// the account's friends (FB_FRIENDS_FILE: [{"id", "name", "installed", "picture"}]), what the server's operator set
+	// (GAME_SERVER_SETTINGS: {"notices": [["picture", "link"]], "coupons": [["code", "product"]], "daily_coupon": "code"})
+	// and how the player takes a rewarded ad (AD_OUTCOME: Granted, Declined or Unavailable).
 	static void Services()
 	{
 		JSONNode friends = Json("FB_FRIENDS_FILE"), server = Json("GAME_SERVER_SETTINGS");
+		Facebook.Unity.FB.LocalUser = new Facebook.Unity.FBUser(Setting("FB_USER_ID", Facebook.Unity.FB.LocalUser.id), Setting("FB_USER_NAME", Facebook.Unity.FB.LocalUser.name));
 		for (int i = 0; i < friends.Count; i++)
 			Facebook.Unity.FB.Friends.Add(new Facebook.Unity.FBUser(friends[i]["id"].Value, friends[i]["name"].Value) { installed = friends[i]["installed"].Value != "false", pictureUrl = friends[i]["picture"].Value });
 		for (int i = 0; i < server["notices"].Count; i++) GameServer.Notices.Add(new[] { server["notices"][i][0].Value, server["notices"][i][1].Value });
