@@ -60,6 +60,7 @@ public static partial class GameServer
 				members[kept[i]["mem_no"].Value] = (JSONObject)kept[i];
 				lastMemberNo = Math.Max(lastMemberNo, long.Parse(kept[i]["mem_no"].Value));
 				clockAhead = Math.Max(clockAhead, kept[i]["clock_ahead"].AsInt);
+				for (int j = 0; j < kept[i]["messages"].Count; j++) messageSeq = Math.Max(messageSeq, kept[i]["messages"][j]["seq"].AsInt);
 			}
 		}
 		return url;
@@ -91,6 +92,9 @@ public static partial class GameServer
 		lock (gate) { JSONObject m; return memNo != null && members.TryGetValue(memNo, out m) ? m : null; }
 	}
 
+	// A new member's coins and cash.
+	public const int NewMemberCoin = 100, NewMemberCash = 5;
+
 	// Creates a member with a new record and returns the member number (17 digits).
 	public static string AddMember()
 	{
@@ -99,7 +103,7 @@ public static partial class GameServer
 			string no = (++lastMemberNo).ToString();
 			JSONObject m = new JSONObject();
 			m["mem_no"] = no;
-			foreach (string k in new[] { "coin", "cash", "gem", "mileage", "puzzle_status", "bonusq_key", "replay_star_gap", "tutorial",
+			foreach (string k in new[] { "gem", "mileage", "puzzle_status", "bonusq_key", "replay_star_gap", "tutorial",
 				"heart_day_ticket", "day_ticket_timediff", "ticket_count", "travel_ticket_status", "sector_added", "casino_count",
 				"free_chip", "daily_count", "daily_until", "friend_make_date" })
 				m[k] = Num(0);
@@ -114,8 +118,15 @@ public static partial class GameServer
 			m["heart_last_use"] = Clock().ToString("yyyy-MM-dd HH:mm:ss");
 			m["tile_data"] = "-";
 			m["daily_avail"] = Clock().ToString("yyyyMMdd");
-			foreach (string k in new[] { "landmark_data", "my_pet", "my_pet2", "my_bg", "buy_pet", "buy_bg", "shop_discount", "tb_coupon", "daily_date" })
+			foreach (string k in new[] { "my_pet", "my_pet2", "my_bg", "buy_pet", "buy_bg", "shop_discount", "tb_coupon", "daily_date" })
 				m[k] = "";
+			// What the planet's first visit works on: the travel agency (sector 3) and the casino (sector 5) placed and
+			// built, and coins and cash for the tutorial's bench and its finish.
+			m["coin"] = Num(NewMemberCoin);
+			m["cash"] = Num(NewMemberCash);
+			m["lm_lastkey"] = Num(2);
+			m["landmark_data"] = "{\"member_landmark_data\":[{\"lm_id\":\"CM_002_01\",\"lm_autokey\":1,\"lm_position\":3,\"lm_upgrade\":0,\"disp_stat\":0,\"upg_stat\":0,\"lm_unit\":2,\"visit_cap\":0},"
+				+ "{\"lm_id\":\"CM_002_02\",\"lm_autokey\":2,\"lm_position\":5,\"lm_upgrade\":0,\"disp_stat\":0,\"upg_stat\":0,\"lm_unit\":2,\"visit_cap\":0}]}";
 			m["puzzle_items"] = Zeros(9);
 			m["gem_get_count"] = Zeros(7);
 			m["gem_get_timediff"] = Zeros(7);
@@ -240,6 +251,7 @@ public static partial class GameServer
 				JSONNode login = JSON.Parse(m.ToString());
 				login["result"] = "ok";
 				login["daily_today"] = m["daily_date"].Value == today ? "Y" : "N";
+				login["message_count"] = Num(m["messages"].Count);
 				DateTime lastUse;
 				int since = DateTime.TryParse(m["heart_last_use"].Value, out lastUse) ? (int)(Clock() - lastUse).TotalSeconds : 0;
 				login["heart_timediff"] = Num(Math.Max(0, since));

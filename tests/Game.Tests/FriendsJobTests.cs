@@ -214,6 +214,9 @@ namespace Game.Tests
 				GameServer.AddMessage(m["mem_no"].Value, 2, 503, null, JSON.Parse("{\"coin\":500}"));
 				m["heart_count"] = N(3);
 			});
+			// The login counts the three waiting: the map's message badge shows them.
+			Assert.True(Map.Icon_MessageComeup.activeSelf);
+			Assert.Equal("3", Map.Icon_MessageComeup.transform.Find("LB_Count").GetComponent<UILabel>().text);
 			// Bob asks for a ticket from his map's ticket popup, on his own device.
 			GameStateManager.instance.setKakaoUserID(bob);
 			ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.requestFriendTicket(me, 21));
@@ -249,7 +252,7 @@ namespace Game.Tests
 
 			Rows<ScrollObjectMessageGift>(mailbox.gMessageQGrid)[0].receiveGift();
 			Host.Run(1f);
-			Assert.Equal(500, GameStateManager.instance.getCoin());
+			Assert.Equal(GameServer.NewMemberCoin + 500, GameStateManager.instance.getCoin());
 			Assert.Equal("Gift received!", Confirm("Poupup_MessageConfirm"));
 			Assert.Equal(0, GameStateManager.instance.getMessageCount());
 			Assert.Equal(0, GameServer.Member(me)["messages"].Count);
@@ -327,7 +330,7 @@ namespace Game.Tests
 			Assert.True(window.QuestModal.activeSelf);
 			Assert.Equal(0, GameStateManager.instance.getMyBonusQKeyCount());
 			Assert.Equal(2, GameStateManager.instance.getMyQuestRecords()[101]);
-			Assert.Equal(10, GameStateManager.instance.getCash());
+			Assert.Equal(GameServer.NewMemberCash + 10, GameStateManager.instance.getCash());
 			window.hideBonusQModal();
 			Assert.False(window.KeyActive[0].activeSelf);
 			Assert.False(window.QuestModal.activeSelf);
