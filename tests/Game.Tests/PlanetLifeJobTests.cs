@@ -399,15 +399,7 @@ namespace Game.Tests
 		public void L20_ThePlanetTutorialMovesTheAgencyBuildsAndUpgradesTheBenchAndEndsWithItsReward()
 		{
 			// A new device: the start button registers a new member, with the agency and the bench's coins and cash.
-			AppConfig.ServerURL = GameServer.Start();
-			Scenes.Register();
-			Scenes.BuildManagers();
-			G.deleteAll();
-			UnityEngine.SceneManagement.SceneManager.LoadScene("postLoading");
-			Host.Run(0.5f);
-			LoadingManager.instance.checkStartGame();
-			RunUntil(() => Host.CurrentScene == "mainMapSelect", 5f);
-			string no = G.getKakaoUserID();
+			string no = EnterMap(newDevice: true);
 			// The map's first-run tutorial, Next after Next (the first character chosen), ends at its planet button.
 			TutorialMapController first = GameObject.Find("Tutorial_Map").GetComponent<TutorialMapController>();
 			Func<GameObject> planetButton = () => GameObject.Find("BTN_MyPlanet");

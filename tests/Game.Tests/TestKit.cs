@@ -47,22 +47,28 @@ namespace Game.Tests
 
 		/// <summary>The game as the player starts it: the server stand-in, the player's scenes and the first scene's
 		/// managers, a device that remembers the member (whose record the test sets: past the map tutorial unless it
-		/// says), the loading screen's start button; the game loads the map scene through the player's builder.</summary>
-		protected static string EnterMap(Action<JSONObject> record = null)
+		/// says), the loading screen's start button; the game loads the map scene through the player's builder. A new
+		/// device remembers no member: the start button registers one as the game does.</summary>
+		protected static string EnterMap(Action<JSONObject> record = null, bool newDevice = false)
 		{
 			AppConfig.ServerURL = GameServer.Start();
 			Scenes.Register();
 			Scenes.BuildManagers();
-			string no = GameServer.AddMember();
-			GameServer.Member(no)["tutorial"] = JSON.Parse("99");
-			record?.Invoke(GameServer.Member(no));
-			GameStateManager.instance.setJoyMemberID(SecurityUtility.EncryptData(no));
+			string no = null;
+			if (newDevice) GameStateManager.instance.deleteAll();
+			else
+			{
+				no = GameServer.AddMember();
+				GameServer.Member(no)["tutorial"] = JSON.Parse("99");
+				record?.Invoke(GameServer.Member(no));
+				GameStateManager.instance.setJoyMemberID(SecurityUtility.EncryptData(no));
+			}
 			UnityEngine.SceneManagement.SceneManager.LoadScene("postLoading");
 			Host.Run(0.5f);
 			LoadingManager.instance.checkStartGame();
 			for (int i = 0; i < 300 && Host.CurrentScene != "mainMapSelect"; i++) Host.Tick(Host.FrameTime);
 			Host.Tick(Host.FrameTime);
-			return no;
+			return no ?? GameStateManager.instance.getKakaoUserID();
 		}
 
 		protected static MapGUIControl Map { get { return MapGUIControl.instance; } }
