@@ -284,9 +284,9 @@ public static class PlanetScene
 			p.SettingWindowPrefab = Windows.Settings();
 			p.BonusQWindowPrefab = Windows.BonusQ();
 			p.MessageWindowPrefab = Windows.Messages();
-			p.Popup_MileageReward = Prefab<PopUpCommon>("Popup_MileageReward").gameObject;
+			p.Popup_MileageReward = Prefab<PopUpCommon>("Popup_MileageReward", r => r.LB_Desc.text = Language.Get("MSG_MILEAGEREWARD")).gameObject;
 			p.Popup_LackOfBagSlot = Prefab<PopUpCommon>("Popup_LackOfBagSlot").gameObject;
-			p.Popup_MoveToMap = Prefab<PopUpCommon>("PopupMoveToMap").gameObject;
+			p.Popup_MoveToMap = Prefab<PopUpCommon>("PopupMoveToMap", m => m.LB_Desc.text = Language.Get("MSG_MOVETOMAP")).gameObject;
 			p.PopUp_FriendVisit = Prefab<PopUpFriendHelpManager>("PopUp_FriendVisit", v => v.profileImg = Child(v, "profileImg").AddComponent<WWWUITextureF>()).gameObject;
 			p.PopUp_HelpDone = Prefab<PopUpFriendHelpDone>("PopUp_HelpDone").gameObject;
 			p.BagWindowPrefab = Prefab<PopUpBagController>("Container_Bag", c => {

@@ -17,7 +17,7 @@ public static class Program
 	static string board;
 	static HashSet<GameObject> roots = new HashSet<GameObject>();
 	static string rootsScene;
-	const string Help = "press <object> <method> [argument] | type <object> <text> | click <object> | drag <object> <dx> <dy> | touch <x> <y> <dx> <dy> | pinch <x> <y> <gap> <change> | pause | resume | wait <seconds> | quit";
+	const string Help = "press <object> <method> [argument] | type <object> <text> | click <object> | drag <object> <dx> <dy> | touch <x> <y> <dx> <dy> | pinch <x> <y> <gap> <change> | pause | resume | back | wait <seconds> | quit";
 
 	public static int Main(string[] args)
 	{
@@ -47,6 +47,7 @@ public static class Program
 			GameObject target = words.Length > 1 ? Find(words[1]) : null;
 			if (words[0] == "wait" && words.Length > 1) Wait(Number(words[1]));
 			else if (words[0] == "pause" || words[0] == "resume") Host.Pause(words[0] == "pause");
+			else if (words[0] == "back") { Input.KeysDown.Add(KeyCode.Escape); Host.Run(Host.FrameTime); }
 			else if (words[0] == "touch" && all.Length == 5) Host.Touch(new Vector2(Number(all[1]), Number(all[2])), new Vector2(Number(all[3]), Number(all[4])));
 			else if (words[0] == "pinch" && all.Length == 5)
 			{
@@ -67,6 +68,8 @@ public static class Program
 			else Console.WriteLine(Help);
 			PrintLabels();
 			PlayerPrefs.Save();
+			// The game ended the app (Application.Quit), as the engine ends it.
+			if (Application.QuitCalled) break;
 		}
 		PlayerPrefs.Save();
 		GameServer.Stop();
@@ -81,8 +84,9 @@ public static class Program
 
 	// What the services outside the game hold, from settings: the Facebook user signed in (FB_USER_ID, FB_USER_NAME),
 	// the account's friends (FB_FRIENDS_FILE: [{"id", "name", "installed", "picture"}]), what the server's operator set
-	// (GAME_SERVER_SETTINGS: {"notices": [["picture", "link"]], "coupons": [["code", "product"]], "daily_coupon": "code"})
-	// and how the player takes a rewarded ad (AD_OUTCOME: Granted, Declined or Unavailable).
+	// (GAME_SERVER_SETTINGS: {"notices": [["picture", "link"]], "coupons": [["code", "product"]], "daily_coupon": "code",
+	// "version", "min_version", "maintenance": true, "work_time": "from|to"}), how the player takes a rewarded ad (AD_OUTCOME:
+	// Granted, Declined or Unavailable) and whether the player closes Facebook's dialogs (FB_DIALOGS_CANCELLED: true).
 	static void Services()
 	{
 		JSONNode friends = Json("FB_FRIENDS_FILE"), server = Json("GAME_SERVER_SETTINGS");
@@ -92,6 +96,11 @@ public static class Program
 		for (int i = 0; i < server["notices"].Count; i++) GameServer.Notices.Add(new[] { server["notices"][i][0].Value, server["notices"][i][1].Value });
 		for (int i = 0; i < server["coupons"].Count; i++) GameServer.Coupons[server["coupons"][i][0].Value] = server["coupons"][i][1].Value;
 		GameServer.DailyCoupon = server["daily_coupon"].Value;
+		if (server["version"].Value != "") GameServer.Version = server["version"].Value;
+		if (server["min_version"].Value != "") GameServer.MinVersion = server["min_version"].Value;
+		GameServer.Maintenance = server["maintenance"].AsBool;
+		GameServer.WorkTime = server["work_time"].Value;
+		Facebook.Unity.FB.DialogsCancelled = Setting("FB_DIALOGS_CANCELLED", "false") == "true";
 		FGLEnhance.RewardedAdOutcome = (FGLEnhance.RewardOutcome)Enum.Parse(typeof(FGLEnhance.RewardOutcome), Setting("AD_OUTCOME", "Granted"));
 	}
 

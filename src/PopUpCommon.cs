@@ -110,6 +110,11 @@ public class PopUpCommon : MonoBehaviour {
 			PuzzleGUIControl.instance.quitPauseDialog();
 			hidePopUp();
 		}
+		else if(gameObject.name == "PopupMoveToMap") {
+			// The planet's back key: the planet is given back, then the map loads as the map button does.
+			closePopUp();
+			PlanetGUIControl.instance.LoadMainMapSelect();
+		}
 		else if(popupID == 20) {
 			closePopUp();
 			GameObject.Find("Container_FortuneWheel").GetComponent<FortuneWheelController>().ShowShopMenu();

@@ -504,6 +504,8 @@ public class PuzzleUIManager : MonoBehaviour
 					QuestTime = 0;
 				}
 				
+				FormatSeconds(QuestTime);
+				
 				// The low-time alarm fires once, at exactly 11 seconds, and not in joy mode.
 				if(QuestTime == 11 && !isJoyMode && !alarmShown) {
 					StartCoroutine(showCountDownAlarm(2));

@@ -1,5 +1,6 @@
 // Plain stand-in for the Facebook Unity SDK (Facebook.Unity): no network; signs in FB.LocalUser, answers the
 // graph "me", "me/friends" and "me/invitable_friends" queries from FB.Friends and records app requests. Callbacks run at once.
+// As the SDK keeps its token on the device, the sign-in is kept in PlayerPrefs until LogOut, and FB.Init takes it back.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,6 +85,7 @@ namespace Facebook.Unity
 		public static readonly List<FBAppRequest> SentAppRequests = new List<FBAppRequest>();
 
 		static int requestSeq;
+		const string TokenKey = "FBSDK_ACCESS_TOKEN";
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
@@ -91,6 +93,12 @@ namespace Facebook.Unity
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
 		{
 			IsInitialized = true;
+			if (AccessToken.CurrentAccessToken == null && PlayerPrefs.HasKey(TokenKey))
+			{
+				var kept = (Dictionary<string, object>)Json.Deserialize(PlayerPrefs.GetString(TokenKey));
+				AccessToken.CurrentAccessToken = new AccessToken { TokenString = (string)kept["token"], UserId = (string)kept["user_id"],
+					Permissions = ((List<object>)kept["permissions"]).Cast<string>().ToList(), ExpirationTime = DateTime.Parse((string)kept["expires"]) };
+			}
 			if (onInitComplete != null) onInitComplete();
 		}
 
@@ -111,6 +119,8 @@ namespace Facebook.Unity
 				foreach (string p in permissions ?? new string[0]) if (!granted.Contains(p)) granted.Add(p);
 				AccessToken t = new AccessToken { TokenString = Guid.NewGuid().ToString("N"), UserId = LocalUser.id, Permissions = granted, ExpirationTime = DateTime.Now.AddDays(60) };
 				AccessToken.CurrentAccessToken = t;
+				PlayerPrefs.SetString(TokenKey, Json.Serialize(new Dictionary<string, object> { { "token", t.TokenString }, { "user_id", t.UserId },
+					{ "permissions", granted }, { "expires", t.ExpirationTime.ToString("o") } }));
 				r = LocalResult.Of(new Dictionary<string, object> {
 					{ "user_id", t.UserId }, { "access_token", t.TokenString },
 					{ "granted_permissions", string.Join(",", granted) }, { "expiration_timestamp", ((DateTimeOffset)t.ExpirationTime).ToUnixTimeSeconds().ToString() } });
@@ -119,7 +129,7 @@ namespace Facebook.Unity
 			if (callback != null) callback(r);
 		}
 
-		public static void LogOut() { AccessToken.CurrentAccessToken = null; }
+		public static void LogOut() { AccessToken.CurrentAccessToken = null; PlayerPrefs.DeleteKey(TokenKey); }
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{

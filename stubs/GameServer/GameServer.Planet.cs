@@ -199,14 +199,15 @@ public static partial class GameServer
 		return key;
 	}
 
-	// The landmark a cleared level earns, placed built one sector past the last placed object, to be moved from there.
+	// The landmark a cleared level earns, placed built clear of the placed objects, past the farthest one as a landmark
+	// bought on the map is, to be moved from there.
 	static void PlanetEarn(JSONObject m, string pid)
 	{
 		JSONNode lms = PlanetLandmarks(m);
 		float last = 0f;
 		for (int i = 0; i < lms["member_landmark_data"].Count; i++)
-			if (lms["member_landmark_data"][i]["disp_stat"].AsInt == 0) last = Math.Max(last, lms["member_landmark_data"][i]["lm_position"].AsFloat);
-		PlanetAdd(m, lms, pid, PlanetFloat((last + 1f).ToString(CultureInfo.InvariantCulture)), false);
+			if (lms["member_landmark_data"][i]["disp_stat"].AsInt == 0) last = Math.Max(last, lms["member_landmark_data"][i]["lm_position"].AsFloat + lms["member_landmark_data"][i]["lm_unit"].AsInt);
+		PlanetAdd(m, lms, pid, PlanetFloat((last + PlanetTable("LandmarkUnitInfo")[pid][0].AsInt / 2f).ToString(CultureInfo.InvariantCulture)), false);
 		PlanetSave(m, lms);
 	}
 
