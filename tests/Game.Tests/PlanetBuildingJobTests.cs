@@ -29,6 +29,27 @@ namespace Game.Tests
 			AssertNoScriptErrors();
 		}
 
+		// The device's back key asks to go to the world map: cancel gives the planet back, confirm loads the map.
+		[Fact]
+		public void L01_BackKeyAsksToGoToTheMapWhereCancelStaysAndConfirmLoadsTheMap()
+		{
+			Enter(Planet());
+			Input.KeysDown.Add(KeyCode.Escape);
+			Host.Run(0.5f);
+			PopUpCommon popup = GameObject.Find("PopupMoveToMap").GetComponent<PopUpCommon>();
+			Assert.Equal(Language.Get("MSG_MOVETOMAP"), popup.LB_Desc.text);
+			Assert.False(Gui.Container_HideGroup.activeSelf);
+			popup.closePopUp();
+			Host.Run(0.5f);
+			Assert.True(Gui.Container_HideGroup.activeSelf && !Gui.Planet_Modal_GUI.activeSelf && !Gui.popUpContainerOpen);
+			Input.KeysDown.Add(KeyCode.Escape);
+			Host.Run(0.5f);
+			GameObject.Find("PopupMoveToMap").GetComponent<PopUpCommon>().confirmPopUp();
+			Host.Run(3f);
+			Assert.Equal("mainMapSelect", Host.CurrentScene);
+			AssertNoScriptErrors();
+		}
+
 		[Fact]
 		public void L02_DragTurnsThePlanetWithinItsSectorsAndAPinchZooms()
 		{
@@ -83,6 +104,7 @@ namespace Game.Tests
 			Assert.Equal(410, G.getCoin());
 			Assert.Equal(0, G.getMileage());
 			Assert.Equal("0/300", Gui.MGauge_LBCount.text);
+			Assert.Equal(Language.Get("MSG_MILEAGEREWARD"), Placed("Popup_MileageReward(Clone)").GetComponent<PopUpCommon>().LB_Desc.text);
 			Placed("Popup_MileageReward(Clone)").GetComponent<PopUpCommon>().closePopUp();
 			Host.Run(0.5f);
 			Assert.True(Gui.Container_Guage.activeSelf && !Gui.Planet_Modal_GUI.activeSelf);

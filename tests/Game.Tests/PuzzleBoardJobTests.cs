@@ -332,6 +332,24 @@ namespace Game.Tests
 			AssertNoScriptErrors();
 		}
 
+		// Stage 12 (60 seconds, ten watermelons) has a time bonus quest: 30 or fewer seconds left. Cleared fast, the
+		// bonus waits; joy mode runs the clock on, and a piece collected with 30 or fewer seconds left passes it.
+		[Fact]
+		public void P07_TimeBonusQuestPassesOnlyWithThirtyOrFewerSecondsLeft()
+		{
+			LogIn(12);
+			Play();
+			for (int i = 0; i < 15 && !Hud.isSuccess; i++)
+				PlayMove(grid => Enumerable.Range(0, 49).Count(k => grid[k / 7, k % 7] == FruitType.Watermelon && Matches(grid, k / 7, k % 7)));
+			Assert.True(Hud.isSuccess && int.Parse(Hud.LB_MoveCount.text) > 30);
+			Assert.Equal(0, Hud.isBonusQPass);
+			Assert.Null(GameObject.Find("PopUp_BonusQToast"));
+			while (int.Parse(Hud.LB_MoveCount.text) > 29) Host.Run(1f);
+			PlayMove();
+			Assert.Equal(1, Hud.isBonusQPass);
+			AssertNoScriptErrors();
+		}
+
 		// A member holding two of each in-game item (slots 4 to 8).
 		static void ItemOwner(JSONObject m) { m["puzzle_items"] = Ints(0, 0, 0, 0, 2, 2, 2, 2, 2); }
 
