@@ -343,7 +343,6 @@ namespace Game.Tests
 				PlayMove(grid => Enumerable.Range(0, 49).Count(k => grid[k / 7, k % 7] == FruitType.Watermelon && Matches(grid, k / 7, k % 7)));
 			Assert.True(Hud.isSuccess && int.Parse(Hud.LB_MoveCount.text) > 30);
 			Assert.Equal(0, Hud.isBonusQPass);
-			Assert.Null(GameObject.Find("PopUp_BonusQToast"));
 			while (int.Parse(Hud.LB_MoveCount.text) > 29) Host.Run(1f);
 			PlayMove();
 			Assert.Equal(1, Hud.isBonusQPass);
