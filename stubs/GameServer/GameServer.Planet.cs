@@ -204,11 +204,18 @@ public static partial class GameServer
 	static void PlanetEarn(JSONObject m, string pid)
 	{
 		JSONNode lms = PlanetLandmarks(m);
+		PlanetAdd(m, lms, pid, PlanetFloat(PlanetPastFarthest(lms, PlanetTable("LandmarkUnitInfo")[pid][0].AsInt, true)), false);
+		PlanetSave(m, lms);
+	}
+
+	// The position of a new object of the width just past the farthest object (of the placed ones only, or of all records).
+	static string PlanetPastFarthest(JSONNode lms, int unit, bool placedOnly)
+	{
 		float last = 0f;
 		for (int i = 0; i < lms["member_landmark_data"].Count; i++)
-			if (lms["member_landmark_data"][i]["disp_stat"].AsInt == 0) last = Math.Max(last, lms["member_landmark_data"][i]["lm_position"].AsFloat + lms["member_landmark_data"][i]["lm_unit"].AsInt);
-		PlanetAdd(m, lms, pid, PlanetFloat((last + PlanetTable("LandmarkUnitInfo")[pid][0].AsInt / 2f).ToString(CultureInfo.InvariantCulture)), false);
-		PlanetSave(m, lms);
+			if (!placedOnly || lms["member_landmark_data"][i]["disp_stat"].AsInt == 0)
+				last = Math.Max(last, lms["member_landmark_data"][i]["lm_position"].AsFloat + lms["member_landmark_data"][i]["lm_unit"].AsInt);
+		return (last + unit / 2f).ToString(CultureInfo.InvariantCulture);
 	}
 
 	// The helps the member gave today on the friend's planet.

@@ -75,10 +75,7 @@ public static partial class GameServer
 			{
 				// Bought from the map: it stands just past the farthest landmark, and is bought as on the planet.
 				JSONNode lms = m["landmark_data"].Value == "" ? new JSONObject() : JSON.Parse(m["landmark_data"].Value);
-				float position = 0f;
-				for (int i = 0; i < lms["member_landmark_data"].Count; i++)
-					position = Math.Max(position, lms["member_landmark_data"][i]["lm_position"].AsFloat + lms["member_landmark_data"][i]["lm_unit"].AsInt);
-				f["position"] = (position + GetInt(f, "building_unit") / 2f).ToString(System.Globalization.CultureInfo.InvariantCulture);
+				f["position"] = PlanetPastFarthest(lms, GetInt(f, "building_unit"), false);
 				return AnswerPlanet("buyPlanetItem", f, m, reply) ?? Fail("no planet");
 			}
 		}
