@@ -110,7 +110,10 @@ public class BackgroundManager : MonoBehaviour {
 				fgpolar.AlignSectorTransform(instance_limitbg[i].transform, (i*2)+1.5f+planetSector);
 			}
 		}else{
-            assignDefaultBGObjects(true);
+            if (friendItem != string.Empty)
+                assignShopBGObjects(true);
+            else
+                assignDefaultBGObjects(true);
 		}	
 	    if(GameStateManager.instance.getNewLandmarkID() != string.Empty){
 			showEditTilesAll ();
