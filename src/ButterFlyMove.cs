@@ -98,7 +98,8 @@ public class ButterFlyMove : MonoBehaviour {
 				
 				if(_iTempNewX_PositionInDex != oldPosition[0] || _iTempNewY_PositionInDex != oldPosition[1])
 				{
-					if(((PlayingObject)ColumnManager.instance.gameColumns[_iTempNewX_PositionInDex].playingObjectsScriptList[_iTempNewY_PositionInDex]).fruitType != FruitType.None)
+					if(ColumnManager.instance.gameColumns[_iTempNewX_PositionInDex].playingObjectsScriptList[_iTempNewY_PositionInDex] != null &&
+					   ((PlayingObject)ColumnManager.instance.gameColumns[_iTempNewX_PositionInDex].playingObjectsScriptList[_iTempNewY_PositionInDex]).fruitType != FruitType.None)
 					{
 						X_posindex = _iTempNewX_PositionInDex;
 						Y_posindex = _iTempNewY_PositionInDex;
@@ -229,7 +230,8 @@ public class ButterFlyMove : MonoBehaviour {
 				
 				if(_iTempNewX_PositionInDex != oldPosition[0] || _iTempNewY_PositionInDex != oldPosition[1])
 				{
-					if(((PlayingObject)ColumnManager.instance.gameColumns[_iTempNewX_PositionInDex].playingObjectsScriptList[_iTempNewY_PositionInDex]).fruitType != FruitType.None)
+					if(ColumnManager.instance.gameColumns[_iTempNewX_PositionInDex].playingObjectsScriptList[_iTempNewY_PositionInDex] != null &&
+					   ((PlayingObject)ColumnManager.instance.gameColumns[_iTempNewX_PositionInDex].playingObjectsScriptList[_iTempNewY_PositionInDex]).fruitType != FruitType.None)
 					{
 						newPosition[0] = _iTempNewX_PositionInDex;
 						newPosition[1] = _iTempNewY_PositionInDex;
