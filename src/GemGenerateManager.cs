@@ -55,6 +55,7 @@ public class GemGenerateManager : MonoBehaviour {
         myPlanetSector = GameStateManager.instance.getMyPlanetSector();
 
         usedVal.Clear();
+        Array.Clear(gemTileCount, 0, gemTileCount.Length);
         gemTilePosition1.Clear();
         gemTilePosition2.Clear();
         gemTilePosition3.Clear();
