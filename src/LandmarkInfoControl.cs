@@ -417,7 +417,7 @@ public class LandmarkInfoControl : MonoBehaviour
 				UPGRADE_COSTYPE = landmarkDecoInfoJSON [LM_ID] [5] [LM_GRADE] [2] [0].AsInt;
 				UPGRADE_COST = landmarkDecoInfoJSON [LM_ID] [5] [LM_GRADE] [2] [1].AsInt;
 				UPGRADE_REWARDYPE = landmarkDecoInfoJSON [LM_ID] [5] [LM_GRADE] [3] [0].AsInt;
-				UPGRADE_REWARD = landmarkDecoInfoJSON [LM_ID] [5] [LM_GRADE] [3] [0].AsInt;
+				UPGRADE_REWARD = landmarkDecoInfoJSON [LM_ID] [5] [LM_GRADE] [3] [1].AsInt;
 
 				if (LM_GRADE == 0) {
 					//조건이 맞는가? 즉 picnic에서 현재까지 진행한 퍼즐 단계수가 더 큰가?
