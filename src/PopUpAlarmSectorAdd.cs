@@ -28,7 +28,7 @@ public class PopUpAlarmSectorAdd : MonoBehaviour {
 		//==============
 		// If you have no right to expand
 		//==============
-		if (currentLevelMap < LandmarkCurNum) {
+		if (currentLevelMap < LandmarkCurNum || LandmarkCurNum >= maximumSectorNum) {
 			
 			BTN_Coin.SetActive(false);
 			BTN_Cash.SetActive(false);
