@@ -370,9 +370,8 @@ public class PopUpBonusQController : MonoBehaviour
 					BonusQPlanetScrollObjects.GetComponent<ScrollObjectBonusQPlanet>().questDesc.text = Language.Get("POPUP_QUEST_PLANET_UPGRADE", "Sheet1").Replace("{x}", targetLM);
 					
 					// For an upgrade quest a stored value of 0 means placed but not upgraded. A
-					// landmark missing from the list falls into the else branch and is shown as
-					// claimable.
-					if(myPlanetLMDecoList.ContainsKey(NodeBonusQPlanet[b][3].Value)&& myPlanetLMDecoList[NodeBonusQPlanet[b][3].Value]==0)
+					// landmark missing from the list is not placed yet and is shown as not done.
+					if(!myPlanetLMDecoList.ContainsKey(NodeBonusQPlanet[b][3].Value) || myPlanetLMDecoList[NodeBonusQPlanet[b][3].Value]==0)
 					{
                         if (GameStateManager.instance.getCurrentScene() != "PLANET")
                         {
