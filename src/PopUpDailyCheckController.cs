@@ -153,10 +153,13 @@ public class PopUpDailyCheckController : MonoBehaviour {
 		}
 		else if(GameStateManager.instance.getOperationProperty(1) != 0)
 		{
-			// When the invite has already been seen nothing else is opened, so the map stays under
-			// its modal.
+			// When the invite has already been seen, the map is shown again as it is at the end.
 			if (!GameStateManager.instance.getfriendInviteEvent())	{
 				StartCoroutine(MapGUIControl.instance.ShowFriendInvite(0.5f));
+			}
+			else{
+				MapGUIControl.instance.Container_Guage.SetActive(true);
+				StartCoroutine(MapGUIControl.instance.closeMapModal(0f));
 			}
 			
 		}
