@@ -183,8 +183,8 @@ public class PopUpEventNewFriendController : MonoBehaviour
 		
 		if (joinCount > 10)
 		{
-			// Above 10 the row count is joinCount - 1. Example: 12 joined builds 11 rows.
-			objectCount = joinCount - 1;
+			// Above 10 the row count is joinCount. Example: 12 joined builds 12 rows.
+			objectCount = joinCount;
 		}
 		
 		// This local dictionary hides the friendInfo field; lookups use the game state's friend
