@@ -36,7 +36,7 @@ public class PopUpGameUpdate : MonoBehaviour {
 	public void cancelUpdate()
 	{
 		HOTween.To(transform,0.2f,new TweenParms().Prop("localScale", new Vector3(0,0,0)).Ease(EaseType.EaseInBack));
-		StartCoroutine(ServerDataManager.instance.getGameNoticeData());
+		ServerDataManager.instance.StartCoroutine(ServerDataManager.instance.getGameNoticeData());
 		Destroy(this.gameObject, 1);
 	}
 
