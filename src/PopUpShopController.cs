@@ -1109,8 +1109,16 @@ public class PopUpShopController : MonoBehaviour
 		else if(type == "PE" || type == "BG") {
 			TextAsset NodeData2 = (TextAsset)Resources.Load("GameInfo/PetBGInfo", typeof(TextAsset)); 
 			JSONNode ProdNode2 = JSONNode.Parse(NodeData2.text);
-			if(GameStateManager.instance.getCash() < ProdNode2[product_id][2][1].AsInt) { 
+			int petPriceType = ProdNode2[product_id][2][0].AsInt;
+			int petPrice = ProdNode2[product_id][2][1].AsInt;
+			if(petPriceType == 1 && GameStateManager.instance.getCoin() < petPrice) {
+				showNotEnoughMoneyPopUp(1);
+			}
+			else if(petPriceType == 2 && GameStateManager.instance.getCash() < petPrice) { 
 				showNotEnoughMoneyPopUp(2);	
+			}
+			else if(petPriceType == 3 && GameStateManager.instance.getGem() < petPrice) {
+				showNotEnoughMoneyPopUp(3);
 			}
 			else {
 				showBuyConfirmPopUp(product_id);
