@@ -115,16 +115,16 @@ public class SnappingObjects : MonoBehaviour
         int duration = (LM_VisitTimeDiff + nowTime - LM_ResetMileageTime) / 360;
 
 
-        // The clamp is applied before the capacity is raised by the rate, so a positive rate makes
-        // capacity larger than the clamped duration.
-        if (duration > LM_Upgrade_Capacity)
-        {
-            duration = LM_Upgrade_Capacity;
-        }
+        // The clamp is applied after the capacity is raised by the rate, so duration can reach the
+        // raised capacity.
         if (LM_IncreaseRate > 0)
         {
             // Integer percentage. Capacity 10 at rate 25 gives 10 + 250 / 100 = 12.
             LM_Upgrade_Capacity += (LM_Upgrade_Capacity * LM_IncreaseRate) / 100;
+        }
+        if (duration > LM_Upgrade_Capacity)
+        {
+            duration = LM_Upgrade_Capacity;
         }
 
         if (duration == LM_Upgrade_Capacity)
@@ -399,6 +399,7 @@ public class SnappingObjects : MonoBehaviour
 							// A signed sector gap between this object and the swap partner. Zero
 							// means this object is the partner, so no swap happens.
 							float distance = grid.World2Sector(cachedTransform.position, GFAngleMode.radians) - grid.World2Sector(swap_Object.transform.position, GFAngleMode.radians);
+							distance = Mathf.Round(distance * 2f) / 2f;
 							LM_SectorPosition_Change = grid.World2Sector(cachedTransform.position, GFAngleMode.radians);
 							// Equal widths swap their sectors directly. Mixed widths only swap at
 							// the exact adjacent gaps listed below, shifted by half the width
