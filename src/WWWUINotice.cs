@@ -33,6 +33,7 @@ public class WWWUINotice : MonoBehaviour {
 		string filename = url.Remove (0, url.LastIndexOf ("/") + 1);
 		WWW www = new WWW (url);
 		yield return www;
+		string error = www.error;
 		mTex = www.texture;
 		if(mTex != null){
 			UITexture uiimage = this.GetComponent<UITexture> ();
@@ -42,6 +43,9 @@ public class WWWUINotice : MonoBehaviour {
 			uiimage.SetDimensions(1245, 750);
 		}
 		www.Dispose ();
+		if (!string.IsNullOrEmpty (error) || mTex == null) {
+			yield break;
+		}
 		// The cache always stores PNG, encoded from a fresh copy of the downloaded texture,
 		// whatever format the server sent.
 		Texture2D newTexture = new Texture2D(mTex.width, mTex.height, mTex.format, false);
