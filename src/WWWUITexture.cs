@@ -41,6 +41,7 @@ public class WWWUITexture : MonoBehaviour {
 		if(filename.Contains("?")) filename = filename.Substring(0, filename.LastIndexOf ("?"));
 		WWW www = new WWW (url);
 		yield return www;
+		if (!string.IsNullOrEmpty (www.error)) { www.Dispose (); yield break; }
 		mTex = www.texture;
 		if(mTex != null){
 			UITexture uiimage = this.GetComponent<UITexture> ();
@@ -50,6 +51,7 @@ public class WWWUITexture : MonoBehaviour {
 			uiimage.SetDimensions(100, 100);
 		}
 		www.Dispose ();
+		if (mTex == null) yield break;
 		Texture2D newTexture = new Texture2D(mTex.width, mTex.height, mTex.format, false);
 		newTexture.SetPixels(0, 0, mTex.width, mTex.height, mTex.GetPixels() );
 		newTexture.Apply();
