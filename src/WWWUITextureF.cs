@@ -63,6 +63,10 @@ public class WWWUITextureF : MonoBehaviour {
 		
 		WWW www = new WWW (url);
 		yield return www;
+		if (!string.IsNullOrEmpty (www.error)) {
+			www.Dispose ();
+			yield break;
+		}
 		mTex = www.texture;
 		if(mTex != null){
 			UITexture uiimage = this.GetComponent<UITexture> ();
@@ -73,6 +77,7 @@ public class WWWUITextureF : MonoBehaviour {
 			else uiimage.SetDimensions(94, 94);
 		}
 		www.Dispose ();
+		if (mTex == null) yield break;
 		Texture2D newTexture = new Texture2D(mTex.width, mTex.height, mTex.format, false);
 		newTexture.SetPixels(0, 0, mTex.width, mTex.height, mTex.GetPixels() );
 		newTexture.Apply();
