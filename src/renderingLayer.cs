@@ -8,11 +8,12 @@ public class renderingLayer : MonoBehaviour {
 	
 	void Start () {
 		SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer> ();
-		// The particle renderer takes the sprite's sorting layer and order before the sorting
+		spriteRenderer.sortingLayerName = this.layerName;
+		// The particle renderer takes the sprite's sorting layer and order after the sorting
 		// layer name is set.
 		GetComponent<ParticleSystem> ().GetComponent<Renderer> ().sortingLayerID = spriteRenderer.sortingLayerID; 
 		GetComponent<ParticleSystem> ().GetComponent<Renderer> ().sortingOrder = spriteRenderer.sortingOrder; 
-		gameObject.GetComponent<Renderer> ().sortingLayerName = this.layerName;
+
 
 	}
 }
