@@ -5,8 +5,8 @@ public class renderingUISprite : MonoBehaviour {
 
 	void Start () {
 		UISprite sprite = GetComponent<UISprite>();
-		// Needs a UISprite here; its Renderer receives renderQueue as sortingLayerID.
-		sprite.GetComponent<Renderer> ().sortingLayerID = this.renderQueue; 
+		// Needs a UISprite here; its Renderer's material receives renderQueue.
+		sprite.GetComponent<Renderer> ().material.renderQueue = this.renderQueue; 
 		
 	}
 }
