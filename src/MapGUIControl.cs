@@ -518,9 +518,9 @@ public class MapGUIControl : MonoBehaviour
 						//HALF
 					}else if(NodeBonusQPlanet[i][2].AsInt == 2){
 					
-						// Half type: counted unless the deco key is present with value 0, so a
-						// missing key also counts. Complete type needs the key to exist.
-						if(myPlanetLMDecoList.ContainsKey(NodeBonusQPlanet[i][3].Value) && myPlanetLMDecoList[NodeBonusQPlanet[i][3].Value] == 0){
+						// Half type: counted once the deco key is present with a value other than 0;
+						// a missing key is not placed yet. Complete type needs the key to exist.
+						if(!myPlanetLMDecoList.ContainsKey(NodeBonusQPlanet[i][3].Value) || myPlanetLMDecoList[NodeBonusQPlanet[i][3].Value] == 0){
 						
 						}else{
 							getKeyCount++;

@@ -347,7 +347,7 @@ public class PlanetGUIControl : MonoBehaviour
 				}
 				else if (NodeBonusQPlanet[i][2].AsInt == 2)
 				{
-					if(!myPlanetLMDecoList.ContainsKey(NodeBonusQPlanet[i][3].Value) || myPlanetLMDecoList[NodeBonusQPlanet[i][3].Value] != 0)
+					if(myPlanetLMDecoList.ContainsKey(NodeBonusQPlanet[i][3].Value) && myPlanetLMDecoList[NodeBonusQPlanet[i][3].Value] != 0)
 						getKeyCount ++;
 				}
 			}
