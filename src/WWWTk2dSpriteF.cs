@@ -40,6 +40,10 @@ public class WWWTk2dSpriteF : MonoBehaviour {
 		
 		WWW www = new WWW (url);
 		yield return www;
+		if (!string.IsNullOrEmpty (www.error)) {
+			www.Dispose ();
+			yield break;
+		}
 		mTex = www.texture;
 		www.Dispose ();
 		if(mTex != null){
