@@ -281,12 +281,12 @@ namespace Game.Tests
 		}
 
 		// Levels 1-12 cleared with 3 stars, the bonus quest of level 11 done; two landmarks placed, the first upgraded.
-		PopUpBonusQController BonusQWindow(int keys)
+		PopUpBonusQController BonusQWindow(int keys, string placed = "[[\"LM_001_01\",0],[\"LM_001_02\",0]]")
 		{
 			StartGame(0, m => {
 				m["puzzle_level"] = N(12);
 				for (int i = 1; i <= 12; i++) m["puzzle_records"].Add(JSON.Parse("[" + i + ",3,1000," + (i == 11 ? 1 : 0) + "]"));
-				m["quest_lmdeco"] = JSON.Parse("[[\"LM_001_01\",0],[\"LM_001_02\",0]]");
+				m["quest_lmdeco"] = JSON.Parse(placed);
 				m["bonusq_key"] = N(keys);
 			});
 			return Open<PopUpBonusQController>(Map.ShowBonusQMenu, "Container_BonusQ");
@@ -316,6 +316,17 @@ namespace Game.Tests
 			Assert.True(window.KeyActive[2].activeSelf);
 			Assert.False(window.QuestModal.activeSelf);
 			Assert.Equal(3, GameServer.Member(me)["bonusq_key"].AsInt);
+			AssertNoScriptErrors();
+		}
+
+		// The upgrade quest of level 11 asks for LM_001_02, which is not placed: neither the window nor the badge offers it.
+		[Fact]
+		public void F06_AnUpgradeQuestOfALandmarkNotPlacedIsNotClaimable()
+		{
+			var window = BonusQWindow(2, "[[\"LM_001_01\",0]]");
+			window.showUpMenu(1);
+			Assert.False(Rows<ScrollObjectBonusQPlanet>(window.BonusQPlanetGrid)[2].BTN_Recieve.activeSelf);
+			Assert.Equal("2", Map.Icon_BonusQ.GetComponent<BonusQuestManager>().LB_Count.text);
 			AssertNoScriptErrors();
 		}
 

@@ -111,6 +111,22 @@ namespace Game.Tests
 			AssertNoScriptErrors();
 		}
 
+		// The bench beside the landmark raises its capacity by 10 %: 11 visitors, and the button comes back once they came.
+		[Fact]
+		public void L04_ABoostedLandmarksButtonComesBackWhenItsRaisedCapacityIsReached()
+		{
+			Enter(Planet(null, Lm("LM_001_01", 1, 4f), Lm("DC_001_01", 2, 5.5f)));
+			GameObject lm = Placed("LM_001_01A");
+			Assert.Equal(10, lm.GetComponent<SnappingObjects>().LM_IncreaseRate);
+			lm.transform.Find("BTN_Mileage").GetComponent<MileageButtonManager>().fillMileageGauge();
+			Host.Run(2f);
+			Assert.True(lm.transform.Find("BTN_Mileage") == null);
+			Host.FrameTime = 3f;
+			try { Host.Run(11 * 360 + 10); } finally { Host.FrameTime = 1f / 30f; }
+			Assert.NotNull(lm.transform.Find("BTN_Mileage"));
+			AssertNoScriptErrors();
+		}
+
 		[Fact]
 		public void L05_LandmarkDraggedInEditModeIsSavedAtItsNewSectorAndAnOverlapGoesBack()
 		{

@@ -360,6 +360,27 @@ namespace Game.Tests
 			AssertNoScriptErrors();
 		}
 
+		// The invite was already shown in this run: closing the daily check gives the map back.
+		[Fact]
+		public void S09_ClosingTheDailyCheckAfterTheInviteWasSeenGivesTheMapBack()
+		{
+			Restore();
+			EnterMap(m => {
+				G.checkfriendInviteEvent();
+				m["operation"][0] = N(1);
+				m["operation"][1] = N(1);
+				m["daily_until"] = N(int.Parse(DateTime.Now.AddDays(9).ToString("yyyyMMdd")));
+			});
+			Host.Run(2f);
+			GameObject.Find("Popup_DailyReward").GetComponent<PopUpCheckComplete>().closePopUp();
+			GameObject.Find("Container_DailyCheck").GetComponent<PopUpDailyCheckController>().closeWindow();
+			Host.Run(1f);
+			Assert.True(MapGUIControl.instance.Container_Guage.activeSelf);
+			Assert.False(MapGUIControl.instance.Container_Modal.activeSelf);
+			Assert.Null(GameObject.Find("Container_Friend"));
+			AssertNoScriptErrors();
+		}
+
 		[Fact]
 		public void S11_SettingsTogglesLogoutAndWithdrawal()
 		{
@@ -543,6 +564,23 @@ namespace Game.Tests
 			Host.Run(2f);
 			var texture = GameObject.Find("friendFrame3").GetComponent<FriendFrameNguiManager>().friendProfileImgN.GetComponent<UITexture>();
 			Assert.Equal(64, texture.mainTexture.width);
+			AssertNoScriptErrors();
+		}
+
+		[Fact]
+		public void S16_AFailedPictureDownloadIsNotCached()
+		{
+			Restore();
+			string url = Picture("profile.png");
+			File.Delete(new Uri(url).LocalPath);
+			EnterMap(m => {
+				m["puzzle_level"] = N(7);
+				m["friends"] = JSON.Parse("[{\"mem_no\":\"10000000000000101\",\"name\":\"Ann\",\"level\":3,\"fb_id\":\"201\",\"pic_url\":\"" + url + "\"}]");
+			});
+			Host.Run(0.5f);
+			MapGUIControl.instance.UniFlowGalleryObj.GetComponent<UniflowGallery>().SetupThumbnailZoom();
+			Host.Run(2f);
+			Assert.False(File.Exists(Path.Combine(Application.temporaryCachePath, "profile.png")));
 			AssertNoScriptErrors();
 		}
 
