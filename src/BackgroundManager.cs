@@ -50,7 +50,7 @@ public class BackgroundManager : MonoBehaviour {
         polarSectorTile = 210 / tileUnitWidth;
 		polarSectorEditTile = 210;
 		polarSectorBG = 3;
-		fgpolar = PolarGrid.GetComponent<GFPolarGrid>() as GFPolarGrid;
+		fgpolar = PolarGrid.GetComponent<GFPolarGrid>();
 		// Backdrop anchors are pushed out by the grid radius, positive above and negative below,
 		// so they sit on the planet rim.
 		adjustYbyPolarRadius = PolarGrid.GetComponent<GFPolarGrid>().radius;

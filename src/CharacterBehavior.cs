@@ -251,7 +251,7 @@ public class CharacterBehavior : MonoBehaviour {
 	/// event parameters.
 	/// </summary>
 	public void MoveToForwardHOT (TweenEvent data) {
-		float moveTime = (float) ((object[]) data.parms)[0];
+		float moveTime = (float) data.parms[0];
 		if (moveTime == 0){
 			moveTime = travelTime;
 		}
@@ -294,7 +294,7 @@ public class CharacterBehavior : MonoBehaviour {
 	}
 	
 	public void MoveToBackwardHOT (TweenEvent data) {
-		float moveTime = (float) ((object[]) data.parms)[0];
+		float moveTime = (float) data.parms[0];
 		if (moveTime == 0){
 			moveTime = travelTime;
 		}

@@ -80,7 +80,7 @@ public class LevelStructure : MonoBehaviour {
 		LevelNo--;
 		
 		//normal ver
-		mapID = 1 + (int)(LevelNo/20);
+		mapID = 1 + LevelNo/20;
 		LevelNo = LevelNo % 20;
 		
 		//load json level data

@@ -295,7 +295,7 @@ public class MainMapControl : MonoBehaviour
 
 		foreach(KeyValuePair<string, int> kvp in sortedFriendList)
 		{
-			int friendLevel = int.Parse(kvp.Value.ToString());
+			int friendLevel = kvp.Value;
 
 			// WHEN PLAYER IS TEST VERSION AND HIS LV IS OVER 100
 			if(friendLevel > 100)

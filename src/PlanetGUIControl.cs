@@ -371,7 +371,7 @@ public class PlanetGUIControl : MonoBehaviour
 		float TOY = (tapY - Screen.height/2)*gab*2;
 		
 		GameObject effectInstance = Instantiate( effectMileageTrail ) as GameObject;
-		effectInstance.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+		effectInstance.transform.parent = GameObject.Find( "UI Root" ).transform;
 		effectInstance.transform.localScale = Vector3.one;
 		effectInstance.transform.localPosition = new Vector3(TOX, TOY, 0);
 		
@@ -391,7 +391,7 @@ public class PlanetGUIControl : MonoBehaviour
 		yield return new WaitForSeconds(0.6f);
 		
 		GameObject effectInstance = Instantiate( effectMileageFill ) as GameObject;
-		effectInstance.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+		effectInstance.transform.parent = GameObject.Find( "UI Root" ).transform;
 		effectInstance.transform.localScale = Vector3.one;
 		effectInstance.transform.position = MGauge_Full.gameObject.transform.position;
 	}
@@ -440,7 +440,7 @@ public class PlanetGUIControl : MonoBehaviour
 			if( friendHelpCount >= 3 )
 			{
 				GameObject effectInstance = Instantiate(effectHelpDone, LB_FriendHelp.transform.position, Quaternion.identity) as GameObject;
-				effectInstance.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+				effectInstance.transform.parent = GameObject.Find( "UI Root" ).transform;
 				// The effect is moved 18 local units down from the label after it is re-parented
 				// under the UI root.
 				effectInstance.transform.localPosition -= new Vector3(0,18,0);
@@ -463,7 +463,7 @@ public class PlanetGUIControl : MonoBehaviour
 		yield return new WaitForSeconds(delay);
 		
 		GameObject WindowObject = Instantiate(PopUp_HelpDone) as GameObject;
-	    WindowObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+	    WindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		WindowObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		// The toast starts above the screen at y 600, slides down to 500 and returns 1.5s later.
 		// It is destroyed after both tweens have ended.
@@ -498,7 +498,7 @@ public class PlanetGUIControl : MonoBehaviour
 		
 		// instance
 		GameObject PopUpObject = Instantiate( PopUp_FriendVisit ) as GameObject;
-        PopUpObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+        PopUpObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		PopUpObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		PopUpObject.transform.localPosition = new Vector3(0,800,0);
 		
@@ -643,7 +643,7 @@ public class PlanetGUIControl : MonoBehaviour
 		UI_Processing.SetActive(false);
 		
 		GameObject WindowObject = Instantiate (Popup_MileageReward) as GameObject;
-		WindowObject.transform.parent = ((GameObject) GameObject.Find ("UI Root")).transform;
+		WindowObject.transform.parent = GameObject.Find ("UI Root").transform;
 		WindowObject.transform.localScale = new Vector3 (1.0f, 1.0f, 1.0f);
 		WindowObject.transform.localPosition = new Vector3 (0, 0, 0);
 		
@@ -761,7 +761,7 @@ public class PlanetGUIControl : MonoBehaviour
 		
 		ShopWindowObject.GetComponent<PopUpShopController>().fromGuagePopupOpen = openMenu;
 		
-	    ShopWindowObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+	    ShopWindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		ShopWindowObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		// Windows are created off-screen at y 1500 and slid to the centre.
 		ShopWindowObject.transform.localPosition = new Vector3(0,1500,0);
@@ -822,7 +822,7 @@ public class PlanetGUIControl : MonoBehaviour
 			FriendWindowObject.GetComponent<PopUpFriendController>().openMenu = openMenu;
 			FriendWindowObject.name = "Container_Friend";
 			
-			FriendWindowObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+			FriendWindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 			FriendWindowObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			FriendWindowObject.transform.localPosition = new Vector3(0,1500,0);
 			
@@ -858,7 +858,7 @@ public class PlanetGUIControl : MonoBehaviour
 			GameObject BagWindowObject = Instantiate( BagWindowPrefab ) as GameObject;
 			BagWindowObject.name = "Container_Bag";
 			
-			BagWindowObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+			BagWindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 			BagWindowObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			BagWindowObject.transform.localPosition = new Vector3(0,1500,0);
 			
@@ -894,7 +894,7 @@ public class PlanetGUIControl : MonoBehaviour
 			GameObject SettingWindowObject = Instantiate( SettingWindowPrefab ) as GameObject;
 			SettingWindowObject.name = "Container_Setting";
 			
-			SettingWindowObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+			SettingWindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 			SettingWindowObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			SettingWindowObject.transform.localPosition = new Vector3(0,1500,0);
 			
@@ -930,7 +930,7 @@ public class PlanetGUIControl : MonoBehaviour
 			GameObject BonusQWindowObject = Instantiate( BonusQWindowPrefab ) as GameObject;
 			BonusQWindowObject.name = "Container_BonusQ";
 			
-			BonusQWindowObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+			BonusQWindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 			BonusQWindowObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			BonusQWindowObject.transform.localPosition = new Vector3(0,1500,0);
 			
@@ -977,7 +977,7 @@ public class PlanetGUIControl : MonoBehaviour
 			GameObject MessageWindowObject = Instantiate( MessageWindowPrefab ) as GameObject;
 			MessageWindowObject.name = "Container_Message";
 			
-			MessageWindowObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+			MessageWindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 			MessageWindowObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			MessageWindowObject.transform.localPosition = new Vector3(0,1500,0);
 			
@@ -1013,7 +1013,7 @@ public class PlanetGUIControl : MonoBehaviour
 		// instance
 		GameObject WindowObject = Instantiate( Popup_Alarm_Upgrade ) as GameObject;
 		WindowObject.name = "Popup_Alarm_Upgrade";
-		WindowObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+		WindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		WindowObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		WindowObject.transform.localPosition = new Vector3(0,0,0);
 		
@@ -1044,7 +1044,7 @@ public class PlanetGUIControl : MonoBehaviour
 		GameObject WindowObject = Instantiate( Popup_Alarm_ToBag ) as GameObject;
 		WindowObject.name = "PopUp_Alarm_ToBag";
 		WindowObject.GetComponent<PopUpAlarmToBag>().LMSelf = LMSelfObj;
-		WindowObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+		WindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		WindowObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		WindowObject.transform.localPosition = new Vector3(0,0,0);
 		
@@ -1069,7 +1069,7 @@ public class PlanetGUIControl : MonoBehaviour
 		SoundManager.instance.playPlanetSound(3);
 		
 		GameObject PopUpObject = Instantiate( Popup_DeployComplete ) as GameObject;
-        PopUpObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+        PopUpObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		// Popups start at zero scale and grow to full size with an overshoot.
 		PopUpObject.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
 		PopUpObject.transform.localPosition = new Vector3(0,0,0);
@@ -1084,7 +1084,7 @@ public class PlanetGUIControl : MonoBehaviour
 	{
 		// instance
 		GameObject PopUpObject = Instantiate( Popup_LackOfBagSlot ) as GameObject;
-        PopUpObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+        PopUpObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		PopUpObject.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
 		PopUpObject.transform.localPosition = new Vector3(0,0,0);
 		
@@ -1102,7 +1102,7 @@ public class PlanetGUIControl : MonoBehaviour
 		GameObject PopUpObject = Instantiate( Popup_TicketConfirm ) as GameObject;
 		PopUpObject.GetComponent<PopUpAlarmTicketing>().Open_Type = openType;
 		PopUpObject.name = "PopUpTicketConfirm";
-        PopUpObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+        PopUpObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		PopUpObject.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
 		PopUpObject.transform.localPosition = new Vector3(0,0,0);
 		CameraContainer.GetComponent<RotateZoomPlanetAxis>().enabled = false;
@@ -1118,7 +1118,7 @@ public class PlanetGUIControl : MonoBehaviour
 		CameraContainer.GetComponent<RotateZoomPlanetAxis>().enabled = false;
 		
 		GameObject WindowObject = Instantiate( Popup_Alarm_NotEnough ) as GameObject;
-        WindowObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+        WindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		WindowObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		WindowObject.transform.localPosition = new Vector3(0,0,0);
 		
@@ -1141,7 +1141,7 @@ public class PlanetGUIControl : MonoBehaviour
 		GameObject WindowObject = Instantiate( Popup_Alarm_Resell ) as GameObject;
 		WindowObject.name = "PopUp_Alarm_Resell";
 		WindowObject.GetComponent<PopUpAlarmResell>().LMSelf = LMSelfObj;
-		WindowObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+		WindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		WindowObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		WindowObject.transform.localPosition = new Vector3(0,0,0);
 		
@@ -1167,7 +1167,7 @@ public class PlanetGUIControl : MonoBehaviour
 		
 		GameObject PopUpObject = Instantiate( Popup_PlanetSectorAdd ) as GameObject;
 		PopUpObject.name = "PopUp_PlanetSectorAdd";
-        PopUpObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+        PopUpObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		PopUpObject.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
 		PopUpObject.transform.localPosition = new Vector3(0,0,0);
 		
@@ -1392,7 +1392,7 @@ public class PlanetGUIControl : MonoBehaviour
 			GameObject PopUpObject = Instantiate( PuzzleStarting ) as GameObject;
 			// ShowShopMenu and openPopUpMoveToMap find this window by its name.
 			PopUpObject.name = "PuzzleStartingUI";
-	        PopUpObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+	        PopUpObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 			PopUpObject.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
 			PopUpObject.transform.localPosition = new Vector3(0,-85,-200);
 			
@@ -1419,7 +1419,7 @@ public class PlanetGUIControl : MonoBehaviour
 		
 		GameObject PopUpObject = Instantiate( PuzzleStarting ) as GameObject;
 		PopUpObject.name = "PuzzleStartingUI";
-        PopUpObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+        PopUpObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		PopUpObject.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
 		PopUpObject.transform.localPosition = new Vector3(0,-85,-200);
 		
@@ -1439,7 +1439,7 @@ public class PlanetGUIControl : MonoBehaviour
 		yield return new WaitForSeconds(delay);
 		
 		GameObject PopUpObject = Instantiate( Popup_TicketRequest ) as GameObject;
-        PopUpObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+        PopUpObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		PopUpObject.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
 		PopUpObject.transform.localPosition = new Vector3(0,0,0);
 		
@@ -1554,7 +1554,7 @@ public class PlanetGUIControl : MonoBehaviour
 		// The name must match the lookup in Update, which blocks a second popup.
 		GameObject PopupInstance = Instantiate( Popup_MoveToMap ) as GameObject;
 		PopupInstance.name = "PopupMoveToMap";
-		PopupInstance.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+		PopupInstance.transform.parent = GameObject.Find( "UI Root" ).transform;
 		PopupInstance.transform.localScale = new Vector3(0,0,0);
 		PopupInstance.transform.localPosition = new Vector3(0,0,0);
 		
@@ -1576,7 +1576,7 @@ public class PlanetGUIControl : MonoBehaviour
 		PopupInstance.GetComponent<PopUpCommon>().popupID = popupID;
 	
 		PopupInstance.name = "PopupADReward";
-		PopupInstance.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+		PopupInstance.transform.parent = GameObject.Find( "UI Root" ).transform;
 		PopupInstance.transform.localScale = new Vector3(0,0,0);
 		PopupInstance.transform.localPosition = new Vector3(0,0,0);
 		
@@ -1597,7 +1597,7 @@ public class PlanetGUIControl : MonoBehaviour
 		
 		GameObject PopupInstance = Instantiate( Popup_HowToPlay ) as GameObject;
 		PopupInstance.name = "PopUPHowToPlay";
-		PopupInstance.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+		PopupInstance.transform.parent = GameObject.Find( "UI Root" ).transform;
 		PopupInstance.transform.localScale = new Vector3(0, 0, 0);
 		PopupInstance.transform.localPosition = new Vector3(0,0,0);
 		
@@ -1610,7 +1610,7 @@ public class PlanetGUIControl : MonoBehaviour
 		PopupInstance.GetComponent<PopUpHowToPlay>().show_type = 30;
 		
 		PopupInstance.name = "PopUPHowToPlay";
-		PopupInstance.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+		PopupInstance.transform.parent = GameObject.Find( "UI Root" ).transform;
 		PopupInstance.transform.localScale = new Vector3(0, 0, 0);
 		PopupInstance.transform.localPosition = new Vector3(0,0,0);
 		
@@ -1676,7 +1676,7 @@ public class PlanetGUIControl : MonoBehaviour
 	{
 		GameObject ShopWindowObject = Instantiate( Tutorial_Modal ) as GameObject;
 		ShopWindowObject.name = "Tutorial_Planet";
-	    ShopWindowObject.transform.parent = ((GameObject)GameObject.Find( "UI Root" )).transform;
+	    ShopWindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
 		ShopWindowObject.transform.localScale = Vector3.one;
 		// The tutorial object is named so other methods can find it with GameObject.Find. z -50
 		// places it in front of the UI.

@@ -178,7 +178,7 @@ public class PopUpFriendGiftController : MonoBehaviour {
 		else
 		{
 			showModal();
-			PopUpShopController popupShop = GameObject.Find("Container_Shop").GetComponent<PopUpShopController>() as PopUpShopController;
+			PopUpShopController popupShop = GameObject.Find("Container_Shop").GetComponent<PopUpShopController>();
 			popupShop.friendIDGift = friendKakaoID;
 			popupShop.friendNameGift = friendNickname;
 			popupShop.buyPackItemArrage(itemID);

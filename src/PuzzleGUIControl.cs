@@ -427,7 +427,7 @@ public class PuzzleGUIControl : MonoBehaviour {
 	#region BonusQ
 	public IEnumerator showBonusQToast(float delay=0){
 		// No Popup about BonusQ in Latest Stage
-		if((int)GameStateManager.instance.getMyPuzzleLevel() > (int)GameStateManager.instance.getMyPuzzleStartAt()){
+		if(GameStateManager.instance.getMyPuzzleLevel() > GameStateManager.instance.getMyPuzzleStartAt()){
 			yield return new WaitForSeconds(delay);
 			PuzzleUIManager.instance.updateBonusQRecord(0f);
 			//

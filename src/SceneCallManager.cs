@@ -38,7 +38,7 @@ public class SceneCallManager : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{			
-		Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;	
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;	
 		
 		if(_instance == null){
 			_instance = this;

@@ -290,7 +290,7 @@ public class ScrollObjectManager : MonoBehaviour {
 
         foreach (KeyValuePair<string, int> kvp  in friendLevelSorted)
         {
-            int friendLevelVal = int.Parse(kvp.Value.ToString());
+            int friendLevelVal = kvp.Value;
             // Levels above 100 are drawn at level 100.
             if (friendLevelVal > 100) { friendLevelVal = 100; }
 

@@ -313,12 +313,12 @@ namespace SimpleJSON
 		public override JSONNode this[string k]
 		{
 			get { return (object)made != null ? made[k] : new JSONLazy(this, k); }
-			set { JSONNode o = (JSONNode)made ?? Make<JSONObject>(); o[k] = value; }
+			set { JSONNode o = made ?? Make<JSONObject>(); o[k] = value; }
 		}
 		public override JSONNode this[int index]
 		{
 			get { return (object)made != null ? made[index] : new JSONLazy(this, null); }
-			set { JSONNode a = (JSONNode)made ?? Make<JSONArray>(); a[index] = value; }
+			set { JSONNode a = made ?? Make<JSONArray>(); a[index] = value; }
 		}
 		public override string Value
 		{
