@@ -298,7 +298,7 @@ public class BackgroundManager : MonoBehaviour {
     /// Uses the friend's planet size and moves the boundary markers to match it.
     /// </summary>
     public void assignLimitTileObjects() {
-        planetSector = GameStateManager.instance.getFriendMemberInfo(1);
+        planetSector = GameStateManager.instance.getFriendMemberInfo((int)GameStateManager.MEMBER_INFO.MEMBER_SECTOR);
         for (int i = 0; i < 2; i++){
 			instance_limitbg[i] = Instantiate(limitTilePrefab) as GameObject;
 			instance_limitbg[i].transform.rotation = Quaternion.identity;

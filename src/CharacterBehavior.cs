@@ -73,7 +73,7 @@ public class CharacterBehavior : MonoBehaviour {
 		if(LandmarkManager.instance.isMyPlanet) 
 			myPlanetSector = GameStateManager.instance.getMyPlanetSector();
 		else
-			myPlanetSector = GameStateManager.instance.getFriendMemberInfo(1);
+			myPlanetSector = GameStateManager.instance.getFriendMemberInfo((int)GameStateManager.MEMBER_INFO.MEMBER_SECTOR);
 		
 		// Starting waypoint keeps two steps clear of each end of the path, e.g. 20 sectors gives
 		// 2..17.
@@ -530,7 +530,7 @@ public class CharacterBehavior : MonoBehaviour {
 		MileageCoinEffectObj.transform.localPosition = new Vector3(size_x +0.5f, 0, 0);
 		MileageCoinEffectObj.transform.localEulerAngles = new Vector3(0f,90f, 0);
 			
-		LandmarkManager.instance.showMileagePoint (10, MileageCoinEffectObj.transform.position + new Vector3(0.5f, 0f, 0f), this.transform);
+		LandmarkManager.instance.showMileagePoint (AppConfig.missionResidentMileage, MileageCoinEffectObj.transform.position + new Vector3(0.5f, 0f, 0f), this.transform);
 			
 		SoundManager.instance.playPlanetSound(0);
 	}
@@ -543,7 +543,7 @@ public class CharacterBehavior : MonoBehaviour {
 		HOTween.Kill(transform);
 
 		Vector3 vehiclePosition;
-		if(vehicleObject.GetComponent<TransportBehavior>().vehicleIndex == 4)
+		if(vehicleObject.GetComponent<TransportBehavior>().vehicleIndex == (int)Vehicle.TYPE.BALLOON)
 		{
 			yield return new WaitForSeconds(4.5f);
 			vehiclePosition = CalculateOffsetY(grid, vehicleObject.transform, 0.005f);
@@ -571,7 +571,7 @@ public class CharacterBehavior : MonoBehaviour {
 		vehicleObject.GetComponent<TransportBehavior>().missionUI.GetComponent<TransportUIControl>().showCheck();
 
 		yield return new WaitForSeconds(0.5f);
-		if(vehicleObject.GetComponent<TransportBehavior>().vehicleIndex == 4) {
+		if(vehicleObject.GetComponent<TransportBehavior>().vehicleIndex == (int)Vehicle.TYPE.BALLOON) {
 			StartCoroutine(vehicleObject.GetComponent<TransportBehavior>().moveupBalloon());
 			yield return new WaitForSeconds(4.5f);
 		}
@@ -583,7 +583,7 @@ public class CharacterBehavior : MonoBehaviour {
 	/// </summary>
 	public IEnumerator getOffVehicle(int wayPoint, GameObject vehicleObject) {
 		yield return new WaitForSeconds(1.0f);
-		if(vehicleObject.GetComponent<TransportBehavior>().vehicleIndex == 4) {
+		if(vehicleObject.GetComponent<TransportBehavior>().vehicleIndex == (int)Vehicle.TYPE.BALLOON) {
 			StartCoroutine(vehicleObject.GetComponent<TransportBehavior>().movedownBalloon());
 			yield return new WaitForSeconds(5.5f);
 		}

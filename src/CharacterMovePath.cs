@@ -40,7 +40,7 @@ public class CharacterMovePath : MonoBehaviour
 		if(LandmarkManager.instance.isMyPlanet){
 			sector = GameStateManager.instance.getMyPlanetSector();
 		}else{
-			sector = GameStateManager.instance.getFriendMemberInfo(1);
+			sector = GameStateManager.instance.getFriendMemberInfo((int)GameStateManager.MEMBER_INFO.MEMBER_SECTOR);
 		}
 		// Path length equals the planet's sector count, so sector 0 leaves the arrays empty and
 		// only the entry and exit points exist.

@@ -105,7 +105,7 @@ public class LandmarkManager : MonoBehaviour{
 		//get planet sector info
 		if(!isMyPlanet){
 		
-			planetSector = GameStateManager.instance.getFriendMemberInfo(1);
+			planetSector = GameStateManager.instance.getFriendMemberInfo((int)GameStateManager.MEMBER_INFO.MEMBER_SECTOR);
 			
 		}
 	

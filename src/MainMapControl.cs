@@ -115,7 +115,7 @@ public class MainMapControl : MonoBehaviour
 
 			// Only the first level of a region (21, 41, ...) offers the unlock popup. Level 1
 			// never does, and neither does a status of zero.
-			if(myMapLv != 1 && myMapLv % 20 == 1 && GameStateManager.instance.getMyPuzzleStatus() != 0)
+			if(myMapLv != 1 && myMapLv % puzzleMapRange == 1 && GameStateManager.instance.getMyPuzzleStatus() != 0)
 			{
 				popupTicketRequest.SetActive(true);
 

@@ -76,7 +76,7 @@ public class PetController : MonoBehaviour {
 		if(LandmarkManager.instance.isMyPlanet == true){
 			myPlanetSector = GameStateManager.instance.getMyPlanetSector();
 		} else {
-			myPlanetSector = GameStateManager.instance.getFriendMemberInfo(1);
+			myPlanetSector = GameStateManager.instance.getFriendMemberInfo((int)GameStateManager.MEMBER_INFO.MEMBER_SECTOR);
 		}
 		
 		// Start waypoint keeps two points clear of each end; this needs a sector count above 4 or

@@ -114,7 +114,7 @@ public class PopUpEventNewFriendController : MonoBehaviour
 	private IEnumerator loadFBFriendList()
 	{
 		yield return new WaitForSeconds(0.3f);
-		FacebookManager.instance.CallFBFriendList(0);
+		FacebookManager.instance.CallFBFriendList(FriendListType.FLT_REGISTED);
 		
 		yield return new WaitForSeconds(0.01f);
 	}
@@ -124,7 +124,7 @@ public class PopUpEventNewFriendController : MonoBehaviour
 		showModal();
 		BTN_FBLogin.SetActive(false);
 		BTN_Close.GetComponent<BoxCollider>().enabled = false;
-		FacebookManager.instance.CallFBLogin(1);
+		FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
 	}
 	
 	public void onFBNeedLogin()

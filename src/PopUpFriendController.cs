@@ -221,7 +221,7 @@ public class PopUpFriendController : MonoBehaviour {
 		// The close button stays off while login is pending. onFBNeedLogin and onFBLoggedin turn
 		// it back on.
 		BTN_Close. GetComponent< BoxCollider >().enabled = false;
-		FacebookManager.instance.CallFBLogin(1);
+		FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
 	}
 
 	public void onFBNeedLogin(){
@@ -258,7 +258,7 @@ public class PopUpFriendController : MonoBehaviour {
 		showModal();
 		// The short wait lets the modal and tab show before the request is made.
 		yield return new WaitForSeconds(0.3f);
-		FacebookManager.instance.CallFBFriendList(0);
+		FacebookManager.instance.CallFBFriendList(FriendListType.FLT_REGISTED);
 		yield return new WaitForSeconds(0.01f);
 	}
 

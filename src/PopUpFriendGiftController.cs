@@ -98,7 +98,7 @@ public class PopUpFriendGiftController : MonoBehaviour {
 		showModal();
 		BTN_FBLogin.SetActive (false);
 		BTN_Close.GetComponent<BoxCollider>().enabled = false;
-		FacebookManager.instance.CallFBLogin(1);
+		FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
 #endif
 	}
 	

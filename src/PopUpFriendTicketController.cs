@@ -71,7 +71,7 @@ public class PopUpFriendTicketController : MonoBehaviour {
 		showModal();
 		BTN_Close.GetComponent<BoxCollider>().enabled = false;
 		BTN_FBLogin.SetActive (false);
-		FacebookManager.instance.CallFBLogin(1);
+		FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
 #endif
 	}
 

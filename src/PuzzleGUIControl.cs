@@ -280,11 +280,11 @@ public class PuzzleGUIControl : MonoBehaviour {
 			if(LevelStructure.instance.questType == 2){
 				StartCoroutine(SoundManager.instance.playPuzzleSoundDelay(42, 2.7f));
 			}
-		}else if(MSG_Type == 2){
+		}else if(MSG_Type == ToastMessageType.Success){
 			StartCoroutine(SoundManager.instance.playPuzzleSoundDelay(17, 0.3f));
 		}else if(MSG_Type == 3){
 			StartCoroutine(SoundManager.instance.playPuzzleSoundDelay(18, 0.3f));
-		}else if(MSG_Type == 4){
+		}else if(MSG_Type == ToastMessageType.JoyMode){
 			StartCoroutine(SoundManager.instance.playPuzzleSoundDelay(12, 0.3f));
 		}
 		// Quest type 2 is the timed quest. Its looping sound is stopped whenever any toast is
@@ -306,7 +306,7 @@ public class PuzzleGUIControl : MonoBehaviour {
 		HOTween.To(GoalDescPopup.transform, 0.5f,new TweenParms().Prop("localPosition",new Vector3(0f,1000f,0f)).Ease(EaseType.EaseInBack).Delay(2f));
 		if(MSG_Type == 1){
 			iTween.ValueTo(gameObject, iTween.Hash("from", 1.0f, "to", 0f, "time", 0.5f, "easetype", "linear", "onupdate", "setAlpha", "delay",2.6f));				
-		}else if(MSG_Type == 4){
+		}else if(MSG_Type == ToastMessageType.JoyMode){
 			// The countdown resumes only after the toast's exit tween has finished, at 2 + 0.5 =
 			// 2.5s plus margin.
 			yield return new WaitForSeconds(3.1f);

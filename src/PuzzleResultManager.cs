@@ -139,7 +139,7 @@ public class PuzzleResultManager : MonoBehaviour {
 		UI_RankProcessing.SetActive(true);
 		BTN_FBLogin.SetActive(false);
 		
-		FacebookManager.instance.CallFBLogin(1);
+		FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
 		
 	}//---------------------------------------------------------
 	

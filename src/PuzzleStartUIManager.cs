@@ -455,7 +455,7 @@ public class PuzzleStartUIManager : MonoBehaviour {
 		BTN_Modal.SetActive (true);
 		UI_RankProcessing.SetActive(true);
 		BTN_FBLogin.SetActive(false);
-		FacebookManager.instance.CallFBLogin(1);
+		FacebookManager.instance.CallFBLogin(NextStep.TO_FRIEND);
 	}
 
 	public void onFBLoggedin()

@@ -141,9 +141,9 @@ public class RotateZoomPlanetAxis : MonoBehaviour
             }
             else
             {
-                // A friend's planet takes its limit from getFriendMemberInfo(1) instead of the own
+                // A friend's planet takes its limit from the friend's sector count instead of the own
                 // sector count.
-                planetRotationMax = setPlanetRotationMax(GameStateManager.instance.getFriendMemberInfo(1)); 
+                planetRotationMax = setPlanetRotationMax(GameStateManager.instance.getFriendMemberInfo((int)GameStateManager.MEMBER_INFO.MEMBER_SECTOR)); 
             }
                 
             // Centres at half the limit. The backgrounds get half their factors (0.1 = 0.2/2,

@@ -201,7 +201,7 @@ public class ScrollObjectManager : MonoBehaviour {
                 }
             }
         }
-        else if (LevelID >= 20 * puzzleMapID)
+        else if (LevelID >= puzzleMapRange * puzzleMapID)
         {
             if (!moveAnimate)
             {
@@ -258,7 +258,7 @@ public class ScrollObjectManager : MonoBehaviour {
         else
         {
             // On later maps the bonus comes every 20 levels, the end of each map.
-            if (LevelID % 20 == 0)
+            if (LevelID % puzzleMapRange == 0)
             {
                 StartCoroutine(LandmarkObjects[myLandmarkIndex].GetComponent<LMAnimManager>().animateNewLevel(0.1f, bonusObject[0]));
             }

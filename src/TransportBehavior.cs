@@ -177,9 +177,9 @@ public class TransportBehavior : MonoBehaviour {
 		this.missionUI.transform.localScale = Vector3.zero;
 		this.missionUI.transform.localEulerAngles = new Vector3(0f, 0f, -90);
 
-		if(vehicleIndex == 4) {
+		if(vehicleIndex == (int)Vehicle.TYPE.BALLOON) {
 			this.missionUI.transform.localPosition = new Vector3( 12.0f, 0f, 0f );
-		} else if (vehicleIndex == 10) {
+		} else if (vehicleIndex == (int)Vehicle.TYPE.TREE) {
 			this.missionUI.transform.parent = transportBody.transform;
 			this.missionUI.transform.localPosition = new Vector3( -1.7f, 2.5f, 0f );
 		} else {

@@ -110,7 +110,7 @@ public static partial class GameServer
 			m["puzzle_level"] = Num(1);
 			m["heart_max"] = Num(5);
 			m["heart_count"] = Num(5);
-			m["ticket_timediff"] = Num(28800);
+			m["ticket_timediff"] = Num(TicketingSeconds);
 			m["bag_slot"] = Num(5);
 			m["planet_sector"] = Num(10);
 			m["main_character"] = Num(1);
