@@ -279,18 +279,18 @@ public class BackgroundManager : MonoBehaviour {
 
         // The tiles are fixed decoration, so free snapping and the collider are off and only the
         // background snapping stays on. Keys iterate in ascending sector order.
-        foreach (KeyValuePair<float, int> hero in allTiles)  {
+        foreach (KeyValuePair<float, int> sectorTile in allTiles)  {
             // The "D2" format pads the id to two digits: 7 becomes "TilePrefab07".
-            GameObject instanceTiles = (GameObject)Instantiate(Resources.Load("TileObject/TilePrefab" + hero.Value.ToString("D2"), typeof(GameObject)));
-            instanceTiles.name = "TilePrefab" + hero.Value.ToString("D2");
+            GameObject instanceTiles = (GameObject)Instantiate(Resources.Load("TileObject/TilePrefab" + sectorTile.Value.ToString("D2"), typeof(GameObject)));
+            instanceTiles.name = "TilePrefab" + sectorTile.Value.ToString("D2");
             instanceTiles.transform.rotation = Quaternion.identity;
             instanceTiles.transform.parent = myTileObjects.transform;
             instanceTiles.GetComponent<SnappingBG>().enabled = true; instanceTiles.GetComponent<SnappingTile>().enabled = false;
             instanceTiles.GetComponent<BoxCollider>().enabled = false;
             SnappingBG ssnap = instanceTiles.GetComponent<SnappingBG>();
             ssnap.grid = fgpolar;
-            instanceTiles.GetComponent<SnappingTile>().TilePositionSector = hero.Key;
-            fgpolar.AlignSectorTransform(instanceTiles.transform, hero.Key);
+            instanceTiles.GetComponent<SnappingTile>().TilePositionSector = sectorTile.Key;
+            fgpolar.AlignSectorTransform(instanceTiles.transform, sectorTile.Key);
 		}           
 	}
 

@@ -66,12 +66,12 @@ public class ConstructionManager : MonoBehaviour
 	}
 
 	private string FormatSeconds(int timeLimit) {
-		// Despite the names, fields are hours, minutes, seconds: 3725 formats as 01:02:05.
-		int day = timeLimit/3600;
-		int hours = (timeLimit % 3600) / 60 ;
-		int minutes = timeLimit % 60;
+		// 3725 formats as 01:02:05.
+		int hours = timeLimit/3600;
+		int minutes = (timeLimit % 3600) / 60 ;
+		int seconds = timeLimit % 60;
 		
-		return string.Format("{0:00}:{1:00}:{2:00}", day, hours, minutes);
+		return string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
 	}
 	
 }

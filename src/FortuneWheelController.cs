@@ -48,7 +48,7 @@ public class FortuneWheelController : MonoBehaviour {
     float[,] fortuneluck = {{5,25},{35,55},{65,85},{95,115},{125,145},{155,175},{185,205},{215,235},{245,265},{275,295},{305,325},{335,355}};
 
     // BTN TOGGLE
-    bool blinking;
+    bool stopBlinking;
 
 
     void Start()
@@ -191,8 +191,8 @@ public class FortuneWheelController : MonoBehaviour {
         yield return new WaitForSeconds(0.5f);
         loopIndex++;
 
-        // Keeps re-scheduling itself every 0.5 seconds until btnFinish2 sets blinking.
-        if(!blinking)
+        // Keeps re-scheduling itself every 0.5 seconds until btnFinish2 sets stopBlinking.
+        if(!stopBlinking)
         {
             StartCoroutine(cellAnimate());   
         }
@@ -229,7 +229,7 @@ public class FortuneWheelController : MonoBehaviour {
 
     void btnPress()
     {
-        blinking = false;
+        stopBlinking = false;
         BTN_Play.SetActive(false);
         BTN_Stop.SetActive(true);
         // Re-enables the play collider that playWheel disabled, once the play button is hidden.
@@ -253,7 +253,7 @@ public class FortuneWheelController : MonoBehaviour {
         LB_Stop.SetActive(true);
         BTN_Stop.GetComponent<BoxCollider>().enabled = true;
         // Stops the bulb loop after its current wait.
-        blinking = true;
+        stopBlinking = true;
     }
 
     public void ShowPopupWinItem()

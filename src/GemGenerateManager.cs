@@ -185,7 +185,7 @@ public class GemGenerateManager : MonoBehaviour {
 
         //add missing background tile gem
         int timeDiff = 0;
-        int extraGemCount = 0;
+        int extraSeconds = 0;
 
         for (int j = 0; j <= 4; j++) {
             if (gemTileCount[j] > 0) {
@@ -231,14 +231,14 @@ public class GemGenerateManager : MonoBehaviour {
                         // surplus: with 9000 s and i = 0 the surplus is 1800 s, so a level-0 gem.
                         // A surplus under 30 min places nothing.
                         if ((timeDiff + tileTimeDiff) > ((3600*2) * (i+1))) {
-                            extraGemCount = (tileTimeDiff + timeDiff) - ((3600*2) * (i+1));
-                            if(extraGemCount >= (60*30) && extraGemCount < (60*60)){
+                            extraSeconds = (tileTimeDiff + timeDiff) - ((3600*2) * (i+1));
+                            if(extraSeconds >= (60*30) && extraSeconds < (60*60)){
                                 generateGems(tileType, 0, getUniqueTile(j,(rnd + i)%2));
                                 GameStateManager.instance.addGemGetCount(0);
-                            } else if(extraGemCount >= (60*60) && extraGemCount < (60*60*2)){
+                            } else if(extraSeconds >= (60*60) && extraSeconds < (60*60*2)){
                                 generateGems(tileType, 1, getUniqueTile(j,(rnd + i)%2));
                                 GameStateManager.instance.addGemGetCount(1);
-                            } else if(extraGemCount >= (60*60*2)){
+                            } else if(extraSeconds >= (60*60*2)){
                                 // For surpluses of 2 h or more, levels cycle top, 1, 0 across loop
                                 // turns. The top level depends on how many tiles the group has:
                                 // one tile gives 0, two give 1, three or more give 2.

@@ -300,13 +300,13 @@ public class LandmarkInfoControl : MonoBehaviour
 			DecoIncrease_Group.SetActive (false);
 			UI_UpgradeHammer.SetActive(true);
 
-			int remainMinute = LM_Obj.GetComponent<ConstructionManager>().remainedTime;
+			int remainSeconds = LM_Obj.GetComponent<ConstructionManager>().remainedTime;
 			// The finish cost is whole hours remaining, rounded down, with a minimum of 1. For
 			// example, 5400 gives 1 and 7200 gives 2.
-			int minute = (remainMinute / 3600)<1 ? 1 : (remainMinute / 3600);
+			int remainHours = (remainSeconds / 3600)<1 ? 1 : (remainSeconds / 3600);
 			
-			COMPLETE_CASH = minute;
-			LB_UpgradeCash.text = minute.ToString();
+			COMPLETE_CASH = remainHours;
+			LB_UpgradeCash.text = remainHours.ToString();
 
 			// Stopping the hammer tween and resetting its angle first keeps repeated opens from
 			// stacking rotations.
@@ -496,9 +496,9 @@ public class LandmarkInfoControl : MonoBehaviour
 		iTween.ValueTo(gameObject, iTween.Hash("from", 0f, "to", fillAmount, "time", 0.8f , "easetype", iTween.EaseType.easeOutCirc, "onupdate", "setFillAmount", "delay", 0.1f));
 	}
 	
-	void setFillAmount(float newAlpha)
+	void setFillAmount(float fillAmount)
 	{
-		UI_VisitorGauge.fillAmount = newAlpha;
+		UI_VisitorGauge.fillAmount = fillAmount;
 	}
 	
 	//정보 창 닫기

@@ -291,9 +291,9 @@ public class LoadingManager : MonoBehaviour
 		}
 		else
 		{
-			string privorNo = SecurityUtility.DecryptData(GameStateManager.instance.getJoyMemberID());
+			string memberNo = SecurityUtility.DecryptData(GameStateManager.instance.getJoyMemberID());
 			GCM_REGID = SceneCallManager.instance.GCM_REGID;
-			StartCoroutine(ServerDataManager.instance.loginService(privorNo, GCM_REGID));
+			StartCoroutine(ServerDataManager.instance.loginService(memberNo, GCM_REGID));
 		}
 	}
 	

@@ -1088,12 +1088,12 @@ public class MapGUIControl : MonoBehaviour
 		UniFlowGalleryObj.GetComponent<UniflowGallery>().enabled = false;
 		Container_Guage.SetActive(false);
 		
-		GameObject PuzzleStartingWindow = Instantiate(Popup_HowToPlay) as GameObject;
-		PuzzleStartingWindow.name = "PopUPHowToPlay";
-		PuzzleStartingWindow.transform.parent = GameObject.Find("UI Root").transform;
-		PuzzleStartingWindow.transform.localScale = new Vector3(0f,0f,0f);				
-		PuzzleStartingWindow.transform.localPosition = new Vector3(0, 0, 0);
-		HOTween.To(PuzzleStartingWindow.transform  	, 0.3f, new TweenParms().Prop("localScale" , new Vector3(1,1,1)).Ease(EaseType.EaseOutBack));
+		GameObject HowToPlayWindow = Instantiate(Popup_HowToPlay) as GameObject;
+		HowToPlayWindow.name = "PopUPHowToPlay";
+		HowToPlayWindow.transform.parent = GameObject.Find("UI Root").transform;
+		HowToPlayWindow.transform.localScale = new Vector3(0f,0f,0f);				
+		HowToPlayWindow.transform.localPosition = new Vector3(0, 0, 0);
+		HOTween.To(HowToPlayWindow.transform  	, 0.3f, new TweenParms().Prop("localScale" , new Vector3(1,1,1)).Ease(EaseType.EaseOutBack));
 		
 	}
 	
@@ -1108,26 +1108,26 @@ public class MapGUIControl : MonoBehaviour
 		UniFlowGalleryObj.GetComponent<UniflowGallery>().enabled = false;
 		Container_Guage.SetActive(false);
 		
-		GameObject PuzzleStartingWindow 							= Instantiate(Popup_HowToPlay) as GameObject;
-		PuzzleStartingWindow.GetComponent<PopUpHowToPlay>().show_type = show_type;
-		PuzzleStartingWindow.GetComponent<PopUpHowToPlay>().NEW_LM_ID = NEW_LM_ID;
-		PuzzleStartingWindow.name = "PopUPHowToPlay";
-		PuzzleStartingWindow.transform.parent = GameObject.Find("UI Root").transform;
-		PuzzleStartingWindow.transform.localScale = new Vector3(0f,0f,0f);				
-		PuzzleStartingWindow.transform.localPosition = new Vector3(0, 0, 0);
-		HOTween.To(PuzzleStartingWindow.transform  	, 0.3f, new TweenParms().Prop("localScale" , new Vector3(1,1,1)).Ease(EaseType.EaseOutBack));
+		GameObject HowToPlayWindow 							= Instantiate(Popup_HowToPlay) as GameObject;
+		HowToPlayWindow.GetComponent<PopUpHowToPlay>().show_type = show_type;
+		HowToPlayWindow.GetComponent<PopUpHowToPlay>().NEW_LM_ID = NEW_LM_ID;
+		HowToPlayWindow.name = "PopUPHowToPlay";
+		HowToPlayWindow.transform.parent = GameObject.Find("UI Root").transform;
+		HowToPlayWindow.transform.localScale = new Vector3(0f,0f,0f);				
+		HowToPlayWindow.transform.localPosition = new Vector3(0, 0, 0);
+		HOTween.To(HowToPlayWindow.transform  	, 0.3f, new TweenParms().Prop("localScale" , new Vector3(1,1,1)).Ease(EaseType.EaseOutBack));
 		
 	}
 	
 	public void openPopUpHowToPlayRoy() {
 		
-		GameObject PuzzleStartingWindow = Instantiate(Popup_HowToPlay) as GameObject;
-		PuzzleStartingWindow.GetComponent<PopUpHowToPlay>().show_type = 30;
-		PuzzleStartingWindow.name = "PopUPHowToPlay";
-		PuzzleStartingWindow.transform.parent = GameObject.Find("UI Root").transform;
-		PuzzleStartingWindow.transform.localScale = new Vector3(0f,0f,0f);				
-		PuzzleStartingWindow.transform.localPosition = new Vector3(0, 0, 0);
-		HOTween.To(PuzzleStartingWindow.transform  	, 0.3f, new TweenParms().Prop("localScale" , new Vector3(1,1,1)).Ease(EaseType.EaseOutBack));
+		GameObject HowToPlayWindow = Instantiate(Popup_HowToPlay) as GameObject;
+		HowToPlayWindow.GetComponent<PopUpHowToPlay>().show_type = 30;
+		HowToPlayWindow.name = "PopUPHowToPlay";
+		HowToPlayWindow.transform.parent = GameObject.Find("UI Root").transform;
+		HowToPlayWindow.transform.localScale = new Vector3(0f,0f,0f);				
+		HowToPlayWindow.transform.localPosition = new Vector3(0, 0, 0);
+		HOTween.To(HowToPlayWindow.transform  	, 0.3f, new TweenParms().Prop("localScale" , new Vector3(1,1,1)).Ease(EaseType.EaseOutBack));
 		
 	}
 	
@@ -1178,18 +1178,18 @@ public class MapGUIControl : MonoBehaviour
 	
 	public void changePlanetTicketStatus(){
 		
-		int mapCount = 0;
+		int mapIndex = 0;
 		
 		// Every 20 stages is one map: status 41 gives 41/20-1 = 1, while statuses up to 20 stay on
 		// map 0.
 		if(GameStateManager.instance.getMyPuzzleStatus() > 20){
-			mapCount = GameStateManager.instance.getMyPuzzleStatus() / 20 - 1;
-			if(mapCount < 0){
-				mapCount = 0;
+			mapIndex = GameStateManager.instance.getMyPuzzleStatus() / 20 - 1;
+			if(mapIndex < 0){
+				mapIndex = 0;
 			}
 		}
 		
-		UniFlowGalleryObj.GetComponent<UniflowGallery>().objectSubList[mapCount].GetComponent<MainMapControl>().showTicketUse();
+		UniFlowGalleryObj.GetComponent<UniflowGallery>().objectSubList[mapIndex].GetComponent<MainMapControl>().showTicketUse();
 	
 	}
 	

@@ -793,11 +793,11 @@ public class PlanetGUIControl : MonoBehaviour
 		Container_Guage.SetActive(false);
 		popUpContainerOpen = true;
 		
-	    GameObject ShopWindowObject = Instantiate( FortuneWheelPrefab ) as GameObject;
-		ShopWindowObject.name = "Container_FortuneWheel";
+	    GameObject FortuneWheelObject = Instantiate( FortuneWheelPrefab ) as GameObject;
+		FortuneWheelObject.name = "Container_FortuneWheel";
 		
-		ShopWindowObject.transform.localScale = new Vector3(10.0f, 50.0f, 0.0f);
-		ShopWindowObject.transform.localPosition = new Vector3(0,20,0);
+		FortuneWheelObject.transform.localScale = new Vector3(10.0f, 50.0f, 0.0f);
+		FortuneWheelObject.transform.localPosition = new Vector3(0,20,0);
 		
         CameraContainer.GetComponent<RotateZoomPlanetAxis>().enabled = false;
         
@@ -1674,13 +1674,13 @@ public class PlanetGUIControl : MonoBehaviour
 	// Tutorial
 	public void showTutorialModal()
 	{
-		GameObject ShopWindowObject = Instantiate( Tutorial_Modal ) as GameObject;
-		ShopWindowObject.name = "Tutorial_Planet";
-	    ShopWindowObject.transform.parent = GameObject.Find( "UI Root" ).transform;
-		ShopWindowObject.transform.localScale = Vector3.one;
+		GameObject TutorialObject = Instantiate( Tutorial_Modal ) as GameObject;
+		TutorialObject.name = "Tutorial_Planet";
+	    TutorialObject.transform.parent = GameObject.Find( "UI Root" ).transform;
+		TutorialObject.transform.localScale = Vector3.one;
 		// The tutorial object is named so other methods can find it with GameObject.Find. z -50
 		// places it in front of the UI.
-		ShopWindowObject.transform.localPosition = new Vector3(0,0,-50);
+		TutorialObject.transform.localPosition = new Vector3(0,0,-50);
 	}
 
 	/// <summary>

@@ -22,13 +22,13 @@ public class PopUpAlarmSectorAdd : MonoBehaviour {
 		int currentMyLevel = GameStateManager.instance.getMyPuzzleLevel();
 		// Each 20 levels earns one sector. Levels 1 to 20 give 0, and level 21 gives 1.
 		int currentLevelMap = (currentMyLevel - 1) / 20;
-		int LandmarkCurNum = GameStateManager.instance.getPlanetSectorAddedCount();
+		int sectorAddedCount = GameStateManager.instance.getPlanetSectorAddedCount();
 		int maximumSectorNum = 5;
 		
 		//==============
 		// If you have no right to expand
 		//==============
-		if (currentLevelMap < LandmarkCurNum || LandmarkCurNum >= maximumSectorNum) {
+		if (currentLevelMap < sectorAddedCount || sectorAddedCount >= maximumSectorNum) {
 			
 			BTN_Coin.SetActive(false);
 			BTN_Cash.SetActive(false);
@@ -36,7 +36,7 @@ public class PopUpAlarmSectorAdd : MonoBehaviour {
 			//==============
 			// an already got it up to maximum
 			//==============			
-			if (LandmarkCurNum >= maximumSectorNum) {
+			if (sectorAddedCount >= maximumSectorNum) {
 				
 				LB_Desc.text = "\n"+Language.Get("PLANET_SECTOR_MAX", "Sheet1");
 				
@@ -57,10 +57,10 @@ public class PopUpAlarmSectorAdd : MonoBehaviour {
 			
 			// Prices come from the entry for the next sector, so 2 sectors added reads
 			// PLANET_SECTOR_ADD3. Column 0 is coin and column 1 is cash.
-			LB_PriceCoin.text = shopInfoJson["PLANET_SECTOR_ADD" + (LandmarkCurNum+1)][0].AsInt.ToString("N0");
-			LB_PriceCash.text = shopInfoJson["PLANET_SECTOR_ADD" + (LandmarkCurNum+1)][1].Value;
-			needCoin = shopInfoJson["PLANET_SECTOR_ADD" + (LandmarkCurNum+1)][0].AsInt;
-			needCash = shopInfoJson["PLANET_SECTOR_ADD" + (LandmarkCurNum+1)][1].AsInt;
+			LB_PriceCoin.text = shopInfoJson["PLANET_SECTOR_ADD" + (sectorAddedCount+1)][0].AsInt.ToString("N0");
+			LB_PriceCash.text = shopInfoJson["PLANET_SECTOR_ADD" + (sectorAddedCount+1)][1].Value;
+			needCoin = shopInfoJson["PLANET_SECTOR_ADD" + (sectorAddedCount+1)][0].AsInt;
+			needCash = shopInfoJson["PLANET_SECTOR_ADD" + (sectorAddedCount+1)][1].AsInt;
 
 		}
 		

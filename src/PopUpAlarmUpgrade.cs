@@ -66,12 +66,11 @@ public class PopUpAlarmUpgrade : MonoBehaviour
 			// Column 7 of the landmark's entry holds one boost value per grade; the next grade is
 			// clamped to the last entry. With four entries and grade 3, the next grade 4 becomes 3
 			// and the final value is shown again.
-			int ReDivideCount = 0;
-			ReDivideCount = node[SELECTED_LM_ID][7].Count;
+			int gradeCount = node[SELECTED_LM_ID][7].Count;
 			
 			int NextGrade = SELECTED_GRADE + 1;
-			if(NextGrade > (ReDivideCount - 1))
-				NextGrade = ReDivideCount - 1;
+			if(NextGrade > (gradeCount - 1))
+				NextGrade = gradeCount - 1;
 			
 			int boostRatio = node[SELECTED_LM_ID][7][NextGrade].AsInt;
 			LB_PlusFactor.text = Language.Get("ALARM_UPGRADE_REWARD2", "Sheet1").Replace("{x}", boostRatio.ToString());
@@ -109,24 +108,24 @@ public class PopUpAlarmUpgrade : MonoBehaviour
 		
         BTN_Modal.SetActive(true);
 				
-		// CostType holds the player's balance in the chosen currency and stays 0 for an unknown
+		// myBalance holds the player's balance in the chosen currency and stays 0 for an unknown
 		// type, so any positive cost then fails the check.
 		int CostValue = UPGRADE_COST;
-        int CostType = 0;
+        int myBalance = 0;
         if (UPGRADE_COSTYPE == 1)
         {
-            CostType = GameStateManager.instance.getCoin();
+            myBalance = GameStateManager.instance.getCoin();
         }
         else if (UPGRADE_COSTYPE == 2)
         {
-            CostType = GameStateManager.instance.getCash();
+            myBalance = GameStateManager.instance.getCash();
         }
         else if (UPGRADE_COSTYPE == 3)
         {
-            CostType = GameStateManager.instance.getGem();
+            myBalance = GameStateManager.instance.getGem();
         }
 		
-        if (CostValue > CostType)
+        if (CostValue > myBalance)
         {
             PlanetGUIControl.instance.showNotEnoughAlarm(UPGRADE_COSTYPE);
 			// Destroyed at once with no tween, leaving the not-enough dialog in place.

@@ -165,8 +165,8 @@ public class PopUpBagController : MonoBehaviour
 		
 		// Column 0 of the unit info is passed to the sector search; a result of -1 means no free
 		// sector, and any other value is sent to the server as the target.
-		float nodeCount = LandmarkManager.instance.checkEmptySector(node[LM_ID][0].AsInt);
-		if(nodeCount == -1)
+		float emptyPosition = LandmarkManager.instance.checkEmptySector(node[LM_ID][0].AsInt);
+		if(emptyPosition == -1)
 		{
 			showNoEmptySectorPopUp();
 		}
@@ -180,7 +180,7 @@ public class PopUpBagController : MonoBehaviour
 			PlanetGUIControl.instance.UI_Processing.GetComponent<IndicatorManager>().TitleIndex = 1;
 			PlanetGUIControl.instance.UI_Processing.SetActive(true);
 			
-			StartCoroutine(ServerDataManager.instance.deployLandmarkFromBag(LM_Key, LM_ID, LM_UPGRADE, nodeCount));
+			StartCoroutine(ServerDataManager.instance.deployLandmarkFromBag(LM_Key, LM_ID, LM_UPGRADE, emptyPosition));
 		}
 	}
 	

@@ -269,7 +269,7 @@ public class PopUpBuyConfirmManager : MonoBehaviour {
 
 			LM_UNIT = lmUnitInfo [product_id] [0].AsInt;
 			
-			// This name is replaced at 248 by the localized name.
+			// This name is replaced below by the localized name.
 			LB_ProductName.text = "'"+lmDecoInfo[product_id][1].Value+"'";
 			
 			LB_Amount.text 	= lmDecoInfo[product_id][3][1].AsInt.ToString("N0");
@@ -388,12 +388,12 @@ public class PopUpBuyConfirmManager : MonoBehaviour {
 			// On the planet scene the landmark needs a free sector first. checkEmptySector returns
 			// -1 when none is free, and the popup is then removed.
 			if(GameStateManager.instance.getCurrentScene() == "PLANET"){	//행성화면 일때
-				float onSceneCenterX = LandmarkManager.instance.checkEmptySector(LM_UNIT);
-				if(onSceneCenterX == -1){
+				float emptyPosition = LandmarkManager.instance.checkEmptySector(LM_UNIT);
+				if(emptyPosition == -1){
 					GameObject.Find("Container_Shop").GetComponent<PopUpShopController>().showNoEmptySectorPopUp();
 					Destroy(gameObject, 0.5f);
 				}else{
-					StartCoroutine(ServerDataManager.instance.buyPlanetItem(P_ID, onSceneCenterX, string.Empty));
+					StartCoroutine(ServerDataManager.instance.buyPlanetItem(P_ID, emptyPosition, string.Empty));
 				}
 			}else if(GameStateManager.instance.getCurrentScene() == "MAP"){//맵화면 일때
 				// On the map scene LM_UNIT is passed so the server transaction can account for the

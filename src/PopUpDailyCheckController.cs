@@ -40,10 +40,10 @@ public class PopUpDailyCheckController : MonoBehaviour {
 		showModal();
 		GameStateManager.instance.setDailyCheckToday("Y");
 
-		string toDayDate = GameStateManager.instance.getDailyCheckAvailDate();
+		string availDate = GameStateManager.instance.getDailyCheckAvailDate();
 		// Expects a date string of at least 8 characters laid out as yyyyMMdd; a shorter string
 		// throws here. Example: "20240131" shows as "(~2024.01.31)".
-		LB_EventData.text = "(~" + toDayDate.Substring(0,4) +"."+ toDayDate.Substring(4,2) +"."+ toDayDate.Substring(6,2) + ")";
+		LB_EventData.text = "(~" + availDate.Substring(0,4) +"."+ availDate.Substring(4,2) +"."+ availDate.Substring(6,2) + ")";
 
 		// Days before RewardIndex are already claimed and are shown stamped with no animation.
 		// RewardIndex must not exceed the length of either stamp array.

@@ -299,11 +299,11 @@ public class PopUpFriendController : MonoBehaviour {
 
 	public void createFBFriendObject(Dictionary<string, string[]> friendInfo){
 
-		GameObject[] theObject = new GameObject[2];
+		GameObject[] lowestLevelRings = new GameObject[2];
 
 		friendStatus = GameStateManager.instance.getFriendStatus();
 
-		int cunt = 1001;
+		int lowestLevel = 1001;
 		int friendscounts = friendStatus.Count;
 		friendObjectCount = friendscounts;
 		// Every friend starts selected, which matches the DESELECT_ALL label set in setLangauge.
@@ -328,14 +328,14 @@ public class PopUpFriendController : MonoBehaviour {
 		// and friendSelectedCount come from friendStatus.Count, so they can exceed the number of
 		// rows built.
 		foreach (KeyValuePair<string, string[]> anItem in friendInfo) {
-			string newName = anItem.Key.ToString();
-			if(friendStatus.ContainsKey(newName)){
+			string friendFBID = anItem.Key.ToString();
+			if(friendStatus.ContainsKey(friendFBID)){
 				// Each friendStatus entry must hold at least four strings, the first three being
 				// integers; int.Parse throws on anything else and stops the loop partway, leaving
 				// the modal shown.
-				int status1 = int.Parse(friendStatus[newName][0]);
-				int status2 = int.Parse(friendStatus[newName][1]);
-				int status3 = int.Parse(friendStatus[newName][2]);
+				int friendLevel = int.Parse(friendStatus[friendFBID][0]);
+				int sendTimer = int.Parse(friendStatus[friendFBID][1]);
+				int requestTimer = int.Parse(friendStatus[friendFBID][2]);
 				GameObject newObject = Instantiate(FriendListScrollObject) as GameObject;
 				newObject. transform. parent = FriendListGrid.gameObject.transform;
 				newObject.transform.localPosition = Vector3.zero;
@@ -346,30 +346,30 @@ public class PopUpFriendController : MonoBehaviour {
 				// first: level 12 gives "FB987Object012", level 3 gives "FB996Object003". This
 				// holds for levels 0 to 999; outside that range the D3 padding no longer keeps the
 				// order.
-				newObject. name = "FB" + (999 - status1).ToString("D3") + "Object" + status1.ToString("D3");
-				newObject.GetComponent<ScrollObjectGameFriends>().LB_puzzleLevel.text = status1.ToString();
+				newObject. name = "FB" + (999 - friendLevel).ToString("D3") + "Object" + friendLevel.ToString("D3");
+				newObject.GetComponent<ScrollObjectGameFriends>().LB_puzzleLevel.text = friendLevel.ToString();
 				// profileImg.
 				newObject.GetComponent<ScrollObjectGameFriends>().profileImg.url =  anItem.Value[1].ToString();
-				newObject.GetComponent<ScrollObjectGameFriends>().friendMEMID = friendStatus[newName][3];
+				newObject.GetComponent<ScrollObjectGameFriends>().friendMEMID = friendStatus[friendFBID][3];
 
-				newObject.GetComponent<ScrollObjectGameFriends>().friendFBID = newName;
+				newObject.GetComponent<ScrollObjectGameFriends>().friendFBID = friendFBID;
 				newObject.GetComponent<ScrollObjectGameFriends>().friendFBName = anItem.Value[0].ToString();
 				newObject.GetComponent<ScrollObjectGameFriends>().LB_Nickname.text = anItem.Value[0].ToString();
 				
-				if(status2 != 0){
-					newObject.GetComponent<ScrollObjectGameFriends>().enableSendTimer(status2);	
+				if(sendTimer != 0){
+					newObject.GetComponent<ScrollObjectGameFriends>().enableSendTimer(sendTimer);	
 				}
-				if(status3 != 0){
-					newObject.GetComponent<ScrollObjectGameFriends>().enableReqTimer(status3);
+				if(requestTimer != 0){
+					newObject.GetComponent<ScrollObjectGameFriends>().enableReqTimer(requestTimer);
 				}
 
-				// cunt starts above any three-digit level and keeps the rings of the row with the
+				// lowestLevel starts above any three-digit level and keeps the rings of the row with the
 				// lowest level. Those rings are turned off after the loop, so that row shows no
 				// rings.
-				if(status1 < cunt){
-					theObject[0] = newObject.GetComponent<ScrollObjectGameFriends>().RingLeft;
-					theObject[1] = newObject.GetComponent<ScrollObjectGameFriends>().RingRight;		
-					cunt = status1;
+				if(friendLevel < lowestLevel){
+					lowestLevelRings[0] = newObject.GetComponent<ScrollObjectGameFriends>().RingLeft;
+					lowestLevelRings[1] = newObject.GetComponent<ScrollObjectGameFriends>().RingRight;		
+					lowestLevel = friendLevel;
 				}
 			}
 		}	
@@ -378,9 +378,9 @@ public class PopUpFriendController : MonoBehaviour {
 		FriendListGrid.Reposition();
 		FriendListScrollView.ResetPosition();
 
-		if(friendscounts > 0 && theObject[0]!= null){
-			theObject[0].SetActive(false);
-			theObject[1].SetActive(false);
+		if(friendscounts > 0 && lowestLevelRings[0]!= null){
+			lowestLevelRings[0].SetActive(false);
+			lowestLevelRings[1].SetActive(false);
 		}
 		hideModal();
 	}

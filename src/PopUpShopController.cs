@@ -172,8 +172,8 @@ public class PopUpShopController : MonoBehaviour
 		int myPuzzleLevel = GameStateManager.instance.getMyPuzzleLevel(); 
 		TextAsset NodeUI_L1 = (TextAsset)Resources.Load("GameInfo/LandmarkDecoInfo", typeof(TextAsset)); 
 		JSONNode NodeUI_Data = JSONNode.Parse(NodeUI_L1.text);
-		TextAsset shopUnitCSV = (TextAsset)Resources.Load("GameInfo/LandmarkUnitInfo", typeof(TextAsset));
-		NodeShopUnit = JSONNode.Parse(shopUnitCSV.text);
+		TextAsset shopUnitText = (TextAsset)Resources.Load("GameInfo/LandmarkUnitInfo", typeof(TextAsset));
+		NodeShopUnit = JSONNode.Parse(shopUnitText.text);
 		GameObject[] RingUp = new GameObject[2];
 		GameObject[] RingDown_1 = new GameObject[2];
 		GameObject[] RingDown_2 = new GameObject[2];

@@ -92,9 +92,9 @@ public class SceneCallManager : MonoBehaviour
 	/// <summary>
 	/// Unity passes false when the app resumes and true when it is paused.
 	/// </summary>
-	void OnApplicationPause(bool focusStatus) 
+	void OnApplicationPause(bool pauseStatus) 
 	{
-		if(!focusStatus) // App going to background
+		if(!pauseStatus) // App coming back
 		{
 			// No check while loading, while a check overlay already exists (by name or field), or
 			// while the purchase or Facebook UI is open.

@@ -312,11 +312,11 @@ public class ScrollObjectManager : MonoBehaviour {
                 refFriendFrame.name = "friendFrame" + friendLevelVal.ToString("") + "_" + dupCount;
                 // The first frame at this level kept the plain name, so it is found here to hold
                 // the extra frames.
-                GameObject t = GameObject.Find("friendFrame" + friendLevelVal.ToString(""));
+                GameObject firstFrame = GameObject.Find("friendFrame" + friendLevelVal.ToString(""));
                 if (dupCount == 0)
                 {
-                    t.GetComponent<FriendFrameNguiManager>().dupFrames = new GameObject[2];
-                    t.GetComponent<FriendFrameNguiManager>().dupFrames[0] = refFriendFrame;
+                    firstFrame.GetComponent<FriendFrameNguiManager>().dupFrames = new GameObject[2];
+                    firstFrame.GetComponent<FriendFrameNguiManager>().dupFrames[0] = refFriendFrame;
                     // The extra frames are offset right and drawn at decreasing depths so they
                     // stack behind the first.
                     refFriendFrame.GetComponent<UISprite>().depth = 14;
@@ -325,7 +325,7 @@ public class ScrollObjectManager : MonoBehaviour {
                 }
                 else
                 {
-                    t.GetComponent<FriendFrameNguiManager>().dupFrames[1] = refFriendFrame;
+                    firstFrame.GetComponent<FriendFrameNguiManager>().dupFrames[1] = refFriendFrame;
                     refFriendFrame.GetComponent<UISprite>().depth = 12;
                     refFriendFrame.GetComponent<FriendFrameNguiManager>().friendProfileImgN.GetComponent<UITexture>().depth = 11;
                     refFriendFrame.transform.localPosition = new Vector3(40, -225, 0);

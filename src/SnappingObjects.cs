@@ -152,7 +152,7 @@ public class SnappingObjects : MonoBehaviour
     /// </summary>
     private void getMileageInfoAndShowButton()
     {
-        int price_Increment = 0;
+        int mileageIncrement = 0;
         float dividend_Multiple = 1;
 
         int LM_Upgrade_Capacity = LM_VisitCapacity;
@@ -161,7 +161,7 @@ public class SnappingObjects : MonoBehaviour
             // After any upgrade, income is 1.2 times capacity and 20 is added to the base before
             // the price division.
             dividend_Multiple = 1.2f;
-            price_Increment = 20;
+            mileageIncrement = 20;
         }
         if (LM_IncreaseRate > 0)
         {
@@ -171,10 +171,10 @@ public class SnappingObjects : MonoBehaviour
         if (LM_Upgrade_Capacity <= (((int)LandmarkManager.instance.timeSincePlanetStart + LM_VisitTimeDiff) / 360))
         {
             // Capacity 12 with an upgrade gives (int)(12 * 1.2) = 14 income. A visit capacity of
-            // 10 gives a price of (10 + 20) / 10 = 3.
+            // 10 gives a mileage of (10 + 20) / 10 = 3.
             int newIncome = (int)(LM_Upgrade_Capacity * dividend_Multiple);
-            int newPrice = (LM_VisitCapacity + price_Increment) / 10;
-            LandmarkManager.instance.getMileageInfoAndShowButton((int)LM_Key, LM_Upgrade_Capacity, LM_VisitTimeDiff, newIncome, newPrice, gameObject);
+            int rewardMileage = (LM_VisitCapacity + mileageIncrement) / 10;
+            LandmarkManager.instance.getMileageInfoAndShowButton((int)LM_Key, LM_Upgrade_Capacity, LM_VisitTimeDiff, newIncome, rewardMileage, gameObject);
             cancelMileageBTN();
         }
     }

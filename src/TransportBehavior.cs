@@ -141,25 +141,25 @@ public class TransportBehavior : MonoBehaviour {
 
 	public void creatMissionUI() {
 
-		GameObject missionUI;
+		GameObject missionUIPrefab;
 		if(TransportManager.instance.missionUIObj != null) {
 			// Takes the opposite type to the mission UI that is already shown, so the two kinds of
 			// mission can run side by side.
 			if(TransportManager.instance.missionUIObj.GetComponent<TransportUIControl>().MissionType == 1) {
 				missionType = 2;
-				missionUI = UI_MissionLM;
+				missionUIPrefab = UI_MissionLM;
 				passengerFace.SetActive(true);
 			} else {
 				missionType = 1;
-				missionUI = UI_MissionChar;
+				missionUIPrefab = UI_MissionChar;
 			}
 		} else {
 			if(UnityEngine.Random.value <= 0.5f) {
 				missionType = 1;
-				missionUI = UI_MissionChar;
+				missionUIPrefab = UI_MissionChar;
 			} else {
 				missionType = 2;
-				missionUI = UI_MissionLM;
+				missionUIPrefab = UI_MissionLM;
 				passengerFace.SetActive(true);
 			}
 		}
@@ -168,10 +168,10 @@ public class TransportBehavior : MonoBehaviour {
 		// the choice above and forces a character mission.
 		if(LandmarkManager.instance.landmarkObjectList.Count <= 0) {
 			missionType = 1;
-			missionUI = UI_MissionChar;
+			missionUIPrefab = UI_MissionChar;
 		}
 
-		this.missionUI = (GameObject)Instantiate(missionUI);
+		this.missionUI = (GameObject)Instantiate(missionUIPrefab);
 		this.missionUI.transform.parent = this.transform;
 		// Starts at zero scale. The tween at the end grows it to full size after a 6 second delay.
 		this.missionUI.transform.localScale = Vector3.zero;

@@ -27,7 +27,7 @@ public class TransportManager : MonoBehaviour {
 	internal string missionLMID = string.Empty;
 	
 	internal int missionCharPreIndex = -1;
-	internal int missionPreLMID = -1;
+	internal int missionPreLMIndex = -1;
 	
 	internal GameObject missionCharacterObj;
 	internal GameObject missionUIObj;

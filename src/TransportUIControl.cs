@@ -90,15 +90,13 @@ public class TransportUIControl : MonoBehaviour {
 				int LMCount = LandmarkManager.instance.landmarkObjectList.Count;
 				int LMIndex = UnityEngine.Random.Range(0 , LMCount);
 				
-				// missionPreLMID holds the list index, not the ID, so this comparison works on
-				// indices.
-				if(LMIndex == TransportManager.instance.missionPreLMID) LMIndex = (LMIndex + 1) % LMCount;
+				if(LMIndex == TransportManager.instance.missionPreLMIndex) LMIndex = (LMIndex + 1) % LMCount;
 				LM_ID = LandmarkManager.instance.landmarkObjectList[LMIndex];
 				// LM_ID must have digits at positions 3-5 and 7-8; four grades per landmark, so
 				// group 2 grade 3 gives (2-1)*4+(3-1)=6.
 				objectIndex = (int.Parse(LM_ID.Substring( 3 , 3)) - 1) * 4 + (int.Parse(LM_ID.Substring(7, 2)) - 1);
 				TransportManager.instance.missionLMID = LM_ID;
-				TransportManager.instance.missionPreLMID = LMIndex;
+				TransportManager.instance.missionPreLMIndex = LMIndex;
 				
 				
 				HOTween.To(UI_Question.transform, 0.15f, new TweenParms().Prop("localScale", new Vector3(0f, 0f, 0f)).Ease(EaseType.EaseInBack).OnComplete(hideQuestion));
