@@ -58,8 +58,7 @@ public class PopUpAlarmUpgrade : MonoBehaviour
 		   
         if (LMPrefix == "LM")
 		{
-       		string currentText = Language.Get("ALARM_UPGRADE_REWARD1", "Sheet1");
-			LB_PlusFactor.text = currentText;
+			LB_PlusFactor.text = Language.Get("ALARM_UPGRADE_REWARD1", "Sheet1");
 		}
 		else if(LMPrefix == "ST" || LMPrefix == "DC" ||  LMPrefix == "SP")
 		{
@@ -136,8 +135,7 @@ public class PopUpAlarmUpgrade : MonoBehaviour
             // Registered so the server reply can find and remove this dialog, which stays alive
             // after shrinking.
             PlanetGUIControl.instance.popupAlarmUpgrade = gameObject;
-			int Duration = LandmarkManager.instance.getUpgradeDuration(SELECTED_LM_ID, SELECTED_GRADE);
-        	UPGRADE_DURATION = Duration;
+        	UPGRADE_DURATION = LandmarkManager.instance.getUpgradeDuration(SELECTED_LM_ID, SELECTED_GRADE);
 			
 			HOTween.To(transform, 0.2f, new TweenParms().Prop("localScale", new Vector3(0f, 0f, 0f), false).Ease(EaseType.EaseInBack));
 			PlanetGUIControl.instance.UI_Processing.GetComponent<IndicatorManager>().TitleIndex = 1;

@@ -524,7 +524,7 @@ public class PopUpFriendController : MonoBehaviour {
 		Popup_FriendConfirm.transform.localScale = new Vector3(0,0,0);
 		Popup_FriendConfirm.transform.localPosition = Vector3.zero;
 		
-		Tweener tweener1 = HOTween.To(Popup_FriendConfirm.transform, 0.3f,
+		HOTween.To(Popup_FriendConfirm.transform, 0.3f,
 		                               new TweenParms()
 		                               .Prop("localScale", new Vector3(1, 1, 1), false)
 		                               .Ease(EaseType.EaseOutBack)
@@ -548,7 +548,7 @@ public class PopUpFriendController : MonoBehaviour {
 		Popup_FriendConfirm.transform.localScale = new Vector3(0,0,0);
 		Popup_FriendConfirm.transform.localPosition = Vector3.zero;
 		
-		Tweener tweener1 = HOTween.To(Popup_FriendConfirm.transform, 0.3f,
+		HOTween.To(Popup_FriendConfirm.transform, 0.3f,
 		                               new TweenParms()
 		                               .Prop("localScale", new Vector3(1, 1, 1), false)
 		                               .Ease(EaseType.EaseOutBack)

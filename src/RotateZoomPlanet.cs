@@ -75,8 +75,7 @@ public class RotateZoomPlanet : MonoBehaviour {
 	public float setPlanetRotationMax (int mySector)
 	{
 		// Maps a sector out of 120 to degrees, less a 12 degree margin, e.g. sector 60 gives 168.
-		float rt = (float)mySector / 120 * 360 - 12;
-		return rt;
+		return (float)mySector / 120 * 360 - 12;
 	}
 	
 	

@@ -174,8 +174,7 @@ public class RotateZoomPlanetAxis : MonoBehaviour
     /// </summary>
     public float setPlanetRotationMax(int mySector)
     {
-        float planetAngle = ((float)mySector / 210f * 360f) - 4.5f;
-        return planetAngle;
+        return ((float)mySector / 210f * 360f) - 4.5f;
     }
 
     #endregion

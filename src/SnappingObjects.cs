@@ -188,9 +188,7 @@ public class SnappingObjects : MonoBehaviour
 
     public float getSectorPosition(Transform LMTransform)
     {
-        float LMPosition;
-        LMPosition = grid.World2Sector(LMTransform.position, GFAngleMode.radians);
-        return LMPosition;
+        return grid.World2Sector(LMTransform.position, GFAngleMode.radians);
     }
 
     /// <summary>

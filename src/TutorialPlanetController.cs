@@ -79,8 +79,7 @@ public class TutorialPlanetController : MonoBehaviour
 
 		// GameObject.Find returns only active objects. These lookups therefore need their targets
 		// active at Start, or GetComponent is called on null.
-		GameObject objecttemp = GameObject.Find ("Guage_Gem");
-		objecttemp.GetComponent<BoxCollider> ().enabled = false;
+		GameObject.Find ("Guage_Gem").GetComponent<BoxCollider> ().enabled = false;
 	}
 
 	public IEnumerator fadeInModal ()
