@@ -37,10 +37,9 @@ public class SnappingTile : MonoBehaviour
     }
 	public void resetAlign2 () {
 		cachedTransform = this.transform;
-		// Rounds the stored sector to one decimal before aligning. For example, 4.4999 becomes 45,
-		// which aligns to 4.5.
-		TilePositionSector = Mathf.Round(TilePositionSector * 10);
-		grid.AlignSectorTransform(cachedTransform, TilePositionSector / 10.0f);
+		// Rounds the stored sector to one decimal before aligning. For example, 4.4999 becomes 4.5.
+		TilePositionSector = Mathf.Round(TilePositionSector * 10) / 10.0f;
+		grid.AlignSectorTransform(cachedTransform, TilePositionSector);
 		grid.RotateTransform(cachedTransform);
 		cachedTransform.position = CalculateOffsetY(YOffset);
 	}
